@@ -1,0 +1,18 @@
+#region Using Directives
+
+using Dravotro.Core.Language.Verilog.Parsing;
+
+#endregion
+
+namespace Dravotro.Core.Types {
+    /// <summary>
+    /// Verilog counterpart of the VHDL list, with no alias resolution step.
+    /// </summary>
+    public class VerilogSymbolList : V3sSymbolList<VerilogSymbolList, VerilogSymbolBase> {
+        public VerilogSymbolList() { }
+
+        public VerilogSymbolList(VerilogSymbolBase sym) : base(sym) { }
+
+        public VerilogSymbolList(System.Collections.Generic.IEnumerable<VerilogSymbolBase> list) : base(list) { }
+    }
+}

@@ -1,0 +1,32 @@
+namespace PrinoRia.ProjectPackage
+{
+    using System;
+    using System.ComponentModel.Design;
+    using Microsoft.VisualStudio.Shell;
+    using Dravotro.Common;
+    using WinForms = System.Windows.Forms;
+
+    /************************************************************************/
+
+    internal class V3sCommandHandlerHelp : ICommandHandler
+    {
+        public void OnInvoke(object sender, EventArgs args)
+        {
+            // Opens the full documentation in the default browser instead of inside Visual Studio.
+            System.Diagnostics.Process.Start(WebHelper.GetDocumentationUrl(WebHelper.Doc.All));
+        }
+
+        public void OnChange(object sender, EventArgs args)
+        {
+        }
+
+        public void OnBeforeQuery(object sender, EventArgs args)
+        {
+            // The double cast fails fast unless the sender is an OleMenuCommand, even though only
+            // MenuCommand members are set.
+            MenuCommand command = (MenuCommand)(OleMenuCommand)sender;
+            command.Visible = true;
+            command.Enabled = true;
+        }
+    }
+}
