@@ -32,7 +32,7 @@ namespace ProjectWizard
             /// HWnd is read on every access, so the handle follows the main window at the moment
             /// the dialog is shown.
             /// </summary>
-            public IntPtr Handle { get { return new IntPtr(_dte.MainWindow.HWnd); } }
+            public IntPtr Handle { get { return _dte.MainWindow.HWnd; } }
         }
 
         private DTE _dte;

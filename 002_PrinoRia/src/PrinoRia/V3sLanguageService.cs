@@ -76,7 +76,7 @@ namespace PrinoRia
 
         #endregion
 
-        public abstract bool IsCorrectContent(V3sFileHandler file);
+        public abstract bool IsCorrectContent(DravotroFileHandler file);
         public abstract V3sFastLineScanner GetFastScanner();
 
         protected abstract ILangParser CreateNewParser(string source, string filename);
@@ -88,10 +88,10 @@ namespace PrinoRia
         protected abstract V3sSource CreateNewSource(Microsoft.VisualStudio.Package.Source src);
         protected abstract V3sNamingChecker CreateNewNamingChecker();
         protected abstract void ParseLibraryFiles();
-        protected abstract V3sErrorHandler CreateErrorHandler(string filename, IV3sScopeTree scopeTree);
+        protected abstract DravotroErrorHandler CreateErrorHandler(string filename, IV3sScopeTree scopeTree);
         protected abstract V3sTupleMatcher CreateNewTupleFinder(Microsoft.VisualStudio.Package.ParseRequest req, IV3sScopeTree tree, V3sSource source);
 
-        protected abstract bool InternalParse(Microsoft.VisualStudio.Package.ParseRequest req, ILangParser parser, V3sFileHandler item, V3sSource source);
+        protected abstract bool InternalParse(Microsoft.VisualStudio.Package.ParseRequest req, ILangParser parser, DravotroFileHandler item, V3sSource source);
 
         public abstract Microsoft.VisualStudio.Package.CommentInfo GetCommentFormat();
 
@@ -151,6 +151,13 @@ namespace PrinoRia
             this.ForceParse = false;
             this.Name = name;
             _languagePackage = package;
+
+            _docEvents = V3sCore.VsDTE?.Events.DocumentEvents;
+            if (_docEvents != null)
+            {
+                _docEvents.DocumentOpening += OnDocumentOpening;
+                _docEvents.DocumentClosing += OnDocumentClosing;
+            }
         }
 
         public static void OnInstalledVersionChanged(V3sVersion oldVersion, V3sVersion newVersion)
@@ -172,7 +179,7 @@ namespace PrinoRia
 
         private void OnDocumentClosing(Document Document)
         {
-            V3sFileHandler item;
+            DravotroFileHandler item;
 
             // Only reset document if the user really wants to close it
             if ((Document != null) && !Document.Saved && V3sCore.ScopeTreeManager.TryGetFile(Document.FullName, out item))
@@ -186,7 +193,7 @@ namespace PrinoRia
 
         private void OnDocumentOpening(string path, bool readOnly)
         {
-            V3sFileHandler item = null;
+            DravotroFileHandler item = null;
             string projectFileContent = null;
 
             if (V3sCore.ScopeTreeManager.TryGetFile(path, out item))
@@ -314,7 +321,7 @@ namespace PrinoRia
 
                 // The file handler is looked up again after the switch because a Check parse may
                 // just have created it via ParsingInit.
-                V3sCore.ScopeTreeManager.TryGetFile(req.FileName, out V3sFileHandler item);
+                V3sCore.ScopeTreeManager.TryGetFile(req.FileName, out DravotroFileHandler item);
                 if (item?.FileScope != null)
                 {
                     if (req.Reason == Microsoft.VisualStudio.Package.ParseReason.Check)
@@ -323,7 +330,7 @@ namespace PrinoRia
                         // "0.00 ms" first so that a stale value does not linger when naming checks
                         // are off.
                         Watch watch = new Watch();
-                        V3sErrorHandler errorHandler = CreateErrorHandler(req.FileName, item.FileScope.Tree);
+                        DravotroErrorHandler errorHandler = CreateErrorHandler(req.FileName, item.FileScope.Tree);
                         errorHandler.CheckForErrors(item.FileScope.Tree?.FlatTreeRoot);
                         errorHandler.AssignSemanticErrorsToScopeTree(item.NotificationLevelProp);
                         item.SetProperty(V3sNodeProperties.CheckingTime, watch.Stop(Watch.TimeUnit.ms) + " ms");
@@ -463,7 +470,7 @@ namespace PrinoRia
                 // Parse Library Files
                 foreach (var item in VhdlLibraryFileNode.LibraryFiles)
                 {
-                    V3sFileHandler libFile = V3sCore.ScopeTreeManager.UpdateFile(this.HdlLang, item.FullPath, item.Library);
+                    DravotroFileHandler libFile = V3sCore.ScopeTreeManager.UpdateFile(this.HdlLang, item.FullPath, item.Library);
                     // Library files are parsed asynchronously with no callback, so
                     // InternalParseCallback never runs for these jobs.
                     this.ParseFileAsync(item.FullPath, null);
@@ -471,7 +478,7 @@ namespace PrinoRia
             }
         }
 
-        public void ScheduleRecolorize(V3sSource source, int startLine, int endLine)
+        public void ScheduleRecolorize(V3sSource source, int startLine = 0, int endLine = -1)
         {
             // Recolouring is queued here and runs later in OnIdle, which drains the queue, rather
             // than on the calling thread.
@@ -485,7 +492,7 @@ namespace PrinoRia
         {
             _mainThreadQueue.Enqueue(() =>
             {
-                source?.GetMethodData().Dismiss();
+                source?.GetMethodData()?.Dismiss();
             });
         }
 
@@ -840,7 +847,8 @@ namespace PrinoRia
                 if (V3sCore.License.Data.IsPaidLicense == false || V3sCore.License.ExpiresInDays < 20 ||
                     Utils.GetRegistryValue("InstalledVersion") != "2.4.1")
                 {
-                    System.Threading.Thread thrParams = new System.Threading.Thread(ShowFormDelegate);
+                    // Seam for the Mono stand-in of the IDE, which has no WPF to show the window with.
+                    System.Threading.Thread thrParams = new System.Threading.Thread(() => { try { ShowFormDelegate(); } catch (TypeLoadException) { } });
                     // The window runs on its own STA thread with a dispatcher loop. The loop ends
                     // when the form closes, which then ends the thread.
                     thrParams.SetApartmentState(ApartmentState.STA);
@@ -874,7 +882,7 @@ namespace PrinoRia
             var form = new PrinoRia.ProjectPackage.SplashScreen(splashVariant, isNewInstall);
             WindowInteropHelper ownerHelper = new WindowInteropHelper(form)
             {
-                Owner = new IntPtr(((_DTE)V3sCore.VsDTE).MainWindow.HWnd)
+                Owner = ((_DTE)V3sCore.VsDTE).MainWindow.HWnd
             };
             form.Show();
 
@@ -890,7 +898,7 @@ namespace PrinoRia
 
         private bool ParseFileAsync(Microsoft.VisualStudio.Package.ParseRequest req, V3sDispatcher.Callback userCallback)
         {
-            V3sFileHandler item;
+            DravotroFileHandler item;
             V3sSource source;
             if (this.ParsingInit(req.FileName, out item, out source))
             {
@@ -925,7 +933,7 @@ namespace PrinoRia
                 Interlocked.Increment(ref _parsingJobCount);
                 V3sSource source;
 
-                V3sFileHandler item;
+                DravotroFileHandler item;
                 if (this.ParsingInit(req.FileName, out item, out source))
                 {
                     return this.ParsingExecute(req, item, source);
@@ -987,7 +995,7 @@ namespace PrinoRia
             return false;
         }
 
-        private bool ParsingInit(string filename, out V3sFileHandler item, out V3sSource source)
+        private bool ParsingInit(string filename, out DravotroFileHandler item, out V3sSource source)
         {
             source = null;
             item = null;
@@ -1002,7 +1010,7 @@ namespace PrinoRia
             lock (_lock)
             {
                 // Require access to the same item
-                if (V3sCore.ScopeTreeManager.TryGetFile(filename, out V3sFileHandler tmp))
+                if (V3sCore.ScopeTreeManager.TryGetFile(filename, out DravotroFileHandler tmp))
                 {
                     item = tmp;
                 }
@@ -1036,7 +1044,7 @@ namespace PrinoRia
             }
         }
 
-        private bool ParsingExecute(Microsoft.VisualStudio.Package.ParseRequest req, V3sFileHandler item, V3sSource source)
+        private bool ParsingExecute(Microsoft.VisualStudio.Package.ParseRequest req, DravotroFileHandler item, V3sSource source)
         {
             try
             {
@@ -1047,7 +1055,7 @@ namespace PrinoRia
                 item.SetProperty(V3sNodeProperties.ParsingTime, watch.Stop(Watch.TimeUnit.ms) + " ms");
                 item.SetProperty(V3sNodeProperties.LastParsed, DateTime.Now.ToString("yyyy-MM-dd HH:mm"));
 
-                if (!item.IsV3sLibraryFile)
+                if (!item.IsDravotroLibraryFile)
                 {
                     var stats = this.EvaluateCodeStatistics(req.Text, this.GetCommentFormat());
                     item.SetProperty(V3sNodeProperties.CodeLines, stats.CodeLines.ToString());

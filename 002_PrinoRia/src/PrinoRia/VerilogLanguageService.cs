@@ -7,11 +7,8 @@ using Microsoft.VisualStudio.Package;
 using Microsoft.VisualStudio.TextManager.Interop;
 using Dravotro.Common;
 using Dravotro.Common.MPF;
-using Dravotro.Common.Utils;
+using static Dravotro.Common.Utils;
 using Dravotro.Core.Scope;
-using Dravotro.Core.Symbols;
-using Dravotro.Core.Type;
-using Dravotro.Common.Devenv;
 using Dravotro.Common.Licensing;
 using Dravotro.Core.Types;
 using Dravotro.Integration.VisualStudio;
@@ -82,7 +79,7 @@ namespace PrinoRia
         #endregion Author support 
         #region Author Implementation 
 
-        public override bool IsCorrectContent(V3sFileHandler file)
+        public override bool IsCorrectContent(DravotroFileHandler file)
         {
             return file.GetProperty(V3sNodeProperties.ContentTypeProperty.Name) == ContentTypeProperty.Verilog.Name;
         }
@@ -132,7 +129,7 @@ namespace PrinoRia
         /// <summary>
         /// The cast yields null if the tree is not a VerilogScopeTree.
         /// </summary>
-        protected override V3sErrorHandler CreateErrorHandler(string filename, IV3sScopeTree scopeTree) => new VerilogErrorHandler(filename, scopeTree as VerilogScopeTree);
+        protected override DravotroErrorHandler CreateErrorHandler(string filename, IV3sScopeTree scopeTree) => new VerilogErrorHandler(filename, scopeTree as VerilogScopeTree);
         public override CommentInfo GetCommentFormat()
         {
             return new CommentInfo()
@@ -145,13 +142,13 @@ namespace PrinoRia
         }
         public override LanguagePreferences GetLanguagePreferences()
         {
-            Debug.Assert(_languagePackage != null);
+            System.Diagnostics.Debug.Assert(_languagePackage != null);
             if(Preferences == null)
                 Preferences = new V3sPreferences(_languagePackage, typeof(VerilogLanguageService).GUID, "PrinoRia (Verilog)");
 
             return Preferences;
         }
-        protected override bool InternalParse(ParseRequest request, ILangParser parser, V3sFileHandler item, V3sSource source)
+        protected override bool InternalParse(ParseRequest request, ILangParser parser, DravotroFileHandler item, V3sSource source)
         {
             // Returns false for a parser of another language or one that produced no parse tree,
             // so the symbol step never runs on the wrong tree type.
@@ -198,7 +195,7 @@ namespace PrinoRia
             DebugOutput(request, verilogTreeParser, item);
             return true;
         }
-        private static void DebugOutput(ParseRequest req, VerilogTreeParser analyzedTree, V3sFileHandler item)
+        private static void DebugOutput(ParseRequest req, VerilogTreeParser analyzedTree, DravotroFileHandler item)
         {
             if (!V3sCore.DebugEnabled)
                 return;

@@ -10,11 +10,8 @@ using Microsoft.VisualStudio.Package;
 using Microsoft.VisualStudio.TextManager.Interop;
 using Dravotro.Common;
 using Dravotro.Common.MPF;
-using Dravotro.Common.Utils;
+using static Dravotro.Common.Utils;
 using Dravotro.Core.Scope;
-using Dravotro.Core.Symbols;
-using Dravotro.Core.Type;
-using Dravotro.Common.Devenv;
 using Dravotro.Common.Licensing;
 using Dravotro.Core.Types;
 using Dravotro.Integration.VisualStudio;
@@ -100,7 +97,7 @@ namespace PrinoRia
 
         #region Author Implementation 
 
-        public override bool IsCorrectContent(V3sFileHandler file)
+        public override bool IsCorrectContent(DravotroFileHandler file)
         {
             return file.GetProperty(V3sNodeProperties.ContentTypeProperty.Name) == ContentTypeProperty.Vhdl.Name;
         }
@@ -143,7 +140,7 @@ namespace PrinoRia
         protected override V3sTupleMatcher CreateNewTupleFinder(ParseRequest req, IV3sScopeTree tree, V3sSource source) => 
             new VhdlTupleMatcher(req.Line, req.Col, source, tree as VhdlScopeTree, ";");
 
-        protected override V3sErrorHandler CreateErrorHandler(string filename, IV3sScopeTree scopeTree) => new VhdlErrorHandler(filename, scopeTree as VhdlScopeTree);
+        protected override DravotroErrorHandler CreateErrorHandler(string filename, IV3sScopeTree scopeTree) => new VhdlErrorHandler(filename, scopeTree as VhdlScopeTree);
         public override CommentInfo GetCommentFormat()
         {
             return new CommentInfo
@@ -156,14 +153,14 @@ namespace PrinoRia
         }
         public override LanguagePreferences GetLanguagePreferences()
         {
-            Debug.Assert(_languagePackage != null);
+            System.Diagnostics.Debug.Assert(_languagePackage != null);
             if (Preferences == null)
                 Preferences = new V3sPreferences(_languagePackage, typeof(VhdlLanguageService).GUID, "PrinoRia (VHDL)");
 
             return Preferences;
         }
 
-        protected override bool InternalParse(ParseRequest request, ILangParser parser, V3sFileHandler item, V3sSource source)
+        protected override bool InternalParse(ParseRequest request, ILangParser parser, DravotroFileHandler item, V3sSource source)
         {
             // Returns false for a non-VHDL parser or a parse without a tree, so the symbol step
             // never runs on the wrong tree type.
@@ -213,7 +210,7 @@ namespace PrinoRia
             DebugOutput(request, vhdlTreeParser, item);
             return true;
         }
-        private static void DebugOutput(ParseRequest req, VhdlTreeParser analyzedTree, V3sFileHandler item)
+        private static void DebugOutput(ParseRequest req, VhdlTreeParser analyzedTree, DravotroFileHandler item)
         {
             if (!V3sCore.DebugEnabled)
                 return;

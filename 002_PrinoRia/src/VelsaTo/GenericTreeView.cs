@@ -59,7 +59,7 @@ namespace VelsaTo
             get
             {
                 // Throws InvalidCastException if the owning package is not a V3SPackage.
-                return ((V3SPackage)this._parent.Package).GetDialogPage(typeof(GeneralOptions));
+                return ((Dravotro.Integration.VisualStudio.V3sProjectPackage)this._parent.Package).GetDialogPage(typeof(Dravotro.Integration.VisualStudio.V3sOptionPage));
             }
         }
 

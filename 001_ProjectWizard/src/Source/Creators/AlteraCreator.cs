@@ -5,8 +5,7 @@ namespace ProjectWizard.Source.Creators
   using System.IO;
   using System.Linq;
   using System.Xml.XPath;
-  using ProjectWizard.Source.Forms;
-  using PrinoRia.ProjectPackage.Preferences;
+  using global::ProjectWizard.Source.Forms;
 
   /// <summary>
   /// Create a project based on an existing Altera Quartus file system.

@@ -1,7 +1,7 @@
 namespace ProjectWizard.Source.Creators
 {
   using System.Linq;
-  using ProjectWizard.Source.Forms;
+  using global::ProjectWizard.Source.Forms;
 
   /// <summary>
   /// Creates an empty project (w/o any files).

@@ -1,7 +1,7 @@
 namespace ProjectWizard.Source.Creators
 {
   using System.Linq;
-  using ProjectWizard.Source.Forms;
+  using global::ProjectWizard.Source.Forms;
 
   /// <summary>
   /// Creates a project (not) based on a file system (to be searched for .vhd files).

@@ -3,7 +3,7 @@ namespace ProjectWizard.Source.Creators
   using System;
   using System.Collections.Generic;
   using System.Linq;
-  using ProjectWizard.Source.Forms;
+  using global::ProjectWizard.Source.Forms;
 
   /// <summary>
   /// Create a project by copying "Hello World" files into the given project folder.

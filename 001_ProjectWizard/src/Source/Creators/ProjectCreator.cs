@@ -144,7 +144,7 @@ namespace ProjectWizard.Source.Creators
         /// Normalises the path to absolute form with backslashes, counts it as inside or outside
         /// the project, and records it as linked when outside.
         /// </summary>
-        public CodeFileInfo AddFile(string file, string lib, ContentTypeProperty type, bool needsFormatting)
+        public CodeFileInfo AddFile(string file, string lib, ContentTypeProperty type, bool needsFormatting = false)
         {
             file = file.Replace('/', '\\');
             // Relative paths are taken as relative to the project folder.

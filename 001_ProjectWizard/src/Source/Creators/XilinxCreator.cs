@@ -5,8 +5,7 @@ namespace ProjectWizard.Source.Creators
   using System.Linq;
   using System.Xml;
   using System.Xml.XPath;
-  using ProjectWizard.Source.Forms;
-  using ProjectWizard.Source;
+  using global::ProjectWizard.Source.Forms;
   using PrinoRia.ProjectPackage.Preferences;
 
   /// <summary>

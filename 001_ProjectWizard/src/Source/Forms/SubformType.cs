@@ -3,7 +3,6 @@ namespace ProjectWizard.Source.Forms
   using System;
   using System.Linq;
   using System.Windows.Forms;
-  using ProjectWizard.Source;
 
   /// <summary>
   /// First subform of the project wizard.

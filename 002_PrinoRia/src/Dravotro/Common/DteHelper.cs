@@ -30,7 +30,7 @@ namespace Dravotro.Common
         {
             // FindProjectItem can also return items whose containing project has no full name, so
             // those count as outside the solution.
-            EnvDTE.ProjectItem found = DravotroCore.VsDTE.Solution.FindProjectItem(file);
+            EnvDTE.ProjectItem found = V3sCore.VsDTE.Solution.FindProjectItem(file);
             return found != null && !string.IsNullOrEmpty(found.ContainingProject.FullName);
         }
 
@@ -42,11 +42,11 @@ namespace Dravotro.Common
         public static EnvDTE.Project GetProjectByName(string name)
         {
             // DTE collections are 1-based, so the loop runs from 1 to Count inclusive.
-            for (int ctr = 1; ctr <= DravotroCore.VsDTE.Solution.Projects.Count; ctr++)
+            for (int ctr = 1; ctr <= V3sCore.VsDTE.Solution.Projects.Count; ctr++)
             {
-                if (DravotroCore.VsDTE.Solution.Projects.Item(ctr).Name == name)
+                if (V3sCore.VsDTE.Solution.Projects.Item(ctr).Name == name)
                 {
-                    return DravotroCore.VsDTE.Solution.Projects.Item(ctr);
+                    return V3sCore.VsDTE.Solution.Projects.Item(ctr);
                 }
             }
             return null;
@@ -63,7 +63,7 @@ namespace Dravotro.Common
             {
                 // The pattern match also covers a null DTE or a non-array value, and the catch
                 // turns any COM failure into a null result.
-                if (DravotroCore.VsDTE?.ActiveSolutionProjects is System.Array projects)
+                if (V3sCore.VsDTE?.ActiveSolutionProjects is System.Array projects)
                 {
                     if (projects.Length > 0)
                     {
@@ -84,7 +84,7 @@ namespace Dravotro.Common
         {
             // Unlike GetActiveProject, this path has no null check or catch, so a missing VsDTE2
             // throws here.
-            var projs = DravotroCore.VsDTE2.ActiveSolutionProjects as Array;
+            var projs = V3sCore.VsDTE2.ActiveSolutionProjects as Array;
             if (projs != null && projs.Length > 0)
             {
                 return GetAllProjectFiles(projs.GetValue(0) as EnvDTE.Project);
@@ -99,7 +99,7 @@ namespace Dravotro.Common
         /// <returns></returns>
         public static EnvDTE.ProjectItem GetProjectFile(string fullpath)
         {
-            return DravotroCore.VsDTE2.Solution.FindProjectItem(fullpath);
+            return V3sCore.VsDTE2.Solution.FindProjectItem(fullpath);
         }
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace Dravotro.Common
         /// </summary>
         /// <param name="proj">The project to search</param>
         /// <returns>A list of project items of all the files in the project</returns>
-        public static List<EnvDTE.ProjectItem> GetAllProjectFiles(EnvDTE.Project proj)
+        public static List<EnvDTE.ProjectItem> GetAllProjectFiles(this EnvDTE.Project proj)
         {
             var _res = new List<EnvDTE.ProjectItem>();
             // this is a bit weird, we cast the FindProjectItems(File) and FindProjectItemsFolder to these wrappers
@@ -161,10 +161,10 @@ namespace Dravotro.Common
             {
                 // If a context is already open, this call joins it and Close leaves it open for
                 // its owner.
-                _wasOpened = DravotroCore.VsDTE.UndoContext.IsOpen;
+                _wasOpened = V3sCore.VsDTE.UndoContext.IsOpen;
                 if (!_wasOpened)
                 {
-                    DravotroCore.VsDTE.UndoContext.Open(name);
+                    V3sCore.VsDTE.UndoContext.Open(name);
                 }
             }
 
@@ -172,7 +172,7 @@ namespace Dravotro.Common
             {
                 if (!_wasOpened)
                 {
-                    DravotroCore.VsDTE.UndoContext.Close();
+                    V3sCore.VsDTE.UndoContext.Close();
                 }
             }
         }
@@ -210,11 +210,11 @@ namespace Dravotro.Common
                 {
                     // A bar name that does not exist, or any other failure, ends the whole scan in
                     // the catch below.
-                    CommandBar sol = ((CommandBars)DravotroCore.VsDTE.CommandBars)[cmd.CmdBar];
+                    CommandBar sol = ((CommandBars)V3sCore.VsDTE.CommandBars)[cmd.CmdBar];
                     for (int ctr = 1; ctr <= sol.Controls.Count; ctr++)
                     {
                         var c = sol.Controls[ctr];
-                        DravotroCore.VsDTE.Commands.CommandInfo(c, out string guid, out int id);
+                        V3sCore.VsDTE.Commands.CommandInfo(c, out string guid, out int id);
                         // A control counts as a match only when both the guid text and the id are
                         // equal; the guid comparison is ordinal and case-sensitive.
                         if (!string.IsNullOrEmpty(guid)
@@ -231,8 +231,8 @@ namespace Dravotro.Common
             }
             catch (Exception e)
             {
-                DravotroCore.Log.WriteDebug("Jordan Err");
-                new DravotroException(e.Message, e);
+                V3sCore.Log.WriteDebug("Jordan Err");
+                new V3sException(e.Message, e);
             }
         }
         /// <summary>
@@ -240,25 +240,25 @@ namespace Dravotro.Common
         /// </summary>
         public static void EnumerateAllCommands()
         {
-            var bars = (CommandBars)DravotroCore.VsDTE.CommandBars;
+            var bars = (CommandBars)V3sCore.VsDTE.CommandBars;
             // Command bars, their controls and Commands are all 1-based collections.
             for(int i = 1; i <= bars.Count; i++)
             {
                 var sol = bars[i];
-                DravotroCore.Log.WritePlain("****** " + sol.Name + Environment.NewLine);
+                V3sCore.Log.WritePlain("****** " + sol.Name + Environment.NewLine);
 
-                DravotroCore.Log.WritePlain("       Name | ID | Index | UniqueID | Guid" + Environment.NewLine);
+                V3sCore.Log.WritePlain("       Name | ID | Index | UniqueID | Guid" + Environment.NewLine);
                 for (int ctr = 1; ctr <= sol.Controls.Count; ctr++)
                 {
                     var c = sol.Controls[ctr];
-                    DravotroCore.VsDTE.Commands.CommandInfo(c, out string guid, out int id);
-                    DravotroCore.Log.WritePlain("      " + c.get_accName(Type.Missing) + " | " + c.Id + " | " + c.Index + " | " + id + " | " + guid + Environment.NewLine);
+                    V3sCore.VsDTE.Commands.CommandInfo(c, out string guid, out int id);
+                    V3sCore.Log.WritePlain("      " + c.get_accName(Type.Missing) + " | " + c.Id + " | " + c.Index + " | " + id + " | " + guid + Environment.NewLine);
                 }
             }
-            for(int i = 1; i <= DravotroCore.VsDTE.Commands.Count; i++)
+            for(int i = 1; i <= V3sCore.VsDTE.Commands.Count; i++)
             {
-                var c = DravotroCore.VsDTE.Commands.Item(i);
-                DravotroCore.Log.WritePlain("-> " + c.Name + string.Format("({0}) {1}:{2}", c.LocalizedName, c.ID, c.Guid) + Environment.NewLine);
+                var c = V3sCore.VsDTE.Commands.Item(i);
+                V3sCore.Log.WritePlain("-> " + c.Name + string.Format("({0}) {1}:{2}", c.LocalizedName, c.ID, c.Guid) + Environment.NewLine);
             }
         }
 
@@ -270,11 +270,11 @@ namespace Dravotro.Common
         public static bool IsFileOpenedInEditor(string filename)
         {
             // A null DTE, an empty name or an exception from IsFileOpen all give false.
-            if (DravotroCore.VsDTE2 != null && !string.IsNullOrEmpty(filename))
+            if (V3sCore.VsDTE2 != null && !string.IsNullOrEmpty(filename))
             {
                 try
                 {
-                    return DravotroCore.VsDTE2.ItemOperations.IsFileOpen(filename);
+                    return V3sCore.VsDTE2.ItemOperations.IsFileOpen(filename);
                 }
                 catch { }
             }
@@ -283,10 +283,10 @@ namespace Dravotro.Common
 
         public static Window OpenFileInEditor(string file)
         {
-            if (DravotroCore.VsDTE2 != null)
+            if (V3sCore.VsDTE2 != null)
             {
                 // will run a IsFileOpen if that passes returns the window, else it opens it
-                return DravotroCore.VsDTE2.ItemOperations.OpenFile(file);
+                return V3sCore.VsDTE2.ItemOperations.OpenFile(file);
             }
             return null;
         }
@@ -301,7 +301,7 @@ namespace Dravotro.Common
             {
                 OpenFileInEditor(file);
                 // we do 1 indexes cuz thats how its stored/displayed
-                var selection = DravotroCore.VsDTE2.Documents.Item(file).Selection as EnvDTE.TextSelection;
+                var selection = V3sCore.VsDTE2.Documents.Item(file).Selection as EnvDTE.TextSelection;
                 selection.MoveToLineAndOffset(line, col);
                 if (selectLine)
                     selection.SelectLine();
@@ -309,7 +309,7 @@ namespace Dravotro.Common
             catch { }
         }
 
-        public static void GotoLocation(string file, SourceLocation location, bool selectLine)
+        public static void GotoLocation(this string file, SourceLocation location, bool selectLine)
         {
             // SourceLocation is 0-based, so 1 is added to both values; for example, line 0 and
             // column 4 go to editor line 1, column 5.
@@ -334,7 +334,7 @@ namespace Dravotro.Common
                 {
                     // The WPF fallback below only runs if this constructor returns null; an
                     // exception instead skips straight to the catch.
-                    _lastWrapper = new WindowWrapper(new System.IntPtr(DravotroCore.VsDTE.MainWindow.HWnd));
+                    _lastWrapper = new WindowWrapper(V3sCore.VsDTE.MainWindow.HWnd);
                     // if null then we try wpf
                     if (_lastWrapper == null)
                     {

@@ -26,8 +26,8 @@ using Dravotro.Core.Language.Vhdl.Parsing;
 using Dravotro.Core.Language.Vhdl;
 using Dravotro.Core.Language.Verilog.Parsing;
 
-using PrinoRia.ProjectPackage.Config;
 using PrinoRia.ProjectPackage;
+using Preferences = PrinoRia.ProjectPackage.Preferences;
 
 namespace Dravotro.Common
 {
@@ -545,9 +545,9 @@ namespace Dravotro.Common
                             {
                                 bool.TryParse(raw[1], out bool b); val = (TValue)(object)b;
                             }
-                            else if (typeof(TValue) == typeof(V3sNamingTuple))
+                            else if (typeof(TValue) == typeof(DravotroNamingTuple))
                             {
-                                V3sNamingTuple.TryParse(raw[1], out V3sNamingTuple b); val = (TValue)(object)b;
+                                DravotroNamingTuple.TryParse(raw[1], out DravotroNamingTuple b); val = (TValue)(object)b;
                             }
                         }
                     }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DravotroCommon;
 using Dravotro.Core.Language.Vhdl.Parsing;
 using Dravotro.Core.Types;
 using PrinoRia;
@@ -149,7 +148,7 @@ namespace Dravotro.Common
         /// Cut self off at maxChars characters with an ellipsis if we overflow
         /// If trimAtWhitespace
         /// </summary>
-        public static string Ellipsis(this string self, int maxChars, bool trimAtWhitespace = false, string ellipsis = "...")
+        public static string Ellipsis(this string self, int maxChars = 80, bool trimAtWhitespace = false, string ellipsis = "...")
         {
             if (!string.IsNullOrEmpty(self) && self.Length > maxChars)
             {
@@ -185,14 +184,14 @@ namespace Dravotro.Common
             return self.Count(ch => ch == '\n') + 1;
         }
 
-        public static DravotroCsString NullToEmpty(this DravotroCsString self)
+        public static V3sCsString NullToEmpty(this V3sCsString self)
         {
-            return self ?? DravotroCsString.Empty;
+            return self ?? V3sCsString.Empty;
         }
 
-        public static DravotroCiString NullToEmpty(this DravotroCiString self)
+        public static V3sCiString NullToEmpty(this V3sCiString self)
         {
-            return self ?? DravotroCiString.Empty;
+            return self ?? V3sCiString.Empty;
         }
 
         public static string Separate(this string self, string sep = " ")
@@ -227,20 +226,20 @@ namespace Dravotro.Common
             return self.IsNullOrEmpty() ? other : self;
         }
 
-        private static TStr ToDravotroString<TStr>(this string self) where TStr : DravotroString
+        private static TStr ToDravotroString<TStr>(this string self) where TStr : V3sString
         {
             // we know we can only be one of the 2
-            return (typeof(TStr) == typeof(DravotroCsString)) ? new DravotroCsString(self) as TStr : new DravotroCiString(self) as TStr;
+            return (typeof(TStr) == typeof(V3sCsString)) ? new V3sCsString(self) as TStr : new V3sCiString(self) as TStr;
         }
 
-        public static DravotroCiString ToDravotroCiString(this string self)
+        public static V3sCiString ToDravotroCiString(this string self)
         {
-            return self.ToDravotroString<DravotroCiString>();
+            return self.ToDravotroString<V3sCiString>();
         }
 
-        public static DravotroCsString ToDravotroCsString(this string self)
+        public static V3sCsString ToDravotroCsString(this string self)
         {
-            return self.ToDravotroString<DravotroCsString>();
+            return self.ToDravotroString<V3sCsString>();
         }
 
         public static unsafe List<string> LineSplit(this string self, bool keepLineEndings = true)
@@ -383,7 +382,7 @@ namespace Dravotro.Common
             // Evaluation is needed when there is no file scope change count, or when the file
             // handler has seen more changes than the symbol's scope recorded.
             return (self?.Scope?.ScopeTree?.FileScope?.ChangeCount ?? -1) == -1
-                || DravotroCore.ScopeTreeManager.TryGetFile(self?.FullPath, out DravotroFileHandler fileHndlr)
+                || V3sCore.ScopeTreeManager.TryGetFile(self?.FullPath, out DravotroFileHandler fileHndlr)
                 && fileHndlr.ChangeCount > self.Scope.ScopeTree.FileScope.ChangeCount;
         }
     }
@@ -392,9 +391,9 @@ namespace Dravotro.Common
 
     public static class DravotroCommonExtension
     {
-        public static DravotroLanguageService GetLs(this HdlLanguageType self)
+        public static V3sLanguageService GetLs(this HdlLanguageType self)
         {
-            return DravotroCore.Lang.GetLanguageService(self);
+            return V3sCore.Lang.GetLanguageService(self);
         }
 
         public static object EitherOr(this bool self, object ifTrue, object ifFalse)

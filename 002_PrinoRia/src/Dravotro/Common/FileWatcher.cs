@@ -5,7 +5,6 @@ using System.Threading;
 using System.Diagnostics;
 using System.IO;
 using Microsoft.VisualStudio.Shell;
-using PrinoRia.LanguagePackage.VhdlProject;
 using Dravotro.Core.Scope;
 
 namespace Dravotro.Common
@@ -80,7 +79,7 @@ namespace Dravotro.Common
 
         private static void FileWatcher_Changed(object sender, FileSystemEventArgs e)
         {
-            if(V3sCore.ScopeTreeManager.TryGetFile(e.FullPath, out V3sFileHandler file))
+            if(V3sCore.ScopeTreeManager.TryGetFile(e.FullPath, out DravotroFileHandler file))
             {
                 file?.OnFileChanged();
             }

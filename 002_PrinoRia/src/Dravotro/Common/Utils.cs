@@ -99,7 +99,7 @@ namespace Dravotro.Common
 				UpdateProgress();
 			}
 
-			public static void Show(string text, int autoHideTimeMS)
+			public static void Show(string text, int autoHideTimeMS = 0)
 			{
 				lock (_lock)
 				{
@@ -299,6 +299,23 @@ namespace Dravotro.Common
 		}
 		public static double PtToWpfFontSize(double size) => size * (4.0/3.0);
 		public static int ClampNegative(int val) => (val < 0) ? 0 : val;
+
+		/// <summary>
+		/// How far two texts differ: the positions whose characters differ, case counting, plus
+		/// the difference in length. Equal texts give 0, "Clk" and "clk" give 1.
+		/// </summary>
+		public static int CalculateEquality(string a, string b)
+		{
+			a = ToEmpty(a);
+			b = ToEmpty(b);
+			int diff = Math.Abs(a.Length - b.Length);
+			for (int i = 0; i < Math.Min(a.Length, b.Length); i++)
+			{
+				if (a[i] != b[i])
+					diff++;
+			}
+			return diff;
+		}
 
 		public static string ToEmpty(string str) => string.IsNullOrEmpty(str) ? "" : str;
 		public static bool IsFileLocked(string filename)

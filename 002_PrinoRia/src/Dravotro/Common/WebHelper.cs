@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Net;
 using Dravotro.Common.Licensing;
+using License = Dravotro.Common.Licensing.License;
 
 namespace Dravotro.Common
 {

@@ -74,7 +74,7 @@ namespace PrinoRia.Debug
     public void ParseProject()
     {
       // Library files are skipped, so only the sample project's own sources are reparsed.
-      foreach (V3sFileHandler file in V3sCore.ScopeTreeManager.GetAllCodeFiles().Where(it => !it.IsV3sLibraryFile))
+      foreach (DravotroFileHandler file in V3sCore.ScopeTreeManager.GetAllCodeFiles().Where(it => !it.IsDravotroLibraryFile))
       {
         file.Reparse(true);
       }
@@ -139,7 +139,7 @@ namespace PrinoRia.Debug
 
       // Sorting by file name keeps the output in the same order from run to run, so logs from two
       // releases can be diffed line by line.
-      foreach (V3sFileHandler fileHandler in V3sCore.ScopeTreeManager.GetAllCodeFiles().Where(it => !it.IsV3sLibraryFile && it.HdlLanguage == HdlLanguageType.Vhdl).OrderBy(it => it.Filename))
+      foreach (DravotroFileHandler fileHandler in V3sCore.ScopeTreeManager.GetAllCodeFiles().Where(it => !it.IsDravotroLibraryFile && it.HdlLanguage == HdlLanguageType.Vhdl).OrderBy(it => it.Filename))
       {
         V3sFlatTreeWalker walker = fileHandler.FileScope.Tree.FlatTreeRoot.GetWalker();
         while (walker.MoveNext())

@@ -17,7 +17,7 @@ namespace PrinoRia.Debug
         {
         }
 
-        protected override void Execute(Dictionary<V3sFileHandler, List<TestIdentifierInfo>> identifiers, V3sTestcaseWriter writer)
+        protected override void Execute(Dictionary<DravotroFileHandler, List<TestIdentifierInfo>> identifiers, V3sTestcaseWriter writer)
         {
             // The four completion settings are saved here and restored after the loop, but only if
             // no exception occurs in between.

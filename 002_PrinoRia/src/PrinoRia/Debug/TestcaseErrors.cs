@@ -4,7 +4,6 @@ using Ionic.Zip;
 using Dravotro.Common;
 using Dravotro.Core.Scope;
 using Dravotro.Core.Types;
-using PrinoRia.ErrorTagger;
 using PrinoRia.LanguagePackage.ScopeTree;
 using PrinoRia.LanguagePackage.VHDL;
 using PrinoRia.LanguagePackage.VHDL.Parser;
@@ -23,16 +22,12 @@ using Dravotro.Core.Language.Vhdl.Parsing;
 using Microsoft.VisualStudio.Text;
 using System.Windows;
 using Microsoft.VisualStudio.Language.Intellisense;
-using Microsoft.VisualStudio.TextEditor.Implementation;
-using Microsoft.VisualStudio.Text.Editor.Implementation;
 using Microsoft.VisualStudio;
 using static Microsoft.VisualStudio.VSConstants;
 using Microsoft.VisualStudio.TextManager.Interop;
-using V3sReleaseTests;
+using static PrinoRia.Debug.V3sReleaseTests;
 using System.Windows.Media.Animation;
-using Microsoft.VisualStudio.Language.Intellisense.Presentation;
 using System.Diagnostics.CodeAnalysis;
-using Xceed.Wpf.AvalonDock.Layout;
 using PrinoRia.ProjectPackage.Preferences;
 
 namespace PrinoRia.Debug
@@ -51,9 +46,9 @@ namespace PrinoRia.Debug
     {
     }
 
-    protected override void Execute(Dictionary<V3sFileHandler, List<TestIdentifierInfo>> identifiers, V3sTestcaseWriter writer)
+    protected override void Execute(Dictionary<DravotroFileHandler, List<TestIdentifierInfo>> identifiers, V3sTestcaseWriter writer)
     {
-      foreach (V3sFileHandler fileHandler in identifiers.Keys.OrderBy(x => x.Filename, StringComparer.InvariantCulture))
+      foreach (DravotroFileHandler fileHandler in identifiers.Keys.OrderBy(x => x.Filename, StringComparer.InvariantCulture))
       {
         // Only Errors is written here; syntax errors are written by the syntax testcase.
         fileHandler.FileScope.Tree?.Errors.ForEach(error =>

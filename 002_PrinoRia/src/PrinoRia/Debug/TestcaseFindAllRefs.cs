@@ -10,17 +10,13 @@ using Dravotro.Core.Language.Vhdl.Parsing;
 using Microsoft.VisualStudio.Text;
 using System.Windows;
 using Microsoft.VisualStudio.Language.Intellisense;
-using Microsoft.VisualStudio.TextEditor.Implementation;
-using Microsoft.VisualStudio.Text.Editor.Implementation;
 using Microsoft.VisualStudio;
 using static Microsoft.VisualStudio.VSConstants;
 using Microsoft.VisualStudio.TextManager.Interop;
 using Dravotro.Core.Types;
-using V3sReleaseTests;
+using static PrinoRia.Debug.V3sReleaseTests;
 using System.Windows.Media.Animation;
-using Microsoft.VisualStudio.Language.Intellisense.Presentation;
 using System.Diagnostics.CodeAnalysis;
-using Xceed.Wpf.AvalonDock.Layout;
 using Microsoft.VisualStudio.Shell.Interop;
 using Dravotro.Core.Scope;
 using PrinoRia.LanguagePackage.VHDL;
@@ -28,7 +24,6 @@ using PrinoRia.LanguagePackage.VHDL.Parser;
 using EnvDTE;
 using EnvDTE80;
 using Ionic.Zip;
-using PrinoRia.ErrorTagger;
 using PrinoRia.LanguagePackage.ScopeTree;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -50,13 +45,13 @@ namespace PrinoRia.Debug
     {
     }
 
-    protected override void Execute(Dictionary<V3sFileHandler, List<TestIdentifierInfo>> identifiers, V3sTestcaseWriter writer)
+    protected override void Execute(Dictionary<DravotroFileHandler, List<TestIdentifierInfo>> identifiers, V3sTestcaseWriter writer)
     {
       // Symbols searched already are kept across all files, so a symbol used in many places gives
       // one block of results.
       HashSet<VhdlSymbolBase> handled = new HashSet<VhdlSymbolBase>();
 
-      foreach (KeyValuePair<V3sFileHandler, List<TestIdentifierInfo>> entry in identifiers.OrderBy(x => x.Key.Filename, StringComparer.InvariantCulture))
+      foreach (KeyValuePair<DravotroFileHandler, List<TestIdentifierInfo>> entry in identifiers.OrderBy(x => x.Key.Filename, StringComparer.InvariantCulture))
       {
         if (entry.Key.FileScope.LanguageService == HdlLanguageType.Vhdl)
         {

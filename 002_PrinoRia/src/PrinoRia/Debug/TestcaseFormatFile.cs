@@ -19,11 +19,11 @@ namespace PrinoRia.Debug
         {
         }
 
-        protected override void Execute(Dictionary<V3sFileHandler, List<TestIdentifierInfo>> identifiers, V3sTestcaseWriter writer)
+        protected override void Execute(Dictionary<DravotroFileHandler, List<TestIdentifierInfo>> identifiers, V3sTestcaseWriter writer)
         {
             // Sorting by file name with the invariant culture keeps the log order the same across
             // machines; a file is written only when a source can be obtained for it.
-            foreach (var file in identifiers.Keys.OrderBy(x => x.Filename, StringComparer.InvariantCulture).Where(it => !it.IsV3sLibraryFile))
+            foreach (var file in identifiers.Keys.OrderBy(x => x.Filename, StringComparer.InvariantCulture).Where(it => !it.IsDravotroLibraryFile))
             {
                 var source = V3sCore.Lang.GetOrCreateSource(file.FullPath);
                 if (source != null)

@@ -8,17 +8,13 @@ using Dravotro.Core.Language.Vhdl.Parsing;
 using Microsoft.VisualStudio.Text;
 using System.Windows;
 using Microsoft.VisualStudio.Language.Intellisense;
-using Microsoft.VisualStudio.TextEditor.Implementation;
-using Microsoft.VisualStudio.Text.Editor.Implementation;
 using Microsoft.VisualStudio;
 using static Microsoft.VisualStudio.VSConstants;
 using Microsoft.VisualStudio.TextManager.Interop;
 using Dravotro.Core.Types;
-using V3sReleaseTests;
+using static PrinoRia.Debug.V3sReleaseTests;
 using System.Windows.Media.Animation;
-using Microsoft.VisualStudio.Language.Intellisense.Presentation;
 using System.Diagnostics.CodeAnalysis;
-using Xceed.Wpf.AvalonDock.Layout;
 using Microsoft.VisualStudio.Shell.Interop;
 using Dravotro.Core.Scope;
 using PrinoRia.LanguagePackage.VHDL;
@@ -26,12 +22,10 @@ using PrinoRia.LanguagePackage.VHDL.Parser;
 using EnvDTE;
 using EnvDTE80;
 using Ionic.Zip;
-using PrinoRia.ErrorTagger;
 using PrinoRia.LanguagePackage.ScopeTree;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using Microsoft.VisualStudio.Shell;
-using V3sCommon.Vhdl;
 
 namespace PrinoRia.Debug
 {
@@ -49,7 +43,7 @@ namespace PrinoRia.Debug
     {
     }
 
-    protected override void Execute(Dictionary<V3sFileHandler, List<TestIdentifierInfo>> identifiers, V3sTestcaseWriter writer)
+    protected override void Execute(Dictionary<DravotroFileHandler, List<TestIdentifierInfo>> identifiers, V3sTestcaseWriter writer)
     {
       // These user options are overwritten and not restored; they are set before Show so the tree
       // is built with them.

@@ -18,7 +18,7 @@ namespace PrinoRia.Debug
         {
         }
 
-        protected override void Execute(Dictionary<V3sFileHandler, List<TestIdentifierInfo>> identifiers, V3sTestcaseWriter writer)
+        protected override void Execute(Dictionary<DravotroFileHandler, List<TestIdentifierInfo>> identifiers, V3sTestcaseWriter writer)
         {
             // Files in any other language write nothing; a missing tree or root writes a prefixed
             // empty line.

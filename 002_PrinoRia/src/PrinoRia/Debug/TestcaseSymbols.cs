@@ -18,7 +18,7 @@ namespace PrinoRia.Debug
         {
         }
 
-        protected override void Execute(Dictionary<V3sFileHandler, List<TestIdentifierInfo>> identifiers, V3sTestcaseWriter writer)
+        protected override void Execute(Dictionary<DravotroFileHandler, List<TestIdentifierInfo>> identifiers, V3sTestcaseWriter writer)
         {
             // The sort key joins file, name and location into one string with no separator, so
             // this order can differ from sorting field by field.

@@ -16,7 +16,7 @@ namespace PrinoRia.Debug
         {
         }
 
-        protected override void Execute(Dictionary<V3sFileHandler, List<TestIdentifierInfo>> identifiers, V3sTestcaseWriter writer)
+        protected override void Execute(Dictionary<DravotroFileHandler, List<TestIdentifierInfo>> identifiers, V3sTestcaseWriter writer)
         {
             foreach (var kvp in identifiers
                 .Where(x => Path.GetDirectoryName(x.Key.FullPath) != V3sConstants.RoamingFolder)

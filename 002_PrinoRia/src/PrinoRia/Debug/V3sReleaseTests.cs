@@ -45,7 +45,7 @@ namespace PrinoRia.Debug
         /// Keyed by file handler; filled by PrepareProject and shared read-only with every
         /// testcase.
         /// </summary>
-        private static Dictionary<V3sFileHandler, List<TestIdentifierInfo>> _identifiers = new Dictionary<V3sFileHandler, List<TestIdentifierInfo>>();
+        private static Dictionary<DravotroFileHandler, List<TestIdentifierInfo>> _identifiers = new Dictionary<DravotroFileHandler, List<TestIdentifierInfo>>();
         private static V3sTestcaseWriter _writer = null;
         private static Stopwatch _watch = new Stopwatch();
 
@@ -127,7 +127,7 @@ namespace PrinoRia.Debug
         private static void PrepareProject()
         {
             _identifiers.Clear();
-            var files = V3sCore.ScopeTreeManager.GetAllCodeFiles().Where(f => !f.IsV3sLibraryFile).ToList();
+            var files = V3sCore.ScopeTreeManager.GetAllCodeFiles().Where(f => !f.IsDravotroLibraryFile).ToList();
 
             foreach (var file in files)
             {

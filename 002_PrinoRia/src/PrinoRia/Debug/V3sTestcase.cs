@@ -35,7 +35,7 @@ namespace PrinoRia.Debug
         /// Only Execute is timed; writing the header and footer is not counted in ElapsedMs. An
         /// exception in Execute skips the footer and leaves ElapsedMs unchanged.
         /// </summary>
-        public void Run(Dictionary<V3sFileHandler, List<TestIdentifierInfo>> identifiers, V3sTestcaseWriter writer)
+        public void Run(Dictionary<DravotroFileHandler, List<TestIdentifierInfo>> identifiers, V3sTestcaseWriter writer)
         {
             Header(writer);
             Stopwatch watch = new Stopwatch();
@@ -45,7 +45,7 @@ namespace PrinoRia.Debug
             Footer(writer, ElapsedMs);
         }
 
-        protected abstract void Execute(Dictionary<V3sFileHandler, List<TestIdentifierInfo>> identifiers, V3sTestcaseWriter writer);
+        protected abstract void Execute(Dictionary<DravotroFileHandler, List<TestIdentifierInfo>> identifiers, V3sTestcaseWriter writer);
 
         #region Private
         private void Header(V3sTestcaseWriter writer)

@@ -12,11 +12,8 @@ using Microsoft.VisualStudio.OLE.Interop;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using Dravotro.Common;
-using Dravotro.Common.AdditionalProperties;
 using Dravotro.Common.MPF;
-using Dravotro.Common.Utils;
-using Dravotro.Common.V3sComplete;
-using Dravotro.Core.Persistence;
+using static Dravotro.Common.Utils;
 using Dravotro.Core.Scope;
 using Dravotro.Core.Types;
 using Dravotro.Integration;
@@ -24,17 +21,9 @@ using Dravotro.Integration.VisualStudio;
 using PrinoRia.ProjectPackage.PropertyPages;
 using Process = System.Diagnostics.Process;
 using IDataObject = Microsoft.VisualStudio.OLE.Interop.IDataObject;
-using V3s.Pdb.Persistence;
 using Microsoft.Build.Framework;
 using PrinoRia.ProjectPackage.Preferences;
-using Dravotro.Common.Design.DesignV3s.Models;
-using Dravotro.Common.Design.DesignV3s.Factories;
-using Dravotro.Core.Types.ScopeTree.Symbols;
-using Dravotro.Core.Types.ScopeTree;
-using Dravotro.Common.Design.DesignV3s.ViewModels;
-using Dravotro.Common.Design.DesignV3s.Views.DockWindows;
 using Microsoft.VisualStudio;
-using Dravotro.Common.Types.EventArguments;
 
 namespace PrinoRia.ProjectPackage
 {
@@ -296,7 +285,7 @@ namespace PrinoRia.ProjectPackage
 
 				V3sCore.ConversionLog.Clear();
 
-				ProgressWindow.Show("Parsing Files...", 1000);
+				Utils.ProgressWindow.Show("Parsing Files...", 1000);
 				
 				ClearFolderCache();
 				foreach (ProjectItem item in allItems)
@@ -382,7 +371,7 @@ namespace PrinoRia.ProjectPackage
 					SetProjectFileDirty(false);
 					eventTriggeringFlag = EventTriggering.TriggerAll;
 					disableQueryEdit = false;
-					ProgressWindow.Close();
+					Utils.ProgressWindow.Close();
 					V3sCore.Log.WriteDebug("Reloading Project took " + w.Stop(Watch.TimeUnit.ms).ToString());
 				}
 				catch (Exception ex)
@@ -398,10 +387,10 @@ namespace PrinoRia.ProjectPackage
 			_filesParsed++;
 			if (_fileCount != 0 && _filesParsed <= _fileCount)
 			{
-				ProgressWindow.SetProgress("Parsing Files... (" + _filesParsed + "/" + _fileCount + ")", 100 * _filesParsed / _fileCount);
+				Utils.ProgressWindow.SetProgress("Parsing Files... (" + _filesParsed + "/" + _fileCount + ")", 100 * _filesParsed / _fileCount);
 				return;
 			}
-			ProgressWindow.SetProgress("Parsing Files... ", 100);
+			Utils.ProgressWindow.SetProgress("Parsing Files... ", 100);
 		}
 
 		private void PrintProjectHierarchy(HierarchyNode el, int level)
@@ -501,13 +490,13 @@ namespace PrinoRia.ProjectPackage
 				int count = vhdFiles.Count + vlgFiles.Count;
 				int i = 0;
 
-				ProgressWindow.Show("Importing folder recursively (File " + i + "/" + count + ")", 500);
+				Utils.ProgressWindow.Show("Importing folder recursively (File " + i + "/" + count + ")", 500);
 
 				//Iterate through all files, add the missing folders to the project
 				foreach (string file in vhdFiles)
 				{
 					i++;
-					ProgressWindow.SetProgress("Importing folder recursively (File " + i + "/" + count + ")", 100 * i / count);
+					Utils.ProgressWindow.SetProgress("Importing folder recursively (File " + i + "/" + count + ")", 100 * i / count);
 
 					//Create FileNode
 					ImportFileInLinkedFolder(file, folder, addAsLink, ContentTypeProperty.Vhdl, linkedNode);
@@ -515,12 +504,12 @@ namespace PrinoRia.ProjectPackage
 				foreach (string file in vlgFiles)
 				{
 					i++;
-					ProgressWindow.SetProgress("Importing folder recursively (File " + i + "/" + count + ")", 100 * i / count);
+					Utils.ProgressWindow.SetProgress("Importing folder recursively (File " + i + "/" + count + ")", 100 * i / count);
 
 					//Create FileNode
 					ImportFileInLinkedFolder(file, folder, addAsLink, ContentTypeProperty.Verilog, linkedNode);
 				}
-				ProgressWindow.Close();
+				Utils.ProgressWindow.Close();
 			}
 		}
 
@@ -774,7 +763,7 @@ namespace PrinoRia.ProjectPackage
 				{
 					//2.1) The reference node add to the library folder node
 					VhdlLibraryFileNode node = new VhdlLibraryFileNode(this, info.FullPath, info.Library);
-					V3sFileHandler handle;
+					DravotroFileHandler handle;
 					V3sCore.ScopeTreeManager.TryGetFile(info.FullPath, out handle);
 					if (handle == null)
 					{

@@ -94,13 +94,13 @@ namespace Dravotro.Common.Licensing
             try
             {
                 string msg = SymmetricCrypto.Encryp(ValuesToString(), SymmetricKey);
-                RegistryKey rk = Registry.CurrentUser.CreateSubKey("Software").CreateSubKey(DravotroConstants.Registry["FolderName"]);
+                RegistryKey rk = Registry.CurrentUser.CreateSubKey("Software").CreateSubKey(V3sConstants.Registry["FolderName"]);
                 rk.SetValue(KeyName, msg, RegistryValueKind.String);
                 ReadKey();
             }
             catch (Exception ex)
             {
-                DravotroCore.Log.WriteError("Failed to write to Registry: " + ex.Message);
+                V3sCore.Log.WriteError("Failed to write to Registry: " + ex.Message);
             }
         }
 
@@ -108,12 +108,12 @@ namespace Dravotro.Common.Licensing
         {
             try
             {
-                RegistryKey rk = Registry.CurrentUser.CreateSubKey("Software").CreateSubKey(DravotroConstants.Registry["FolderName"]);
+                RegistryKey rk = Registry.CurrentUser.CreateSubKey("Software").CreateSubKey(V3sConstants.Registry["FolderName"]);
                 rk.DeleteValue(KeyName, false);
             }
             catch (Exception ex)
             {
-                DravotroCore.Log.WriteError("Failed to delete from Registry: " + ex.Message);
+                V3sCore.Log.WriteError("Failed to delete from Registry: " + ex.Message);
             }
         }
 
@@ -155,14 +155,14 @@ namespace Dravotro.Common.Licensing
         {
             try
             {
-                RegistryKey rk = Registry.CurrentUser.CreateSubKey("Software").CreateSubKey(DravotroConstants.Registry["FolderName"]);
+                RegistryKey rk = Registry.CurrentUser.CreateSubKey("Software").CreateSubKey(V3sConstants.Registry["FolderName"]);
                 string val = (string)rk.GetValue(KeyName);
                 if (!string.IsNullOrEmpty(val))
                     return SymmetricCrypto.Decrypt(val, SymmetricKey);
             }
             catch (Exception ex)
             {
-                DravotroCore.Log.WriteError("Failed to read from Registry: " + ex.Message);
+                V3sCore.Log.WriteError("Failed to read from Registry: " + ex.Message);
             }
             return "";
         }

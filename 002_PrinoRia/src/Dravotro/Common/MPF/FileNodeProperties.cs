@@ -98,7 +98,7 @@ namespace Dravotro.Common.MPF
         {
             // The Undefined content type is the fallback when no content type is stored. The
             // constructor replaces it with a type derived from the extension.
-            get { return ContentTypeProperty.Get(GetProperty(V3sNodeProperties.ContentTypeProperty, PrinoRia.ProjectPackage.PropertyPages.ContentTypeProperty.Undefined.Name)); }
+            get { return ContentTypeProperty.Get(GetProperty(V3sNodeProperties.ContentTypeProperty, ContentTypeProperty.Undefined.Name)); }
             set { SetProperty(V3sNodeProperties.ContentTypeProperty, value.Name); }
         }
 
@@ -122,7 +122,7 @@ namespace Dravotro.Common.MPF
         [PropertyPageTypeConverter(typeof(EnumToStringUsingDescription<ParsingOptionProperty>))]
         public ParsingOptionProperty ParsingOptions
         {
-            get { return ParsingOptionProperty.Get(GetProperty(V3sNodeProperties.ParsingOptions, PrinoRia.ProjectPackage.PropertyPages.ParsingOptionProperty.FullParse.Name)); }
+            get { return ParsingOptionProperty.Get(GetProperty(V3sNodeProperties.ParsingOptions, ParsingOptionProperty.FullParse.Name)); }
             set { SetProperty(V3sNodeProperties.ParsingOptions, value.Name); }
         }
 
@@ -143,7 +143,7 @@ namespace Dravotro.Common.MPF
         [PropertyPageTypeConverter(typeof(EnumToStringUsingDescription<NotificationOptionProperty>))]
         public NotificationOptionProperty NotificationLevel
         {
-            get { return NotificationOptionProperty.Get(GetProperty(V3sNodeProperties.NotificationLevel, PrinoRia.ProjectPackage.PropertyPages.NotificationOptionProperty.All.Name)); }
+            get { return NotificationOptionProperty.Get(GetProperty(V3sNodeProperties.NotificationLevel, NotificationOptionProperty.All.Name)); }
             set { SetProperty(V3sNodeProperties.NotificationLevel, value.Name); }
         }
 
@@ -330,14 +330,14 @@ namespace Dravotro.Common.MPF
                 // flag, and only while they copy.
                 this.EnableReparse = true;
                 this.Library = GetProperty(V3sNodeProperties.LibraryName.Name, "work");
-                this.ContentType = ContentTypeProperty.Get(GetProperty(V3sNodeProperties.ContentTypeProperty.Name, PrinoRia.ProjectPackage.PropertyPages.ContentTypeProperty.Undefined.Name));
+                this.ContentType = ContentTypeProperty.Get(GetProperty(V3sNodeProperties.ContentTypeProperty.Name, ContentTypeProperty.Undefined.Name));
                 // bool.Parse accepts "True" or "False" in any letter case. Any other stored text
                 // throws FormatException, which the catch below absorbs. In that case
                 // ParsingOptions and NotificationLevel are not written back and the extension
                 // lookup does not run.
                 this.NamingCheck = bool.Parse(GetProperty(V3sNodeProperties.NamingCheck.Name, "True"));
-                this.ParsingOptions = ParsingOptionProperty.Get(GetProperty(V3sNodeProperties.ParsingOptions.Name, PrinoRia.ProjectPackage.PropertyPages.ParsingOptionProperty.FullParse.Name));
-                this.NotificationLevel = NotificationOptionProperty.Get(GetProperty(V3sNodeProperties.NotificationLevel.Name, PrinoRia.ProjectPackage.PropertyPages.NotificationOptionProperty.All.Name));
+                this.ParsingOptions = ParsingOptionProperty.Get(GetProperty(V3sNodeProperties.ParsingOptions.Name, ParsingOptionProperty.FullParse.Name));
+                this.NotificationLevel = NotificationOptionProperty.Get(GetProperty(V3sNodeProperties.NotificationLevel.Name, NotificationOptionProperty.All.Name));
                 // A file whose content type is still Undefined gets one derived from its
                 // extension. For example, a VHDL extension gives Vhdl, a Verilog extension gives
                 // Verilog, and anything else, including no extension, gives Other. A stored

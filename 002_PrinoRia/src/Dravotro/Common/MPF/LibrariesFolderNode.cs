@@ -5,8 +5,6 @@ using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell.Interop;
 using Dravotro.Common;
 using Dravotro.Common.MPF;
-using Dravotro.Common.MPF.Properties;
-using ProjectMgr;
 using OleConstants = Microsoft.VisualStudio.OLE.Interop.Constants;
 
 namespace Dravotro.Common.MPF

@@ -2,14 +2,11 @@ using System;
 using System.Runtime.InteropServices;
 using Dravotro.Core;
 using Dravotro.Core.Types;
-using ProjectMgr;
-using ProjectMgr.Automation;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using OleConstants = Microsoft.VisualStudio.OLE.Interop.Constants;
 using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
-using Dravotro.Common.MPF.Properties;
 
 namespace Dravotro.Common.MPF
 {
@@ -18,7 +15,7 @@ namespace Dravotro.Common.MPF
     /// base class.
     /// </summary>
     [ComVisible(true), System.CLSCompliant(false)]
-    public class VhdlLibraryFileNodeProperties : DravotroLibraryFileNodeProperties
+    public class VhdlLibraryFileNodeProperties : V3sLibraryFileNodeProperties
     {
         /// <summary>
         /// Passes the node and its library name to the base unchanged.
@@ -32,7 +29,7 @@ namespace Dravotro.Common.MPF
     /// <summary>
     /// HierarchyNode with ItemNode behavior -see IsItemNode()-
     /// </summary>
-   internal class VhdlLibraryFileNode : DravotroLibraryFileNode
+   internal class VhdlLibraryFileNode : V3sLibraryFileNode
    {
       /// <summary>
       /// Read-only entry for one standard package file; the base keeps the library name.

@@ -180,7 +180,7 @@ namespace Dravotro.Common.MPF
             // New Folder in the custom group, three standard-97 commands and two 2K commands are
             // enabled. Every other command is reported INVISIBLE rather than passed to the base
             // class.
-            if (cmdGroup == DravotroGuids.GuidDravotroCustomCommands)
+            if (cmdGroup == V3sGuids.GuidV3sCustomCommands)
             {
                 if (cmd == NewFolderCmdId)
                 {
@@ -215,7 +215,7 @@ namespace Dravotro.Common.MPF
 
         protected override int ExecCommandOnNode(Guid cmdGroup, uint cmd, uint nCmdexecopt, IntPtr pvaIn, IntPtr pvaOut)
         {
-            if (cmdGroup == DravotroGuids.GuidDravotroCustomCommands)
+            if (cmdGroup == V3sGuids.GuidV3sCustomCommands)
             {
                 if (cmd == NewFolderCmdId)
                 {

@@ -97,8 +97,8 @@ namespace Dravotro.Core.Scope
         {
             get
             {
-                var p = DravotroEnumBase<CodeFormatLibraryCapitalization>.Get(GetProperty(DravotroNodeProperties.CapitalizationRule));
-                return p == DravotroEnumBase<CodeFormatLibraryCapitalization>.InvalidNull
+                var p = V3sEnumBase<CodeFormatLibraryCapitalization>.Get(GetProperty(V3sNodeProperties.CapitalizationRule));
+                return p == V3sEnumBase<CodeFormatLibraryCapitalization>.InvalidNull
                     ? CodeFormatLibraryCapitalization.AsDefined
                     : p;
             }
@@ -109,7 +109,7 @@ namespace Dravotro.Core.Scope
         /// </summary>
         public ParsingOptionProperty ParsingOptionProp
         {
-            get { return Common.DravotroEnumBase<ParsingOptionProperty>.Get(GetProperty(DravotroNodeProperties.ParsingOptions)); }
+            get { return Common.V3sEnumBase<ParsingOptionProperty>.Get(GetProperty(V3sNodeProperties.ParsingOptions)); }
         }
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace Dravotro.Core.Scope
         /// </summary>
         public ContentTypeProperty ContentTypeProp
         {
-            get { return Common.DravotroEnumBase<ContentTypeProperty>.Get(GetProperty(DravotroNodeProperties.ContentTypeProperty)); }
+            get { return Common.V3sEnumBase<ContentTypeProperty>.Get(GetProperty(V3sNodeProperties.ContentTypeProperty)); }
         }
 
         /// <summary>
@@ -127,7 +127,7 @@ namespace Dravotro.Core.Scope
         {
             get
             {
-                return Common.DravotroEnumBase<NotificationOptionProperty>.Get(GetProperty(DravotroNodeProperties
+                return Common.V3sEnumBase<NotificationOptionProperty>.Get(GetProperty(V3sNodeProperties
                     .NotificationLevel));
             }
         }
@@ -139,7 +139,7 @@ namespace Dravotro.Core.Scope
         {
             // This is an exact string comparison, so only "True" enables the check; "true" does
             // not.
-            get { return GetProperty(DravotroNodeProperties.NamingCheck) == "True"; }
+            get { return GetProperty(V3sNodeProperties.NamingCheck) == "True"; }
         }
 
         /// <summary>
@@ -176,19 +176,19 @@ namespace Dravotro.Core.Scope
 
             // Default properties are set here. Library is not seeded, so GetProperty returns ""
             // for it until SetLibrary or SetProperty is called.
-            _properties[DravotroNodeProperties.ContentTypeProperty.Name] = lang.ToString();
-            _properties[DravotroNodeProperties.ParsingOptions.Name] =
+            _properties[V3sNodeProperties.ContentTypeProperty.Name] = lang.ToString();
+            _properties[V3sNodeProperties.ParsingOptions.Name] =
                 Common.ParsingOptionProperty.FullParse.Name;
-            _properties[DravotroNodeProperties.AllowReparse.Name] = "True";
-            _properties[DravotroNodeProperties.NotificationLevel.Name] = NotificationOptionProperty.All.Name;
-            _properties[DravotroNodeProperties.NamingCheck.Name] = "True";
+            _properties[V3sNodeProperties.AllowReparse.Name] = "True";
+            _properties[V3sNodeProperties.NotificationLevel.Name] = NotificationOptionProperty.All.Name;
+            _properties[V3sNodeProperties.NamingCheck.Name] = "True";
         }
 
         public void SetProject(string project)
         {
             if (IsDravotroLibraryFile)
             {
-                Project = DravotroConstants.RoamingFolder;
+                Project = V3sConstants.RoamingFolder;
                 return;
             }
 
@@ -210,7 +210,7 @@ namespace Dravotro.Core.Scope
             return FileScope;
         }
 
-        public string GetProperty(DravotroNodeProperties property)
+        public string GetProperty(V3sNodeProperties property)
         {
             return GetProperty(property.Name);
         }
@@ -225,7 +225,7 @@ namespace Dravotro.Core.Scope
             return "";
         }
 
-        public void SetProperty(DravotroNodeProperties property, string value)
+        public void SetProperty(V3sNodeProperties property, string value)
         {
             if (property != null)
             {
@@ -236,7 +236,7 @@ namespace Dravotro.Core.Scope
                 // library file. The value is stored in either case.
                 if (!IsDravotroLibraryFile && toprint != value)
                 {
-                    if (property == DravotroNodeProperties.AllowReparse)
+                    if (property == V3sNodeProperties.AllowReparse)
                     {
                         if (bool.TryParse(value, out var allowReparse))
                         {
@@ -245,42 +245,42 @@ namespace Dravotro.Core.Scope
 
                         Reparse();
                     }
-                    else if (property == DravotroNodeProperties.ContentTypeProperty)
+                    else if (property == V3sNodeProperties.ContentTypeProperty)
                     {
                         // Switching the content type re-registers the file under the new language
                         // before reparsing. Any value other than Vhdl or Verilog only triggers a
                         // reparse.
                         if (value == ContentTypeProperty.Vhdl.Name)
                         {
-                            DravotroCore.ScopeTreeManager.UpdateFile(HdlLanguageType.Vhdl, FullPath, Library);
+                            V3sCore.ScopeTreeManager.UpdateFile(HdlLanguageType.Vhdl, FullPath, Library);
                         }
                         else if (value == ContentTypeProperty.Verilog.Name)
                         {
-                            DravotroCore.ScopeTreeManager.UpdateFile(HdlLanguageType.Verilog, FullPath, Library);
+                            V3sCore.ScopeTreeManager.UpdateFile(HdlLanguageType.Verilog, FullPath, Library);
                         }
 
                         Reparse();
                     }
-                    else if (property == DravotroNodeProperties.LibraryName)
+                    else if (property == V3sNodeProperties.LibraryName)
                     {
-                        DravotroCore.ScopeTreeManager.UpdateFile(HdlLanguage, FullPath, value);
+                        V3sCore.ScopeTreeManager.UpdateFile(HdlLanguage, FullPath, value);
                         Reparse();
                     }
-                    else if (property == DravotroNodeProperties.NamingCheck)
-                    {
-                        Reparse();
-                    }
-                    else if (property == DravotroNodeProperties.NotificationLevel)
+                    else if (property == V3sNodeProperties.NamingCheck)
                     {
                         Reparse();
                     }
-                    else if (property == DravotroNodeProperties.ParsingOptions)
+                    else if (property == V3sNodeProperties.NotificationLevel)
+                    {
+                        Reparse();
+                    }
+                    else if (property == V3sNodeProperties.ParsingOptions)
                     {
                         // Leaving FullParse updates the file's registration. Switching back to
                         // FullParse only reparses.
                         if (value != ParsingOptionProperty.FullParse.Name)
                         {
-                            DravotroCore.ScopeTreeManager.UpdateFile(HdlLanguage, FullPath, Library);
+                            V3sCore.ScopeTreeManager.UpdateFile(HdlLanguage, FullPath, Library);
                         }
 
                         Reparse();
@@ -310,7 +310,7 @@ namespace Dravotro.Core.Scope
             {
                 // Change detection applies only in FullParse mode. Any other option always reports
                 // the file as unchanged.
-                if (GetProperty(DravotroNodeProperties.ParsingOptions) != ParsingOptionProperty.FullParse.Name)
+                if (GetProperty(V3sNodeProperties.ParsingOptions) != ParsingOptionProperty.FullParse.Name)
                 {
                     return false;
                 }
@@ -339,7 +339,7 @@ namespace Dravotro.Core.Scope
             }
             catch (FileNotFoundException)
             {
-                DravotroCore.ScopeTreeManager.RemoveFile(FullPath);
+                V3sCore.ScopeTreeManager.RemoveFile(FullPath);
                 return false;
             }
             catch
@@ -367,7 +367,7 @@ namespace Dravotro.Core.Scope
             if (Library != lib)
             {
                 Library = lib;
-                _properties[DravotroNodeProperties.LibraryName.Name] = lib;
+                _properties[V3sNodeProperties.LibraryName.Name] = lib;
             }
         }
 
@@ -388,9 +388,9 @@ namespace Dravotro.Core.Scope
                 // The request flag is set before parsing so that NeedsReparse returns true, and
                 // EndParse clears the flag.
                 Invalidate();
-                DravotroCore.Lang.ParseFileSync(FullPath);
-                DravotroCore.Lang.RecolorizeAllOpenFiles();
-                DravotroCore.Lang.UpdateActiveView();
+                V3sCore.Lang.ParseFileSync(FullPath);
+                V3sCore.Lang.RecolorizeAllOpenFiles();
+                V3sCore.Lang.UpdateActiveView();
             }
         }
 

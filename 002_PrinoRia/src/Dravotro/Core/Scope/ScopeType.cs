@@ -6,7 +6,7 @@ namespace Dravotro.Core.Scope
     /// Enumerated kinds of language scopes. Each carries a language and a short debug tag, which is
     /// "-" only when the public constructor is used.
     /// </summary>
-    public class ScopeType : Dravotro.Common.DravotroEnumBase<ScopeType>
+    public class ScopeType : Dravotro.Common.V3sEnumBase<ScopeType>
     {
         /// <summary>
         /// The public parameterless constructor is kept for the enum base. Members made this way

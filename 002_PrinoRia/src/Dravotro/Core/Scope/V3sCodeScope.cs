@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.TextManager.Interop;
 using Microsoft.VisualStudio.OLE.Interop;
-using Microsoft.VisualStudio.DpiAwareness;
 using Dravotro.Common;
 using Dravotro.Core.Types;
 
@@ -62,7 +61,7 @@ namespace Dravotro.Core.Scope
 					return new NewHiddenRegion()
 					{
 						dwBehavior = (uint)HIDDEN_REGION_BEHAVIOR.hrbClientControlled,
-						dwClient = 0,
+						dwClient = IntPtr.Zero,
 						dwState = (uint)HIDDEN_REGION_STATE.hrsExpanded,
 						iType = (int)HIDDEN_REGION_TYPE.hrtCollapsible,
 						pszBanner = "...",

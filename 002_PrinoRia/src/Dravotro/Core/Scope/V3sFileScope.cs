@@ -15,8 +15,8 @@ namespace Dravotro.Core.Scope
 
         public TTree Tree { get; }
         public TTree LastTree { get; }
-        public V3sFileHandler FileHandler { get; }
-        public bool IsV3sLibraryFile => FileHandler.IsV3sLibraryFile;
+        public DravotroFileHandler FileHandler { get; }
+        public bool IsDravotroLibraryFile => FileHandler.IsDravotroLibraryFile;
         public CodeStatistics CodeStats { get; set; }
         public DateTime ParseTime { get; }
         public HdlLanguageType LanguageService => FileHandler.HdlLanguage;
@@ -45,7 +45,7 @@ namespace Dravotro.Core.Scope
         /// When the current tree is null, the parse time is set to the binary-zero DateTime and
         /// ChangeCount to -1, meaning no parse.
         /// </summary>
-        public V3sFileScope(V3sFileHandler file, TTree currentTree, TTree oldTree)
+        public V3sFileScope(DravotroFileHandler file, TTree currentTree, TTree oldTree)
         {
             FileHandler = file;
 
@@ -78,7 +78,7 @@ namespace Dravotro.Core.Scope
         public override string ToString()
         {
             return
-                $"{Filename}@{Library} {IsV3sLibraryFile.EitherOr("LibFile", "CodeFile")} {(Tree != null).EitherOr("HasTree", "NoTree")}";
+                $"{Filename}@{Library} {IsDravotroLibraryFile.EitherOr("LibFile", "CodeFile")} {(Tree != null).EitherOr("HasTree", "NoTree")}";
         }
 
         public string GetProperty(string name)
@@ -93,7 +93,7 @@ namespace Dravotro.Core.Scope
         /// An "as" cast is used, so a tree of the other language arrives as null and the file scope
         /// is treated as having no tree.
         /// </summary>
-        public VhdlFileScope(V3sFileHandler file, IV3sScopeTree currentTree, IV3sScopeTree oldTree) :
+        public VhdlFileScope(DravotroFileHandler file, IV3sScopeTree currentTree, IV3sScopeTree oldTree) :
             base(file, currentTree as VhdlScopeTree, oldTree as VhdlScopeTree)
         {
         }
@@ -101,7 +101,7 @@ namespace Dravotro.Core.Scope
 
     public class VerilogFileScope : V3sFileScope<VerilogScopeTree>
     {
-        public VerilogFileScope(V3sFileHandler file, IV3sScopeTree currentTree, IV3sScopeTree oldTree) :
+        public VerilogFileScope(DravotroFileHandler file, IV3sScopeTree currentTree, IV3sScopeTree oldTree) :
             base(file, currentTree as VerilogScopeTree, oldTree as VerilogScopeTree)
         {
         }

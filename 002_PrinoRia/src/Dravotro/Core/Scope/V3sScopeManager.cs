@@ -18,10 +18,10 @@ namespace Dravotro.Core.Scope
     public class V3sScopeManager
     {
         private readonly V3sConditional<HashSet<V3sCiString>> _libraries;
-        private readonly V3sConditional<List<V3sFileHandler>> _filelist;
+        private readonly V3sConditional<List<DravotroFileHandler>> _filelist;
         private readonly V3sConditional<List<IV3sFileScope>> _filescopes;
 
-        private readonly Dictionary<string, V3sFileHandler> _files = new Dictionary<string, V3sFileHandler>();
+        private readonly Dictionary<string, DravotroFileHandler> _files = new Dictionary<string, DravotroFileHandler>();
         private readonly object _lock = new object();
 
         public int ChangeCount { get; private set; } = 0;
@@ -34,7 +34,7 @@ namespace Dravotro.Core.Scope
                 () => new HashSet<V3sCiString>(_filescopes.Value.Select(x => new V3sCiString(x?.Library ?? ""))),
                 () => new HashSet<V3sCiString>());
 
-            _filelist = new V3sConditional<List<V3sFileHandler>>(
+            _filelist = new V3sConditional<List<DravotroFileHandler>>(
                 () =>
                 {
                     lock (_lock)
@@ -42,7 +42,7 @@ namespace Dravotro.Core.Scope
                         return _files.Values.ToList();
                     }
                 },
-                () => new List<V3sFileHandler>());
+                () => new List<DravotroFileHandler>());
 
             _filescopes = new V3sConditional<List<IV3sFileScope>>(
                 () =>
@@ -57,9 +57,9 @@ namespace Dravotro.Core.Scope
                 () => new List<IV3sFileScope>());
         }
 
-        private V3sFileHandler GetOrCreateFile(HdlLanguageType lang, string fullpath, string library)
+        private DravotroFileHandler GetOrCreateFile(HdlLanguageType lang, string fullpath, string library)
         {
-            V3sFileHandler file;
+            DravotroFileHandler file;
 
             lock (_lock)
             {
@@ -70,7 +70,7 @@ namespace Dravotro.Core.Scope
                 }
                 else
                 {
-                    file = new V3sFileHandler(lang, fullpath, library);
+                    file = new DravotroFileHandler(lang, fullpath, library);
                     FileWatcher.AddWatcher(fullpath);
                 }
 
@@ -84,14 +84,14 @@ namespace Dravotro.Core.Scope
             return file;
         }
 
-        public IEnumerable<V3sFileHandler> GetAllFiles() => _filelist.Value;
+        public IEnumerable<DravotroFileHandler> GetAllFiles() => _filelist.Value;
 
         /// <summary>
         /// Reads the cached list without the guard that Value uses.
         /// </summary>
-        public IEnumerable<V3sFileHandler> GetAllFilesUnguarded() => _filelist.ValueUnguarded;
+        public IEnumerable<DravotroFileHandler> GetAllFilesUnguarded() => _filelist.ValueUnguarded;
 
-        public IEnumerable<V3sFileHandler> GetAllCodeFiles() => _filelist.Value.Where(x => x.HdlLanguage != HdlLanguageType.Undefined);
+        public IEnumerable<DravotroFileHandler> GetAllCodeFiles() => _filelist.Value.Where(x => x.HdlLanguage != HdlLanguageType.Undefined);
 
         public IEnumerable<V3sCiString> GetAllLibraries() => _libraries.Value;
 
@@ -116,14 +116,14 @@ namespace Dravotro.Core.Scope
             return "";
         }
 
-        public V3sFileHandler GetFile(string fullpath)
+        public DravotroFileHandler GetFile(string fullpath)
         {
             if (TryGetFile(fullpath, out var file))
                 return file;
             return null;
         }
 
-        public bool TryGetFile(string fullpath, out V3sFileHandler out_file)
+        public bool TryGetFile(string fullpath, out DravotroFileHandler out_file)
         {
             lock (_lock)
             {
@@ -185,11 +185,11 @@ namespace Dravotro.Core.Scope
             }
         }
 
-        public V3sFileHandler UpdateFile(HdlLanguageType lang, string fullpath, string library, IV3sScopeTree tree)
+        public DravotroFileHandler UpdateFile(HdlLanguageType lang, string fullpath, string library, IV3sScopeTree tree = null)
         {
             V3sCore.Log.Write($"UpdateFile: {Path.GetFileName(fullpath)}: {lang} {library} '{tree}'", V3sLogEventArgs.LogPriority.Info, false, true, true);
 
-            V3sFileHandler file = GetOrCreateFile(lang, fullpath, library);
+            DravotroFileHandler file = GetOrCreateFile(lang, fullpath, library);
 
             IV3sScopeTree curTree;
             IV3sScopeTree lastTree;

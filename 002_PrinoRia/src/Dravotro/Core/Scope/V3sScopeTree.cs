@@ -139,7 +139,7 @@ namespace Dravotro.Core.Scope
 			}
 		}
 
-		public IEnumerable<T> GetScopesByType<T>(ScopeType type, int search_depth) where T : class, IV3sCodeScope
+		public IEnumerable<T> GetScopesByType<T>(ScopeType type, int search_depth = -1) where T : class, IV3sCodeScope
 		{
 			// search_depth is ignored here, so the default unlimited depth applies.
 			bool Lambda(T it) => it.Type == type;

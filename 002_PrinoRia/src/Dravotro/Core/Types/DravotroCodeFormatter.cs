@@ -6,14 +6,14 @@ namespace Dravotro.Core.Types
 {
     public abstract class DravotroCodeFormatter
     {
-        protected DravotroSource _source;
-        protected IEnumerable<DravotroTokenInfo> _tokens;
+        protected V3sSource _source;
+        protected IEnumerable<V3sTokenInfo> _tokens;
         protected TextSpan _span;
 
         public abstract void Tokenize(TextSpan span);
         public abstract void FormatKeywords(CodeFormatKeywordStyle style);
         public abstract void FormatSymbols(CodeFormatLibraryCapitalization libStyle, CodeFormatLibraryCapitalization customStyle);
-        public DravotroCodeFormatter(DravotroSource source)
+        public DravotroCodeFormatter(V3sSource source)
         {
             _source = source;
         }

@@ -8,16 +8,12 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
 using Dravotro.Common;
-using Dravotro.Common.Utils;
-using Dravotro.Common.CellConverters.DataGrid;
+using static Dravotro.Common.Utils;
 using Dravotro.Core;
-using Dravotro.Core.Threading;
 using Dravotro.Core.Language;
-using Dravotro.CoreLight;
 using Dravotro.Core.Language.Vhdl;
 using Dravotro.Core.Language.Vhdl.Parsing;
 using Dravotro.Core.Scope;
-using Dravotro.Core.VisualStudio;
 using PrinoRia.ProjectPackage.ToolWindows;
 
 namespace Dravotro.Core.Types
@@ -248,6 +244,15 @@ namespace Dravotro.Core.Types
             return new DravotroNamingTuple(Name, Description, DetailedDescription, val, Predefined);
         }
 
+        /// <summary>
+        /// Reads a tuple from its pattern text; the tuple gets no name or descriptions.
+        /// </summary>
+        public static bool TryParse(string value, out DravotroNamingTuple tuple)
+        {
+            tuple = new DravotroNamingTuple("", value: value ?? "", predefined: false);
+            return value != null;
+        }
+
     }
 
     /// <summary>
@@ -344,24 +349,24 @@ namespace Dravotro.Core.Types
         /// added whole only when allowCustom is set, otherwise it is dropped. IgnoredNames has no
         /// built-ins, so it holds only custom entries and is empty without allowCustom.
         /// </summary>
-        public static Dictionary<string, DravotroNamingTuple> Merge(Dictionary<string, DravotroNamingTuple> src, DravotroNamingTupleCategory category, bool allowCustom)
+        public static Dictionary<string, DravotroNamingTuple> Merge(Dictionary<string, DravotroNamingTuple> src, V3sNamingTupleCategory category, bool allowCustom)
         {
             Dictionary<string, DravotroNamingTuple> dst = null;
             switch (category)
             {
-                case DravotroNamingTupleCategory.Types:
+                case V3sNamingTupleCategory.Types:
                     dst = TYPES;
                     break;
-                case DravotroNamingTupleCategory.Symbols:
+                case V3sNamingTupleCategory.Symbols:
                     dst = SYMBOLS;
                     break;
-                case DravotroNamingTupleCategory.Directions:
+                case V3sNamingTupleCategory.Directions:
                     dst = DIRECTIONS;
                     break;
-                case DravotroNamingTupleCategory.TypeSpec:
+                case V3sNamingTupleCategory.TypeSpec:
                     dst = SPECIFIERS;
                     break;
-                case DravotroNamingTupleCategory.IgnoredNames:
+                case V3sNamingTupleCategory.IgnoredNames:
                     dst = new Dictionary<string, DravotroNamingTuple> {};
                     break;
             }
@@ -390,10 +395,10 @@ namespace Dravotro.Core.Types
     public class DravotroRenameSymbol
     {
         private readonly string _newName;
-        private readonly DravotroFindReferences _refs;
+        private readonly V3sFindReferences _refs;
 
 
-        public DravotroRenameSymbol(DravotroFindReferences refs, string newName)
+        public DravotroRenameSymbol(V3sFindReferences refs, string newName)
         {
             _refs = refs;
             _newName = newName;
@@ -407,10 +412,10 @@ namespace Dravotro.Core.Types
         {
             // The active document is saved so it can be activated again afterwards. Opening each
             // file below changes which document is active.
-            var oldDoc = DravotroCore.VsDTE.ActiveDocument;
+            var oldDoc = V3sCore.VsDTE.ActiveDocument;
             // Parsing is switched off while text is edited so that partial edits are not reparsed.
             // The finally block always switches it back on.
-            PrinoRia.DravotroLanguageService.DisableParsing = true;
+            PrinoRia.V3sLanguageService.DisableParsing = true;
             ProgressWindow.Show("Refactoring: Renaming...", 1);
             ProgressWindow.SetProgress(0);
 
@@ -422,7 +427,7 @@ namespace Dravotro.Core.Types
                 {
                     bool wasOpen = DteHelper.IsFileOpenedInEditor(file);
                     var doc = DteHelper.OpenFileInEditor(file).Document;
-                    var source = DravotroCore.Lang.GetOrCreateSource(file);
+                    var source = V3sCore.Lang.GetOrCreateSource(file);
                     if (source != null)
                     {
                         // Occurrences are applied in reverse order. On a shared line, a later
@@ -448,7 +453,7 @@ namespace Dravotro.Core.Types
                             // files the user already had open stay open.
                             if (oldDoc != doc)
                             {
-                                if (!DravotroCore.Settings.UserOptions.RenamingKeepFilesOpen && !wasOpen)
+                                if (!V3sCore.Settings.UserOptions.RenamingKeepFilesOpen && !wasOpen)
                                 {
                                     doc.Save();
                                     doc.Close(EnvDTE.vsSaveChanges.vsSaveChangesPrompt);
@@ -473,15 +478,15 @@ namespace Dravotro.Core.Types
             finally
             {
                 ProgressWindow.Close();
-                PrinoRia.DravotroLanguageService.DisableParsing = false;
+                PrinoRia.V3sLanguageService.DisableParsing = false;
             }
 
             // The rename's own edits happened while parsing was off, so every affected file is
             // reparsed here. Waiting for all of them keeps the recoloring from using old trees.
             foreach (var file in _refs.Files)
-                DravotroCore.Lang.ParseFileAsync(file);
-            DravotroDispatcher.WaitAllFinished();
-            DravotroCore.Lang.RecolorizeAllOpenFiles();
+                V3sCore.Lang.ParseFileAsync(file);
+            V3sDispatcher.WaitAllFinished();
+            V3sCore.Lang.RecolorizeAllOpenFiles();
             if (oldDoc != null)
                 oldDoc.Activate();
         }
@@ -491,7 +496,7 @@ namespace Dravotro.Core.Types
         /// </summary>
         /// <param name="source">current source</param>
         /// <param name="references">List of symbols that correspond to the selected name</param>
-        public static bool ShowRenameSymbol(DravotroSource source, VhdlSymbolList references)
+        public static bool ShowRenameSymbol(V3sSource source, VhdlSymbolList references)
         {
             bool was_predef = true;
             string warning = "";
@@ -500,7 +505,7 @@ namespace Dravotro.Core.Types
 
             // References and locations come from the last parse, so renaming against unsaved or
             // half-parsed text would change the wrong columns.
-            if (source.IsDirty || PrinoRia.DravotroLanguageService.CurrentlyParsing)
+            if (source.IsDirty || PrinoRia.V3sLanguageService.CurrentlyParsing)
             {
                 ShellHelper.ShowMessageBox("Error", @"The parser is still running. You need to wait until the "+
                     @"file has been fully parsed. Try again in a couple of seconds.",
@@ -518,7 +523,7 @@ namespace Dravotro.Core.Types
             }
 
             VhdlFileScope fileScope;
-            DravotroCore.ScopeTreeManager.TryGetFileScope<VhdlFileScope>(source.GetFilePath(), out fileScope);
+            V3sCore.ScopeTreeManager.TryGetFileScope<VhdlFileScope>(source.GetFilePath(), out fileScope);
             if (fileScope != null && fileScope.Tree != null && fileScope.Tree.SyntaxErrors.Count > 0)
             {
                 // we cannot rename stuff if the tree has errors.
@@ -574,7 +579,7 @@ namespace Dravotro.Core.Types
                 }
 
                 ProgressWindow.Show("Assembling list of affected symbols...", -1);
-                var refs = new DravotroFindReferences(symbols, true, false, DravotroFindReferences.SearchFlags.All);
+                var refs = new V3sFindReferences(symbols, true, false, V3sFindReferences.SearchFlags.All);
 
                 if (refs.FoundRefs.Count == 0 || refs.Files.Count == 0)
                 {
@@ -590,9 +595,9 @@ namespace Dravotro.Core.Types
                 // This flag is set before the dialog and cleared after the rename. If an exception
                 // is thrown in between, it stays set, because the finally block only closes the
                 // progress window.
-                PrinoRia.DravotroLanguageService.CurrentlyRenaming = true;
+                PrinoRia.V3sLanguageService.CurrentlyRenaming = true;
                 var frmRename = new RenameForm(DteHelper.GetMainWindowWrapper(), symbols.First().Name,refs, 
-                    DravotroCore.Lang.Vhdl.Scanner.IsIdentifier);
+                    V3sCore.Lang.Vhdl.Scanner.IsIdentifier);
                 frmRename.SetWarning(warning);
                 ProgressWindow.Close();
                 // Choosing the same name counts as a cancel, so no files are opened or edited.
@@ -601,7 +606,7 @@ namespace Dravotro.Core.Types
                     var renamer = new DravotroRenameSymbol(refs, frmRename.NewName);
                     renamer.Rename();
                 }
-                PrinoRia.DravotroLanguageService.CurrentlyRenaming = false;
+                PrinoRia.V3sLanguageService.CurrentlyRenaming = false;
             }
             finally
             {

@@ -21,7 +21,7 @@ namespace Dravotro.Core.Types
         private const uint BestMatchUniqueFlags = 11;
         private const uint BestMatchSelectFlag = 1;
 
-        private static DravotroCiString _lastAutoCompleteChoice;
+        private static V3sCiString _lastAutoCompleteChoice;
         private bool _finishedWithUnqiue;
         private VhdlDeclarations _new_decl;
         private VhdlDeclarations _orig_decl;
@@ -36,7 +36,7 @@ namespace Dravotro.Core.Types
             return _new_decl.GetCount();
         }
 
-        private bool IsCancelCondition(string triggerToken, IEnumerable<string> mustNotHave, List<DravotroTokenInfo> tokens,
+        private bool IsCancelCondition(string triggerToken, IEnumerable<string> mustNotHave, List<V3sTokenInfo> tokens,
             int col)
         {
             // Tokens arrive in reverse order, nearest to the caret first, so this finds the
@@ -149,7 +149,7 @@ namespace Dravotro.Core.Types
 
             // Declaration sites are filtered only when completion pops up on a keypress. An
             // explicit invocation is always shown.
-            if (DravotroCore.Settings.General.CodeCompletionShowOnKeypress && !IsCodeCompletionNeeded(line, col))
+            if (V3sCore.Settings.General.CodeCompletionShowOnKeypress && !IsCodeCompletionNeeded(line, col))
             {
                 Close();
                 return;
@@ -170,7 +170,7 @@ namespace Dravotro.Core.Types
             // The unique flag is reset before base.Init runs, because base.Init can commit a
             // single match at once through OnCommitComplete or OnAutoComplete. That sets the flag,
             // and the set is then closed below.
-            DravotroCore.CodeCompletionActive = true;
+            V3sCore.CodeCompletionActive = true;
             _finishedWithUnqiue = false;
             _orig_decl = declarations as VhdlDeclarations;
             _view = textView;
@@ -190,7 +190,7 @@ namespace Dravotro.Core.Types
         {
             base.Dismiss();
             // The global flag is cleared only here. Close() in Init runs before the flag is set.
-            DravotroCore.CodeCompletionActive = false;
+            V3sCore.CodeCompletionActive = false;
         }
 
         public override int GetBestMatch(string textSoFar, int length, out int index, out uint flags)
@@ -235,7 +235,7 @@ namespace Dravotro.Core.Types
 
                     if (index1 >= 0)
                     {
-                        waga = DravotroUtils.CalculateEquality(str, decl.DisplayText.Value.Substring(index1, str.Length));
+                        waga = Utils.CalculateEquality(str, decl.DisplayText.Value.Substring(index1, str.Length));
                         waga += index1;
                     }
 
@@ -327,7 +327,7 @@ namespace Dravotro.Core.Types
                     return VSConstants.S_FALSE;
                 }
 
-                if (!key.IsDravotroIdentifierChar())
+                if (!key.IsV3sIdentifierChar())
                 {
                     return VSConstants.S_OK;
                 }
@@ -344,7 +344,7 @@ namespace Dravotro.Core.Types
                     return VSConstants.S_OK;
                 }
 
-                if (!key.IsDravotroIdentifierChar())
+                if (!key.IsV3sIdentifierChar())
                 {
                     completeWord = textSoFar;
                     return VSConstants.S_OK;

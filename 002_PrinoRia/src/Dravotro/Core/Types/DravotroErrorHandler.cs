@@ -18,23 +18,23 @@ namespace Dravotro.Core.Types
         /// Read once when the handler is built; later settings changes do not affect an existing
         /// handler.
         /// </summary>
-        protected readonly int MaxErrors = DravotroCore.Settings.General.MaxErrorMessages;
+        protected readonly int MaxErrors = V3sCore.Settings.General.MaxErrorMessages;
         protected List<SinkError> _semanticErrors = new List<SinkError>();
 
         public string Filename { get; }
         protected int _errorCnt;
         protected IV3sScopeTree _scopeTree;
-        protected DravotroSettings.LanguageOptionsType _options;
+        protected V3sSettings.LanguageOptionsType _options;
 
-        protected DravotroErrorHandler(DravotroSettings.LanguageOptionsType options, string filename, IV3sScopeTree scopeTree)
+        protected DravotroErrorHandler(V3sSettings.LanguageOptionsType options, string filename, IV3sScopeTree scopeTree)
         {
             Filename = filename;
             _scopeTree = scopeTree;
             _options = options;
         }
 
-        public abstract void CheckForErrors(DravotroFlatTreeNode root);
-        protected abstract void AddError(CodeCheckType errorType, IV3sSymbolBase symbol, IV3sSymbolBase reference);
+        public abstract void CheckForErrors(V3sFlatTreeNode root);
+        protected abstract void AddError(CodeCheckType errorType, IV3sSymbolBase symbol, IV3sSymbolBase reference = null);
 
         public void AssignSyntaxErrorsToScopeTree(IEnumerable<SinkError> errors, NotificationOptionProperty notify)
         {

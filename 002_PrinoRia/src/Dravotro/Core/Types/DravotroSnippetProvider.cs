@@ -13,12 +13,12 @@ namespace Dravotro.Core.Types
     /// </summary>
     public abstract class DravotroSnippetProvider : ExpansionProvider
     {
-        private readonly DravotroSource _source;
+        private readonly V3sSource _source;
         protected DravotroSnippetProvider(Source src) : base(src)
         {
             // Null when src is not a DravotroSource; EndTemplateEditing and FormatSpan would then
             // throw.
-            _source = src as DravotroSource;
+            _source = src as V3sSource;
         }
 
         public override bool GetFieldSpan(string field, out TextSpan pts)
@@ -73,7 +73,7 @@ namespace Dravotro.Core.Types
         {
             // Marks snippet mode for every command reaching the expansion session;
             // DravotroViewFilter.ExecCommand clears it.
-            DravotroCore.SnippetsModeActive = true;
+            V3sCore.SnippetsModeActive = true;
 
             // Grab cmd id 
             if (guidCmdGroup == typeof(VSConstants.VSStd2KCmdID).GUID)

@@ -13,11 +13,11 @@ namespace Dravotro.Core.Types
     /// </summary>
     public abstract class DravotroTokenList
     {
-        protected DravotroFastLineScanner _scanner;
+        protected V3sFastLineScanner _scanner;
         protected string _text;
-        protected abstract DravotroFastLineScanner GetFastLineScanner();
+        protected abstract V3sFastLineScanner GetFastLineScanner();
         protected int _line = -1;
-        protected List<DravotroTokenInfo> _tokens = new List<DravotroTokenInfo>();
+        protected List<V3sTokenInfo> _tokens = new List<V3sTokenInfo>();
 
         private DravotroTokenList(bool caseSensitive)
         {
@@ -27,7 +27,7 @@ namespace Dravotro.Core.Types
             CaseSensitive = caseSensitive;
         }
 
-        protected DravotroTokenList(string text, int line, bool caseSensitive) : this(caseSensitive)
+        protected DravotroTokenList(string text, int line, bool caseSensitive = false) : this(caseSensitive)
         {
             // Tokens are added before _text and _line are set, so a throwing scanner leaves those
             // at null and -1.
@@ -36,7 +36,7 @@ namespace Dravotro.Core.Types
             _line = line;
         }
 
-        protected DravotroTokenList(DravotroSource source, int line, bool caseSensitive) : 
+        protected DravotroTokenList(V3sSource source, int line, bool caseSensitive = false) : 
             this(source.GetLine(line), line, caseSensitive)
         {
         }
@@ -65,7 +65,7 @@ namespace Dravotro.Core.Types
         public int GetBraceBalance(string openBrace = "(", string closeBrace = ")")
         {
             int braceDepth = 0;
-            foreach(DravotroTokenInfo token in _tokens)
+            foreach(V3sTokenInfo token in _tokens)
             {
                 if (token.Text.Value == openBrace)
                 {
@@ -79,9 +79,9 @@ namespace Dravotro.Core.Types
             return braceDepth;
         }
 
-        public DravotroTokenInfo GetTokenAtColumn(int col)
+        public V3sTokenInfo GetTokenAtColumn(int col)
         {
-            foreach (DravotroTokenInfo token in _tokens)
+            foreach (V3sTokenInfo token in _tokens)
             {
                 // Both ends are inclusive, so a column on the boundary shared by two adjacent
                 // tokens returns the earlier one.
@@ -97,10 +97,10 @@ namespace Dravotro.Core.Types
         /// Unlike GetBraceBalance, this respects order: in ")(" the first ")" is returned even
         /// though the total balance is zero.
         /// </summary>
-        public DravotroTokenInfo GetFirstMismatchedClosingBrace(string openBrace = "(", string closeBrace = ")")
+        public V3sTokenInfo GetFirstMismatchedClosingBrace(string openBrace = "(", string closeBrace = ")")
         {
             int braceDepth = 0;
-            foreach (DravotroTokenInfo token in _tokens)
+            foreach (V3sTokenInfo token in _tokens)
             {
                 if (token.Text.Value == openBrace)
                 {
@@ -131,7 +131,7 @@ namespace Dravotro.Core.Types
             {
                 txt = txt.ToLower();
             }
-            foreach(DravotroTokenInfo token in _tokens)
+            foreach(V3sTokenInfo token in _tokens)
             {
                 if (token.Text.GetValue(CaseSensitive) == txt)
                 {
@@ -173,7 +173,7 @@ namespace Dravotro.Core.Types
         [DebuggerStepThrough]
         public bool ContainsAnyOf(List<string> lookFor)
         {
-            foreach (DravotroTokenInfo token in _tokens)
+            foreach (V3sTokenInfo token in _tokens)
             {
                 string tokenStr = token.Text.GetValue(CaseSensitive);
                 if (lookFor.Contains(tokenStr))
@@ -220,7 +220,7 @@ namespace Dravotro.Core.Types
         {
             for (int i = 0; i < _tokens.Count; ++i)
             {
-                DravotroTokenInfo token = _tokens[i];
+                V3sTokenInfo token = _tokens[i];
                 if (token.Type == TokenType.WhiteSpace || token.Type == TokenType.Comment)
                 {
                     continue;
@@ -237,7 +237,7 @@ namespace Dravotro.Core.Types
         {
             for (int i = _tokens.Count - 1; i >= 0; --i)
             {
-                DravotroTokenInfo token = _tokens[i];
+                V3sTokenInfo token = _tokens[i];
                 if (token.Type == TokenType.WhiteSpace || token.Type == TokenType.Comment)
                 {
                     continue;
@@ -249,21 +249,21 @@ namespace Dravotro.Core.Types
         }
 
 #pragma warning disable CS1591
-        public DravotroTokenInfo First()
+        public V3sTokenInfo First()
         {
             // An empty line gives a new default token, not null, so callers can read it without a
             // null check.
-            return (Count > 0) ? _tokens.First() : new DravotroTokenInfo();
+            return (Count > 0) ? _tokens.First() : new V3sTokenInfo();
         }
 
-        public DravotroTokenInfo Last()
+        public V3sTokenInfo Last()
         {
-            return (Count > 0) ? _tokens.Last() : new DravotroTokenInfo();
+            return (Count > 0) ? _tokens.Last() : new V3sTokenInfo();
         }
 
         public int Count => _tokens.Count;
         public bool CaseSensitive { get; private set; }
-        public List<DravotroTokenInfo> Tokens => _tokens;
+        public List<V3sTokenInfo> Tokens => _tokens;
         public string Text => _text;
         public int Line => _line;
 #pragma warning restore CS1591
@@ -271,6 +271,6 @@ namespace Dravotro.Core.Types
         /// <summary>
         /// An index past the end returns null, but a negative index still throws from the list.
         /// </summary>
-        public DravotroTokenInfo this[int index] => (index < _tokens.Count) ? _tokens[index] : null;
+        public V3sTokenInfo this[int index] => (index < _tokens.Count) ? _tokens[index] : null;
     }
 }

@@ -8,10 +8,11 @@ using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Package;
 using Microsoft.VisualStudio.TextManager.Interop;
 using Dravotro.Common;
-using Dravotro.Common.DteHelper;
+using static Dravotro.Common.DteHelper;
 using PrinoRia;
 using PrinoRia.ProjectPackage;
 using Clipboard = System.Windows.Clipboard;
+using ProjectPackage = PrinoRia.ProjectPackage;
 
 
 namespace Dravotro.Core.Types
@@ -24,7 +25,7 @@ namespace Dravotro.Core.Types
     public abstract class DravotroViewFilter : ViewFilter
     {
         #region Props
-        public DravotroSource Source => base.Source as DravotroSource;
+        public V3sSource Source => base.Source as V3sSource;
         #endregion
 
         #region Virtuals
@@ -77,7 +78,7 @@ namespace Dravotro.Core.Types
         /// </summary>
         private readonly List<VSConstants.VSStd97CmdID> QUICKINFO_IGNORE_CMDS = new List<VSConstants.VSStd97CmdID>
         {
-            VSConstants.VSStd97CmdID.StartEditLabel // * F2, Rename, can't block with Std2K only
+            VSConstants.VSStd97CmdID.EditLabel // * F2, Rename, can't block with Std2K only
         };
 
 
@@ -98,14 +99,14 @@ namespace Dravotro.Core.Types
             {
                 if (Source?.LanguageService != null)
                 {
-                    (Source.LanguageService as DravotroLanguageService).DisposeBuffer(Source.GetTextLines());
+                    (Source.LanguageService as V3sLanguageService).DisposeBuffer(Source.GetTextLines());
                 }
             }
             catch (Exception ex)
             {
                 // Any disposal failure is wrapped but not rethrown, so base.Dispose() below is
                 // always reached.
-                new DravotroException(ex.Message, ex);
+                new V3sException(ex.Message, ex);
             }
             base.Dispose();
         }
@@ -113,9 +114,9 @@ namespace Dravotro.Core.Types
         public override void OnSetFocus(IVsTextView view)
         {
             // The shared quick info window is hidden only when it belongs to a different view.
-            if (DravotroCore.ToolWindows.QuickInfo.View != view)
+            if (V3sCore.ToolWindows.QuickInfo.View != view)
             {
-                DravotroCore.ToolWindows.QuickInfo.Hide();
+                V3sCore.ToolWindows.QuickInfo.Hide();
             }
             Source.Refresh(true, true);
             base.OnSetFocus(view);
@@ -131,7 +132,7 @@ namespace Dravotro.Core.Types
             // The popup flag is set only for the duration of the base call and reset afterwards,
             // so later formatting does not inherit it.
             Source.ShowFormattingPopup =
-                DravotroCore.Settings.UserOptions.LocalFormatShowPopup.MatchesAnyOf(
+                V3sCore.Settings.UserOptions.LocalFormatShowPopup.MatchesAnyOf(
                     ProjectPackage.Preferences.CodeFormatShowPopup.Always,
                     ProjectPackage.Preferences.CodeFormatShowPopup.FormatDocument);
 
@@ -142,7 +143,7 @@ namespace Dravotro.Core.Types
         public override void ReformatSelection()
         {
             Source.ShowFormattingPopup =
-                DravotroCore.Settings.UserOptions.LocalFormatShowPopup.MatchesAnyOf(
+                V3sCore.Settings.UserOptions.LocalFormatShowPopup.MatchesAnyOf(
                     ProjectPackage.Preferences.CodeFormatShowPopup.Always,
                     ProjectPackage.Preferences.CodeFormatShowPopup.FormatSelection);
 
@@ -155,7 +156,7 @@ namespace Dravotro.Core.Types
         {
             // Debug - Gets all executed commands
             TextView.GetCaretPos(out int line, out int col);
-            if (DravotroCore.DebugEnabled)
+            if (V3sCore.DebugEnabled)
             {
                 PrintCommands(guidCmdGroup, nCmdId);
             }
@@ -169,7 +170,7 @@ namespace Dravotro.Core.Types
                 (guidCmdGroup == typeof(VSConstants.VSStd97CmdID).GUID &&
                  !QUICKINFO_IGNORE_CMDS.Contains((VSConstants.VSStd97CmdID) nCmdId)))
             {
-                DravotroCore.ToolWindows.QuickInfo.Hide();
+                V3sCore.ToolWindows.QuickInfo.Hide();
             }
 
             //
@@ -225,7 +226,7 @@ namespace Dravotro.Core.Types
                         // No expansion if the word lookup failed, the caret is inside the word, or
                         // a selection is active.
                         if (hr != 0 || col < matchSpan[0].iEndIndex ||
-                            !(((_DTE) DravotroCore.VsDTE).ActiveDocument.Selection as TextSelection).IsEmpty)
+                            !(((_DTE) V3sCore.VsDTE).ActiveDocument.Selection as TextSelection).IsEmpty)
                         {
                             break;
                         }
@@ -286,7 +287,7 @@ namespace Dravotro.Core.Types
 
                     case VSConstants.VSStd97CmdID.Paste:
                         // Smart Paste, shift + ctrl + v
-                        if (DravotroCore.Settings.General.SmartPasting &&
+                        if (V3sCore.Settings.General.SmartPasting &&
                             Control.ModifierKeys.HasFlag(Keys.Shift) == false &&
                             Clipboard.ContainsText())
                         {
@@ -309,13 +310,13 @@ namespace Dravotro.Core.Types
 
                                 // If a selection is active, delete it before pasting.
                                 // Otherwise the smart pasting algorithm will do weird things
-                                var currSelection = ((_DTE) DravotroCore.VsDTE).ActiveDocument.Selection as TextSelection;
+                                var currSelection = ((_DTE) V3sCore.VsDTE).ActiveDocument.Selection as TextSelection;
                                 if (currSelection != null && !currSelection.IsEmpty)
                                 {
                                     // Block selections leave the switch here, so the normal paste
                                     // handles them; the finally block still closes the undo
                                     // operation.
-                                    if (currSelection.Mode == vsSelectionMode.vsSelectionModeBlock)
+                                    if (currSelection.Mode == vsSelectionMode.vsSelectionModeBox)
                                     {
                                         break;
                                     }
@@ -350,7 +351,7 @@ namespace Dravotro.Core.Types
                             }
                             catch (Exception ex)
                             {
-                                throw new DravotroException("DravotroViewFilter.HandlePreExec() failed! ", ex);
+                                throw new V3sException("DravotroViewFilter.HandlePreExec() failed! ", ex);
                             }
                             finally
                             {
@@ -410,7 +411,7 @@ namespace Dravotro.Core.Types
             // + Smart Indent (on Enter)
             //
             if (guidCmdGroup == typeof(VSConstants.VSStd2KCmdID).GUID && nCmdId == (uint)VSConstants.VSStd2KCmdID.RETURN && 
-                DravotroCore.Settings.General.SmartIndentation &&
+                V3sCore.Settings.General.SmartIndentation &&
                 Control.ModifierKeys.HasFlag(Keys.Shift) == false)
             {
                 Source.SetCorrectLineIndent(line);
@@ -426,7 +427,7 @@ namespace Dravotro.Core.Types
         {
             // Any command routed here clears snippet mode; DravotroSnippetProvider.HandlePreExec
             // sets it again while a snippet session is active.
-            DravotroCore.SnippetsModeActive = false;
+            V3sCore.SnippetsModeActive = false;
             return base.ExecCommand(ref guidCmdGroup, nCmdId, nCmdexecopt, pvaIn, pvaOut);
         }
 
@@ -441,7 +442,7 @@ namespace Dravotro.Core.Types
                 var cmdValue = (VSConstants.VSStd97CmdID) cmd;
                 switch (cmdValue)
                 {
-                    case VSConstants.VSStd97CmdID.ExecuteToCursor:
+                    case VSConstants.VSStd97CmdID.RunToCursor:
 
                         return notSupported; // standard vs behavior
 
@@ -515,21 +516,21 @@ namespace Dravotro.Core.Types
             ParseRequest req = new ParseRequest((int) span.iStartLine, (int) span.iStartIndex
                 , new TokenInfo(), "", Source.GetFilePath(), ParseReason.QuickInfo, TextView,
                 new AuthoringSink(ParseReason.QuickInfo
-                    , (int) span.iStartLine, (int) span.iStartIndex, DravotroCore.Settings.General.MaxErrorMessages), true);
+                    , (int) span.iStartLine, (int) span.iStartIndex, V3sCore.Settings.General.MaxErrorMessages), true);
 
-            if (!(Source.LanguageService.ParseSource(req) is DravotroAuthoringScope scope))
+            if (!(Source.LanguageService.ParseSource(req) is V3sAuthoringScope scope))
             {
                 return;
             }
         
-            DravotroCore.ToolWindows.QuickInfo.FormattedText =
-                scope.DravotroGetDataTipText(span, out nextSpan);
+            V3sCore.ToolWindows.QuickInfo.FormattedText =
+                scope.V3sGetDataTipText(span, out nextSpan);
         
             // The window is shown only when the scope produced text; an empty result leaves its
             // current state unchanged.
-            if (DravotroCore.ToolWindows.QuickInfo.FormattedText.ContainsText)
+            if (V3sCore.ToolWindows.QuickInfo.FormattedText.ContainsText)
             {
-                DravotroCore.ToolWindows.QuickInfo.Show(TextView, nextSpan, useTimer);
+                V3sCore.ToolWindows.QuickInfo.Show(TextView, nextSpan, useTimer);
             }
         }
     }

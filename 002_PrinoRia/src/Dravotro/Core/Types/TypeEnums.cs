@@ -127,6 +127,7 @@ namespace Dravotro.Core.Types
         VlgEnum = 36,
         VlgBins = 37,
         VlgDummy = 38,
+        Comment = 39,
     }
 
     /// <summary>

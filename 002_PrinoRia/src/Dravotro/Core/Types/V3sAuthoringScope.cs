@@ -41,7 +41,7 @@ namespace Dravotro.Core.Types {
         /// Returns a tree only when the request reason is one of the given reasons and a file scope
         /// exists for the request file.
         /// </summary>
-        protected bool GetCurrentTree<TTree>(out TTree tree, ParseReason[] reasons) where TTree : class, IV3sScopeTree {
+        protected bool GetCurrentTree<TTree>(out TTree tree, params ParseReason[] reasons) where TTree : class, IV3sScopeTree {
             tree = default;
             if (_request != null && reasons.Contains(_request.Reason) && V3sCore.ScopeTreeManager.TryGetFileScope(_request.FileName, out IV3sFileScope file_scope)) {
                 tree = file_scope.Tree as TTree;

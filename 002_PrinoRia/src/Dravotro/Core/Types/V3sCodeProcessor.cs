@@ -1,5 +1,4 @@
 using PrinoRia;
-using PrinoRia.LanguagePackage.VHDL.Lexer;
 using PrinoRia.LanguagePackage.VHDL.Parser;
 using System.Linq;
 using Microsoft.VisualStudio.Package;

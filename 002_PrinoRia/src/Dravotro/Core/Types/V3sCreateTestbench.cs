@@ -13,7 +13,6 @@ using Dravotro.Common.MPF;
 using Dravotro.Core.Language.Vhdl.Parsing;
 using Dravotro.Core.Scope;
 using PrinoRia.LanguagePackage;
-using PrinoRia.LanguagePackage.Extensions;
 using PrinoRia.LanguagePackage.VHDL.Parser;
 using PrinoRia.ProjectPackage;
 using PrinoRia.ProjectPackage.Preferences;
@@ -285,13 +284,13 @@ namespace Dravotro.Core.Types
       // The handled list is shared across the whole recursion so that circular references between
       // files terminate.
       var all_files = ProcessReferencedFile(entity.FullPath, new List<string>());
-      var files = new List<V3sFileHandler>();
+      var files = new List<DravotroFileHandler>();
       foreach (var f in all_files)
       {
-        V3sFileHandler entry;
+        DravotroFileHandler entry;
         if (V3sCore.ScopeTreeManager.TryGetFile(f, out entry))
         {
-          if (!entry.IsV3sLibraryFile)
+          if (!entry.IsDravotroLibraryFile)
           {
             files.AddDistinct(entry);
           }
@@ -301,7 +300,7 @@ namespace Dravotro.Core.Types
       // compiles them last. The entity file can also appear among the dependencies, since only the
       // files list, not this Add, filters duplicates.
       files.Add(V3sCore.ScopeTreeManager.GetFile(entity.FullPath));
-      files.Add(new V3sFileHandler(HdlLanguageType.Vhdl, tb_vhd, "work"));
+      files.Add(new DravotroFileHandler(HdlLanguageType.Vhdl, tb_vhd, "work"));
 
       var libs = new List<string>();
       files.ForEach(fs => libs.AddDistinct(fs.Library));
@@ -492,7 +491,7 @@ namespace Dravotro.Core.Types
         }
       }
 
-      return ret.Where(it => !string.IsNullOrEmpty(it) && V3sCore.ScopeTreeManager.TryGetFile(it, out var fsres) && (!fsres.IsV3sLibraryFile)).ToList();
+      return ret.Where(it => !string.IsNullOrEmpty(it) && V3sCore.ScopeTreeManager.TryGetFile(it, out var fsres) && (!fsres.IsDravotroLibraryFile)).ToList();
     }
 
     /// <summary>

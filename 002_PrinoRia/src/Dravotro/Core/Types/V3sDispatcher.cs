@@ -1,5 +1,4 @@
 using PrinoRia;
-using PrinoRia.LanguagePackage.VHDL.Lexer;
 using System;
 using System.Diagnostics;
 using System.Runtime.Remoting;

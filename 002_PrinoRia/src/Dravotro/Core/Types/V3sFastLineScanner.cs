@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Dravotro.Common;
-using PrinoRia.LanguagePackage.Datafiles;
 
 namespace Dravotro.Core.Types
 {

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows;
 using EnvDTE;
 using Dravotro.Common;
-using Dravotro.Common.Utils;
+using static Dravotro.Common.Utils;
 using Dravotro.Core.Language.Vhdl.Parsing;
 using Dravotro.Core.Scope;
 using PrinoRia.LanguagePackage.VHDL;
@@ -237,7 +237,7 @@ namespace Dravotro.Core.Types
                 }
 
                 // Files with no parsed scope, or with no HDL language, are skipped.
-                if (V3sCore.ScopeTreeManager.TryGetFileScope(path, out VhdlFileScope fileScope) && fileScope.LanguageService != HdlLanguageType.None)
+                if (V3sCore.ScopeTreeManager.TryGetFileScope(path, out VhdlFileScope fileScope) && fileScope.LanguageService != HdlLanguageType.Undefined)
                 {
                     var vhdlSrc = fileScope.LanguageService.GetLs().GetOrCreateSource(path);
                     if (vhdlSrc != null)

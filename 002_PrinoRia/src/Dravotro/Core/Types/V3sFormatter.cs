@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media;
 using Dravotro.Common;
-using Dravotro.Common.Symbols;
 using PrinoRia.ProjectPackage.Preferences;
 using TM = Microsoft.VisualStudio.TextManager.Interop;
 

@@ -15,7 +15,7 @@ namespace Dravotro.Core.Types {
 
         public abstract void CheckFile(IV3sFileScope file);
 
-		private string GetAffixCaseInsenstive(Dictionary<string, V3sNamingTuple> input, V3sCiString name) {
+		private string GetAffixCaseInsenstive(Dictionary<string, DravotroNamingTuple> input, V3sCiString name) {
 			foreach(var m in input) {
 				// Compared as V3sCiString so the key match does not depend on case; returns an
 				// empty affix when no key matches.

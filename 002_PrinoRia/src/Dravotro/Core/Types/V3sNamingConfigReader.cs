@@ -22,8 +22,8 @@ namespace Dravotro.Core.Types {
 			return new V3sNamingConfigReader(System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(encoded)));
 		}
 
-		public Dictionary<string, V3sNamingTuple> GetValues(V3sNamingTupleCategory section) {
-			var ret = new Dictionary<string, V3sNamingTuple>();
+		public Dictionary<string, DravotroNamingTuple> GetValues(V3sNamingTupleCategory section) {
+			var ret = new Dictionary<string, DravotroNamingTuple>();
 
 			// Empty lines are removed by the split, so the line number in error messages counts
 			// only non-empty lines.
@@ -55,10 +55,10 @@ namespace Dravotro.Core.Types {
 							var name = spl[0].Trim();
 							var val = spl[1].Trim();
 							// A duplicate name in the same section throws from Dictionary.Add.
-							ret.Add(name, new V3sNamingTuple(name, "", "", val, false));
+							ret.Add(name, new DravotroNamingTuple(name, "", "", val, false));
 						} else if(section == V3sNamingTupleCategory.IgnoredNames) {
 							var name = ln;
-							ret.Add(name, new V3sNamingTuple(name, "", "", "", false));
+							ret.Add(name, new DravotroNamingTuple(name, "", "", "", false));
 						} else {
 							_errors.Add("Invalid format in line " + i.ToString() + ". Expected: name = value");
 						}

@@ -37,7 +37,7 @@ namespace Dravotro.Core.Types {
 			_result = _template;
 		}
 
-		public void Insert(V3sNamingTupleCategory section, IEnumerable<V3sNamingTuple> values) {
+		public void Insert(V3sNamingTupleCategory section, IEnumerable<DravotroNamingTuple> values) {
 			var txt = "";
 			txt += "[" + section.ToDescription() + "]" + Environment.NewLine;
 			// Names and values are padded to the longest in the section so the "=" and trailing

@@ -1,6 +1,4 @@
 using Dravotro.Common;
-using Dravotro.Core.Analysis;
-using Dravotro.Core.Analysis.Hdl;
 
 namespace Dravotro.Core.Types {
 	/// <summary>

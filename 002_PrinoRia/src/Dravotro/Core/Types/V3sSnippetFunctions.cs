@@ -9,6 +9,7 @@ using Microsoft.VisualStudio.Package;
 using PrinoRia;
 using PrinoRia.ProjectPackage;
 using Dravotro.Common;
+using Preferences = PrinoRia.ProjectPackage.Preferences;
 
 #endregion
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 using Dravotro.Common;
-using Dravotro.Common.Logging;
 using PrinoRia.ProjectPackage.Preferences;
 
 namespace Dravotro.Core.Types

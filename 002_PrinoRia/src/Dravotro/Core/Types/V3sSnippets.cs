@@ -14,7 +14,7 @@ using Dravotro.Core.Language.Vhdl.Parsing;
 using EnvDTE80;
 using PrinoRia;
 using Dravotro.Core.Scope;
-using Dravotro.Common.DteHelper;
+using static Dravotro.Common.DteHelper;
 using PrinoRia.ProjectPackage.Preferences;
 using PrinoRia.LanguagePackage.VHDL.Parser;
 
@@ -198,7 +198,7 @@ namespace Dravotro.Core.Types
                     entity = VhdlSymbolProcessor.ResolveSelectedName(scope, vhdlString, location).Last().InvalidToNull();
                 }
                 else
-                    entity = VhdlSymbolProcessor.GetFirstElement(scope, vhdlString, symbolFilter: true, viewSubTypes: true, location: location);
+                    entity = VhdlSymbolProcessor.GetFirstElement(scope, vhdlString, true, true, location);
                 
             }
 
@@ -388,7 +388,7 @@ namespace Dravotro.Core.Types
             {
                 VhdlSymbolList list = null;
                 text = this.GetArgument(0).Trim();
-                list = GetSymbolListByName(_scope, text);
+                list = this.GetSymbolListByName(_scope, text);
                 if (list.Count > 0)
                     enumVar = list.First() as SymbolSignal;
             }
@@ -832,7 +832,23 @@ namespace Dravotro.Core.Types
 
     }
 
-
-
-
+    public static class SnippetFunctionExtensions
+    {
+        /// <summary>
+        /// The symbols visible at the caret of the snippet's view, in the scope of that location;
+        /// "*" gives all of them, any other pattern those of that name.
+        /// </summary>
+        public static VhdlSymbolList GetSymbolListByName(this ExpansionFunction function, VhdlScopeTree tree, string pattern)
+        {
+            var list = new VhdlSymbolList();
+            IVsTextView view = function.ExpansionProvider?.TextView;
+            if (tree != null && view != null && view.GetCaretPos(out int line, out int col) == VSConstants.S_OK)
+            {
+                VhdlCodeScope scope = tree.GetScopeOfLocation(line, col);
+                V3sCiString name = pattern == "*" ? null : new V3sCiString(pattern);
+                scope?.GetAllVisibleSymbols(true, true, true, true, name, it => true).ForEach(it => list.Add(it));
+            }
+            return list;
+        }
+    }
 }

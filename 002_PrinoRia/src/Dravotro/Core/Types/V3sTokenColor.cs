@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Dravotro.Common;
-using Dravotro.Core.Analysis.Hdl;
 
 namespace Dravotro.Core.Types {
 	/// <summary>

@@ -18,7 +18,7 @@ namespace Dravotro.Core.Types
         }
 
         public V3sTokenInfo(V3sString text, int line, int startIdx, int endIdx, V3sTokenColor color,
-            TokenType type, TokenTriggers triggers)
+            TokenType type, TokenTriggers triggers = TokenTriggers.None)
         {
             StartIndex = startIdx;
             EndIndex = endIdx;

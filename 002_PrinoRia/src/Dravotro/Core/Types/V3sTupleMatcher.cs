@@ -18,7 +18,7 @@ namespace Dravotro.Core.Types
     public abstract class V3sTupleMatcher
     {
         protected abstract List<TextSpan> Process(IV3sScopeTree tree, SourceLocation loc);
-        protected abstract V3sTokenList GetTokenList(int line);
+        protected abstract DravotroTokenList GetTokenList(int line);
 
         private readonly string _cancelChars;
         private readonly string _closingChars;
@@ -98,7 +98,7 @@ namespace Dravotro.Core.Types
         /// skip set, where only the always pairs are honoured. Returns with the walker on the first
         /// node back at or above the entry level, or past the end.
         /// </summary>
-        protected List<TextSpan> ProcessStatements(V3sFlatTreeWalker walker, List<MatchPair> pairs, List<string> skips, List<MatchPair> always, string except_in, bool skip = false, bool real_skip = false)
+        protected List<TextSpan> ProcessStatements(V3sFlatTreeWalker walker, List<MatchPair> pairs, List<string> skips, List<MatchPair> always = null, string except_in = null, bool skip = false, bool real_skip = false)
         {
             int entryLevel = walker.Current.Level;
 

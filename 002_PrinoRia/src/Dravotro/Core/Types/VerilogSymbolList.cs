@@ -8,7 +8,7 @@ namespace Dravotro.Core.Types {
     /// <summary>
     /// Verilog counterpart of the VHDL list, with no alias resolution step.
     /// </summary>
-    public class VerilogSymbolList : V3sSymbolList<VerilogSymbolList, VerilogSymbolBase> {
+    public class VerilogSymbolList : DravotroSymbolList<VerilogSymbolList, VerilogSymbolBase> {
         public VerilogSymbolList() { }
 
         public VerilogSymbolList(VerilogSymbolBase sym) : base(sym) { }

@@ -8,7 +8,7 @@ using Dravotro.Core.Language.Vhdl.Parsing;
 #endregion
 
 namespace Dravotro.Core.Types {
-    public class VhdlSymbolList : V3sSymbolList<VhdlSymbolList, VhdlSymbolBase>, IV3sConditional {
+    public class VhdlSymbolList : DravotroSymbolList<VhdlSymbolList, VhdlSymbolBase>, IV3sConditional {
         public VhdlSymbolList() { }
 
         public VhdlSymbolList(VhdlSymbolBase sym) : base(sym) { }

@@ -189,6 +189,8 @@ namespace Dravotro.Integration.VisualStudio {
 					V3sCore.Log.WriteDebug($"V3sCore.VsDTE: {(V3sCore.VsDTE == null ? "null" : "OK")}");
 				}
 
+				ShellHelper.Shell = await GetServiceAsync(typeof(SVsUIShell)) as IVsUIShell;
+
 				//----------------------------------------------------------------
 				// (V3S) editor
 				var editorFactory = new V3sEditorFactory(this);
@@ -504,11 +506,11 @@ namespace Dravotro.Integration.VisualStudio {
 				if(pguidCmdGroup == Dravotro.Common.MPF.VsMenus.guidStandardCommandSet97 && nCmdID == 0x13F) {
 					_ = GotoLocationInFindResults();
 				}
-				return Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
+				return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
 			}
 
 			int IOleCommandTarget.QueryStatus(ref Guid pguidCmdGroup, uint cCmds, OLECMD[] prgCmds, IntPtr pCmdText) {
-				return Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
+				return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
 			}
 		}
 
@@ -537,7 +539,7 @@ namespace Dravotro.Integration.VisualStudio {
 							var ch = new[] { '(', ')', ':' };
 							string file = mc.Groups[1].Value.Trim();
 							int line = int.Parse(mc.Groups[2].Value.Trim(ch));
-							_ = DteHelper.GotoLocation(file, line, 1);
+							DteHelper.GotoLocation(file, line, 1, false);
 							return true;
 						}
 					}

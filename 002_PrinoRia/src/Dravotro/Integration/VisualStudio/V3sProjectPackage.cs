@@ -12,17 +12,9 @@ using OleInterop = Microsoft.VisualStudio.OLE.Interop;
 using int32 = System.Int32;
 
 using Dravotro.Common.MPF;
-using Dravotro.Common.VsUtility;
 using PrinoRia.Debug;
-using V3s;
 using Dravotro.Common;
-using Dravotro.Common.Dialogs;
-using Dravotro.Core.Analysis.Hdl;
-using Dravotro.Core.Analysis.Hdl.Verilog;
-using Dravotro.Core.Analysis.Hdl.Vhdl;
-using Dravotro.Common.Navigation;
 using Dravotro.Core.Types;
-using Dravotro.Core.Utilities;
 using PrinoRia.ProjectPackage;
 using PrinoRia.ProjectPackage.Preferences;
 using PrinoRia.ProjectPackage.PropertyPages;
@@ -65,6 +57,11 @@ namespace Dravotro.Integration.VisualStudio {
 				V3sCore.Log.WriteError("V3sLanguagePackage not yet loaded!"); //this is dependent on language package, so if it wasn't loaded there is an error
 			}
 		}
+
+		/// <summary>
+		/// The options page of the given type, for the tool windows.
+		/// </summary>
+		public new DialogPage GetDialogPage(Type dialogPageType) => base.GetDialogPage(dialogPageType);
 
 		/// <summary>
 		/// Solution events are unadvised before base disposal so the solution never calls back into

@@ -3,7 +3,6 @@ using System;
 namespace PrinoRia.LanguagePackage.ScopeTree
 {
     using Dravotro.Core.Types;
-    using Dravotro.Common.CodeAnalysis;
 
     /// <summary>
     /// Pairs a VHDL parse action with two integer modifiers stored alongside it. Both default to 0.

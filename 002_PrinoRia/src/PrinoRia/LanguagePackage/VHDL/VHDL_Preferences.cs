@@ -72,7 +72,8 @@ namespace PrinoRia.LanguagePackage.VHDL
         {
             // Kept so GetMethodData can hand out the last instance the base class created; it
             // stays null until this has been called once.
-            _methodData = base.CreateMethodData();
+            // Seam for the Mono stand-in of the IDE, where no method tip window can be created.
+            try { _methodData = base.CreateMethodData(); } catch (NotImplementedException) { _methodData = null; }
             return _methodData;
         }
 
@@ -90,7 +91,7 @@ namespace PrinoRia.LanguagePackage.VHDL
 
         public override Microsoft.VisualStudio.Package.CompletionSet CreateCompletionSet()
         {
-            return new V3sCompletionSet(V3sCore.Lang.Vhdl.LangService.GetImageList(), this);
+            return new DravotroCompletionSet(V3sCore.Lang.Vhdl.LangService.GetImageList(), this);
         }
 
         public override void ReformatSpan(Microsoft.VisualStudio.Package.EditArray mgr, Microsoft.VisualStudio.TextManager.Interop.TextSpan span)
@@ -122,7 +123,7 @@ namespace PrinoRia.LanguagePackage.VHDL
         }
     }
 
-    public class VhdlViewFilter : V3sViewFilter
+    public class VhdlViewFilter : DravotroViewFilter
     {
         public VhdlViewFilter(Microsoft.VisualStudio.Package.CodeWindowManager mgr, Microsoft.VisualStudio.TextManager.Interop.IVsTextView view) : base(mgr, view, V3sCore.Settings.Vhdl.InsertTabs, V3sCore.Settings.Vhdl.TabSize) { }
 
@@ -164,7 +165,7 @@ namespace PrinoRia.LanguagePackage.VHDL
                 // Returns true because the command was handled, even though no rename took place.
                 return true;
             }
-            return V3sRenameSymbol.ShowRenameSymbol(Source, codeProcessor.GetSymbolsAtLocation(Source.GetFilePath(), line, index));
+            return DravotroRenameSymbol.ShowRenameSymbol(Source, codeProcessor.GetSymbolsAtLocation(Source.GetFilePath(), line, index));
         }
     }
 }

@@ -15,19 +15,15 @@ using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.Editor;
 using Microsoft.VisualStudio.TextManager.Interop;
 using Microsoft.VisualStudio.Package;
-using Dravotro.Common.Interfaces;
 using Dravotro.Core.Types;
 using Dravotro.Core.Scope;
 using Dravotro.Core.Language.Vhdl;
 using Dravotro.Core.Language.Vhdl.Parsing;
 using Dravotro.Common;
-using Dravotro.Common.Encryption;
 using PrinoRia.LanguagePackage.ScopeTree;
 using PrinoRia.LanguagePackage.VHDL.Parser;
-using PrinoRia.LanguagePackage.VHDL.Parser.VhdlCodeDom;
 using PrinoRia.LanguagePackage.VHDL.Misc;
 using PrinoRia.ProjectPackage.Preferences;
-using VHDLShared.Debug;
 
 #endregion
 
@@ -121,9 +117,9 @@ namespace PrinoRia.LanguagePackage.VHDL
                         {
                             calleeList = VhdlSymbolProcessor.GetAllElements(scope,
                                                                             node.Text.AsCiString(),
-                                                                            exactMatch: true,
-                                                                            amendCheckAllScopes: true,
-                                                                            loc: new SourceLocation(0, node.Line, node.StartIndex));
+                                                                            true,
+                                                                            true,
+                                                                            new SourceLocation(0, node.Line, node.StartIndex));
                         }
 
                         // Only callable or instantiable kinds can carry a parameter list.
@@ -831,7 +827,7 @@ namespace PrinoRia.LanguagePackage.VHDL
             //only display distinct elements
             if (formatter.Count > 1)
             {
-                formatter = formatter.Where(it => FilterSubprogramCall(it, callType)).Distinct(new V3sSymbolList<VhdlSymbolList, VhdlSymbolBase>.LocationEqualityComparer()).ToVhdlList();
+                formatter = formatter.Where(it => FilterSubprogramCall(it, callType)).Distinct(new DravotroSymbolList<VhdlSymbolList, VhdlSymbolBase>.LocationEqualityComparer()).ToVhdlList();
             }
 
             return formatter;

@@ -20,7 +20,7 @@ namespace PrinoRia.LanguagePackage.VHDL
 	/// Class: VhdlCodeProcessor
 	/// Summary: helper class to help processing code structures
 	/// </summary>
-	public class VhdlCodeProcessor : DravotroCodeProcessor
+	public class VhdlCodeProcessor : V3sCodeProcessor
     {
         VhdlTokenList _tokenizedLine;
 
@@ -39,7 +39,7 @@ namespace PrinoRia.LanguagePackage.VHDL
         {
         }
 
-        public VhdlCodeProcessor(DravotroSource source) : base(source, VhdlGrammar.VhdlDelimiters)
+        public VhdlCodeProcessor(V3sSource source) : base(source, VhdlGrammar.VhdlDelimiters)
         {
         }
 
@@ -120,12 +120,12 @@ namespace PrinoRia.LanguagePackage.VHDL
             }
             catch (Exception ex)
             {
-                new DravotroException(ex.Message, ex);
+                new V3sException(ex.Message, ex);
             }
             return -1;
         }
 
-		public override Dravotro.Core.Types.DravotroTokenInfo GetTokenInfoAtLocation(int line, int col)
+		public override Dravotro.Core.Types.V3sTokenInfo GetTokenInfoAtLocation(int line, int col)
 		{
             #region pre
             string currentLineStr = _buffer.GetLineText(line);
@@ -226,7 +226,7 @@ namespace PrinoRia.LanguagePackage.VHDL
             }
             catch (Exception ex)
             {
-                new DravotroException(ex.Message, ex);
+                new V3sException(ex.Message, ex);
             }
             return null;
         }
@@ -242,7 +242,7 @@ namespace PrinoRia.LanguagePackage.VHDL
 
             VhdlScopeTree scopeTree = null;
             VhdlFileScope scope;
-            if (!DravotroCore.ScopeTreeManager.TryGetFileScope<VhdlFileScope>(filename, out scope))
+            if (!V3sCore.ScopeTreeManager.TryGetFileScope<VhdlFileScope>(filename, out scope))
             {
                 return null;
             }
@@ -252,7 +252,7 @@ namespace PrinoRia.LanguagePackage.VHDL
             int listIndex;
 
 
-            var sourceHandle = DravotroCore.Lang.GetOrCreateSource(filename);
+            var sourceHandle = V3sCore.Lang.GetOrCreateSource(filename);
             // Offset 0 is used when no source handle exists; otherwise the absolute buffer offset
             // is filled in.
             SourceLocation orgLocation = new SourceLocation(0, line, col);

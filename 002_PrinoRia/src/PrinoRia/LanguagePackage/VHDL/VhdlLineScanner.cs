@@ -22,7 +22,7 @@ namespace PrinoRia.LanguagePackage.VHDL
     /// The method has a state parameter as input, as output it expects the state at the end of the scanned line,
     /// that will be passed as input with the next line.
     /// </summary>
-    class VhdlLineScanner : DravotroLineScanner
+    class VhdlLineScanner : V3sLineScanner
     {
         /// <summary>
         /// keywords in set 2 of VHDL (logical, shift and arithmetic operator keywords)
@@ -51,7 +51,7 @@ namespace PrinoRia.LanguagePackage.VHDL
         /// Previous token on the scanned line, used to recognise attribute names after "'" or the
         /// keyword "attribute".
         /// </summary>
-        private DravotroTokenInfo _lastToken = null;
+        private V3sTokenInfo _lastToken = null;
 
         /// <summary>
         /// Let Lexer know about buffer
@@ -74,35 +74,35 @@ namespace PrinoRia.LanguagePackage.VHDL
         {
             #region license check
             // Without the licensed feature the line is left to default colouring.
-            if (!DravotroCore.License.SupportsFeature(Dravotro.Common.Licensing.LicenseFeatures.VdhlSupport))
+            if (!V3sCore.License.SupportsFeature(Dravotro.Common.Licensing.LicenseFeatures.VdhlSupport))
                 return false;
             #endregion
 
             #region check if parsing type is supported by the node (e.g. parse syntax highlight only)
             // Files whose parsing is switched off or whose content type is not VHDL are not
             // coloured by this scanner.
-            if (DravotroCore.ScopeTreeManager.GetProperty(Filename, DravotroNodeProperties.ParsingOptions) == ParsingOptionProperty.None.Name
-                || DravotroCore.ScopeTreeManager.GetProperty(Filename, DravotroNodeProperties.ContentTypeProperty) != ContentTypeProperty.Vhdl.Name)
+            if (V3sCore.ScopeTreeManager.GetProperty(Filename, V3sNodeProperties.ParsingOptions) == ParsingOptionProperty.None.Name
+                || V3sCore.ScopeTreeManager.GetProperty(Filename, V3sNodeProperties.ContentTypeProperty) != ContentTypeProperty.Vhdl.Name)
                 return false;
             #endregion
 
 
-            DravotroTokenInfo token;
+            V3sTokenInfo token;
             try
             {
                 token = _lexer.NextToken(ref state);
             }
             catch (Exception ex)
             {
-                new DravotroException(ex.Message, ex);
-                DravotroCore.Log.Write(ex.Message + Environment.NewLine + ex.StackTrace, PrinoRia.Debug.DravotroLogEventArgs.LogPriority.Info, false, true, true);
+                new V3sException(ex.Message, ex);
+                V3sCore.Log.Write(ex.Message + Environment.NewLine + ex.StackTrace, PrinoRia.Debug.V3sLogEventArgs.LogPriority.Info, false, true, true);
                 return false;
             }
 
             if (token != null)
             {
                 TokenTriggers trigger = (TokenTriggers)token.Trigger;
-                DravotroTokenColor color = token.DravotroColor;
+                V3sTokenColor color = token.V3sColor;
                 TokenType type = (TokenType)token.Type;
 
                 // To fill navigation bar, etc..
@@ -113,7 +113,7 @@ namespace PrinoRia.LanguagePackage.VHDL
 
 				// Selected-name tracking, completion triggers and symbol colouring are skipped
 				// when only syntax highlighting is required.
-				if (DravotroCore.ScopeTreeManager.GetProperty(Filename, DravotroNodeProperties.ParsingOptions) != ParsingOptionProperty.SyntaxHighlightOnly.Name)
+				if (V3sCore.ScopeTreeManager.GetProperty(Filename, V3sNodeProperties.ParsingOptions) != ParsingOptionProperty.SyntaxHighlightOnly.Name)
 				{
 					// process opening of selected name brackets
 					if (token.Text.Value == "(")
@@ -125,7 +125,7 @@ namespace PrinoRia.LanguagePackage.VHDL
 					}
 
 					// one of the following must hold true to encounter a selected name member addition
-					if ((string.IsNullOrEmpty(_selectedName) && token.DravotroColor.IsIdentifier) ||
+					if ((string.IsNullOrEmpty(_selectedName) && token.V3sColor.IsIdentifier) ||
 						(!string.IsNullOrEmpty(_selectedName) && !_selectedName.EndsWith(".") && token.Text.Value == ".") ||
 						(!string.IsNullOrEmpty(_selectedName) && _selectedName.EndsWith(".") && token.Text.Value != "."))
 					{
@@ -146,8 +146,8 @@ namespace PrinoRia.LanguagePackage.VHDL
 					#region code completion dropdown events
 					// ------------------------------------ CODE COMPLETION ---------------
 					// only enable hooking for identifiers if automatic code completion option has been activated
-					if (token.DravotroColor.IsIdentifier && token.Text.Length == 1 && DravotroCore.Settings.General.CodeCompletionShowOnKeypress &&
-						!DravotroCore.CodeCompletionActive)
+					if (token.V3sColor.IsIdentifier && token.Text.Length == 1 && V3sCore.Settings.General.CodeCompletionShowOnKeypress &&
+						!V3sCore.CodeCompletionActive)
 					{
 						trigger |= TokenTriggers.MemberSelect;
 					}
@@ -173,43 +173,43 @@ namespace PrinoRia.LanguagePackage.VHDL
 
 					#region attributes
 					if (((_lastToken?.Text.Value == "'") ||
-						 (_lastToken?.DravotroColor == DravotroTokenColor.VhdlKeywordSet1 && _lastToken?.Text.Lower == "attribute")) &&
+						 (_lastToken?.V3sColor == V3sTokenColor.VhdlKeywordSet1 && _lastToken?.Text.Lower == "attribute")) &&
 						token.Text.Value != "(")
 					{
 						type = TokenType.Identifier;
-						color = DravotroTokenColor.VhdlAttribute;
+						color = V3sTokenColor.VhdlAttribute;
 					}
 					#endregion
 
-					else if (!token.DravotroColor.IsIdentifier && KEYWORD_SET_2.Contains(token.Text.Lower))
+					else if (!token.V3sColor.IsIdentifier && KEYWORD_SET_2.Contains(token.Text.Lower))
 					{
 						type = token.Type;
-						color = DravotroTokenColor.VhdlKeywordSet2;
+						color = V3sTokenColor.VhdlKeywordSet2;
 					}
-					else if (!token.DravotroColor.IsIdentifier && SYMBOL_SET.Contains(token.Text.Value))
+					else if (!token.V3sColor.IsIdentifier && SYMBOL_SET.Contains(token.Text.Value))
 					{
 						type = token.Type;
-						color = DravotroTokenColor.VhdlDelimiter;
+						color = V3sTokenColor.VhdlDelimiter;
 					}
-					else if (!token.DravotroColor.IsIdentifier && OPERATOR_SET.Contains(token.Text.Value))
+					else if (!token.V3sColor.IsIdentifier && OPERATOR_SET.Contains(token.Text.Value))
 					{
 						type = token.Type;
-						color = DravotroTokenColor.VhdlOperator;
+						color = V3sTokenColor.VhdlOperator;
 					}
 
-					else if (token.DravotroColor == DravotroTokenColor.VhdlIdentifier)
+					else if (token.V3sColor == V3sTokenColor.VhdlIdentifier)
 					{
 						VhdlSymbolBase symbol = null;
 						VhdlFileScope vhdlScope;
 						VhdlCodeScope codeScope = null;
 
-						DravotroCore.ScopeTreeManager.TryGetFileScope(Filename, out vhdlScope);
+						V3sCore.ScopeTreeManager.TryGetFileScope(Filename, out vhdlScope);
 						// Cached colours older than the last scope-tree change are discarded
 						// before use.
-						vhdlScope?.ColorCache.ClearIfNewer(DravotroCore.ScopeTreeManager.ChangeCount);
+						vhdlScope?.ColorCache.ClearIfNewer(V3sCore.ScopeTreeManager.ChangeCount);
 
 						_buffer.GetPositionOfLineIndex(token.Line, token.StartIndex, out int lineCharOfs);
-						DravotroTokenColor cacheColor = color;
+						V3sTokenColor cacheColor = color;
 						// Colours are cached by absolute buffer offset, so a token is resolved
 						// against the scopes only once per tree change.
 						if(vhdlScope?.ColorCache.TryGet(lineCharOfs, out cacheColor) == true)
@@ -278,7 +278,7 @@ namespace PrinoRia.LanguagePackage.VHDL
 										pos = token.GetSourceLocation();
 										_buffer.GetPositionOfLineIndex(pos.Line, pos.Column, out idx);
 										pos = new SourceLocation(idx, pos.Line, pos.Column);
-										DravotroTokenColor scopeSymbol;
+										V3sTokenColor scopeSymbol;
 										symbol = VhdlSymbolProcessor.GetScopeSymbolForAssociation(codeScope, token.Text, pos, out scopeSymbol);
 										// check if it's a port/generic or a signal
 										if (scopeSymbol.IsValid)
@@ -289,7 +289,7 @@ namespace PrinoRia.LanguagePackage.VHDL
 										// even worse: if a record field is only partially associated, wait for the next parsing round after the record field has been added
 										else if (symbol == null && (codeScope.Type == ScopeType.DefaultAssignment))
 										{
-											color = codeScope?.AssociatedSymbol.TokenColorIndex ?? DravotroTokenColor.VhdlIdentifier;
+											color = codeScope?.AssociatedSymbol.TokenColorIndex ?? V3sTokenColor.VhdlIdentifier;
 										}
 									}
 								}
@@ -338,7 +338,7 @@ namespace PrinoRia.LanguagePackage.VHDL
             VhdlSymbolBase ret = null;
             list.ForEach(x =>
             {
-                int tempEq = DravotroUtils.CalculateEquality(token, x.Name.Value);
+                int tempEq = Utils.CalculateEquality(token, x.Name.Value);
                 if (tempEq < equality)
                 {
                     equality = tempEq;

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.VisualStudio.Package;
 using Microsoft.VisualStudio.TextManager.Interop;
-using Dravotro.Core.Language.Hdl.Parsing;
 using Dravotro.Core.Scope;
 using Dravotro.Core.Types;
 using PrinoRia.LanguagePackage.Verilog.Parser;

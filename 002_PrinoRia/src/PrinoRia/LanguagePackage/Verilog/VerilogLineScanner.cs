@@ -29,7 +29,7 @@ namespace PrinoRia.LanguagePackage.Verilog
     public override bool ScanTokenAndProvideInfoAboutIt(TokenInfo tokenInfo, ref int state)
     {
       // Do not execute if the corresponding license feature is not supported with the current config
-      if (!V3sCore.License.SupportsFeature(Common.Licensing.LicenseFeatures.VerilogSupport))
+      if (!V3sCore.License.SupportsFeature(Dravotro.Common.Licensing.LicenseFeatures.VerilogSupport))
         return false;
 
       // If parsing was disabled for this source, abort here

@@ -1,9 +1,8 @@
 using Microsoft.VisualStudio.Package;
 using Microsoft.VisualStudio.TextManager.Interop;
 using PrinoRia.ProjectPackage.Preferences;
+using Dravotro.Common;
 using Dravotro.Core.Types;
-using Dravotro.Common.V3sCore;
-using static Dravotro.Core.Types.V3sIntellisenseSources;
 
 namespace PrinoRia.LanguagePackage.Verilog
 {
@@ -44,7 +43,7 @@ namespace PrinoRia.LanguagePackage.Verilog
     public override CompletionSet CreateCompletionSet()
     {
       // Completion icons come from the image list of the Verilog language service.
-      return new V3sCompletionSet(V3sCore.Lang.Verilog.LangService.GetImageList(), this);
+      return new DravotroCompletionSet(V3sCore.Lang.Verilog.LangService.GetImageList(), this);
     }
 
     // ---------------------------------------------------------

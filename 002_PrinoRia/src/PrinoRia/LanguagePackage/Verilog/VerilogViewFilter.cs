@@ -8,19 +8,14 @@ using System;
 using VSConstants = Microsoft.VisualStudio.VSConstants;
 using Dravotro.Core.Scope;
 using Dravotro.Common;
-using PrinoRia.Dialogs;
-using Dravotro.Common.V3sCore;
 using PrinoRia.LanguagePackage.Verilog.Parser;
 using Dravotro.Core.Language.Verilog.Parsing;
-using PrinoRia.SrccodeNavigation.Verilog;
-using Dravotro.Core.Verilog;
-using Dravotro.Core.Language.Hdl.Parsing;
 
 namespace PrinoRia.LanguagePackage.Verilog
 {
   // ##############################################################################################
 
-  public class VerilogViewFilter : V3sViewFilter
+  public class VerilogViewFilter : DravotroViewFilter
   {
     /// <summary>
     /// Tab insertion and tab size are read from the Verilog settings once, when the filter is

@@ -6,7 +6,7 @@ namespace PrinoRia.ProjectPackage.Preferences
     /// Closed set of keyword casing choices; callers pick one of the static instances below rather
     /// than constructing new values.
     /// </summary>
-    public class CodeFormatKeywordStyle : DravotroEnumBase<CodeFormatKeywordStyle>
+    public class CodeFormatKeywordStyle : V3sEnumBase<CodeFormatKeywordStyle>
     {
         public CodeFormatKeywordStyle()
         {

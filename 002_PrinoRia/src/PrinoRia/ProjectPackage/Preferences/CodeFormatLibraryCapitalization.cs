@@ -8,7 +8,7 @@ namespace PrinoRia.ProjectPackage.Preferences
     /// default object display.
     /// </summary>
     [TypeConverter(typeof(EnumToStringUsingDescription<CodeFormatLibraryCapitalization>))]
-    public class CodeFormatLibraryCapitalization : DravotroEnumBase<CodeFormatLibraryCapitalization>
+    public class CodeFormatLibraryCapitalization : V3sEnumBase<CodeFormatLibraryCapitalization>
     {
         /// <summary>
         /// Public parameterless constructor, unlike the private named ones, so the type can be

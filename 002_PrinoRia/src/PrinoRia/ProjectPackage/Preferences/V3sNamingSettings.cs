@@ -25,11 +25,11 @@ namespace PrinoRia.ProjectPackage.Preferences
         /// Each setter merges the given values with VhdlNamingTuples for its category. The flag
         /// passed differs between categories: true for Types and IgnoredNames, false for the rest.
         /// </summary>
-        public Dictionary<string, V3sNamingTuple> TypeAffixes { get { return _typeAffixes; } set { _typeAffixes = VhdlNamingTuples.Merge(value, V3sNamingTupleCategory.Types, true); } }
-        public Dictionary<string, V3sNamingTuple> DirectionAffixes { get { return _directionAffixes; } set { _directionAffixes = VhdlNamingTuples.Merge(value, V3sNamingTupleCategory.Directions, false); } }
-        public Dictionary<string, V3sNamingTuple> SymbolAffixes { get { return _symbolAffixes; } set { _symbolAffixes = VhdlNamingTuples.Merge(value, V3sNamingTupleCategory.Symbols, false); } }
-        public Dictionary<string, V3sNamingTuple> TypeSpecAffixes { get { return _typeSpecAffixes; } set { _typeSpecAffixes = VhdlNamingTuples.Merge(value, V3sNamingTupleCategory.TypeSpec, false); } }
-        public Dictionary<string, V3sNamingTuple> IgnoredNames { get { return _ignoredNames; } set { _ignoredNames = VhdlNamingTuples.Merge(value, V3sNamingTupleCategory.IgnoredNames, true); } }
+        public Dictionary<string, DravotroNamingTuple> TypeAffixes { get { return _typeAffixes; } set { _typeAffixes = VhdlNamingTuples.Merge(value, V3sNamingTupleCategory.Types, true); } }
+        public Dictionary<string, DravotroNamingTuple> DirectionAffixes { get { return _directionAffixes; } set { _directionAffixes = VhdlNamingTuples.Merge(value, V3sNamingTupleCategory.Directions, false); } }
+        public Dictionary<string, DravotroNamingTuple> SymbolAffixes { get { return _symbolAffixes; } set { _symbolAffixes = VhdlNamingTuples.Merge(value, V3sNamingTupleCategory.Symbols, false); } }
+        public Dictionary<string, DravotroNamingTuple> TypeSpecAffixes { get { return _typeSpecAffixes; } set { _typeSpecAffixes = VhdlNamingTuples.Merge(value, V3sNamingTupleCategory.TypeSpec, false); } }
+        public Dictionary<string, DravotroNamingTuple> IgnoredNames { get { return _ignoredNames; } set { _ignoredNames = VhdlNamingTuples.Merge(value, V3sNamingTupleCategory.IgnoredNames, true); } }
 
         private V3sSettingsDictionary _dict;
         private string _language;
@@ -38,11 +38,11 @@ namespace PrinoRia.ProjectPackage.Preferences
         /// Any language string other than this exact one uses the Verilog key prefix.
         /// </summary>
         private string DictKey => _language == "PrinoRia (VHDL)" ? "VhdlNaming" : "VerilogNaming";
-        private Dictionary<string, V3sNamingTuple> _typeAffixes;
-        private Dictionary<string, V3sNamingTuple> _directionAffixes;
-        private Dictionary<string, V3sNamingTuple> _symbolAffixes;
-        private Dictionary<string, V3sNamingTuple> _typeSpecAffixes;
-        private Dictionary<string, V3sNamingTuple> _ignoredNames;
+        private Dictionary<string, DravotroNamingTuple> _typeAffixes;
+        private Dictionary<string, DravotroNamingTuple> _directionAffixes;
+        private Dictionary<string, DravotroNamingTuple> _symbolAffixes;
+        private Dictionary<string, DravotroNamingTuple> _typeSpecAffixes;
+        private Dictionary<string, DravotroNamingTuple> _ignoredNames;
 
         public V3sNamingSettings(V3sSettingsDictionary dict, string language)
         {

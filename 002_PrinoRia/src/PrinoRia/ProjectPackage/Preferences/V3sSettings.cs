@@ -12,8 +12,6 @@ using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Package;
 using System.Diagnostics.CodeAnalysis;
 using Microsoft.VisualStudio.Shell;
-using Dravotro.Common.Project;
-using PrinoRia.ProjectPackage.LanguageService;
 using Dravotro.Common;
 using Dravotro.Common.Licensing;
 

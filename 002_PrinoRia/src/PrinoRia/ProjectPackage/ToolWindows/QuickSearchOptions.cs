@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Dravotro.Common;
-using static Dravotro.Common.ThemeColorizer;
 
 namespace PrinoRia.ProjectPackage.ToolWindows
 {

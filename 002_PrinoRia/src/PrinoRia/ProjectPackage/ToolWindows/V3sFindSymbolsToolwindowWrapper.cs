@@ -3,7 +3,7 @@ using System.Windows;
 using Dravotro.Core.Types;
 using Dravotro.Core.Language.Vhdl.Parsing;
 using static Dravotro.Common.V3sCore.Glyphs;
-using static Dravotro.Common.V3sStringExtensions;
+using static Dravotro.Common.DravotroStringExtensions;
 
 // ReSharper disable CheckNamespace
 
@@ -57,6 +57,13 @@ namespace PrinoRia.ProjectPackage.ToolWindows {
                     AddItem(s);
                 }
             }
+        }
+
+        /// <summary>
+        /// A row with text only, such as a note on the list.
+        /// </summary>
+        public void AddItem(SymbolTypeID type, string text) {
+            _window?.AddItem(-1, "", new SourceLocation(), text);
         }
 
         public void AddItem(VhdlSymbolBase symbol) {

@@ -8,12 +8,10 @@ using System.Linq;
 using System.Windows.Forms;
 using Microsoft.VisualStudio.Shell;
 using Dravotro.Common;
-using Dravotro.Core.Common;
 using Dravotro.Core.Language.Vhdl.Parsing;
 using Dravotro.Core.Scope;
 using Dravotro.Core.Types;
 using PrinoRia.LanguagePackage.VHDL.Parser;
-using Symbol = Dravotro.Core.Language.Vhdl.Parsing.Symbol;
 
 namespace PrinoRia.ProjectPackage.ToolWindows {
     /// <summary>
@@ -198,7 +196,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows {
 
                 tvHierarchy.EndUpdate();
 
-                open.SetTreeViewState(tvHierarchy.Nodes);
+                tvHierarchy.Nodes.SetTreeViewState(open);
 
                 // The previous selection is restored only when a node with the same UniqueName
                 // still exists. Otherwise nothing is selected.
@@ -447,7 +445,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows {
 
             if (origin == HierarchyOrigin.SourceFile) {
                 if (!_originFile.IsNullOrEmpty()) {
-                    V3sCore.ScopeTreeManager.TryGetFile(_originFile, out V3sFileHandler fh);
+                    V3sCore.ScopeTreeManager.TryGetFile(_originFile, out DravotroFileHandler fh);
                     return fh?.FileScope?.Tree?.Root;
                 }
 

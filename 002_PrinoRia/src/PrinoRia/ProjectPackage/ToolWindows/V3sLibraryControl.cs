@@ -219,7 +219,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
         var files = V3sCore.ScopeTreeManager.GetAllCodeFiles().Where(it => it.Library == lib).ToList();
         foreach (var file in files)
         {
-          if (!V3sCore.Settings.UserOptions.LibraryViewShowStdLibs && file.IsV3sLibraryFile)
+          if (!V3sCore.Settings.UserOptions.LibraryViewShowStdLibs && file.IsDravotroLibraryFile)
             continue;
 
           AddCodeScope(libNode, file.FileScope.Tree?.Root);
@@ -418,9 +418,9 @@ namespace PrinoRia.ProjectPackage.ToolWindows
         var s = tn.Tag as VhdlSymbolBase;
         DteHelper.GotoLocation(s.FullPath, s.Location, true);
       }
-      else if (tn?.Tag is V3sFileHandler)
+      else if (tn?.Tag is DravotroFileHandler)
       {
-        DteHelper.GotoLocation((tn.Tag as V3sFileHandler).FullPath, default(SourceLocation), true);
+        DteHelper.GotoLocation((tn.Tag as DravotroFileHandler).FullPath, default(SourceLocation), true);
       }
       else if (tn?.Tag is IV3sFileScope)
       {
@@ -439,7 +439,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
       var s = tvLibraries.SelectedNode?.Tag as VhdlSymbolBase;
       if (s != null)
       {
-        V3sRenameSymbol.ShowRenameSymbol(V3sCore.Lang.GetOrCreateSource(s.FullPath), new VhdlSymbolList(s));
+        DravotroRenameSymbol.ShowRenameSymbol(V3sCore.Lang.GetOrCreateSource(s.FullPath), new VhdlSymbolList(s));
       }
     }
     private void createTestbenchToolStripMenuItem_Click(object sender, EventArgs e)
@@ -538,7 +538,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
       // btnSortName
       // 
       this.btnSortName.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-      this.btnSortName.Image = global::V3sResources.sort_name;
+      this.btnSortName.Image = global::PrinoRia.V3sResources.sort_name;
       this.btnSortName.ImageScaling = System.Windows.Forms.ToolStripItemImageScaling.None;
       this.btnSortName.ImageTransparentColor = System.Drawing.Color.Magenta;
       this.btnSortName.Name = "btnSortName";
@@ -550,7 +550,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
       // btnSortType
       // 
       this.btnSortType.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-      this.btnSortType.Image = global::V3sResources.sort_type;
+      this.btnSortType.Image = global::PrinoRia.V3sResources.sort_type;
       this.btnSortType.ImageScaling = System.Windows.Forms.ToolStripItemImageScaling.None;
       this.btnSortType.ImageTransparentColor = System.Drawing.Color.Magenta;
       this.btnSortType.Name = "btnSortType";
@@ -562,7 +562,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
       // btnSortLocation
       // 
       this.btnSortLocation.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-      this.btnSortLocation.Image = global::V3sResources.sort_location;
+      this.btnSortLocation.Image = global::PrinoRia.V3sResources.sort_location;
       this.btnSortLocation.ImageScaling = System.Windows.Forms.ToolStripItemImageScaling.None;
       this.btnSortLocation.ImageTransparentColor = System.Drawing.Color.Magenta;
       this.btnSortLocation.Name = "btnSortLocation";
@@ -579,7 +579,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
       // btnDetailsFew
       // 
       this.btnDetailsFew.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-      this.btnDetailsFew.Image = global::V3sResources.details1;
+      this.btnDetailsFew.Image = global::PrinoRia.V3sResources.details1;
       this.btnDetailsFew.ImageScaling = System.Windows.Forms.ToolStripItemImageScaling.None;
       this.btnDetailsFew.ImageTransparentColor = System.Drawing.Color.Magenta;
       this.btnDetailsFew.Name = "btnDetailsFew";
@@ -592,7 +592,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
       // btnDetailsNormal
       // 
       this.btnDetailsNormal.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-      this.btnDetailsNormal.Image = global::V3sResources.details2;
+      this.btnDetailsNormal.Image = global::PrinoRia.V3sResources.details2;
       this.btnDetailsNormal.ImageScaling = System.Windows.Forms.ToolStripItemImageScaling.None;
       this.btnDetailsNormal.ImageTransparentColor = System.Drawing.Color.Magenta;
       this.btnDetailsNormal.Name = "btnDetailsNormal";
@@ -605,7 +605,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
       // btnDetailsAll
       // 
       this.btnDetailsAll.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-      this.btnDetailsAll.Image = global::V3sResources.details3;
+      this.btnDetailsAll.Image = global::PrinoRia.V3sResources.details3;
       this.btnDetailsAll.ImageScaling = System.Windows.Forms.ToolStripItemImageScaling.None;
       this.btnDetailsAll.ImageTransparentColor = System.Drawing.Color.Magenta;
       this.btnDetailsAll.Name = "btnDetailsAll";
@@ -622,7 +622,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
       // btnShowStdLibs
       // 
       this.btnShowStdLibs.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-      this.btnShowStdLibs.Image = global::V3sResources.show_std_libs;
+      this.btnShowStdLibs.Image = global::PrinoRia.V3sResources.show_std_libs;
       this.btnShowStdLibs.ImageScaling = System.Windows.Forms.ToolStripItemImageScaling.None;
       this.btnShowStdLibs.ImageTransparentColor = System.Drawing.Color.Magenta;
       this.btnShowStdLibs.Name = "btnShowStdLibs";
@@ -640,7 +640,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
       // 
       this.btnHelp.Alignment = System.Windows.Forms.ToolStripItemAlignment.Right;
       this.btnHelp.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-      this.btnHelp.Image = global::V3sResources.icon_help;
+      this.btnHelp.Image = global::PrinoRia.V3sResources.icon_help;
       this.btnHelp.ImageScaling = System.Windows.Forms.ToolStripItemImageScaling.None;
       this.btnHelp.ImageTransparentColor = System.Drawing.Color.Magenta;
       this.btnHelp.Name = "btnHelp";
@@ -652,7 +652,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
       // btnRefresh
       // 
       this.btnRefresh.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-      this.btnRefresh.Image = global::V3sResources.refresh_16x16;
+      this.btnRefresh.Image = global::PrinoRia.V3sResources.refresh_16x16;
       this.btnRefresh.ImageScaling = System.Windows.Forms.ToolStripItemImageScaling.None;
       this.btnRefresh.ImageTransparentColor = System.Drawing.Color.Magenta;
       this.btnRefresh.Name = "btnRefresh";

@@ -528,7 +528,7 @@ namespace Dravotro.Core.Language.Vhdl
                     break;
                 }
 
-            return indentation.ClampNegative();
+            return Utils.ClampNegative(indentation);
         }
 
         #region helper methods
@@ -801,7 +801,7 @@ namespace Dravotro.Core.Language.Vhdl
                         if (removeComments)
                             break;
                         int idx = prevlineTokenList[i].EndIndex + 2;
-                        returnList.Add(new V3sTokenInfo((V3sString)prevline.Substring(0, idx).ToV3sCiString(), line, 0, idx,
+                        returnList.Add(new V3sTokenInfo((V3sString)prevline.Substring(0, idx).ToDravotroCiString(), line, 0, idx,
                             V3sTokenColor.VhdlComment, TokenType.Comment, TokenTriggers.None));
                         break;
                     }

@@ -11,7 +11,7 @@ using PrinoRia.ProjectPackage.Preferences;
 
 namespace PrinoRia.LanguagePackage.VHDL.Features
 {
-    class VhdlCodeFormatter : V3sCodeFormatter
+    class VhdlCodeFormatter : DravotroCodeFormatter
     {
         public VhdlCodeFormatter(V3sSource source) : base(source)
         {

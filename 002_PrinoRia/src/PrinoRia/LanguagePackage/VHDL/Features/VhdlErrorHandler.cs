@@ -8,16 +8,12 @@ using Microsoft.VisualStudio.Package;
 
 using Dravotro.Core.Scope;
 using Dravotro.Core.Language;
-using Dravotro.Core.Language.Vhdl.Constants;
 using Dravotro.Core.Language.Vhdl.Parsing;
-using Dravotro.Core.Language.Project;
-using Dravotro.Core.Language.Lexing;
 using Dravotro.Core.Types;
 
 using Dravotro.Common;
 using PrinoRia.LanguagePackage.ScopeTree;
 using PrinoRia.LanguagePackage.VHDL.Parser;
-using Dravotro.Core.Scope.BuildInLibs;
 
 using Preferences = PrinoRia.ProjectPackage.Preferences;
 
@@ -28,7 +24,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Features
     /// across thread-pool workers, and the unused-signal pass runs only after all of them have
     /// finished.
     /// </summary>
-    public class VhdlErrorHandler : V3sErrorHandler
+    public class VhdlErrorHandler : DravotroErrorHandler
     {
         /// <summary>
         /// Holds one symbol reference to resolve. Walker is a clone placed at the node, so worker
@@ -478,14 +474,14 @@ namespace PrinoRia.LanguagePackage.VHDL.Features
         }
 
         /* Uses types Preferences.CodeCheckType & SymbolDummy*/
-        protected override void AddError(Preferences.CodeCheckType errorType, IV3sSymbolBase symbol, IV3sSymbolBase reference)
+        protected override void AddError(Preferences.CodeCheckType errorType, IV3sSymbolBase symbol, IV3sSymbolBase reference = null)
         {
             string msg = null;
 
             // Error types whose severity is set to Ignore are dropped here. They are not added and
             // not counted toward MaxErrors.
             var severity = V3sCore.Settings.Vhdl.GetCheckSeverity(errorType);
-            if (severity == Preferences.CodeCheckSeverity.Ignore)
+            if (severity == Preferences.CodeCheckSeverity.None)
                 return;
             var sev = severity.ToVsSeverity();
 
@@ -747,7 +743,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Features
             var scopeTree = _scopeTree as VhdlScopeTree;
 
             // V3s library files are allowed to have unused signals
-            if (scopeTree.FileScope.IsV3sLibraryFile)
+            if (scopeTree.FileScope.IsDravotroLibraryFile)
                 return;
 
             foreach (var item in scopeTree.Root.GetAllChildrenRecursive().Where(x => x.TypeId == SymbolTypeID.Signal).Select(x => x as SymbolSignal))
@@ -761,7 +757,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Features
                 }
 
                 // Skip function subroutines, as they are automatically considered to be implemented/not instantiated
-                if (item.Parent?.TypeId == SymbolTypeID.Subroutine && (item.Parent as SymbolSubroutine).ImplementationType == SymbolSubroutine.Implementation.FunctionSubroutine)
+                if (item.Parent?.TypeId == SymbolTypeID.Subroutine && (item.Parent as SymbolSubroutine).SubType == SymbolSubroutine.SubroutineType.Function)
                     continue;
 
                 // Ignore protected types

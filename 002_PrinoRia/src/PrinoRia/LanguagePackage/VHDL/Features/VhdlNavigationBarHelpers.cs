@@ -3,10 +3,8 @@ using System.Collections;
 
 using Dravotro.Common;
 using Dravotro.Core.Language.Vhdl.Parsing;
-using Dravotro.Core.Language.Vhdl.Parsing.Types;
 using Dravotro.Core.Scope;
 using Dravotro.Core.Types;
-using Dravotro.Core.Types.VS;
 
 using V3sCore = Dravotro.Common.V3sCore;
 

@@ -13,7 +13,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Features
     /// <summary>
     /// Lists the snippet files shipped for VHDL and the file template each one backs.
     /// </summary>
-    public class VhdlSnippetProvider(Source src) : V3sSnippetProvider(src)
+    public class VhdlSnippetProvider(Source src) : DravotroSnippetProvider(src)
     {
         /// <summary>
         /// Hides the base IndexFile so the VHDL index file name is used through this type.

@@ -273,7 +273,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Misc
                                 startLine = tokens[j].Line;
                             }
                             else
-                                return new V3sTokenInfo(name.ToV3sCiString(), startLine, column, 0, TokenTriggers.None);
+                                return new V3sTokenInfo(name.ToDravotroCiString(), startLine, column, 0, TokenTriggers.None);
                         }
                     }
                 }

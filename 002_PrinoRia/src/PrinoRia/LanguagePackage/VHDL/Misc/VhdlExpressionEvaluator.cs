@@ -7,6 +7,7 @@ using Dravotro.Core.Language.Vhdl.Parsing;
 using Dravotro.Core.Types;
 using PrinoRia.LanguagePackage.ScopeTree;
 using PrinoRia.LanguagePackage.VHDL.Parser;
+using static PrinoRia.LanguagePackage.VHDL.Parser.VhdlGrammar;
 
 namespace PrinoRia.LanguagePackage.VHDL.Misc
 {
@@ -48,7 +49,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Misc
                 {
                     if(it.V3sColor.IsIdentifier)
                     {
-                        foreach(var lookup in VhdlSymbolProcessor.GetAllElements(_scope as VhdlCodeScope, it.Text, true, true))
+                        foreach(var lookup in VhdlSymbolProcessor.GetAllElements(_scope as VhdlCodeScope, it.Text.AsCiString(), true, true))
                         {
                             if(lookup is SymbolSignal ss)
                             {

@@ -1,6 +1,7 @@
 using Dravotro.Common;
 using Dravotro.Core.Language.Vhdl.Parsing;
 using Dravotro.Core.Types;
+using PrinoRia.LanguagePackage.VHDL.Parser;
 
 namespace PrinoRia.LanguagePackage.VHDL.Misc
 {
@@ -78,7 +79,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Misc
                         }
                         else
                         {
-                            var el = VhdlSymbolProcessor.GetFirstElement(vhdlsymbol.Scope, it.Text);
+                            var el = VhdlSymbolProcessor.GetFirstElement(vhdlsymbol.Scope, it.Text.AsCiString());
                             if (el != null)
                                 Add(current, el.TokenColorIndex);
                             else

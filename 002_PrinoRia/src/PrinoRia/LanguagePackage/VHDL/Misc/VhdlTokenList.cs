@@ -7,10 +7,10 @@ namespace PrinoRia.LanguagePackage.VHDL.Misc
     /// <summary>
     /// Token list using the shared VHDL line scanner.
     /// </summary>
-    public class VhdlTokenList : V3sTokenList
+    public class VhdlTokenList : DravotroTokenList
     {
 
-        public VhdlTokenList(string text, int line) : base(text, line )
+        public VhdlTokenList(string text, int line = -1) : base(text, line )
         {
         }
         public VhdlTokenList(V3sSource source, int line) : base(source, line)

@@ -196,7 +196,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Misc
             return spanList;
         }
 
-        protected override V3sTokenList GetTokenList(int line)
+        protected override DravotroTokenList GetTokenList(int line)
         {
             return new VhdlTokenList(_source, line);
         }

@@ -4,17 +4,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Dravotro.Common;
-using Dravotro.Core.IO;
 using Dravotro.Core.Scope;
 using Dravotro.Core.Types;
 using Dravotro.Core.Language.Vhdl.Parsing;
-using Dravotro.Core.Language.Vhdl.Parsing.Exceptions;
-using Dravotro.Core.Language.Vhdl.Parsing.Features;
-using Dravotro.Core.Types.IO;
-using Dravotro.Core.Types.Antlr;
-using Dravotro.Core.Types.Irony;
 using PrinoRia.ProjectPackage.Preferences;
-using PrinoRia.LanguagePackage.Irony.Parsing.Scanner;
 
 namespace PrinoRia.LanguagePackage.VHDL.Parser
 {
@@ -44,6 +37,15 @@ namespace PrinoRia.LanguagePackage.VHDL.Parser
                     UseClauses.AddClause("std", "standard", "all", null);
                 }
             }
+        }
+
+        /// <summary>
+        /// Search depths of the scope lookups; Local searches the scope itself.
+        /// </summary>
+        [Flags]
+        public enum SearchMode : byte
+        {
+            Local = 1
         }
 
         public VhdlCodeScope AddChild(SourceLocation start, V3sCiString label, V3sCiString name, ScopeType type, int level, VhdlSymbolBase associatedSymbol, SymbolUseClause useClauses)

@@ -6,15 +6,10 @@ using Dravotro.Common;
 using Dravotro.Core.Language.Vhdl.Parsing;
 using Dravotro.Core.Scope;
 using Dravotro.Core.Types;
-using PrinoRia.LanguagePackage.Irony.Interpreter;
-using PrinoRia.LanguagePackage.Irony.Parsing;
-using PrinoRia.LanguagePackage.Irony.Parsing.Grammar;
+using Irony.Parsing;
 using PrinoRia.LanguagePackage.Irony.Parsing.Parser;
 using PrinoRia.LanguagePackage.Irony.Parsing.Scanner;
-using PrinoRia.LanguagePackage.Irony.Parsing.Terminals;
-using PrinoRia.LanguagePackage.PreProcessor.PreProcessor;
 using PrinoRia.LanguagePackage.ScopeTree;
-using PrinoRia.LanguagePackage.VHDL.Scope;
 
 namespace PrinoRia.LanguagePackage.VHDL.Parser
 {

@@ -7,17 +7,10 @@ using System.Collections.Generic;
 using System.IO.Compression;
 using Dravotro.Common;
 using Dravotro.Core.Types;
-using Dravotro.Core.Types.IO;
 using PrinoRia.LanguagePackage.Irony.Parsing.Scanner;
-using PrinoRia.LanguagePackage.Irony.Utilities;
 using Dravotro.Core.Language.Vhdl.Parsing;
-using Dravotro.Core.Language.Vhdl.Parsing.Features;
 using Dravotro.Core.Scope;
-using static PrinoRia.ProjectPackage.Preferences.CodeFormattingPreferencesPage;
-using static PrinoRia.ProjectPackage.Preferences.CodeFormattingPreferencesPage.FormatLibraryTab;
-using static PrinoRia.ProjectPackage.Preferences.CodeFormattingPreferencesPage.FormatSymbolTab;
-using PrinoRia.LanguagePackage.Irony.Parsing;
-using PrinoRia.LanguagePackage.Irony.Parsing.Data;
+using Irony.Parsing;
 using PrinoRia.LanguagePackage.Irony.Parsing.Parser;
 
 namespace PrinoRia.LanguagePackage.VHDL.Parser

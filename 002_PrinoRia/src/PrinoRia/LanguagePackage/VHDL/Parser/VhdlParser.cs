@@ -9,15 +9,12 @@ using System.Linq;
 using EnvDTE;
 using Dravotro.Common;
 using Dravotro.Core.Types;
-using Dravotro.Core.Types.IO;
 using Dravotro.Core.Language.Vhdl.Parsing;
-using Dravotro.Core.Language.Vhdl.Parsing.Features;
 using PrinoRia.ProjectPackage.Preferences;
 using Severity = Microsoft.VisualStudio.Package.Severity;
-using PrinoRia.LanguagePackage.Irony.Parsing;
-using PrinoRia.LanguagePackage.Irony.Parsing.Data;
+using Irony.Parsing;
 using PrinoRia.LanguagePackage.Irony.Parsing.Parser;
-using PrinoRia.LanguagePackage.Irony.Utilities;
+using Irony;
 
 namespace PrinoRia.LanguagePackage.VHDL.Parser
 {

@@ -8,8 +8,6 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using Dravotro.Common;
 using Dravotro.Core.Language.Vhdl.Parsing;
-using Dravotro.Core.Language.Vhdl.Type;
-using Dravotro.Core.Project;
 using Dravotro.Core.Scope;
 using Dravotro.Core.Types;
 using PrinoRia.LanguagePackage.ScopeTree;
@@ -50,7 +48,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Parser
         /// <param name="selectedName">Name of the selected.</param>
         /// <param name="location">The location.</param>
         /// <returns>VhdlSymbolList.</returns>
-        public static VhdlSymbolList ResolveSelectedName(VhdlCodeScope scope, V3sCiString selectedName, SourceLocation location)
+        public static VhdlSymbolList ResolveSelectedName(this VhdlCodeScope scope, V3sCiString selectedName, SourceLocation location = new SourceLocation())
             {
             var wat = new Stopwatch();
             var slices = new VhdlSymbolList();
@@ -226,7 +224,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Parser
         /// <param name="lookInReferences">if set to <c>true</c> [look in references].</param>
         /// <param name="location">The location.</param>
         /// <returns>The first symbol with the corresponding name.</returns>
-        public static VhdlSymbolBase GetFirstElement(VhdlCodeScope scope, V3sCiString name, bool lookInParents, bool lookInReferences, SourceLocation location = new SourceLocation())
+        public static VhdlSymbolBase GetFirstElement(this VhdlCodeScope scope, V3sCiString name, bool lookInParents = true, bool lookInReferences = true, SourceLocation location = new SourceLocation())
             {
             // The finally block runs LeaveFunction even on the early return when CanEnterFunction
             // refuses, which balances the increment that CanEnterFunction always makes.
@@ -324,7 +322,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Parser
         /// <param name="lookInReferences">if set to <c>true</c> [look in references].</param>
         /// <param name="location">The location.</param>
         /// <returns>VhdlSymbolList.</returns>
-        public static VhdlSymbolList GetAllElements(VhdlCodeScope scope, V3sCiString name, bool lookInParents, bool lookInReferences, SourceLocation location = new SourceLocation())
+        public static VhdlSymbolList GetAllElements(this VhdlCodeScope scope, V3sCiString name, bool lookInParents, bool lookInReferences, SourceLocation location = new SourceLocation())
             {
             // The same depth guard as GetFirstElement, and it is balanced in the same way by the
             // finally block.

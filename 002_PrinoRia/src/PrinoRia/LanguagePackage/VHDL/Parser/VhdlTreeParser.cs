@@ -6,6 +6,8 @@ using Dravotro.Core.Scope;
 using Dravotro.Core.Types;
 using PrinoRia.LanguagePackage.ScopeTree;
 using PrinoRia.ProjectPackage.Preferences;
+using ParseTree = Irony.Parsing.ParseTree;
+using ParseTreeNode = Irony.Parsing.ParseTreeNode;
 using PrinoRia.LanguagePackage.Irony.Parsing.Parser;
 
 namespace PrinoRia.LanguagePackage.VHDL.Parser
@@ -1587,7 +1589,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Parser
 							implementation = SymbolSubroutine.Implementation.Body;
 						}
 						name = walker.MoveAndGetFullText();
-						symbol = new SymbolSubroutine(walker.Current.Span.Location, name, (SymbolSubroutine.SubroutineType)modifier1, purity, parent, implementation, forwardDecl);
+						symbol = new SymbolSubroutine(walker.Current.Span.Location, name, (SymbolSubroutine.SubroutineType)modifier1, purity, node, implementation, forwardDecl);
 						AddSymbolToScope(symbol);
 						_scopeTree.PushScope(startNode.Span.Location, null, name, modifier1 == 0 ? ScopeType.Function : ScopeType.Procedure, level, symbol, null);
 						state = 4;
@@ -2162,7 +2164,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Parser
 			IdentifierGroup currentGroup = _lastIdentifier.Count > 0 ? _lastIdentifier.Peek() : null;
 
 			//  -  -  -  -  -  -  -  -  -  -  -  -  
-			V3sFlatTreeNode flatNode = new V3sFlatTreeNode(_flatTreeList, level, parent, _flatTreeList.Count, tree?.Term?.NodeID ?? default(V3sNodeID), nodeName, text, tree.Span, tree?.Token?.EditorInfo?.Color ?? V3sTokenColor.Text, currentGroup?.Node, currentGroup?.ParamIndex ?? 0);
+			V3sFlatTreeNode flatNode = new V3sFlatTreeNode(_flatTreeList, level, parent, _flatTreeList.Count, tree?.Term?.NodeID ?? default(V3sNodeID), nodeName, text, tree.Span.ToV3s(), VhdlGrammar.ColorOf(tree?.Token), currentGroup?.Node, currentGroup?.ParamIndex ?? 0);
 
 			//  -  -  -  -  -  -  -  -  -  -  -  -  
 			if (text == ")")

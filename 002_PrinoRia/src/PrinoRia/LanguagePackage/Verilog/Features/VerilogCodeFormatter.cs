@@ -7,7 +7,7 @@ using Dravotro.Core.Scope;
 
 namespace PrinoRia.LanguagePackage.Verilog.Features
 {
-    class VerilogCodeFormatter : V3sCodeFormatter
+    class VerilogCodeFormatter : DravotroCodeFormatter
     {
         public VerilogCodeFormatter(V3sSource source) : base(source)
         {

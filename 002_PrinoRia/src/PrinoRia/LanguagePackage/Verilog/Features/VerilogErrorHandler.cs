@@ -6,7 +6,7 @@ using Dravotro.Core.Scope;
 
 namespace PrinoRia.LanguagePackage.Verilog.Features
 {
-    public class VerilogErrorHandler : V3sErrorHandler
+    public class VerilogErrorHandler : DravotroErrorHandler
     {
         /// <summary>
         /// Settings always come from V3sCore.Settings.Verilog, not from the caller.

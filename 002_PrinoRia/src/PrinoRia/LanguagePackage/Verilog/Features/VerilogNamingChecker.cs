@@ -1,9 +1,6 @@
 using PrinoRia.LanguagePackage;
 using PrinoRia.ProjectPackage.Preferences;
-using PrinoRia.LanguagePackage.Tools;
-using PrinoRia.MenuPackage.Settings;
 using Dravotro.Common;
-using Dravotro.Core.Parser.Vhdl;
 using Dravotro.Core.Types;
 
 namespace PrinoRia.LanguagePackage.Verilog.Features

@@ -18,7 +18,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Features
     /// Navigation bar for Verilog buffers; it keeps the base behaviour except that the type and
     /// member dropdowns are never filled.
     /// </summary>
-    public class VerilogNavigationBar : DravotroNavigationBar
+    public class VerilogNavigationBar : V3sNavigationBar
     {
 
         public VerilogNavigationBar(VerilogLanguageService lang) : base(lang)

@@ -1,4 +1,3 @@
-using PrinoRia.LanguagePackage.Tools;
 using Dravotro.Common;
 using System;
 using System.Text.RegularExpressions;

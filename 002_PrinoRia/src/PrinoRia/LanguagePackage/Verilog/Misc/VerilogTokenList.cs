@@ -3,7 +3,7 @@ using Dravotro.Core.Types;
 
 namespace PrinoRia.LanguagePackage.Verilog.Misc
 {
-    public class VerilogTokenList : V3sTokenList
+    public class VerilogTokenList : DravotroTokenList
     {
         public VerilogTokenList(string text, int line = -1) : base(text, line, false) { }
         public VerilogTokenList(V3sSource source, int line) : base(source, line, false) { }

@@ -4,10 +4,7 @@ using System.Linq;
 using Dravotro.Core.Scope;
 using Dravotro.Core.Types;
 using Dravotro.Core.Language.Verilog.Parsing;
-using Dravotro.Core.Language.Hdl.Parsing;
 using Dravotro.Core.Language.Vhdl.Parsing;
-using Dravotro.Core.V3sExceptions;
-using static Dravotro.Core.Common.V3sExceptionTypes;
 using System.Collections;
 using Dravotro.Common;
 

@@ -329,7 +329,7 @@ new Tuple<V3sTokenColor, TokenType>(V3sTokenColor.Text, TokenType.Text),
                         if (eocind >= 0 && eocind + 2 <= _source.Length)
                         {
                             var token1 = new V3sTokenInfo(
-                                _source.Substring(0, eocind + 2).ToV3sCsString(),
+                                _source.Substring(0, eocind + 2).ToDravotroCsString(),
                                 _startLine, 0, eocind + 1, V3sTokenColor.VerilogComment, TokenType.Comment);
 
                             var n = "".PadLeft(eocind + 2, ' ');
@@ -346,7 +346,7 @@ new Tuple<V3sTokenColor, TokenType>(V3sTokenColor.Text, TokenType.Text),
                             // An empty input makes the next call hit end of input and return null.
                             // This ends the line after this single token.
                             _lexer = new SV2012Lexer(new AntlrInputStream(""));
-                            return new V3sTokenInfo((_source.ToV3sCsString()),
+                            return new V3sTokenInfo((_source.ToDravotroCsString()),
                                     _startLine, 0, _source.Length - 1, V3sTokenColor.VerilogComment, TokenType.Comment);
                         }
                     }
@@ -355,7 +355,7 @@ new Tuple<V3sTokenColor, TokenType>(V3sTokenColor.Text, TokenType.Text),
                         // Continuation line of a directive. The whole line becomes one directive
                         // token, with an inclusive end column of length minus one.
                         V3sTokenInfo v3token = new V3sTokenInfo(
-                            (_source.ToV3sCsString()),
+                            (_source.ToDravotroCsString()),
                             _startLine, 0, _source.Length - 1, V3sTokenColor.VerilogDirective, TokenType.Text);
                         // Trailing spaces, tabs and line breaks are ignored, so a backslash
                         // followed only by whitespace still continues the directive onto another
@@ -382,7 +382,7 @@ new Tuple<V3sTokenColor, TokenType>(V3sTokenColor.Text, TokenType.Text),
                             var j = qoutematch.Groups[2].Index;
                             // The string piece covers columns 0 to j, including the closing quote.
                             var token1 = new V3sTokenInfo(
-                                _source.Substring(0, j + 1).ToV3sCsString(),
+                                _source.Substring(0, j + 1).ToDravotroCsString(),
                                 _startLine, 0, j, V3sTokenColor.VerilogString, TokenType.String);
 
                             // Same space padding as for comments, so ANTLR columns still match the
@@ -399,7 +399,7 @@ new Tuple<V3sTokenColor, TokenType>(V3sTokenColor.Text, TokenType.Text),
                             // the string stays open.
                             state = state | StateString;
                             _lexer = new SV2012Lexer(new AntlrInputStream(""));
-                            return new V3sTokenInfo((_source.ToV3sCsString()),
+                            return new V3sTokenInfo((_source.ToDravotroCsString()),
                                 _startLine, 0, _source.Length - 1, V3sTokenColor.VerilogString, TokenType.String);
                         }
                     }
@@ -463,7 +463,7 @@ new Tuple<V3sTokenColor, TokenType>(V3sTokenColor.Text, TokenType.Text),
                     // ANTLR lines start at 1 and columns at 0, hence the -1 on the line. The end
                     // column is inclusive. For a token "wire" at column 2, the span is 2 to 5.
                     return new V3sTokenInfo(
-                        token.Text.ToV3sCsString(),
+                        token.Text.ToDravotroCsString(),
                         _startLine + token.Line - 1, (int)token.Column, (int)token.Column + token.Text.Length - 1, c, tt, triggers);
                 }
             }

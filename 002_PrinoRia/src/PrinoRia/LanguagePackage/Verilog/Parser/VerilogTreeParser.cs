@@ -9,7 +9,6 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
     using Dravotro.Core.Language;
     using Dravotro.Core.Language.Verilog.Parsing;
     using Dravotro.Core.Scope;
-    using Dravotro.Core.Scope.Verilog;
     using Dravotro.Core.Types;
     using PrinoRia.LanguagePackage.ScopeTree;
     using PrinoRia.ProjectPackage.Preferences;
@@ -156,7 +155,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
 
             // The file scope is pushed at tree level 0, the root's level. Only the trailing level
             // -1 node pops it.
-            _scopeTree.PushScope(new SourceLocation(0, 0, 0), null, _filename.ToV3sCsString(), ScopeType.File, 0, null);
+            _scopeTree.PushScope(new SourceLocation(0, 0, 0), null, _filename.ToDravotroCsString(), ScopeType.File, 0, null);
 
             ProcessTree(_flatTreeRoot);
         }
@@ -337,7 +336,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                     var node = walker.Current;
                     // A port counts as a register only when the data type already parsed carries
                     // "reg"; anything else is a wire port.
-                    cursig = new VlgSymbolSignal(node.Span.Location, name.ToV3sCsString(),
+                    cursig = new VlgSymbolSignal(node.Span.Location, name.ToDravotroCsString(),
                         dataType != null && dataType.Modifiers.Contains("reg") ? 
                         VlgSymbolSignal.SignalCategory.PortRegister : VlgSymbolSignal.SignalCategory.PortWire, node);
                     cursig.UpdateModifiers(modifiers);
@@ -387,7 +386,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                     // The text is read from the node after the matched one, so for the bare
                     // keyword "interface" the name comes from the token that follows it.
                     var name = walker.MoveAndGetFullText();
-                    symtype = new VlgSymbolType(walker.Current.Span.Location, name.ToV3sCsString(),
+                    symtype = new VlgSymbolType(walker.Current.Span.Location, name.ToDravotroCsString(),
                         VlgSymbolType.TypeCategory.Interface, walker.Current);
                 }
                 else if (walker.Current.CheckNodeForName("modport_identifier"))
@@ -417,7 +416,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                     var name = walker.GotoNodeByNameAndGetText("identifier", level);
                     var node = walker.Current;
                     var dval = walker.GotoNodeByNameAndGetText("constant_mintypmax_expression", level);
-                    var spec = new VlgSymbolSignal(node.Span.Location, name.ToV3sCsString(),
+                    var spec = new VlgSymbolSignal(node.Span.Location, name.ToDravotroCsString(),
                         VlgSymbolSignal.SignalCategory.SpecParam, node);
                     spec.UpdateDefaultValue(dval);
                     spec.AddAttributes(attributes);
@@ -438,7 +437,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
             var node = walker.Current;
             walker.GotoNodeWithName("terminal", level);
             var loc = walker.Current.Span.Location;
-            var specify = new VlgSymbolBlock(loc, ("specify_" + walker.Current.Span.Location.Position.ToString()).ToV3sCsString(),
+            var specify = new VlgSymbolBlock(loc, ("specify_" + walker.Current.Span.Location.Position.ToString()).ToDravotroCsString(),
                 VlgSymbolBlock.BlockCategory.Specify, walker.Current);
             AddSymbolToScope(specify);
             _scopeTree.PushScope(node.Span.Location, null, specify.Name, ScopeType.SvSpecify, level, specify);
@@ -513,7 +512,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("type_identifier"))
                 {
                     param = new VlgSymbolType(walker.Current.Span.Location,
-                        walker.MoveAndGetFullText().ToV3sCsString(),
+                        walker.MoveAndGetFullText().ToDravotroCsString(),
                         modifier1 is VlgSymbolType.TypeCategory cat ? cat : VlgSymbolType.TypeCategory.Parameter,
                         walker.Current);
                     AddSymbolToScope(param);
@@ -539,7 +538,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("parameter_identifier"))
                 {
                     param = new VlgSymbolSignal(walker.Current.Span.Location,
-                        walker.MoveAndGetFullText().ToV3sCsString(),
+                        walker.MoveAndGetFullText().ToDravotroCsString(),
                         walker.Current);
                     param.UpdateCategory(modifier1 is VlgSymbolSignal.SignalCategory cat ?
                         cat : VlgSymbolSignal.SignalCategory.Parameter);
@@ -581,15 +580,15 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 else if (walker.Current.CheckNodeForName("program_identifier"))
                 {
                     program = new VlgSymbolModule(walker.Current.Span.Location,
-                        walker.MoveAndGetFullText().ToV3sCsString(),
+                        walker.MoveAndGetFullText().ToDravotroCsString(),
                         VlgSymbolModule.ModuleCategory.Program, walker.Current);
                     program.AddAttributes(attributes2?.Attributes);
                     program.UpdateExtern(extern1);
                     AddSymbolToScope(program);
                     // The scope is anchored at the declaration node and its tree level, so it
                     // closes when the walk leaves that subtree.
-                    _scopeTree.PushScope(node.Span.Location, "".ToV3sCsString(),
-                        $"{program.Name}_program_declaration".ToV3sCsString(),
+                    _scopeTree.PushScope(node.Span.Location, "".ToDravotroCsString(),
+                        $"{program.Name}_program_declaration".ToDravotroCsString(),
                         ScopeType.SvProgram, level, program);
                     var loc = walker.Current.Span.Location;
                     // Collision start is just after the name. A name "top" at column 7 puts it at
@@ -654,7 +653,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                     }
                     // Looks only in the current scope, which is the UDP scope pushed when the
                     // identifier was seen.
-                    var existing = _scopeTree.Current.Symbols.FilterByName(name.ToV3sCsString());
+                    var existing = _scopeTree.Current.Symbols.FilterByName(name.ToDravotroCsString());
                     if (existing.Count > 0)
                     {
                         var sig = existing.First() as VlgSymbolSignal;
@@ -664,7 +663,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                     }
                     else
                     {
-                        var sig = new VlgSymbolSignal(walker.Current.Span.Location, name.ToV3sCsString(), sct, walker.Current);
+                        var sig = new VlgSymbolSignal(walker.Current.Span.Location, name.ToDravotroCsString(), sct, walker.Current);
                         sig.AddAttributes(extra?.Attributes);
                         sig.UpdateDefaultValue(dval);
                         AddSymbolToScope(sig);
@@ -695,11 +694,11 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 {
                     var name = walker.MoveAndGetFullText();
                     var prim = new VlgSymbolUdp(walker.Current.Span.Location,
-                        name.ToV3sCsString(), walker.Current);
+                        name.ToDravotroCsString(), walker.Current);
                     prim.AddAttributes(extra?.Attributes);
                     AddSymbolToScope(prim);
-                    _scopeTree.PushScope(node.Span.Location, "".ToV3sCsString(),
-                        $"{prim.Name}_primitive_declaration".ToV3sCsString(),
+                    _scopeTree.PushScope(node.Span.Location, "".ToDravotroCsString(),
+                        $"{prim.Name}_primitive_declaration".ToDravotroCsString(),
                         ScopeType.SvUdp, level, prim);
                     var loc = walker.Current.Span.Location;
                     loc.Column += prim.Name.Length;
@@ -713,7 +712,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                         dir = "input";
                     }
                     var name = walker.MoveAndGetFullText();
-                    var sig = new VlgSymbolSignal(walker.Current.Span.Location, name.ToV3sCsString(),
+                    var sig = new VlgSymbolSignal(walker.Current.Span.Location, name.ToDravotroCsString(),
                         VlgSymbolSignal.SignalCategory.PortWire, walker.Current);
                     sig.AddModifier(dir);
                     AddSymbolToScope(sig);
@@ -752,13 +751,13 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 else if (walker.Current.CheckNodeForName("interface_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    iface = new VlgSymbolType(walker.Current.Span.Location, name.ToV3sCsString(),
+                    iface = new VlgSymbolType(walker.Current.Span.Location, name.ToDravotroCsString(),
                         VlgSymbolType.TypeCategory.Interface, walker.Current);
                     iface.AddAttributes(extra?.Attributes);
                     iface.UpdateExtern(extern1);
                     AddSymbolToScope(iface);
-                    _scopeTree.PushScope(node.Span.Location, "".ToV3sCsString(),
-                        $"{iface.Name}_interface_declaration".ToV3sCsString(),
+                    _scopeTree.PushScope(node.Span.Location, "".ToDravotroCsString(),
+                        $"{iface.Name}_interface_declaration".ToDravotroCsString(),
                         ScopeType.SvModule, level, iface);
                     var loc = walker.Current.Span.Location;
                     loc.Column += iface.Name.Length;
@@ -811,12 +810,12 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                     // The name comes from the first identifier node below the declaration, which
                     // is also current afterwards and supplies the collide column.
                     mod = new VlgSymbolModule(walker.Current.Span.Location,
-                        walker.GotoNodeByNameAndGetText("identifier", level).ToV3sCsString(), moduleCategory, walker.Current);
+                        walker.GotoNodeByNameAndGetText("identifier", level).ToDravotroCsString(), moduleCategory, walker.Current);
                     mod.AddAttributes(attrib?.Attributes);
                     mod.UpdateExtern(extern1);
                     AddSymbolToScope(mod);
-                    _scopeTree.PushScope(node.Span.Location, "".ToV3sCsString(),
-                        $"{mod.Name}_module_declaration".ToV3sCsString(),
+                    _scopeTree.PushScope(node.Span.Location, "".ToDravotroCsString(),
+                        $"{mod.Name}_module_declaration".ToDravotroCsString(),
                             ScopeType.SvModule, level, mod);
                     var loc = walker.Current.Span.Location;
                     loc.Column += mod.Name.Length;
@@ -846,7 +845,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
         private VerilogSymbolBase ProcessAttributeInstance(V3sFlatTreeWalker walker, IEnumerable<VlgSymbolAttribute> attributes, VerilogSymbolBase parent, object modifier1, object modifier2)
         {
             var level = walker.Current.Level;
-            var dum = new VlgSymbolDummy(new SourceLocation(), "".ToV3sCsString(), null);
+            var dum = new VlgSymbolDummy(new SourceLocation(), "".ToDravotroCsString(), null);
 
             do
             {
@@ -861,7 +860,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                     {
                         value = walker.GotoNodeByNameAndGetText("constant_expression", level);
                     }
-                    dum.AddAttribute(new VlgSymbolAttribute(loc, name.ToV3sCsString(), value.ToV3sCsString(), node));
+                    dum.AddAttribute(new VlgSymbolAttribute(loc, name.ToDravotroCsString(), value.ToDravotroCsString(), node));
                 }
                 // The walk ends before a sibling at the same level that is not another attribute
                 // instance. That node is then left for the caller's next step, so consecutive "(*
@@ -901,7 +900,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 {
                     // The name starts with "!", which a Verilog identifier cannot, so it never
                     // clashes with a real port.
-                    port = new VlgSymbolSignal(walker.Current.Span.Location, "!vlg_unnamed_port".ToV3sCsString(), walker.Current);
+                    port = new VlgSymbolSignal(walker.Current.Span.Location, "!vlg_unnamed_port".ToDravotroCsString(), walker.Current);
                     port.UpdateCategory(VlgSymbolSignal.SignalCategory.Port);
                 }
                 else if (walker.Current.CheckNodeForName("port_reference"))
@@ -921,7 +920,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 // one, so the check only fires inside a reference.
                 if (walker.Next?.Level <= embedLevel)
                 {
-                    var embedded = new VlgSymbolSignal(node.Span.Location, portName.ToV3sCsString(),
+                    var embedded = new VlgSymbolSignal(node.Span.Location, portName.ToDravotroCsString(),
                         VlgSymbolSignal.SignalCategory.Wire, node);
                     if (port == null)
                     {
@@ -998,7 +997,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                     }
                     else if (walker.Current.CheckNodeForName("terminal") && walker.Current.Text == ")")
                     {
-                        var new_sig = new VlgSymbolSignal(node.Span.Location, portName.ToV3sCsString(), node);
+                        var new_sig = new VlgSymbolSignal(node.Span.Location, portName.ToDravotroCsString(), node);
                         new_sig.UpdateCategory(VlgSymbolSignal.SignalCategory.Port);
                         if (port != null)
                         {
@@ -1062,7 +1061,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                     {
                         dval = walker.GotoNodeByNameAndGetText("constant_expression", walker.Current.Level);
                     }
-                    var existing = _scopeTree.Current.Symbols.FilterByName(name.ToV3sCsString());
+                    var existing = _scopeTree.Current.Symbols.FilterByName(name.ToDravotroCsString());
                     if (existing.Count > 0)
                     {
                         VlgSymbolSignal sig = existing.First() as VlgSymbolSignal;
@@ -1073,7 +1072,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                     }
                     else
                     {
-                        var sig = new VlgSymbolSignal(node.Span.Location, name.ToV3sCsString(),
+                        var sig = new VlgSymbolSignal(node.Span.Location, name.ToDravotroCsString(),
                             sigcat.OrElse(VlgSymbolSignal.SignalCategory.PortWire), node);
                         sig.UpdateDefaultValue(dval);
                         sig.AddAttributes(attributes);
@@ -1123,7 +1122,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("net_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    var net = new VlgSymbolSignal(walker.Current.Span.Location, name.ToV3sCsString(), walker.Current);
+                    var net = new VlgSymbolSignal(walker.Current.Span.Location, name.ToDravotroCsString(), walker.Current);
                     net.UpdateCategory(VlgSymbolSignal.SignalCategory.Net);
                     AddSymbolToScope(net);
                 }
@@ -1160,7 +1159,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                     VlgSymbolSignal sig = null;
                     if (_scopeTree.Current.Type == ScopeType.SvModule)
                     {
-                        sig = _scopeTree.Current.Symbols.FilterByName(name.ToV3sCsString()).FirstOrDefault() as VlgSymbolSignal;
+                        sig = _scopeTree.Current.Symbols.FilterByName(name.ToDravotroCsString()).FirstOrDefault() as VlgSymbolSignal;
                         if (sig != null)
                         {
                             sig.UpdateModifiers(modifiers);
@@ -1175,7 +1174,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                     }
                     if (sig == null)
                     {
-                        sig = new VlgSymbolSignal(walker.Current.Span.Location, name.ToV3sCsString(), walker.Current);
+                        sig = new VlgSymbolSignal(walker.Current.Span.Location, name.ToDravotroCsString(), walker.Current);
                         sig.UpdateModifiers(modifiers);
                         sig.UpdateDataType(datatype);
                         // The category depends on the enclosing scope: members in classes and
@@ -1221,7 +1220,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.Name.MatchesAnyOf("type_identifier", "interface_instance_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    param = new VlgSymbolType(walker.Current.Span.Location, name.ToV3sCsString(),
+                    param = new VlgSymbolType(walker.Current.Span.Location, name.ToDravotroCsString(),
                         VlgSymbolType.TypeCategory.Type, walker.Current);
                 }
                 else if (walker.Current.CheckNodeForName("data_type"))
@@ -1242,7 +1241,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("net_type_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    param = new VlgSymbolType(walker.Current.Span.Location, name.ToV3sCsString(),
+                    param = new VlgSymbolType(walker.Current.Span.Location, name.ToDravotroCsString(),
                         VlgSymbolType.TypeCategory.NetType, walker.Current);
                 }
             }
@@ -1306,7 +1305,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("checker_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    var symbol = new VlgSymbolBlock(walker.Current.Span.Location, name.ToV3sCsString(),
+                    var symbol = new VlgSymbolBlock(walker.Current.Span.Location, name.ToDravotroCsString(),
                         VlgSymbolBlock.BlockCategory.Checker, walker.Current);
                     AddSymbolToScope(symbol);
                     _scopeTree.PushScope(node.Span.Location, null, symbol.Name, ScopeType.SvChecker, level, symbol);
@@ -1333,7 +1332,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("formal_port_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    var port = new VlgSymbolSignal(walker.Current.Span.Location, name.ToV3sCsString(), walker.Current);
+                    var port = new VlgSymbolSignal(walker.Current.Span.Location, name.ToDravotroCsString(), walker.Current);
                     port.UpdateCategory(VlgSymbolSignal.SignalCategory.Port);
                     AddSymbolToScope(port);
                     return null;
@@ -1352,7 +1351,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("class_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    var symbol = new VlgSymbolType(walker.Current.Span.Location, name.ToV3sCsString(),
+                    var symbol = new VlgSymbolType(walker.Current.Span.Location, name.ToDravotroCsString(),
                         VlgSymbolType.TypeCategory.Class, walker.Current);
                     AddSymbolToScope(symbol);
                     _scopeTree.PushScope(node.Span.Location, null, symbol.Name, ScopeType.SvClass, level, symbol);
@@ -1376,7 +1375,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("package_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    var symbol = new VlgSymbolBlock(walker.Current.Span.Location, name.ToV3sCsString(),
+                    var symbol = new VlgSymbolBlock(walker.Current.Span.Location, name.ToDravotroCsString(),
                         VlgSymbolBlock.BlockCategory.Package, walker.Current);
                     AddSymbolToScope(symbol);
                     _scopeTree.PushScope(node.Span.Location, null, symbol.Name, ScopeType.SvPackage, level, symbol);
@@ -1400,7 +1399,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("config_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    var symbol = new VlgSymbolBlock(walker.Current.Span.Location, name.ToV3sCsString(),
+                    var symbol = new VlgSymbolBlock(walker.Current.Span.Location, name.ToDravotroCsString(),
                         VlgSymbolBlock.BlockCategory.Config, walker.Current);
                     AddSymbolToScope(symbol);
                     _scopeTree.PushScope(node.Span.Location, null, symbol.Name, ScopeType.SvBlock, level, symbol);
@@ -1430,7 +1429,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName(category.ToLowerFast() + "_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    var symbol = new VlgSymbolFunction(walker.Current.Span.Location, name.ToV3sCsString(),
+                    var symbol = new VlgSymbolFunction(walker.Current.Span.Location, name.ToDravotroCsString(),
                         V3sEnumBase<VlgSymbolFunction.FunctionCategory>.Get(category), walker.Current);
                     AddSymbolToScope(symbol);
                     _scopeTree.PushScope(node.Span.Location, null, symbol.Name, ScopeType.SvSubroutine, level, symbol);
@@ -1460,7 +1459,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
             {
                 if (walker.Current.CheckNodeForName("statement"))
                 {
-                    var always = new VlgSymbolBlock(node.Span.Location, $"always_block{node.Span.Location.ToString()}".ToV3sCsString(),
+                    var always = new VlgSymbolBlock(node.Span.Location, $"always_block{node.Span.Location.ToString()}".ToDravotroCsString(),
                         VlgSymbolBlock.BlockCategory.Always, node);
                     AddSymbolToScope(always);
                     var loc = walker.Current.Span.Location;
@@ -1472,7 +1471,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                         walker.MoveNext();
                         walker.MoveNext();
                         var name = walker.MoveAndGetFullText();
-                        var label = new VlgSymbolLabel(walker.Current.Span.Location, name.ToV3sCsString(), walker.Current);
+                        var label = new VlgSymbolLabel(walker.Current.Span.Location, name.ToDravotroCsString(), walker.Current);
                         AddSymbolToScope(label);
                         walker.MoveNext();
                         loc = new SourceLocation(
@@ -1503,7 +1502,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    var label = new VlgSymbolLabel(walker.Current.Span.Location, name.ToV3sCsString(), walker.Current);
+                    var label = new VlgSymbolLabel(walker.Current.Span.Location, name.ToDravotroCsString(), walker.Current);
                     AddSymbolToScope(label);
                     break;
                 }
@@ -1523,7 +1522,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
             walker.GotoNodeWithName("terminal", level);
             var loc = walker.Current.Span.Location;
             var initial = new VlgSymbolBlock(loc, ("initial_" + walker.Current.Span.Location.Position.ToString())
-                .ToV3sCsString(), VlgSymbolBlock.BlockCategory.Initial, walker.Current);
+                .ToDravotroCsString(), VlgSymbolBlock.BlockCategory.Initial, walker.Current);
             AddSymbolToScope(initial);
             _scopeTree.PushScope(node.Span.Location, null, initial.Name, ScopeType.SvInitial, level, initial);
             var loc2 = new SourceLocation(initial.Location.Position + walker.Current.Text.Length,
@@ -1542,7 +1541,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("property_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    var symbol = new VlgSymbolBlock(walker.Current.Span.Location, name.ToV3sCsString(),
+                    var symbol = new VlgSymbolBlock(walker.Current.Span.Location, name.ToDravotroCsString(),
                         VlgSymbolBlock.BlockCategory.Property, walker.Current);
                     AddSymbolToScope(symbol);
                     _scopeTree.PushScope(node.Span.Location, null, symbol.Name, ScopeType.SvProperty, level, symbol);
@@ -1565,7 +1564,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("formal_port_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    var port = new VlgSymbolSignal(walker.Current.Span.Location, name.ToV3sCsString(), walker.Current);
+                    var port = new VlgSymbolSignal(walker.Current.Span.Location, name.ToDravotroCsString(), walker.Current);
                     port.UpdateCategory(VlgSymbolSignal.SignalCategory.Port);
                     AddSymbolToScope(port);
                     return null;
@@ -1584,7 +1583,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("sequence_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    var symbol = new VlgSymbolBlock(walker.Current.Span.Location, name.ToV3sCsString(),
+                    var symbol = new VlgSymbolBlock(walker.Current.Span.Location, name.ToDravotroCsString(),
                         VlgSymbolBlock.BlockCategory.Sequence, walker.Current);
                     AddSymbolToScope(symbol);
                     _scopeTree.PushScope(node.Span.Location, null, symbol.Name, ScopeType.SvSequence, level, symbol);
@@ -1607,7 +1606,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("formal_port_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    var port = new VlgSymbolSignal(walker.Current.Span.Location, name.ToV3sCsString(), walker.Current);
+                    var port = new VlgSymbolSignal(walker.Current.Span.Location, name.ToDravotroCsString(), walker.Current);
                     port.UpdateCategory(VlgSymbolSignal.SignalCategory.Port);
                     AddSymbolToScope(port);
                     return null;
@@ -1626,7 +1625,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("covergroup_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    var symbol = new VlgSymbolType(walker.Current.Span.Location, name.ToV3sCsString(), 
+                    var symbol = new VlgSymbolType(walker.Current.Span.Location, name.ToDravotroCsString(), 
                         VlgSymbolType.TypeCategory.CoverGroup, walker.Current);
                     AddSymbolToScope(symbol);
                     _scopeTree.PushScope(node.Span.Location, null, symbol.Name, ScopeType.SvCoverGroup, level, symbol);
@@ -1649,7 +1648,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("port_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    var port = new VlgSymbolSignal(walker.Current.Span.Location, name.ToV3sCsString(), walker.Current);
+                    var port = new VlgSymbolSignal(walker.Current.Span.Location, name.ToDravotroCsString(), walker.Current);
                     port.UpdateCategory(VlgSymbolSignal.SignalCategory.Port);
                     AddSymbolToScope(port);
                     return null;
@@ -1680,7 +1679,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 else if (walker.Current.CheckNodeForName("clocking_event"))
                 {
                     var symbol = new VlgSymbolBlock(name != null ? loc : walker.Current.Span.Location,
-                        (name ?? "clocking_" + walker.Current.Span.Location.ToString()).ToV3sCsString(),
+                        (name ?? "clocking_" + walker.Current.Span.Location.ToString()).ToDravotroCsString(),
                         VlgSymbolBlock.BlockCategory.Clocking, walker.Current);
                     AddSymbolToScope(symbol);
                     _scopeTree.PushScope(node.Span.Location, null, symbol.Name, ScopeType.SvClocking, level, symbol);
@@ -1698,7 +1697,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
         /// </summary>
         private VerilogSymbolBase ProcessGenerateRegion(V3sFlatTreeWalker walker, IEnumerable<VlgSymbolAttribute> attributes, VerilogSymbolBase parent, object modifier1, object modifier2)
         {
-            var symbol = new VlgSymbolBlock(walker.Current.Span.Location, ("generate_" + walker.Current.Span.Location.ToString()).ToV3sCsString(),
+            var symbol = new VlgSymbolBlock(walker.Current.Span.Location, ("generate_" + walker.Current.Span.Location.ToString()).ToDravotroCsString(),
                 VlgSymbolBlock.BlockCategory.Generate, walker.Current);
             AddSymbolToScope(symbol);
             _scopeTree.PushScope(walker.Current.Span.Location, null, symbol.Name, ScopeType.SvGenerateBlock, walker.Current.Level, symbol);
@@ -1714,7 +1713,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
         /// </summary>
         private VerilogSymbolBase ProcessGenerateBlock(V3sFlatTreeWalker walker, IEnumerable<VlgSymbolAttribute> attributes, VerilogSymbolBase parent, object modifier1, object modifier2)
         {
-            var symbol = new VlgSymbolBlock(walker.Current.Span.Location, ("generate_" + walker.Current.Span.Location.ToString()).ToV3sCsString(),
+            var symbol = new VlgSymbolBlock(walker.Current.Span.Location, ("generate_" + walker.Current.Span.Location.ToString()).ToDravotroCsString(),
                 VlgSymbolBlock.BlockCategory.Generate, walker.Current);
             AddSymbolToScope(symbol);
             _scopeTree.PushScope(walker.Current.Span.Location, null, symbol.Name, ScopeType.SvGenerateBlock, walker.Current.Level, symbol);
@@ -1729,7 +1728,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
         /// </summary>
         private VerilogSymbolBase ProcessSeqBlock(V3sFlatTreeWalker walker, IEnumerable<VlgSymbolAttribute> attributes, VerilogSymbolBase parent, object modifier1, object modifier2)
         {
-            var symbol = new VlgSymbolBlock(walker.Current.Span.Location, ("seq_" + walker.Current.Span.Location.ToString()).ToV3sCsString(),
+            var symbol = new VlgSymbolBlock(walker.Current.Span.Location, ("seq_" + walker.Current.Span.Location.ToString()).ToDravotroCsString(),
                 VlgSymbolBlock.BlockCategory.Block, walker.Current);
             AddSymbolToScope(symbol);
             _scopeTree.PushScope(walker.Current.Span.Location, null, symbol.Name, ScopeType.SvBlock, walker.Current.Level, symbol);
@@ -1741,7 +1740,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
 
         private VerilogSymbolBase ProcessParBlock(V3sFlatTreeWalker walker, IEnumerable<VlgSymbolAttribute> attributes, VerilogSymbolBase parent, object modifier1, object modifier2)
         {
-            var symbol = new VlgSymbolBlock(walker.Current.Span.Location, ("par_" + walker.Current.Span.Location.ToString()).ToV3sCsString(),
+            var symbol = new VlgSymbolBlock(walker.Current.Span.Location, ("par_" + walker.Current.Span.Location.ToString()).ToDravotroCsString(),
                 VlgSymbolBlock.BlockCategory.Block, walker.Current);
             AddSymbolToScope(symbol);
             _scopeTree.PushScope(walker.Current.Span.Location, null, symbol.Name, ScopeType.SvForkJoin, walker.Current.Level, symbol);
@@ -1762,7 +1761,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
             {
                 if (walker.Current.CheckNodeForName("terminal") && walker.Current.Text == "new")
                 {
-                    var symbol = new VlgSymbolFunction(walker.Current.Span.Location, "new".ToV3sCsString(),
+                    var symbol = new VlgSymbolFunction(walker.Current.Span.Location, "new".ToDravotroCsString(),
                         VlgSymbolFunction.FunctionCategory.Function, walker.Current);
                     AddSymbolToScope(symbol);
                     _scopeTree.PushScope(node.Span.Location, null, symbol.Name, ScopeType.SvSubroutine, level, symbol);
@@ -1783,7 +1782,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("constraint_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    var symbol = new VlgSymbolBlock(walker.Current.Span.Location, name.ToV3sCsString(),
+                    var symbol = new VlgSymbolBlock(walker.Current.Span.Location, name.ToDravotroCsString(),
                         VlgSymbolBlock.BlockCategory.Constraint, walker.Current);
                     AddSymbolToScope(symbol);
                     _scopeTree.PushScope(node.Span.Location, null, symbol.Name, ScopeType.SvConstraint, level, symbol);
@@ -1802,7 +1801,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
         private VerilogSymbolBase ProcessGenvarIdentifier(V3sFlatTreeWalker walker, IEnumerable<VlgSymbolAttribute> attributes,VerilogSymbolBase parent, object modifier1, object modifier2)
         {
             var name = walker.MoveAndGetFullText();
-            var symbol = new VlgSymbolSignal(walker.Current.Span.Location, name.ToV3sCsString(), walker.Current);
+            var symbol = new VlgSymbolSignal(walker.Current.Span.Location, name.ToDravotroCsString(), walker.Current);
             symbol.UpdateCategory(VlgSymbolSignal.SignalCategory.Genvar);
             AddSymbolToScope(symbol);
             return symbol;
@@ -1816,7 +1815,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("let_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    var symbol = new VlgSymbolBlock(walker.Current.Span.Location, name.ToV3sCsString(),
+                    var symbol = new VlgSymbolBlock(walker.Current.Span.Location, name.ToDravotroCsString(),
                         VlgSymbolBlock.BlockCategory.Let, walker.Current);
                     AddSymbolToScope(symbol);
                     return symbol;
@@ -1835,7 +1834,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("formal_port_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    var port = new VlgSymbolSignal(walker.Current.Span.Location, name.ToV3sCsString(), walker.Current);
+                    var port = new VlgSymbolSignal(walker.Current.Span.Location, name.ToDravotroCsString(), walker.Current);
                     port.UpdateCategory(VlgSymbolSignal.SignalCategory.Port);
                     AddSymbolToScope(port);
                     return null;
@@ -1877,7 +1876,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("variable_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    var port = new VlgSymbolSignal(walker.Current.Span.Location, name.ToV3sCsString(), walker.Current);
+                    var port = new VlgSymbolSignal(walker.Current.Span.Location, name.ToDravotroCsString(), walker.Current);
                     port.UpdateCategory(VlgSymbolSignal.SignalCategory.Variable);
                     AddSymbolToScope(port);
                     return null;
@@ -1900,10 +1899,10 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("modport_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    var symbol = new VlgSymbolBlock(walker.Current.Span.Location, name.ToV3sCsString(),
+                    var symbol = new VlgSymbolBlock(walker.Current.Span.Location, name.ToDravotroCsString(),
                         VlgSymbolBlock.BlockCategory.Modport, walker.Current);
                     AddSymbolToScope(symbol);
-                    _scopeTree.PushScope(node.Span.Location, null, name.ToV3sCsString(), ScopeType.SvModport, level, symbol);
+                    _scopeTree.PushScope(node.Span.Location, null, name.ToDravotroCsString(), ScopeType.SvModport, level, symbol);
                     var loc = new SourceLocation(symbol.Location.Position + name.Length,
                         symbol.Location.Line, symbol.Location.Column + name.Length);
                     _scopeTree.Current.SetCollideStartLocation(loc);
@@ -1956,7 +1955,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                             cat = VlgSymbolBlock.BlockCategory.ForeachLoop;
                             break;
                     }
-                    var loop = new VlgSymbolBlock(node.Span.Location, ("loop_" + node.Span.Location.ToString()).ToV3sCsString(),
+                    var loop = new VlgSymbolBlock(node.Span.Location, ("loop_" + node.Span.Location.ToString()).ToDravotroCsString(),
                         cat, walker.Current);
                     AddSymbolToScope(loop);
                     _scopeTree.PushScope(walker.Current.Span.Location, null, loop.Name, 
@@ -2015,7 +2014,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
         {
             var level = walker.Current.Level;
             var enumType = new VlgSymbolType(walker.Current.Span.Location,
-                $"enum_{walker.Current.Span.Location.ToString()}".ToV3sCsString(),
+                $"enum_{walker.Current.Span.Location.ToString()}".ToDravotroCsString(),
                 VlgSymbolType.TypeCategory.Enum, walker.Current);
 
             do
@@ -2023,7 +2022,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("enum_name_declaration"))
                 {
                     var name = walker.GotoNodeByNameAndGetText("enum_identifier", level);
-                    var enu = new VlgSymbolEnum(walker.Current.Span.Location, name.ToV3sCsString(), walker.Current);
+                    var enu = new VlgSymbolEnum(walker.Current.Span.Location, name.ToDravotroCsString(), walker.Current);
                     enumType.AddChild(enu);
                     AddSymbolToScope(enu);
                 }
@@ -2038,7 +2037,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
             var modifiers = new List<string>();
 
             var symbol = new VlgSymbolType(walker.Current.Span.Location,
-                "".ToV3sCsString(), VlgSymbolType.TypeCategory.Struct, walker.Current);
+                "".ToDravotroCsString(), VlgSymbolType.TypeCategory.Struct, walker.Current);
 
             do
             {
@@ -2113,7 +2112,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
             while (walker.Next?.Level > level && walker.MoveNext());
             if (param is null)
             {
-                param = new VlgSymbolType(node.Span.Location, "".ToV3sCsString(),
+                param = new VlgSymbolType(node.Span.Location, "".ToDravotroCsString(),
                     implicitType ? VlgSymbolType.TypeCategory.Implicit : VlgSymbolType.TypeCategory.Type,
                     node);
             }
@@ -2135,7 +2134,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("member_identifier"))
                 {
                     var nm = walker.MoveAndGetFullText();
-                    var symb = new VlgSymbolSignal(walker.Current.Span.Location, nm.ToV3sCsString(), walker.Current);
+                    var symb = new VlgSymbolSignal(walker.Current.Span.Location, nm.ToDravotroCsString(), walker.Current);
                     symb.UpdateCategory(name == "option" ?
                         VlgSymbolSignal.SignalCategory.Option : VlgSymbolSignal.SignalCategory.TypeOption);
                     AddSymbolToScope(symb);
@@ -2164,7 +2163,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 if (walker.Current.CheckNodeForName("bin_identifier"))
                 {
                     var nm = walker.MoveAndGetFullText();
-                    var symb = new VlgSymbolBin(walker.Current.Span.Location, nm.ToV3sCsString(), walker.Current);
+                    var symb = new VlgSymbolBin(walker.Current.Span.Location, nm.ToDravotroCsString(), walker.Current);
                     symb.UpdateCategory(V3sEnumBase<VlgSymbolBin.BinCategory>.GetByDisplayName(name));
                     AddSymbolToScope(symb);
                 }
@@ -2207,10 +2206,10 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                     // An unlabeled coverpoint keeps a null symbol name, while its scope gets a
                     // name from its location. The collision start is cleared for cover points and
                     // crosses.
-                    symb = new VlgSymbolBlock(node.Span.Location, name.ToV3sCsString(),
+                    symb = new VlgSymbolBlock(node.Span.Location, name.ToDravotroCsString(),
                         VlgSymbolBlock.BlockCategory.CoverPoint, node);
                     AddSymbolToScope(symb);
-                    _scopeTree.PushScope(node.Span.Location, name.ToV3sCsString(), (name ?? "cover_point_" + node.Span.Location.ToString()).ToV3sCsString(),
+                    _scopeTree.PushScope(node.Span.Location, name.ToDravotroCsString(), (name ?? "cover_point_" + node.Span.Location.ToString()).ToDravotroCsString(),
                         ScopeType.SvCoverPoint, level, symb);
                     _scopeTree.Current.SetCollideStartLocation(null);
                     return symb;
@@ -2237,11 +2236,11 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 }
                 else if (walker.Current.CheckNodeForName("terminal") && walker.Current.Text == "cross")
                 {
-                    symb = new VlgSymbolBlock(node.Span.Location, name.ToV3sCsString(),
+                    symb = new VlgSymbolBlock(node.Span.Location, name.ToDravotroCsString(),
                         VlgSymbolBlock.BlockCategory.CoverCross, node);
                     AddSymbolToScope(symb);
-                    _scopeTree.PushScope(node.Span.Location, name.ToV3sCsString(),
-                        (name ?? "cover_cross_" + node.Span.Location.ToString()).ToV3sCsString(), ScopeType.SvCoverCross, level, symb);
+                    _scopeTree.PushScope(node.Span.Location, name.ToDravotroCsString(),
+                        (name ?? "cover_cross_" + node.Span.Location.ToString()).ToDravotroCsString(), ScopeType.SvCoverCross, level, symb);
                     _scopeTree.Current.SetCollideStartLocation(null);
                     return symb;
                 }
@@ -2277,7 +2276,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                 else if (walker.Current.CheckNodeForName("net_type_identifier"))
                 {
                     var name = walker.MoveAndGetFullText();
-                    symbol = new VlgSymbolType(walker.Current.Span.Location, name.ToV3sCsString(),
+                    symbol = new VlgSymbolType(walker.Current.Span.Location, name.ToDravotroCsString(),
                         VlgSymbolType.TypeCategory.NetType, walker.Current);
                     return symbol;
                 }

@@ -41,7 +41,7 @@ namespace Dravotro.Core.Language.Verilog.Parsing
 
 		public bool HasValue => _ranges.Count > 0;
 
-		public class OperatorMode : DravotroEnumBase<OperatorMode>
+		public class OperatorMode : V3sEnumBase<OperatorMode>
 		{
 			public OperatorMode()
 			{
@@ -67,7 +67,7 @@ namespace Dravotro.Core.Language.Verilog.Parsing
 		/// <summary>
 		/// The mode is looked up by display text such as "+:", "-:" or ":".
 		/// </summary>
-		public VerilogRange(string left, string right, string mode) : this(left, right, DravotroEnumBase<OperatorMode>.GetByDisplayName(mode))
+		public VerilogRange(string left, string right, string mode) : this(left, right, V3sEnumBase<OperatorMode>.GetByDisplayName(mode))
 		{
 		}
 
@@ -87,7 +87,7 @@ namespace Dravotro.Core.Language.Verilog.Parsing
 		public OperatorMode GetOperator(int dimension)
 		{
 			// Out-of-range dimensions give the enum's invalid value instead of throwing.
-			return this.GetAt(dimension)?.Operator ?? DravotroEnumBase<OperatorMode>.InvalidNull;
+			return this.GetAt(dimension)?.Operator ?? V3sEnumBase<OperatorMode>.InvalidNull;
 		}
 
 		public string GetLeft(int dimension)
@@ -113,7 +113,7 @@ namespace Dravotro.Core.Language.Verilog.Parsing
 		{
 			// This overload looks the mode up by name such as "Absolute", not by display text like
 			// the constructor.
-			this.Add(left, right, DravotroEnumBase<OperatorMode>.Get(mode));
+			this.Add(left, right, V3sEnumBase<OperatorMode>.Get(mode));
 		}
 
 		public void Add(string left, string right, OperatorMode mode)

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Dravotro.Core.Annotations;
 using Dravotro.Core.Language.Verilog;
 using Dravotro.Core.Scope;
 using Dravotro.Core.Types;

@@ -16,12 +16,12 @@ namespace Dravotro.Core.Language.Verilog.Parsing
         /// <summary>
         /// Always returns an empty list; the arguments are not consulted.
         /// </summary>
-        public static VerilogSymbolList ResolveSelectedName(VerilogCodeScope scope, DravotroCsString selectedName, SourceLocation location)
+        public static VerilogSymbolList ResolveSelectedName(VerilogCodeScope scope, V3sCsString selectedName, SourceLocation location)
         {
             return new VerilogSymbolList();
         }
 
-        public static VerilogSymbolBase GetFirstElement(VerilogCodeScope scope, DravotroCsString name, bool lookInParents, bool lookInReferences,
+        public static VerilogSymbolBase GetFirstElement(VerilogCodeScope scope, V3sCsString name, bool lookInParents, bool lookInReferences,
             SourceLocation location = default(SourceLocation))
         {
             // An empty name never matches anything, so the scope is not searched.
@@ -36,7 +36,7 @@ namespace Dravotro.Core.Language.Verilog.Parsing
             return null;
         }
 
-        public static VerilogSymbolList GetAllElements(VerilogCodeScope scope, DravotroCsString name, bool lookInParents, bool lookInReferences,
+        public static VerilogSymbolList GetAllElements(VerilogCodeScope scope, V3sCsString name, bool lookInParents, bool lookInReferences,
             SourceLocation location = default(SourceLocation))
         {
             VerilogSymbolList ret = new VerilogSymbolList();
@@ -54,7 +54,7 @@ namespace Dravotro.Core.Language.Verilog.Parsing
         /// Appends matches to ret and returns the same list. With findFirst it stops at the first
         /// hit; otherwise it adds every visible match from this scope.
         /// </summary>
-        private static VerilogSymbolList GetElementsInternal(VerilogSymbolList ret, VerilogCodeScope scope, DravotroCsString name,
+        private static VerilogSymbolList GetElementsInternal(VerilogSymbolList ret, VerilogCodeScope scope, V3sCsString name,
             bool lookInParents, bool lookInReferences, SourceLocation location, bool findFirst)
         {
             if (scope == null)

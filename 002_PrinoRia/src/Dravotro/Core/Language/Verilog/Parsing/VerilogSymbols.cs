@@ -17,17 +17,17 @@ namespace Dravotro.Core.Language.Verilog.Parsing
     /// </summary>
     public class VlgSymbolAttribute : VerilogSymbolBase
     {
-        public VlgSymbolAttribute(SourceLocation location, DravotroCsString name, DravotroCsString value,
-            DravotroFlatTreeNode treeNode) :
+        public VlgSymbolAttribute(SourceLocation location, V3sCsString name, V3sCsString value,
+            V3sFlatTreeNode treeNode) :
             base(location, name, treeNode)
         {
             Value = value.NullToEmpty();
         }
         public bool HasValue => Value.IsNotEmpty();
 
-        public DravotroCsString Value { get; }
+        public V3sCsString Value { get; }
 
-        public override DravotroTokenColor TokenColorIndex { get; } = DravotroTokenColor.VerilogAttribute;
+        public override V3sTokenColor TokenColorIndex { get; } = V3sTokenColor.VerilogAttribute;
 
         public override SymbolTypeID TypeId { get; } = SymbolTypeID.VlgAttribute;
         public override string ShortSignature(uint options = 0)
@@ -45,10 +45,10 @@ namespace Dravotro.Core.Language.Verilog.Parsing
         /// Quick info shows the attribute and, if a block has been attached, that block's quick
         /// info indented on the next line.
         /// </summary>
-        public override DravotroFormatter QuickinfoFormatter(uint options = 0)
+        public override V3sFormatter QuickinfoFormatter(uint options = 0)
         {
-            DravotroFormatter ret = new VerilogFormatter();
-            ret.Add(ShortSignature(), DravotroTokenColor.VerilogAttribute);
+            V3sFormatter ret = new VerilogFormatter();
+            ret.Add(ShortSignature(), V3sTokenColor.VerilogAttribute);
             if (AssociatedBlock != null)
             {
                 ret.AddNewLine();
@@ -74,7 +74,7 @@ namespace Dravotro.Core.Language.Verilog.Parsing
 
         public BinCategory Category { get; private set; }
 
-        public override DravotroTokenColor TokenColorIndex { get; } = DravotroTokenColor.VerilogBin;
+        public override V3sTokenColor TokenColorIndex { get; } = V3sTokenColor.VerilogBin;
 
         public override SymbolTypeID TypeId { get; } = SymbolTypeID.VlgBins;
 
@@ -83,8 +83,8 @@ namespace Dravotro.Core.Language.Verilog.Parsing
             return ($"{Category.DisplayName} {Name}");
         }
 
-        public VlgSymbolBin(SourceLocation location, DravotroCsString name,
-            DravotroFlatTreeNode treeNode) :
+        public VlgSymbolBin(SourceLocation location, V3sCsString name,
+            V3sFlatTreeNode treeNode) :
             base(location, name, treeNode)
         {
             // Starts as a plain bin until the parser supplies a more specific kind.
@@ -102,7 +102,7 @@ namespace Dravotro.Core.Language.Verilog.Parsing
         /// <summary>
         /// The second constructor argument is the keyword text shown in signatures.
         /// </summary>
-        public class BinCategory : DravotroEnumBase<BinCategory>
+        public class BinCategory : V3sEnumBase<BinCategory>
         {
             public BinCategory()
             {
@@ -125,12 +125,12 @@ namespace Dravotro.Core.Language.Verilog.Parsing
     /// </summary>
     public class VlgSymbolEnum : VerilogSymbolBase
     {
-        public override DravotroTokenColor TokenColorIndex { get; } = DravotroTokenColor.VerilogEnumeration;
+        public override V3sTokenColor TokenColorIndex { get; } = V3sTokenColor.VerilogEnumeration;
 
         public override SymbolTypeID TypeId { get; } = SymbolTypeID.VlgEnum;
 
-        public VlgSymbolEnum(SourceLocation location, DravotroCsString name,
-            DravotroFlatTreeNode treeNode) :
+        public VlgSymbolEnum(SourceLocation location, V3sCsString name,
+            V3sFlatTreeNode treeNode) :
             base(location, name, treeNode)
         {
         }
@@ -144,13 +144,13 @@ namespace Dravotro.Core.Language.Verilog.Parsing
 
     public class VlgSymbolLabel : VerilogSymbolBase
     {
-        public override DravotroTokenColor TokenColorIndex { get; } = DravotroTokenColor.VerilogLabel;
+        public override V3sTokenColor TokenColorIndex { get; } = V3sTokenColor.VerilogLabel;
 
         public override SymbolTypeID TypeId { get; } = SymbolTypeID.VlgLabel;
 
 
-        public VlgSymbolLabel(SourceLocation location, DravotroCsString name,
-            DravotroFlatTreeNode treeNode) :
+        public VlgSymbolLabel(SourceLocation location, V3sCsString name,
+            V3sFlatTreeNode treeNode) :
             base(location, name, treeNode)
         {
         }
@@ -169,12 +169,12 @@ namespace Dravotro.Core.Language.Verilog.Parsing
     {
         public FunctionCategory Category { get; }
 
-        public override DravotroTokenColor TokenColorIndex { get; } = DravotroTokenColor.VerilogFunction;
+        public override V3sTokenColor TokenColorIndex { get; } = V3sTokenColor.VerilogFunction;
 
         public override SymbolTypeID TypeId { get; } = SymbolTypeID.VlgFunction;
 
-        public VlgSymbolFunction(SourceLocation location, DravotroCsString name, FunctionCategory category,
-            DravotroFlatTreeNode treeNode) :
+        public VlgSymbolFunction(SourceLocation location, V3sCsString name, FunctionCategory category,
+            V3sFlatTreeNode treeNode) :
             base(location, name, treeNode)
         {
             Category = category;
@@ -186,7 +186,7 @@ namespace Dravotro.Core.Language.Verilog.Parsing
         }
 
 
-        public class FunctionCategory : DravotroEnumBase<FunctionCategory>
+        public class FunctionCategory : V3sEnumBase<FunctionCategory>
         {
             public FunctionCategory()
             {
@@ -209,11 +209,11 @@ namespace Dravotro.Core.Language.Verilog.Parsing
     {
         public BlockCategory Category { get; }
 
-        public override DravotroTokenColor TokenColorIndex { get; } = DravotroTokenColor.VerilogHierarchy;
+        public override V3sTokenColor TokenColorIndex { get; } = V3sTokenColor.VerilogHierarchy;
 
         public override SymbolTypeID TypeId { get; } = SymbolTypeID.VlgBlock;
 
-        public VlgSymbolBlock(SourceLocation location, DravotroCsString name, BlockCategory category, DravotroFlatTreeNode treeNode) :
+        public VlgSymbolBlock(SourceLocation location, V3sCsString name, BlockCategory category, V3sFlatTreeNode treeNode) :
             base(location, name, treeNode)
         {
             Category = category;
@@ -230,7 +230,7 @@ namespace Dravotro.Core.Language.Verilog.Parsing
         /// These are created with a name only, unlike the other categories that also take a keyword
         /// text.
         /// </summary>
-        public class BlockCategory : DravotroEnumBase<BlockCategory>
+        public class BlockCategory : V3sEnumBase<BlockCategory>
         {
             public BlockCategory()
             {
@@ -291,12 +291,12 @@ namespace Dravotro.Core.Language.Verilog.Parsing
 
         public string ModPort { get; private set; }
 
-        public override DravotroTokenColor TokenColorIndex { get; } = DravotroTokenColor.VerilogType;
+        public override V3sTokenColor TokenColorIndex { get; } = V3sTokenColor.VerilogType;
 
         public override SymbolTypeID TypeId { get; } = SymbolTypeID.VlgType;
 
-        public VlgSymbolType(SourceLocation location, DravotroCsString name, TypeCategory category,
-            DravotroFlatTreeNode treeNode) :
+        public VlgSymbolType(SourceLocation location, V3sCsString name, TypeCategory category,
+            V3sFlatTreeNode treeNode) :
             base(location, name, treeNode)
         {
             Category = category;
@@ -309,7 +309,7 @@ namespace Dravotro.Core.Language.Verilog.Parsing
         /// Replaces the identity set at construction, moving the symbol to a new name, location and
         /// tree node.
         /// </summary>
-        public void UpdateName(string name, SourceLocation loc, DravotroFlatTreeNode node)
+        public void UpdateName(string name, SourceLocation loc, V3sFlatTreeNode node)
         {
             Name = name;
             Location = loc;
@@ -343,7 +343,7 @@ namespace Dravotro.Core.Language.Verilog.Parsing
             return base.ShortSignature(options) + $" ({Category})";
         }
 
-        public class TypeCategory : DravotroEnumBase<TypeCategory>
+        public class TypeCategory : V3sEnumBase<TypeCategory>
         {
             public TypeCategory()
             {
@@ -376,11 +376,11 @@ namespace Dravotro.Core.Language.Verilog.Parsing
     /// </summary>
     public class VlgSymbolDummy : VerilogSymbolBase
     {
-        public override DravotroTokenColor TokenColorIndex { get; } = DravotroTokenColor.Text;
+        public override V3sTokenColor TokenColorIndex { get; } = V3sTokenColor.Text;
 
         public override SymbolTypeID TypeId { get; } = SymbolTypeID.VlgDummy;
 
-        public VlgSymbolDummy(SourceLocation location, DravotroCsString name, DravotroFlatTreeNode treeNode) :
+        public VlgSymbolDummy(SourceLocation location, V3sCsString name, V3sFlatTreeNode treeNode) :
             base(location, name, treeNode)
         {
 
@@ -392,12 +392,12 @@ namespace Dravotro.Core.Language.Verilog.Parsing
     /// </summary>
     public class VlgSymbolUdp : VerilogSymbolBase
     {
-        public override DravotroTokenColor TokenColorIndex { get; } = DravotroTokenColor.VerilogHierarchy;
+        public override V3sTokenColor TokenColorIndex { get; } = V3sTokenColor.VerilogHierarchy;
 
         public override SymbolTypeID TypeId { get; } = SymbolTypeID.VlgUdp;
 
-        public VlgSymbolUdp(SourceLocation location, DravotroCsString name,
-            DravotroFlatTreeNode treeNode) :
+        public VlgSymbolUdp(SourceLocation location, V3sCsString name,
+            V3sFlatTreeNode treeNode) :
             base(location, name, treeNode)
         {
         }
@@ -420,12 +420,12 @@ namespace Dravotro.Core.Language.Verilog.Parsing
         public ModuleCategory Category { get; }
 
         public bool IsExtern { get; private set; }
-        public override DravotroTokenColor TokenColorIndex { get; } = DravotroTokenColor.VerilogHierarchy;
+        public override V3sTokenColor TokenColorIndex { get; } = V3sTokenColor.VerilogHierarchy;
 
         public override SymbolTypeID TypeId { get; } = SymbolTypeID.VlgModule;
 
-        public VlgSymbolModule(SourceLocation location, DravotroCsString name, ModuleCategory category,
-            DravotroFlatTreeNode treeNode) :
+        public VlgSymbolModule(SourceLocation location, V3sCsString name, ModuleCategory category,
+            V3sFlatTreeNode treeNode) :
             base(location, name, treeNode)
         {
             Category = category;
@@ -482,7 +482,7 @@ namespace Dravotro.Core.Language.Verilog.Parsing
         /// <summary>
         /// The second constructor argument is the keyword text shown in the header.
         /// </summary>
-        public class ModuleCategory : DravotroEnumBase<ModuleCategory>
+        public class ModuleCategory : V3sEnumBase<ModuleCategory>
         {
             public ModuleCategory()
             {

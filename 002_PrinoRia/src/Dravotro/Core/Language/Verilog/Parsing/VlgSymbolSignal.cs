@@ -1,5 +1,4 @@
 using Dravotro.Common;
-using Dravotro.Core.Annotations;
 using Dravotro.Core.Scope;
 using Dravotro.Core.Types;
 using PrinoRia.LanguagePackage.ScopeTree;

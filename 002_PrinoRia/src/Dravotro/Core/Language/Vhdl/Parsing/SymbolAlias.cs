@@ -1,7 +1,5 @@
 using Antlr4.Runtime;
 using Dravotro.Common;
-using Dravotro.Core.Generic;
-using Dravotro.Core.Language.Vhdl.Parsing.Scope;
 using Dravotro.Core.Types;
 using PrinoRia.LanguagePackage.ScopeTree;
 using PrinoRia.LanguagePackage.VHDL.Misc;
@@ -71,7 +69,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
                     sym = VhdlSymbolProcessor.GetFirstElement(sym.Scope, alias.ReferencedName);
                 }
                 // An unresolved step stops the chain, and the entries found so far are kept.
-                if (!V3sSymbolBaseExtension.IsValid(sym))
+                if (!DravotroSymbolBaseExtension.IsValid(sym))
                 {
                     break;
                 }

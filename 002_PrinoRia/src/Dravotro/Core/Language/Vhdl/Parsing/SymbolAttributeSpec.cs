@@ -1,7 +1,5 @@
 using Dravotro.Common;
 using Dravotro.Core;
-using Dravotro.Core.Generic;
-using Dravotro.Core.Language.Vhdl.Parsing.Scope;
 using Dravotro.Core.Types;
 
 using PrinoRia.ProjectPackage.Preferences;
@@ -10,7 +8,6 @@ using PrinoRia.LanguagePackage.VHDL.Misc;
 using System;
 using System.Text.RegularExpressions;
 
-using Dravotro.Core.VHDL;
 using Dravotro.Core.Language.Vhdl;
 using PrinoRia.LanguagePackage.VHDL.Parser;
 

@@ -1,6 +1,4 @@
 using Dravotro.Common;
-using Dravotro.Core.Generic;
-using Dravotro.Core.Language.Vhdl.Parsing.Scope;
 using Dravotro.Core.Types;
 using PrinoRia.LanguagePackage.ScopeTree;
 using PrinoRia.LanguagePackage.VHDL.Parser;

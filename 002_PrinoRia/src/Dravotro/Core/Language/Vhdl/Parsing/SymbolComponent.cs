@@ -3,7 +3,7 @@ using System.Linq;
 using Dravotro.Common;
 using Dravotro.Core.Scope;
 using Dravotro.Core.Types;
-using DravotroCiString = Dravotro.Common.DravotroCiString;
+using V3sCiString = Dravotro.Common.V3sCiString;
 
 namespace Dravotro.Core.Language.Vhdl.Parsing
 {
@@ -16,19 +16,19 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 
         #region Constructor
 
-        public SymbolComponent(SourceLocation location, DravotroCiString name, PrinoRia.LanguagePackage.ScopeTree.DravotroFlatTreeNode treeNode) :
+        public SymbolComponent(SourceLocation location, V3sCiString name, PrinoRia.LanguagePackage.ScopeTree.V3sFlatTreeNode treeNode) :
             base(location, name, null, null, null, false, "", treeNode)
         {
             // The matching entity is computed on first use and cached in a conditional; when the
             // condition fails the fallback returns null.
-            _correspondingEntity = new DravotroConditional<SymbolEntity>(CalculateCorrespondingEntity, () => { return null; });
-            _generics = new DravotroConditional<VhdlSymbolList>(
+            _correspondingEntity = new V3sConditional<SymbolEntity>(CalculateCorrespondingEntity, () => { return null; });
+            _generics = new V3sConditional<VhdlSymbolList>(
                 () => { return _children.Where(n => n.IsGeneric).ToVhdlList(); },
                 () => { return new VhdlSymbolList(); }
             );
             // Ports are the non-generic signal children; generics are taken first, so a generic
             // signal never shows up in both lists.
-            _ports = new DravotroConditional<VhdlSymbolList>(
+            _ports = new V3sConditional<VhdlSymbolList>(
                 () => { return _children.Where(n => { return n.TypeId == SymbolTypeID.Signal && !n.IsGeneric; }).ToVhdlList(); },
                 () => { return new VhdlSymbolList(); }
             );
@@ -36,7 +36,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 
         #endregion
 
-        public override DravotroTokenColor TokenColorIndex => DravotroTokenColor.VhdlHierarchy;
+        public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlHierarchy;
 
         public override int GlyphIndex => 5;
         public override SymbolTypeID TypeId => SymbolTypeID.Component;
@@ -44,13 +44,13 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         #region Ports
 
         public VhdlSymbolList Ports => _ports.Value;
-        private readonly DravotroConditional<VhdlSymbolList> _ports;
+        private readonly V3sConditional<VhdlSymbolList> _ports;
         #endregion
 
         #region Generics
 
         public VhdlSymbolList Generics => _generics.Value;
-        private readonly DravotroConditional<VhdlSymbolList> _generics;
+        private readonly V3sConditional<VhdlSymbolList> _generics;
         #endregion
 
         /// <summary>
@@ -91,14 +91,14 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         /// </summary>
         private SymbolEntity CalculateCorrespondingEntity()
         {
-            var ret = DravotroCore.ScopeTreeManager.FindScopeByNameAndType(Name, ScopeType.Entity, null);
+            var ret = V3sCore.ScopeTreeManager.FindScopeByNameAndType(Name, ScopeType.Entity, null);
             if (ret?.AssociatedSymbol?.TypeId == SymbolTypeID.Entity)
             {
                 return ret.AssociatedSymbol as SymbolEntity;
             }
             return null;
         }
-        private readonly DravotroConditional<SymbolEntity> _correspondingEntity;
+        private readonly V3sConditional<SymbolEntity> _correspondingEntity;
         #endregion
 
     }

@@ -9,11 +9,11 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
     /// </summary>
     public class SymbolDummy : VhdlSymbolBase
     {
-        public SymbolDummy(PrinoRia.LanguagePackage.ScopeTree.DravotroFlatTreeNode node) :
+        public SymbolDummy(PrinoRia.LanguagePackage.ScopeTree.V3sFlatTreeNode node) :
             base(node.Span.Location, node.GetWalker().MoveAndGetFullText(false), null, null, null, false, "", node)
         {}
 
-        public SymbolDummy(PrinoRia.LanguagePackage.ScopeTree.DravotroFlatTreeNode node, DravotroCiString name) :
+        public SymbolDummy(PrinoRia.LanguagePackage.ScopeTree.V3sFlatTreeNode node, V3sCiString name) :
             base(node.Span.Location, name, null, null, null, false, "", node)
         { }
 
@@ -21,7 +21,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         /// The filename is kept as an empty string rather than null, so FullPath returns it instead
         /// of falling back to the base path.
         /// </summary>
-        public SymbolDummy(string name, SourceLocation location, string filename, int glyphIndex, string textline, object specifics) : 
+        public SymbolDummy(string name, SourceLocation location, string filename, int glyphIndex, string textline, object specifics = null) : 
             base(location, name, null, null, null, false, textline, null)
         { 
             _fullpath = filename.NullToEmpty();
@@ -42,7 +42,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         }
 
         public object Specifics { get; set; }
-        public override DravotroTokenColor TokenColorIndex => DravotroTokenColor.Text;
+        public override V3sTokenColor TokenColorIndex => V3sTokenColor.Text;
 
         public override string FullPath => _fullpath ?? base.FullPath;
         public override int GlyphIndex => _glyphIndex;

@@ -3,7 +3,7 @@ using System.Linq;
 using Dravotro.Common;
 using Dravotro.Core.Scope;
 using Dravotro.Core.Types;
-using DravotroCiString = Dravotro.Common.DravotroCiString;
+using V3sCiString = Dravotro.Common.V3sCiString;
 
 namespace Dravotro.Core.Language.Vhdl.Parsing
 {
@@ -15,38 +15,38 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
     {
         #region Constructor
 
-        public SymbolEntity(SourceLocation location, DravotroCiString name, PrinoRia.LanguagePackage.ScopeTree.DravotroFlatTreeNode treeNode) :
+        public SymbolEntity(SourceLocation location, V3sCiString name, PrinoRia.LanguagePackage.ScopeTree.V3sFlatTreeNode treeNode) :
             base(location, name, null, null, null, false, "", treeNode)
         {
-            _generics = new DravotroConditional<VhdlSymbolList>(
+            _generics = new V3sConditional<VhdlSymbolList>(
                 () => { return _children.Where(n => n.IsGeneric).ToVhdlList(); },
                 () => { return new VhdlSymbolList(); }
             );
             // Unlike a component, only signals whose category is a port are counted; the cast
             // assumes every Signal-typed child is a SymbolSignal.
-            _ports = new DravotroConditional<VhdlSymbolList>(
+            _ports = new V3sConditional<VhdlSymbolList>(
                 () => { return _children.Where(n => { return n.TypeId == SymbolTypeID.Signal && ((SymbolSignal)n).Category.IsPort() && !n.IsGeneric; }).ToVhdlList(); },
                 () => { return new VhdlSymbolList(); }
             );
-            _architectures = new DravotroConditional<VhdlSymbolList>(CalculateCorrespondingArchitectures, () => { return new VhdlSymbolList(); });
+            _architectures = new V3sConditional<VhdlSymbolList>(CalculateCorrespondingArchitectures, () => { return new VhdlSymbolList(); });
         }
 
         #endregion
 
-        public override DravotroTokenColor TokenColorIndex => DravotroTokenColor.VhdlHierarchy;
+        public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlHierarchy;
         public override int GlyphIndex => 3;
         public override SymbolTypeID TypeId => SymbolTypeID.Entity;
 
         #region Ports
 
         public  VhdlSymbolList Ports => _ports.Value;
-        private readonly DravotroConditional<VhdlSymbolList> _ports;
+        private readonly V3sConditional<VhdlSymbolList> _ports;
         #endregion
 
         #region Generics
 
         public VhdlSymbolList Generics => _generics.Value;
-        private readonly DravotroConditional<VhdlSymbolList> _generics;
+        private readonly V3sConditional<VhdlSymbolList> _generics;
 
         #endregion
 
@@ -57,7 +57,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         public string GetPortDeclaration(int spaces)
         {
             var tmp = new PrinoRia.LanguagePackage.VHDL.Misc.VhdlFormatter();
-            tmp.IncIndent(spaces / DravotroCore.Settings.Vhdl.TabSize);
+            tmp.IncIndent(spaces / V3sCore.Settings.Vhdl.TabSize);
             tmp.AddAuto(GetPortDeclaration(Generics, Ports, Scope, Indent, 0u));
             return tmp.ToString();
         }
@@ -92,7 +92,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         private VhdlSymbolList CalculateCorrespondingArchitectures()
         {
             var tmp = new VhdlSymbolList();
-            DravotroCore.ScopeTreeManager.FindScopes(it => it.Type == ScopeType.Architecture && Library == it.Library && ((it?.AssociatedSymbol as SymbolArchitecture).EntityName) == Name)
+            V3sCore.ScopeTreeManager.FindScopes(it => it.Type == ScopeType.Architecture && Library == it.Library && ((it?.AssociatedSymbol as SymbolArchitecture).EntityName) == Name)
                 .Where(it=>it.AssociatedSymbol != null)
                 .ForEach(it =>
                 {
@@ -101,7 +101,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
             return tmp;
         }
 
-        private readonly DravotroConditional<VhdlSymbolList> _architectures;
+        private readonly V3sConditional<VhdlSymbolList> _architectures;
         #endregion
 
         public override string HdlCode(uint options = 0)

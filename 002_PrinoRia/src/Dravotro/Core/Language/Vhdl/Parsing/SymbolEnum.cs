@@ -1,7 +1,7 @@
 using System;
 using Dravotro.Common;
 using Dravotro.Core.Types;
-using DravotroCiString = Dravotro.Common.DravotroCiString;
+using V3sCiString = Dravotro.Common.V3sCiString;
 
 namespace Dravotro.Core.Language.Vhdl.Parsing
 {
@@ -10,7 +10,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
     /// </summary>
     public class SymbolEnum : VhdlSymbolBase
     {
-        public SymbolEnum(SourceLocation location, SymbolType parent, DravotroCiString name, PrinoRia.LanguagePackage.ScopeTree.DravotroFlatTreeNode treeNode) :
+        public SymbolEnum(SourceLocation location, SymbolType parent, V3sCiString name, PrinoRia.LanguagePackage.ScopeTree.V3sFlatTreeNode treeNode) :
             base(location, name, parent, null, null, false, "", treeNode)
         { }
 
@@ -20,7 +20,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         /// </summary>
         public bool IsCharacterEnumeration => Name.Value.StartsWith("'");
 
-        public override DravotroTokenColor TokenColorIndex => DravotroTokenColor.VhdlEnumeration;
+        public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlEnumeration;
 
         public override int GlyphIndex => 15;
         public override SymbolTypeID TypeId => SymbolTypeID.Enum;
@@ -49,7 +49,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
             var f = new PrinoRia.LanguagePackage.VHDL.Misc.VhdlFormatter();
             f.AddKeyword("enum literal ");
             f.AddAuto($"{Name}: type {Parent.Name};", this);
-            if (DravotroCore.Settings.General.QuickinfoShowDefinedIn) {
+            if (V3sCore.Settings.General.QuickinfoShowDefinedIn) {
                 f.AddNewLine();
                 f.IncIndent();
                 // With the setting on, the declaring type's quick info is shown indented under the

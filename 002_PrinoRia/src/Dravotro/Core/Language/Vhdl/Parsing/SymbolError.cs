@@ -9,11 +9,11 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
     /// </summary>
     public class SymbolError : VhdlSymbolBase
     {
-        public SymbolError(SourceLocation location, DravotroCiString name, PrinoRia.LanguagePackage.ScopeTree.DravotroFlatTreeNode treeNode) :
+        public SymbolError(SourceLocation location, V3sCiString name, PrinoRia.LanguagePackage.ScopeTree.V3sFlatTreeNode treeNode) :
             base(location, name, null, null, null, false, "", treeNode)
         { }
 
-        public override DravotroTokenColor TokenColorIndex => DravotroTokenColor.VhdlError;
+        public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlError;
 
         public override int GlyphIndex => 0;
         public override SymbolTypeID TypeId => SymbolTypeID.Error;

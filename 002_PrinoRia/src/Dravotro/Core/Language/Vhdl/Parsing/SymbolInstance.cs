@@ -4,7 +4,7 @@ using Dravotro.Common;
 using Dravotro.Core.Scope;
 using Dravotro.Core.Types;
 using PrinoRia.LanguagePackage.VHDL.Parser;
-using DravotroCiString = Dravotro.Common.DravotroCiString;
+using V3sCiString = Dravotro.Common.V3sCiString;
 
 namespace Dravotro.Core.Language.Vhdl.Parsing
 {
@@ -27,7 +27,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         /// The symbol is named after its label with an "_instance" suffix, and the label is pointed
         /// back at this instance so the label's quick info can show it.
         /// </summary>
-        public SymbolInstance(SourceLocation location, SymbolLabel label, DravotroCiString entity, DravotroCiString architectoreOfEntityArch, InstanceType instType, PrinoRia.LanguagePackage.ScopeTree.DravotroFlatTreeNode treeNode) : 
+        public SymbolInstance(SourceLocation location, SymbolLabel label, V3sCiString entity, V3sCiString architectoreOfEntityArch, InstanceType instType, PrinoRia.LanguagePackage.ScopeTree.V3sFlatTreeNode treeNode) : 
             base(location, label.Name + "_instance", null, null, null, false, "", treeNode)
         {
             EntityName = entity.NullToEmpty();
@@ -36,23 +36,23 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
             InstType = instType;
             Label.SetAssociatedBlock(this);
 
-            _correspondingUnit = new DravotroConditional<VhdlSymbolBase>(CalculateCorrespondingUnit, () => { return null; });
-            _correspondingArchitecture = new DravotroConditional<SymbolArchitecture>(CalculateCorrespondingArchitecture, () => { return null; });
-            _correspondingEntity = new DravotroConditional<SymbolEntity>(CalculateCorrespondingEntity, () => { return null; });
+            _correspondingUnit = new V3sConditional<VhdlSymbolBase>(CalculateCorrespondingUnit, () => { return null; });
+            _correspondingArchitecture = new V3sConditional<SymbolArchitecture>(CalculateCorrespondingArchitecture, () => { return null; });
+            _correspondingEntity = new V3sConditional<SymbolEntity>(CalculateCorrespondingEntity, () => { return null; });
         }
 
         #endregion
 
         public InstanceType InstType { get; }
-        public DravotroCiString ArchitectoreOfEntity { get; }
+        public V3sCiString ArchitectoreOfEntity { get; }
 
         /// <summary>
         /// Gets the name of the type of instance, usually it's a component name or entity name
         /// </summary>
-        public DravotroCiString EntityName { get; }
+        public V3sCiString EntityName { get; }
         public SymbolLabel Label { get; }
 
-        public override DravotroTokenColor TokenColorIndex => DravotroTokenColor.VhdlIdentifier;
+        public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlIdentifier;
         public override SymbolTypeID TypeId => SymbolTypeID.Instance;
 
         public override int GlyphIndex =>  29;
@@ -89,7 +89,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
                         // Fallback for entity instantiation without a visible declaration:
                         // searches file scopes in the same library, with no library, or in "work",
                         // and takes the first match found.
-                        obj = DravotroCore.ScopeTreeManager.GetAllFileScopes<VhdlFileScope>().Where(it => Library == it.Library || it.Library.IsNullOrEmpty() || it.Library == "work" )
+                        obj = V3sCore.ScopeTreeManager.GetAllFileScopes<VhdlFileScope>().Where(it => Library == it.Library || it.Library.IsNullOrEmpty() || it.Library == "work" )
                                                      .Select(x => x?.Tree?.Root)
                                                      .Select(scope => scope?.FindScopeByNameAndType(EntityName, InstTypeAsScopeType(), (byte)VhdlCodeScope.SearchMode.Local)?.AssociatedSymbol)
                                                      .FirstOrDefault(symbol => symbol != null);
@@ -158,9 +158,9 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         #endregion
 
 
-        private readonly DravotroConditional<VhdlSymbolBase> _correspondingUnit;
-        private readonly DravotroConditional<SymbolArchitecture> _correspondingArchitecture;
-        private readonly DravotroConditional<SymbolEntity> _correspondingEntity;
+        private readonly V3sConditional<VhdlSymbolBase> _correspondingUnit;
+        private readonly V3sConditional<SymbolArchitecture> _correspondingArchitecture;
+        private readonly V3sConditional<SymbolEntity> _correspondingEntity;
 
         public override string HdlCode(uint options = 0)
         {

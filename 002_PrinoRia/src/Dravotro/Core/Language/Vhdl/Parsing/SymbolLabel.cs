@@ -17,7 +17,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
             IsValid = false;
         }
 
-        public SymbolLabel(SourceLocation location, DravotroCiString name, PrinoRia.LanguagePackage.ScopeTree.DravotroFlatTreeNode treeNode) :
+        public SymbolLabel(SourceLocation location, V3sCiString name, PrinoRia.LanguagePackage.ScopeTree.V3sFlatTreeNode treeNode) :
             base(location, name, null, null, null, false, "", treeNode)
         {}
 
@@ -27,7 +27,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         /// </summary>
         public static readonly SymbolLabel InvalidLabel = new SymbolLabel();
 
-        public override DravotroTokenColor TokenColorIndex => DravotroTokenColor.VhdlLabel;
+        public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlLabel;
         public VhdlSymbolBase AssociatedBlock { get; private set; }
         public override int GlyphIndex => 16;
         public override SymbolTypeID TypeId => SymbolTypeID.Label;

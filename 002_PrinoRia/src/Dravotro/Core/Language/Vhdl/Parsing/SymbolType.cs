@@ -6,7 +6,6 @@ using Dravotro.Core.Types;
 using Dravotro.Common;
 using PrinoRia.LanguagePackage.VHDL.Misc;
 using PrinoRia.LanguagePackage.VHDL.Parser;
-using static Dravotro.Common.V3sEnumBase;
 using static PrinoRia.LanguagePackage.VHDL.VhdlLineScanner;
 
 namespace Dravotro.Core.Language.Vhdl.Parsing
@@ -161,7 +160,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
                 // AliasToType then maps x to its type.
                 if (sym.BaseTypeName.Lower.EndsWith("'subtype"))
                 {
-                    elements = VhdlSymbolProcessor.ResolveSelectedName(sym.Scope, sym.BaseTypeName.Lower.Replace("'subtype", "").ToV3sCiString(), sym.Location);
+                    elements = VhdlSymbolProcessor.ResolveSelectedName(sym.Scope, sym.BaseTypeName.Lower.Replace("'subtype", "").ToDravotroCiString(), sym.Location);
                 }
                 else if (sym.BaseTypeName.Value.Contains("."))
                 {

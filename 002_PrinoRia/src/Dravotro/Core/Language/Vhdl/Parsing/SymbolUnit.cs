@@ -1,7 +1,5 @@
 using Dravotro.Common;
-using Dravotro.Core.Misc;
 using Dravotro.Core.Scope;
-using Dravotro.Core.Streams;
 using Dravotro.Core.Types;
 using PrinoRia.LanguagePackage.ScopeTree;
 using PrinoRia.LanguagePackage.VHDL.Misc;
@@ -15,17 +13,17 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 	/// </summary>
 	public class SymbolUnit : VhdlSymbolBase
 	{
-		public SymbolUnit(SymbolType parent, SourceLocation location, DravotroCiString name, DravotroCiString factor, DravotroCiString baseUnit, DravotroFlatTreeNode treeNode) : base(location, name, parent, null, null, false, "", treeNode)
+		public SymbolUnit(SymbolType parent, SourceLocation location, V3sCiString name, V3sCiString factor, V3sCiString baseUnit, V3sFlatTreeNode treeNode) : base(location, name, parent, null, null, false, "", treeNode)
 		{
 			Factor = factor.NullToEmpty();
 			BaseUnit = baseUnit.NullToEmpty();
 		}
 
-		public DravotroCiString Factor { get; }
+		public V3sCiString Factor { get; }
 
-		public DravotroCiString BaseUnit { get; }
+		public V3sCiString BaseUnit { get; }
 
-		public override DravotroTokenColor TokenColorIndex => DravotroTokenColor.VhdlEnumeration;
+		public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlEnumeration;
 
 		public override int GlyphIndex => 15;
 
@@ -59,7 +57,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 			f.AddNewLine(true);
 			// The defining physical type is appended as nested, indented quick info only when the
 			// setting asks for it.
-			if (DravotroCore.Settings.General.QuickinfoShowDefinedIn)
+			if (V3sCore.Settings.General.QuickinfoShowDefinedIn)
 			{
 				f.IncIndent(1);
 				f.Add(Parent.QuickinfoFormatter(options));

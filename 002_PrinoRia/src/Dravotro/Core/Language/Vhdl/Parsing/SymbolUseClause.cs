@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Dravotro.Common;
-using Dravotro.Core.Misc;
 using Dravotro.Core.Scope;
 using Dravotro.Core.Types;
 using PrinoRia.LanguagePackage.ScopeTree;
@@ -15,22 +14,22 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 {
 	public class SymbolUseClause : VhdlSymbolBase
 	{
-		private readonly DravotroCiString AllStr = new DravotroCiString("all", "all");
+		private readonly V3sCiString AllStr = new V3sCiString("all", "all");
 		private readonly Dictionary<string, UseClauseInfo> _clauses = new Dictionary<string, UseClauseInfo>();
 		private readonly Dictionary<string, ContextInfo> _contexts = new Dictionary<string, ContextInfo>();
 		private readonly ReaderWriterLockSlim _mylock = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
 		private int _changeCnt;
 		private VhdlSymbolContainer _referencedSymbols;
-		private readonly DravotroConditional<VhdlSymbolList> _clausesAsSymbols;
+		private readonly V3sConditional<VhdlSymbolList> _clausesAsSymbols;
 
-		public SymbolUseClause(SourceLocation location, DravotroFlatTreeNode treeNode) : base(location, (DravotroCiString)$"use_clause{location}", null, null, null, false, "", treeNode)
+		public SymbolUseClause(SourceLocation location, V3sFlatTreeNode treeNode) : base(location, (V3sCiString)$"use_clause{location}", null, null, null, false, "", treeNode)
 		{
 			// Clause symbols are computed lazily through the conditional wrapper, which supplies
 			// an empty list as its fallback.
-			_clausesAsSymbols = new DravotroConditional<VhdlSymbolList>(CalculateClausesAsSymbols, () => new VhdlSymbolList());
+			_clausesAsSymbols = new V3sConditional<VhdlSymbolList>(CalculateClausesAsSymbols, () => new VhdlSymbolList());
 		}
 
-		public override DravotroTokenColor TokenColorIndex => DravotroTokenColor.VhdlEnumeration;
+		public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlEnumeration;
 
 		public IEnumerable<ContextInfo> Contexts => _contexts.Values;
 		public IEnumerable<UseClauseInfo> UseClauses => _clauses.Values;
@@ -96,7 +95,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 			}
 		}
 
-		public void AddClause(string lib, string pack, string sym, VhdlCodeScope scope)
+		public void AddClause(string lib, string pack, string sym, VhdlCodeScope scope = null)
 		{
 			if (string.IsNullOrEmpty(lib) || string.IsNullOrEmpty(pack))
 				return;
@@ -122,7 +121,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 			var symList = new VhdlSymbolList();
 			foreach (var clause in AllClauses)
 			{
-				var pkgHead = DravotroCore.ScopeTreeManager.GetAllFileScopes<VhdlFileScope>()
+				var pkgHead = V3sCore.ScopeTreeManager.GetAllFileScopes<VhdlFileScope>()
 										.Where(it => it.Library == clause.Library);
 
 				foreach (var file in pkgHead)
@@ -162,10 +161,10 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 				_mylock.EnterWriteLock();
 				// Rebuilds when clauses or contexts were added (cache set to null) or when the
 				// scope tree changed since the last build.
-				if (_referencedSymbols == null || _changeCnt < DravotroCore.ScopeTreeManager.ChangeCount)
+				if (_referencedSymbols == null || _changeCnt < V3sCore.ScopeTreeManager.ChangeCount)
 				{
 					var container = new VhdlSymbolContainer();
-					_changeCnt = DravotroCore.ScopeTreeManager.ChangeCount;
+					_changeCnt = V3sCore.ScopeTreeManager.ChangeCount;
 					foreach (var clause in AllClauses)
 					{
 						// RecursiveWriteCount of 1 means this is the outermost call; nested calls
@@ -184,7 +183,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 						}
 
 
-						var files = DravotroCore.ScopeTreeManager.GetAllFileScopes<VhdlFileScope>()
+						var files = V3sCore.ScopeTreeManager.GetAllFileScopes<VhdlFileScope>()
 							.Where(it => CheckLibrary(it.Library, clause.Library));
 
 						foreach (var file in files)
@@ -221,11 +220,11 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 			return _referencedSymbols;
 		}
 
-		private bool CheckLibrary(string fileLib, DravotroString clauseLib)
+		private bool CheckLibrary(string fileLib, V3sString clauseLib)
 		{
 			// With strict work handling, "work" matches files in this symbol's own library as well
 			// as files literally in "work"; otherwise names are compared as given.
-			if (clauseLib.Lower == "work" && DravotroCore.Settings.Vhdl.StrictWork)
+			if (clauseLib.Lower == "work" && V3sCore.Settings.Vhdl.StrictWork)
 				return fileLib.ToLowerFast().MatchesAnyOf(new[] {Library.Lower, "work"});
 
 			return fileLib == clauseLib;
@@ -239,7 +238,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 			private List<SymbolContext> _allContexts;
 			private SymbolContext _context;
 
-			public ContextInfo(DravotroCiString lib, DravotroCiString ctxt, VhdlCodeScope scope)
+			public ContextInfo(V3sCiString lib, V3sCiString ctxt, VhdlCodeScope scope)
 			{
 				Library = lib.NullToEmpty();
 				Context = ctxt.NullToEmpty();
@@ -248,8 +247,8 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 
 			public VhdlCodeScope Scope { get; }
 
-			public DravotroCiString Library { get; }
-			public DravotroCiString Context { get; }
+			public V3sCiString Library { get; }
+			public V3sCiString Context { get; }
 
 			public override string ToString()
 			{
@@ -261,7 +260,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 				// Lookup runs outside the lock; only the assignment of the result is locked.
 				if (_context.EvaluationRequired())
 				{
-					var c = DravotroCore.ScopeTreeManager.GetAllFileScopes<VhdlFileScope>()
+					var c = V3sCore.ScopeTreeManager.GetAllFileScopes<VhdlFileScope>()
 						.Where(file => file.Library == Library)
 						.Select(it => it.Tree?.Root?.GetAllChildrenRecursive().FirstOrDefault(i1 => i1.TypeId == SymbolTypeID.Context && i1.Name == Context))
 						.Where(it => it != null).FirstOrDefault() as SymbolContext;
@@ -316,7 +315,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 			private SymbolPackage _pkgBody;
 			private SymbolPackage _pkgHead;
 
-			public UseClauseInfo(DravotroCiString lib, DravotroCiString pkg, DravotroCiString sym, VhdlCodeScope scope)
+			public UseClauseInfo(V3sCiString lib, V3sCiString pkg, V3sCiString sym, VhdlCodeScope scope)
 			{
 				Library = lib.NullToEmpty();
 				Package = pkg.NullToEmpty();
@@ -326,9 +325,9 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 
 			public VhdlCodeScope Scope { get; }
 
-			public DravotroCiString Library { get; }
-			public DravotroCiString Package { get; }
-			public DravotroCiString Symbol { get; }
+			public V3sCiString Library { get; }
+			public V3sCiString Package { get; }
+			public V3sCiString Symbol { get; }
 
 			public override string ToString()
 			{
@@ -343,7 +342,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 				// none exists.
 				if (_pkgHead.EvaluationRequired())
 				{
-					var p = DravotroCore.ScopeTreeManager.GetAllFileScopes<VhdlFileScope>()
+					var p = V3sCore.ScopeTreeManager.GetAllFileScopes<VhdlFileScope>()
 						.Where(file => file.Library == Library)
 						.Select(file => file.Tree?.Root?.FindScopeByNameAndType(Package, ScopeType.PackageHead))
 						.Where(scope => scope != null).FirstOrDefault()?.AssociatedSymbol as SymbolPackage;
@@ -360,7 +359,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 			{
 				if (_pkgBody.EvaluationRequired())
 				{
-					var p = DravotroCore.ScopeTreeManager.GetAllFileScopes<VhdlFileScope>()
+					var p = V3sCore.ScopeTreeManager.GetAllFileScopes<VhdlFileScope>()
 						.Where(file => file.Library == Library)
 						.Select(file => file.Tree?.Root?.FindScopeByNameAndType(Package, ScopeType.PackageBody))
 						.Where(scope => scope != null).FirstOrDefault()?.AssociatedSymbol as SymbolPackage;

@@ -1,7 +1,5 @@
 using Dravotro.Common;
-using Dravotro.Common.Interfaces;
 using Dravotro.Core.Types;
-using Dravotro.Core.Types.Source;
 using PrinoRia.LanguagePackage.ScopeTree;
 using PrinoRia.LanguagePackage.VHDL.Parser;
 

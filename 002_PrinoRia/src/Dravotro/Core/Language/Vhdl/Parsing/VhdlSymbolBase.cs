@@ -1,9 +1,6 @@
 using Antlr4.Runtime;
 using Dravotro.Common;
-using Dravotro.Core.Generic;
-using Dravotro.Core.Language.Parsing;
 using Dravotro.Core.Language.Vhdl;
-using Dravotro.Core.Language.Vhdl.Parsing.Scope;
 using Dravotro.Core.Types;
 using PrinoRia.LanguagePackage.ScopeTree;
 using PrinoRia.LanguagePackage.VHDL.Misc;
@@ -82,7 +79,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         {
             get
             {
-                return Scope?.ScopeTree?.FileScope?.IsV3sLibraryFile ?? false;
+                return Scope?.ScopeTree?.FileScope?.IsDravotroLibraryFile ?? false;
             }
         }
 

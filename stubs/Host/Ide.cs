@@ -1,0 +1,259 @@
+// Stand-in for the IDE's document handling: it opens documents through the package's editor
+// factory and language services, keeps the active document, and drives idle time, colouring
+// and the Error List as the IDE does.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using EnvDTE;
+using Microsoft.VisualStudio;
+using Microsoft.VisualStudio.Package;
+using Microsoft.VisualStudio.Shell;
+using Microsoft.VisualStudio.Shell.Interop;
+using Microsoft.VisualStudio.TextManager.Interop;
+using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
+
+namespace V3sHost
+{
+    /// <summary>
+    /// A window of the automation model: the main window, a tool window, or a document's window.
+    /// </summary>
+    public class DteWindow
+    {
+        private readonly Func<object> _selection;
+        public DteWindow(string kind, string caption, Func<object> selection = null) { Kind = kind; ObjectKind = kind; Caption = caption; _selection = selection; }
+        public Window Automation => StandIn.For<Window>(this);
+        public string Kind { get; }
+        public string ObjectKind { get; }
+        public string Caption { get; }
+        public IntPtr HWnd => IntPtr.Zero;
+        public int Left => 0;
+        public int Top => 0;
+        public int Width => 1024;
+        public int Height => 768;
+        public object Selection => _selection?.Invoke();
+        public void Activate() { }
+    }
+
+    /// <summary>
+    /// An open document: its buffer, code window and view, language service and window.
+    /// </summary>
+    public class HostDocument
+    {
+        private readonly Ide _ide;
+
+        public HostDocument(Ide ide, string path, CodeWindow codeWindow, LanguageService languageService)
+        {
+            _ide = ide;
+            Path = path;
+            CodeWindow = codeWindow;
+            LanguageService = languageService;
+            Window = new DteWindow("{" + VSConstants.GUID_TextEditorFactory + "}", System.IO.Path.GetFileName(path), () => Selection);
+        }
+
+        public string Path { get; }
+        public CodeWindow CodeWindow { get; }
+        public TextBuffer Buffer => CodeWindow.Buffer;
+        public TextView View => CodeWindow.View;
+        public LanguageService LanguageService { get; }
+        public DteWindow Window { get; }
+        public IVsCodeWindowManager Manager;
+        public Document Automation => StandIn.For<Document>(this);
+        public TextSelection Selection => StandIn.For<TextSelection>(new DteTextSelection(View));
+        public string FullName => Path;
+        public string Name => System.IO.Path.GetFileName(Path);
+        public bool Saved => Buffer.UndoSteps.Count == 0;
+        public object Object(string modelKind) => StandIn.For<TextDocument>(this);
+
+        public void Save() => File.WriteAllText(Path, Buffer.Text);
+        public vsSaveStatus Save(string fileName) { Save(); return vsSaveStatus.vsSaveSucceeded; }
+        public void Close(vsSaveChanges save) => _ide.Close(this);
+        public void Activate() => _ide.Activate(this);
+    }
+
+    /// <summary>
+    /// The selection of a document's view, in the automation model's one-based lines and columns.
+    /// </summary>
+    public class DteTextSelection
+    {
+        private readonly TextView _view;
+        public DteTextSelection(TextView view) { _view = view; }
+
+        public void MoveToLineAndOffset(int line, int offset, bool extend)
+        {
+            _view.GetSelection(out int anchorLine, out int anchorCol, out _, out _);
+            if (extend)
+                _view.SetSelection(anchorLine, anchorCol, line - 1, offset - 1);
+            else
+                _view.SetCaretPos(line - 1, offset - 1);
+        }
+
+        public void SelectLine()
+        {
+            _view.GetCaretPos(out int line, out _);
+            _view.SetSelection(line, 0, line + 1, 0);
+        }
+
+        public int CurrentLine { get { _view.GetCaretPos(out int line, out _); return line + 1; } }
+        public int CurrentColumn { get { _view.GetCaretPos(out _, out int col); return col + 1; } }
+        public bool IsEmpty { get { _view.GetSelectedText(out string text); return text.Length == 0; } }
+        public vsSelectionMode Mode { get; set; } = vsSelectionMode.vsSelectionModeStream;
+
+        public string Text
+        {
+            get { _view.GetSelectedText(out string text); return text; }
+            set
+            {
+                var span = new TextSpan[1];
+                _view.GetSelectionSpan(span);
+                _view.Buffer.Replace(span[0].iStartLine, span[0].iStartIndex, span[0].iEndLine, span[0].iEndIndex, value);
+            }
+        }
+
+        public void Insert(string text, int flags) => Text = text;
+    }
+
+    public class Ide
+    {
+        private readonly VsHost _host;
+        private readonly List<HostDocument> _documents = new List<HostDocument>();
+        private readonly Dictionary<string, DteWindow> _toolWindows = new Dictionary<string, DteWindow>();
+
+        public Ide(VsHost host)
+        {
+            _host = host;
+            Dte = new Dte(this);
+            Dte.UndoContextTarget.Buffers = () => _documents.Select(d => d.Buffer).ToList();
+        }
+
+        public Dte Dte { get; }
+        public DteWindow MainWindow { get; } = new DteWindow("MainWindow", "Microsoft Visual Studio");
+        public HostDocument ActiveDocument { get; private set; }
+        public IReadOnlyList<HostDocument> Documents => _documents;
+
+        public DteWindow ToolWindow(string kind)
+        {
+            kind = kind ?? "";
+            return _toolWindows.TryGetValue(kind, out var w) ? w : _toolWindows[kind] = new DteWindow(kind, kind);
+        }
+
+        public HostDocument Find(string path)
+        {
+            return path == null ? null : _documents.FirstOrDefault(d => string.Equals(System.IO.Path.GetFullPath(d.Path), System.IO.Path.GetFullPath(path), StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// Opens a document as the IDE does: the editor factory registered for HDL files makes its
+        /// buffer and code window, the buffer loads the file, and the language service of the
+        /// buffer adds its view filter. The document becomes the active one.
+        /// </summary>
+        public HostDocument Open(string path)
+        {
+            path = System.IO.Path.GetFullPath(path);
+            var doc = Find(path);
+            if (doc != null)
+            {
+                Activate(doc);
+                return doc;
+            }
+            return _host.Ui.Invoke(() =>
+            {
+                Dte.EventsTarget.DocumentEventsTarget.RaiseOpening(path);
+                var factory = _host.Registrations.EditorFactories.Values.Single();
+                ErrorHandler.ThrowOnFailure(factory.CreateEditorInstance(VSConstants.CEF_OPENFILE, path, null, null, 0, IntPtr.Zero,
+                    out IntPtr docView, out IntPtr docData, out _, out _, out _));
+                var codeWindow = (CodeWindow)StandIn.TargetOf(Marshal.GetObjectForIUnknown(docView));
+                codeWindow.Buffer.LoadDocData(path);
+
+                Guid serviceId = codeWindow.Buffer.LanguageService, unknown = VSConstants.IID_IUnknown;
+                ErrorHandler.ThrowOnFailure(((IOleServiceProvider)_host.LanguagePackage).QueryService(ref serviceId, ref unknown, out IntPtr service));
+                var languageService = (LanguageService)Marshal.GetObjectForIUnknown(service);
+
+                doc = new HostDocument(this, path, codeWindow, languageService);
+                ErrorHandler.ThrowOnFailure(((IVsLanguageInfo)languageService).GetCodeWindowManager(codeWindow.Window, out doc.Manager));
+                doc.Manager.AddAdornments();
+                _documents.Add(doc);
+                Activate(doc);
+                Dte.EventsTarget.DocumentEventsTarget.RaiseOpened(doc.Automation);
+                return doc;
+            });
+        }
+
+        /// <summary>
+        /// Makes the document the active one: its view gets the focus.
+        /// </summary>
+        public void Activate(HostDocument doc)
+        {
+            _host.Ui.Invoke(() =>
+            {
+                var previous = ActiveDocument;
+                ActiveDocument = doc;
+                foreach (var sink in doc.View.Get(typeof(IVsTextViewEvents)).Of<IVsTextViewEvents>())
+                    sink.OnSetFocus(doc.View.View);
+                Dte.EventsTarget.WindowEventsTarget.RaiseActivated(doc.Window.Automation, previous?.Window.Automation ?? MainWindow.Automation);
+            });
+        }
+
+        /// <summary>
+        /// Closes the document: the IDE announces it, then the code window manager and the view
+        /// are closed.
+        /// </summary>
+        public void Close(HostDocument doc)
+        {
+            _host.Ui.Invoke(() =>
+            {
+                Dte.EventsTarget.DocumentEventsTarget.RaiseClosing(doc.Automation);
+                foreach (var sink in doc.View.Get(typeof(IVsTextViewEvents)).Of<IVsTextViewEvents>())
+                    sink.OnKillFocus(doc.View.View);
+                doc.Manager.RemoveAdornments();
+                _documents.Remove(doc);
+                if (ActiveDocument == doc)
+                    ActiveDocument = _documents.LastOrDefault();
+            });
+        }
+
+        public void OpenSolution(string path) => _host.OpenSolution(path);
+
+        /// <summary>
+        /// Gives the package idle time, as the IDE's component manager does when the user pauses.
+        /// </summary>
+        public void Idle(int times = 1)
+        {
+            for (int i = 0; i < times; i++)
+                _host.Ui.Invoke(() => _host.Registrations.Idle());
+        }
+
+        /// <summary>
+        /// The colour of every character, line by line, as the editor asks the colorizer for them,
+        /// carrying each line's end state to the next line.
+        /// </summary>
+        public List<uint[]> Colorize(HostDocument doc)
+        {
+            return _host.Ui.Invoke(() =>
+            {
+                ErrorHandler.ThrowOnFailure(((IVsLanguageInfo)doc.LanguageService).GetColorizer(doc.Buffer.Lines, out IVsColorizer colorizer));
+                colorizer.GetStartState(out int state);
+                var result = new List<uint[]>();
+                doc.Buffer.GetLineCount(out int count);
+                for (int line = 0; line < count; line++)
+                {
+                    doc.Buffer.GetLengthOfLine(line, out int length);
+                    doc.Buffer.GetLineText(line, 0, line, length, out string text);
+                    var attrs = new uint[length + 1];
+                    IntPtr ptr = Marshal.StringToHGlobalUni(text);
+                    try
+                    {
+                        state = colorizer.ColorizeLine(line, length, ptr, state, attrs);
+                    }
+                    finally
+                    {
+                        Marshal.FreeHGlobal(ptr);
+                    }
+                    result.Add(attrs.Take(length).ToArray());
+                }
+                return result;
+            });
+        }
+    }
+}

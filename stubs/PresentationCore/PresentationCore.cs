@@ -1,0 +1,58 @@
+// Stand-in for WPF's PresentationCore, which Mono lacks: the colour and font family of the
+// package's colour table, and the element type that its WPF windows derive from.
+using System;
+
+namespace System.Windows
+{
+    /// <summary>
+    /// An element of a WPF window: never visible here.
+    /// </summary>
+    public class UIElement : DependencyObject
+    {
+        public bool IsVisible => false;
+    }
+}
+
+namespace System.Windows.Media
+{
+    [Serializable]
+    public struct Color : IFormattable, IEquatable<Color>
+    {
+        public byte A { get; set; }
+        public byte R { get; set; }
+        public byte G { get; set; }
+        public byte B { get; set; }
+
+        public static Color FromArgb(byte a, byte r, byte g, byte b) => new Color { A = a, R = r, G = g, B = b };
+        public static Color FromRgb(byte r, byte g, byte b) => FromArgb(255, r, g, b);
+
+        public bool Equals(Color other) => A == other.A && R == other.R && G == other.G && B == other.B;
+        public override bool Equals(object obj) => obj is Color c && Equals(c);
+        public override int GetHashCode() => (A << 24) | (R << 16) | (G << 8) | B;
+        public static bool operator ==(Color a, Color b) => a.Equals(b);
+        public static bool operator !=(Color a, Color b) => !a.Equals(b);
+
+        /// <summary>
+        /// "#AARRGGBB", as WPF writes a colour.
+        /// </summary>
+        public override string ToString() => $"#{A:X2}{R:X2}{G:X2}{B:X2}";
+        public string ToString(IFormatProvider provider) => ToString();
+        public string ToString(string format, IFormatProvider provider) => ToString();
+    }
+
+    /// <summary>
+    /// A font family by its name.
+    /// </summary>
+    public class FontFamily
+    {
+        public FontFamily(string familyName) { Source = familyName; }
+        public string Source { get; }
+    }
+
+    public static class Colors
+    {
+        public static Color Black => Color.FromRgb(0, 0, 0);
+        public static Color White => Color.FromRgb(255, 255, 255);
+        public static Color Transparent => Color.FromArgb(0, 255, 255, 255);
+    }
+}

@@ -1,0 +1,53 @@
+// Stand-in for WPF's PresentationFramework, which Mono lacks: only what the Visual Studio shell
+// assemblies and the package's types touch when they load, so that code mentioning the WPF
+// application or a WPF window can run.
+using System;
+using System.Windows.Threading;
+
+namespace System.Windows
+{
+    /// <summary>
+    /// There is no WPF application on Mono.
+    /// </summary>
+    public class Application : DispatcherObject
+    {
+        public static Application Current => null;
+    }
+
+    /// <summary>
+    /// A WPF window. It is never shown here; it only lets types holding one load.
+    /// </summary>
+    public class Window : UIElement
+    {
+        public double Left { get; set; }
+        public double Top { get; set; }
+        public void Close() { }
+    }
+
+    public enum ResourceDictionaryLocation
+    {
+        None = 0,
+        SourceAssembly = 1,
+        ExternalAssembly = 2
+    }
+
+    [AttributeUsage(AttributeTargets.Assembly)]
+    public sealed class ThemeInfoAttribute : Attribute
+    {
+        public ThemeInfoAttribute(ResourceDictionaryLocation themeDictionaryLocation, ResourceDictionaryLocation genericDictionaryLocation)
+        {
+            ThemeDictionaryLocation = themeDictionaryLocation;
+            GenericDictionaryLocation = genericDictionaryLocation;
+        }
+
+        public ResourceDictionaryLocation ThemeDictionaryLocation { get; }
+        public ResourceDictionaryLocation GenericDictionaryLocation { get; }
+    }
+}
+
+namespace System.Windows.Controls
+{
+    public class StackPanel : UIElement
+    {
+    }
+}
