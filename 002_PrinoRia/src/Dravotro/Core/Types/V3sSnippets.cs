@@ -571,6 +571,14 @@ namespace Dravotro.Core.Types
         public override abstract CompletionSet CreateCompletionSet();
         protected abstract IV3sSmartIndent CreateSmartIndent();
 
+        /// <summary>
+        /// Seam for the Mono stand-in of the IDE, where no method tip window can be created.
+        /// </summary>
+        public override MethodData CreateMethodData()
+        {
+            try { return base.CreateMethodData(); } catch (NotImplementedException) { return null; }
+        }
+
         public void Recolorize(int startLine, int endLine)
         {
             if (LanguageService is PrinoRia.V3sLanguageService langService)

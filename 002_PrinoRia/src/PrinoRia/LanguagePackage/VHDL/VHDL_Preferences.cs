@@ -72,8 +72,7 @@ namespace PrinoRia.LanguagePackage.VHDL
         {
             // Kept so GetMethodData can hand out the last instance the base class created; it
             // stays null until this has been called once.
-            // Seam for the Mono stand-in of the IDE, where no method tip window can be created.
-            try { _methodData = base.CreateMethodData(); } catch (NotImplementedException) { _methodData = null; }
+            _methodData = base.CreateMethodData();
             return _methodData;
         }
 

@@ -71,8 +71,9 @@ namespace Dravotro.Common.MPF
             {
                 File.Move(oldPath, newPath);
             }
+            // Only the name at the end of the Include changes; its folder part stays as written.
             string include = ItemNode.GetMetadata(ProjectFileConstants.Include);
-            ItemNode.SetMetadata(ProjectFileConstants.Include, Path.Combine(Path.GetDirectoryName(include), label), false);
+            ItemNode.SetMetadata(ProjectFileConstants.Include, include.Substring(0, include.LastIndexOfAny(new[] { '\\', '/' }) + 1) + label, false);
             ReDraw(UIHierarchyElement.Caption);
             return VSConstants.S_OK;
         }

@@ -27,7 +27,8 @@ namespace Dravotro.Common.MPF
         public ImageList ImageList { get; }
 
         /// <summary>
-        /// Handle of the icon at the given place, made once and kept until Dispose.
+        /// Handle of the icon at the given place, made once per place; the shell may draw it as long
+        /// as the process runs, so it is not destroyed.
         /// </summary>
         public object GetIconHandle(int iconIndex)
         {
@@ -41,10 +42,6 @@ namespace Dravotro.Common.MPF
 
         public void Dispose()
         {
-            foreach (IntPtr handle in iconHandles.Values)
-            {
-                Icon.FromHandle(handle).Dispose();
-            }
             iconHandles.Clear();
             ImageList.Dispose();
         }
