@@ -225,6 +225,23 @@ namespace V3sHost
         }
 
         /// <summary>
+        /// Lets the IDE idle until no language service parses any more, so that the parses the
+        /// package started have reported back.
+        /// </summary>
+        public void Settle(int timeoutMs = 20000)
+        {
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            int quiet = 0;
+            while (watch.ElapsedMilliseconds < timeoutMs && quiet < 5)
+            {
+                Idle();
+                System.Threading.Thread.Sleep(20);
+                bool busy = _host.Ui.Invoke(() => PrinoRia.V3sLanguageService.CurrentlyParsing || _documents.Any(d => d.LanguageService.IsParsing));
+                quiet = busy ? 0 : quiet + 1;
+            }
+        }
+
+        /// <summary>
         /// The colour of every character, line by line, as the editor asks the colorizer for them,
         /// carrying each line's end state to the next line.
         /// </summary>

@@ -26,7 +26,9 @@ namespace V3sHost
                 var doc = host.Ide.Open(args[1]);
                 var colours = host.Ide.Colorize(doc);
                 for (int i = 0; i < colours.Count; i++) Console.WriteLine(i + ": " + string.Join(",", colours[i]));
-                host.Ide.Idle(3);
+                host.Ide.Settle();
+                Console.WriteLine("providers: " + host.TaskList.Providers.Count + " file known: " + V3sCore.ScopeTreeManager.TryGetFile(doc.Path, out var fh) + " tree: " + (fh?.FileScope?.Tree != null));
+                Console.WriteLine("parsing: " + doc.LanguageService.IsParsing + " lastactive: " + (doc.LanguageService.LastActiveTextView != null) + " firstparse: " + host.Ui.Invoke(() => doc.LanguageService.GetSource(doc.Buffer.Lines).CompletedFirstParse));
                 foreach (var t in host.TaskList.Tasks) Console.WriteLine("error: " + t.Document + "(" + (t.Line + 1) + "," + (t.Column + 1) + "): " + t.Text);
             }
             return 0;

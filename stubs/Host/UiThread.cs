@@ -26,12 +26,13 @@ namespace V3sHost
             SetSynchronizationContext(this);
             while (true)
             {
-                if (_queue.TryTake(out Action action, Application.OpenForms.Count > 0 ? 10 : 100))
+                if (_queue.TryTake(out Action action, 10))
                 {
                     action();
                 }
-                else if (Application.OpenForms.Count > 0)
+                else
                 {
+                    // Window messages, and the calls that WinForms controls marshal to this thread.
                     Application.DoEvents();
                 }
             }

@@ -59,6 +59,27 @@ namespace Dravotro.Integration.VisualStudio {
 		}
 
 		/// <summary>
+		/// Registers the project factory and joins the solution, document, window and shutdown
+		/// events and the keyboard and mouse hooks to their handlers below.
+		/// </summary>
+		protected override void Initialize() {
+			base.Initialize();
+			RegisterProjectFactory(new V3sProjectFactory(this));
+			AdviseSolutionEvents();
+			if (GetService(typeof(SDTE)) is DTE dte) {
+				_docEvents = dte.Events.DocumentEvents;
+				_docEvents.DocumentSaved += _docEvents_DocumentSaved;
+				_dteEvents = dte.Events.DTEEvents;
+				_dteEvents.OnBeginShutdown += DTEEvents_OnBeginShutdown;
+				_windowEvents = dte.Events.WindowEvents;
+				_windowEvents.WindowActivated += WindowEvents_WindowActivated;
+			}
+			V3sCore.KeyboardEvents.KeyDown += KeyboardEvents_KeyDown;
+			V3sCore.KeyboardEvents.KeyUp += KeyboardEvents_KeyUp;
+			V3sCore.MouseEvents.LeftButtonUp += MouseEvents_LeftButtonUp;
+		}
+
+		/// <summary>
 		/// The options page of the given type, for the tool windows.
 		/// </summary>
 		public new DialogPage GetDialogPage(Type dialogPageType) => base.GetDialogPage(dialogPageType);

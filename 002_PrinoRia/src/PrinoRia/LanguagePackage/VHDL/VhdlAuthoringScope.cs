@@ -492,6 +492,36 @@ namespace PrinoRia.LanguagePackage.VHDL
             return list;
         }
 
+        /// <summary>
+        /// Lists the symbols visible at the position, from the file's scopes and the libraries it
+        /// uses, with keywords, enums, operators and snippets as the code completion settings say.
+        /// </summary>
+        public override Declarations GetDeclarations(IVsTextView view, int line, int col, TokenInfo info, ParseReason reason)
+        {
+            var decls = new VhdlDeclarations();
+            VhdlScopeTree tree;
+            if (!GetCurrentTree<VhdlScopeTree>(out tree, ParseReason.CompleteWord, ParseReason.DisplayMemberList, ParseReason.MemberSelect))
+            {
+                return decls;
+            }
+
+            var general = V3sCore.Settings.General;
+            var symbols = (tree.GetScopeOfLocation(line, col)?.GetAllVisibleSymbols(true, true, true, true, null, it => true) ?? Enumerable.Empty<VhdlSymbolBase>()).ToVhdlList();
+            if (!general.CodeCompletionIncludeOperators) symbols = SymbolListFilter.FilterOutOperators(symbols);
+            if (!general.CodeCompletionIncludeCharacterEnums) symbols = SymbolListFilter.FilterOutCharacterEnums(symbols);
+            if (!general.CodeCompletionIncludeStandardEnums) symbols = SymbolListFilter.FilterOutStandardEnums(symbols);
+
+            var entries = symbols.Select(it => (sym: (VhdlSymbolBase)it, text: it.CodeCompletionName));
+            if (general.CodeCompletionIncludeKeywords) entries = entries.Concat(VhdlGrammar.VhdlKeywordSymbolList.Select(it => (sym: (VhdlSymbolBase)it, text: mu(it.CodeCompletionName))));
+            if (general.CodeCompletionIncludeSnippets) entries = entries.Concat(GetSnippetShortcuts().Select(it => (sym: (VhdlSymbolBase)it, text: it.CodeCompletionName)));
+
+            foreach (var entry in entries.GroupBy(it => it.text.ToLowerFast()).Select(it => it.First()).OrderBy(it => it.text, StringComparer.OrdinalIgnoreCase))
+            {
+                decls.Add(entry.sym.ShortSignature(), entry.text, entry.text, entry.sym.GlyphIndex);
+            }
+            return decls;
+        }
+
         public override Methods GetMethods(int line, int col, string name)
         {
             return _methods;

@@ -39,9 +39,7 @@ namespace Dravotro.Common.MPF
     public enum BuildAction
     {
         None,
-        Compile,
         Content,
-        EmbeddedResource,
     }
 
     /// <summary>
@@ -50,7 +48,6 @@ namespace Dravotro.Common.MPF
     [Flags]
     public enum UIHierarchyElement
     {
-        None = 0,
         Icon = 1,
         Caption = 2,
     }

@@ -40,7 +40,8 @@ namespace Dravotro.Common.MPF
         private DropDataType dropDataType;
 
         /// <summary>
-        /// Switched on while the project loads: the project file is not checked out.
+        /// Set while the project loads. The framework checks no file out of source control, so
+        /// nothing else reads it.
         /// </summary>
         protected bool disableQueryEdit;
 

@@ -13,5 +13,9 @@ namespace PrinoRia.LanguagePackage.Verilog.Features
         public VerilogNamingChecker(V3sNamingSettings settings) : base(settings)
         {
         }
+
+        public override void CheckFile(IV3sFileScope file)
+        {
+        }
     }
 }

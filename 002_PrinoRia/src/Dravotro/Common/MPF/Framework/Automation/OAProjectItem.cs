@@ -21,8 +21,6 @@ namespace Dravotro.Common.MPF.Automation
             this.node = node;
         }
 
-        public HierarchyNode Node => node;
-
         public virtual string Name
         {
             get { return node.Caption; }
