@@ -216,6 +216,20 @@ namespace V3sHost
         public void OpenSolution(string path) => _host.OpenSolution(path);
 
         /// <summary>
+        /// The running document table: an open document is found by its path; the cookie is its
+        /// place in the list of open documents.
+        /// </summary>
+        public int FindAndLockDocument(uint dwRDTLockType, string pszMkDocument, out IVsHierarchy ppHier, out uint pitemid, out IntPtr ppunkDocData, out uint pdwCookie)
+        {
+            var doc = Find(pszMkDocument);
+            ppHier = null;
+            pitemid = VSConstants.VSITEMID_NIL;
+            ppunkDocData = doc == null ? IntPtr.Zero : Marshal.GetIUnknownForObject(doc.Buffer.Lines);
+            pdwCookie = doc == null ? 0 : (uint)_documents.IndexOf(doc) + 1;
+            return doc == null ? VSConstants.S_FALSE : VSConstants.S_OK;
+        }
+
+        /// <summary>
         /// Gives the package idle time, as the IDE's component manager does when the user pauses.
         /// </summary>
         public void Idle(int times = 1)
@@ -239,6 +253,21 @@ namespace V3sHost
                 bool busy = _host.Ui.Invoke(() => PrinoRia.V3sLanguageService.CurrentlyParsing || _documents.Any(d => d.LanguageService.IsParsing));
                 quiet = busy ? 0 : quiet + 1;
             }
+        }
+
+        /// <summary>
+        /// The display name of a colourable item of the document's language service.
+        /// </summary>
+        public string ColourName(HostDocument doc, uint index)
+        {
+            if (index == 0)
+                return "Text";
+            return _host.Ui.Invoke(() =>
+            {
+                ((IVsProvideColorableItems)doc.LanguageService).GetColorableItem((int)index, out IVsColorableItem item);
+                item.GetDisplayName(out string name);
+                return name;
+            });
         }
 
         /// <summary>

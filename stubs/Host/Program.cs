@@ -1,37 +1,48 @@
 // The start program: plays Visual Studio's part. It loads the package in the Visual Studio
-// stand-in, then sends it the calls that the IDE makes for each verb and prints what comes back.
+// stand-in, then sends it the calls that the IDE makes for the verb and prints what comes back.
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using Dravotro.Common;
 
 namespace V3sHost
 {
     public static class Program
     {
+        /// <summary>
+        /// V3sHost.exe [--answer=yes,no,...] VERB [ARGUMENTS]: the answers are given to the message
+        /// boxes the package shows, in order.
+        /// </summary>
         public static int Main(string[] args)
         {
             var host = new VsHost(Path.Combine(V3sConstants.RoamingFolder, "HostSettings.txt"));
+            foreach (var answer in args.Where(a => a.StartsWith("--answer=")).SelectMany(a => a.Substring(9).Split(',')))
+                host.Dialogs.Answer((DialogResult)Enum.Parse(typeof(DialogResult), answer, true));
+            args = args.Where(a => !a.StartsWith("--answer=")).ToArray();
             host.LoadPackages();
-            Console.WriteLine("loaded: " + (host.LanguagePackage != null) + " settings: " + (V3sCore.Settings != null));
-            Console.WriteLine("license: " + V3sCore.License.Valid + " " + V3sCore.License.Data.Type + " " + V3sCore.License.ExpiresInDays + " days");
-            foreach (var e in host.ActivityLog.Entries) Console.WriteLine("log: " + e);
-            if (args.Length > 0 && args[0] == "dbg")
+            Console.WriteLine("loaded: language package " + (host.LanguagePackage != null) + ", project package " + (host.ProjectPackage != null) + ", settings " + (V3sCore.Settings != null));
+            Console.WriteLine("license: " + V3sCore.License.Data.Type + (V3sCore.License.Valid ? ", valid, " + V3sCore.License.ExpiresInDays + " days left" : ", not valid"));
+            int rc = 0;
+            if (args.Length > 0)
             {
-                var o = host.Ui.Invoke(() => ((IServiceProvider)host.LanguagePackage).GetService(typeof(Microsoft.VisualStudio.Shell.Package)));
-                Console.WriteLine("GetService(Package): " + (o == null ? "null" : o.GetType().FullName + " " + System.Runtime.Remoting.RemotingServices.IsTransparentProxy(o)));
-                Console.WriteLine(typeof(Microsoft.VisualStudio.Shell.Package).GUID);
+                var verb = typeof(Verbs).GetMethod(args[0], BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase);
+                if (verb == null)
+                {
+                    Console.WriteLine("verbs: " + string.Join(", ", typeof(Verbs).GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly).Select(m => m.Name.ToLowerInvariant())));
+                    rc = 2;
+                }
+                else
+                {
+                    verb.Invoke(null, new object[] { host, args.Skip(1).ToArray() });
+                }
             }
-            if (args.Length > 1 && args[0] == "open")
-            {
-                var doc = host.Ide.Open(args[1]);
-                var colours = host.Ide.Colorize(doc);
-                for (int i = 0; i < colours.Count; i++) Console.WriteLine(i + ": " + string.Join(",", colours[i]));
-                host.Ide.Settle();
-                Console.WriteLine("providers: " + host.TaskList.Providers.Count + " file known: " + V3sCore.ScopeTreeManager.TryGetFile(doc.Path, out var fh) + " tree: " + (fh?.FileScope?.Tree != null));
-                Console.WriteLine("parsing: " + doc.LanguageService.IsParsing + " lastactive: " + (doc.LanguageService.LastActiveTextView != null) + " firstparse: " + host.Ui.Invoke(() => doc.LanguageService.GetSource(doc.Buffer.Lines).CompletedFirstParse));
-                foreach (var t in host.TaskList.Tasks) Console.WriteLine("error: " + t.Document + "(" + (t.Line + 1) + "," + (t.Column + 1) + "): " + t.Text);
-            }
-            return 0;
+            foreach (var shown in host.Dialogs.Shown)
+                Console.WriteLine("dialog: " + shown);
+            // The IDE's threads are not ended by the package; the process ends here.
+            Environment.Exit(rc);
+            return rc;
         }
     }
 }

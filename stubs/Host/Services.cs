@@ -38,9 +38,24 @@ namespace V3sHost
     public class TaskSchedulerService
     {
         private readonly JoinableTaskContext _context;
-        public TaskSchedulerService(JoinableTaskContext context) { _context = context; }
+        private readonly UiThread _ui;
+        public TaskSchedulerService(JoinableTaskContext context, UiThread ui) { _context = context; _ui = ui; }
         public object GetAsyncTaskContext() => _context;
         public object GetTaskScheduler(uint context) => TaskScheduler.Default;
+
+        /// <summary>
+        /// A task whose body runs on the main thread once it is started, as the language
+        /// services' main-thread work does.
+        /// </summary>
+        public IVsTask CreateTask(uint context, IVsTaskBody pTaskBody) => StandIn.For<IVsTask>(new VsTask(pTaskBody, _ui));
+    }
+
+    public class VsTask
+    {
+        private readonly IVsTaskBody _body;
+        private readonly UiThread _ui;
+        public VsTask(IVsTaskBody body, UiThread ui) { _body = body; _ui = ui; }
+        public void Start() => _ui.Post(_ => _body.DoWork(StandIn.For<IVsTask>(this), 0, new IVsTask[0], out object _), null);
     }
 
     /// <summary>
@@ -50,6 +65,11 @@ namespace V3sHost
     {
         public int GetProperty(int propid, out object pvar)
         {
+            if (propid == (int)__VSSPROPID6.VSSPROPID_ShutdownStarted)
+            {
+                pvar = false;
+                return VSConstants.S_OK;
+            }
             switch ((__VSSPROPID)propid)
             {
                 case __VSSPROPID.VSSPROPID_Zombie: pvar = false; return VSConstants.S_OK;
@@ -103,7 +123,8 @@ namespace V3sHost
     /// </summary>
     public class LocalRegistry
     {
-        public int GetLocalRegistryRoot(out string pbstrRoot) { pbstrRoot = @"Software\Microsoft\VisualStudio\17.0"; return VSConstants.S_OK; }
+        public int GetLocalRegistryRoot(out string pbstrRoot) { pbstrRoot = PackageRegistration.Root; return VSConstants.S_OK; }
+        public int GetLocalRegistryRootEx(uint dwRegType, out uint pdwRegRootHandle, out string pbstrRoot) { pdwRegRootHandle = 0x80000001; pbstrRoot = PackageRegistration.Root; return VSConstants.S_OK; }
 
         public int CreateInstance(Guid clsid, object punkOuterIUnknown, ref Guid riid, uint dwFlags, out IntPtr ppvObj)
         {

@@ -88,6 +88,7 @@ namespace V3sHost
         public int UnlockBufferEx(uint dwFlags) => VSConstants.S_OK;
         public int GetStateFlags(out uint pdwReadOnlyFlags) { pdwReadOnlyFlags = 0; return VSConstants.S_OK; }
         public int SetStateFlags(uint dwReadOnlyFlags) => VSConstants.S_OK;
+        public string GetLine(int line) { GetLengthOfLine(line, out int length); GetLineText(line, 0, line, length, out string text); return text; }
         public int GetLineCount(out int piLineCount) { piLineCount = _lines.Count; return VSConstants.S_OK; }
         public int GetLengthOfLine(int iLine, out int piLength) { piLength = iLine < _lines.Count ? Content(_lines[iLine]).Length : 0; return VSConstants.S_OK; }
         public int GetSize(out int piLength) { piLength = Text.Length; return VSConstants.S_OK; }
@@ -176,6 +177,13 @@ namespace V3sHost
         public int GetData(ref Guid riidKey, out object pvtData) { return _userData.TryGetValue(riidKey, out pvtData) ? VSConstants.S_OK : VSConstants.E_FAIL; }
         public int SetData(ref Guid riidKey, object vtData) { _userData[riidKey] = vtData; return VSConstants.S_OK; }
         public void SetSite(object pUnkSite) { }
+        public int CreateLineMarker(int iMarkerType, int iStartLine, int iStartIndex, int iEndLine, int iEndIndex, IVsTextMarkerClient pClient, IVsTextLineMarker[] ppMarker)
+        {
+            var marker = new LineMarker { Type = iMarkerType, Span = new TextSpan { iStartLine = iStartLine, iStartIndex = iStartIndex, iEndLine = iEndLine, iEndIndex = iEndIndex } };
+            if (ppMarker != null)
+                ppMarker[0] = StandIn.For<IVsTextLineMarker>(marker);
+            return VSConstants.S_OK;
+        }
         public int ReColorizeLines(int iTopLine, int iBottomLine) { RecolorizeRequests++; return VSConstants.S_OK; }
         public int GetColorStateAtStartOfLine(int iLine, out int piState) { piState = 0; return VSConstants.S_OK; }
 
@@ -195,6 +203,21 @@ namespace V3sHost
     /// A view of a buffer: caret, selection, and the command filters that a typed or menu
     /// command passes through, the last one added first.
     /// </summary>
+    /// <summary>
+    /// A marker on a span of the buffer, such as the squiggle of an Error List task.
+    /// </summary>
+    public class LineMarker
+    {
+        public int Type;
+        public TextSpan Span;
+        public bool Valid = true;
+        public int GetCurrentSpan(TextSpan[] pSpan) { pSpan[0] = Span; return Valid ? VSConstants.S_OK : VSConstants.E_FAIL; }
+        public int ResetSpan(int iStartLine, int iStartIndex, int iEndLine, int iEndIndex) { Span = new TextSpan { iStartLine = iStartLine, iStartIndex = iStartIndex, iEndLine = iEndLine, iEndIndex = iEndIndex }; return VSConstants.S_OK; }
+        public int GetType(out int piMarkerType) { piMarkerType = Type; return VSConstants.S_OK; }
+        public int Invalidate() { Valid = false; return VSConstants.S_OK; }
+        public int UnadviseClient() => VSConstants.S_OK;
+    }
+
     public class TextView : ConnectionPoints
     {
         private readonly List<IOleCommandTarget> _filters = new List<IOleCommandTarget>();

@@ -31,6 +31,7 @@ namespace V3sHost
         public OleMenuCommandService MenuCommands { get; private set; }
         public FontAndColorStorage FontsAndColors { get; } = new FontAndColorStorage();
         public TaskList TaskList { get; } = new TaskList();
+        public Dialogs Dialogs { get; } = new Dialogs();
 
         /// <summary>
         /// Starts the main thread and offers the shell's services. The settings are kept in
@@ -40,21 +41,23 @@ namespace V3sHost
         {
             Ui = new UiThread();
             Ui.Invoke(() => Context = new JoinableTaskContext(Ui.Thread, Ui));
+            Ui.Invoke(Dialogs.Start);
             Add<SVsActivityLog, IVsActivityLog>(ActivityLog);
-            Add<SVsTaskSchedulerService, IVsTaskSchedulerService>(new TaskSchedulerService(Context), typeof(IVsTaskSchedulerService2));
+            Add<SVsTaskSchedulerService, IVsTaskSchedulerService>(new TaskSchedulerService(Context, Ui), typeof(IVsTaskSchedulerService2));
             Add<SVsShell, IVsShell>(new Shell());
             Add<SVsRegisterEditors, IVsRegisterEditors>(Registrations);
             Add<SVsRegisterPriorityCommandTarget, IVsRegisterPriorityCommandTarget>(Registrations);
             Add<Microsoft.VisualStudio.OLE.Interop.SOleComponentManager, Microsoft.VisualStudio.OLE.Interop.IOleComponentManager>(Registrations);
             Add<SVsRegisterProjectTypes, IVsRegisterProjectTypes>(Registrations);
             Add<SVsSettingsManager, IVsSettingsManager>(new SettingsManager(settingsFile));
-            Add<SLocalRegistry, ILocalRegistry>(new LocalRegistry(), typeof(ILocalRegistry3));
+            Add<SLocalRegistry, ILocalRegistry>(new LocalRegistry(), typeof(ILocalRegistry3), typeof(ILocalRegistry4));
             Add<SVsUIShell, IVsUIShell>(new UIShell());
             Add<SVsTextManager, IVsTextManager>(new TextManager(), typeof(IVsTextManager2), typeof(Microsoft.VisualStudio.OLE.Interop.IConnectionPointContainer));
             Add<SVsFontAndColorStorage, IVsFontAndColorStorage>(FontsAndColors, typeof(IVsFontAndColorUtilities));
             Add<SVsTaskList, IVsTaskList>(TaskList);
             Add<SVsErrorList, IVsTaskList>(TaskList, typeof(IVsErrorList));
             Ide = new Ide(this);
+            Add<SVsRunningDocumentTable, IVsRunningDocumentTable>(Ide);
             _services[typeof(EnvDTE.DTE).GUID] = Ide.Dte.Automation;
             _services[typeof(SDTE).GUID] = Ide.Dte.Automation;
             // The shell's global service provider exists before any package does.
@@ -104,6 +107,8 @@ namespace V3sHost
         /// </summary>
         public void LoadPackages()
         {
+            PackageRegistration.Register(typeof(V3sLanguagePackage));
+            PackageRegistration.Register(typeof(V3sProjectPackage));
             Ui.Invoke(() =>
             {
                 LanguagePackage = new V3sLanguagePackage();
