@@ -146,7 +146,21 @@ namespace V3sHost
     {
         public int GetDialogOwnerHwnd(out IntPtr phwnd) { phwnd = IntPtr.Zero; return VSConstants.S_OK; }
         public int EnableModeless(int fEnable) => VSConstants.S_OK;
-        public int GetDirectoryViaBrowseDlg(VSBROWSEINFOW[] pBrowse) => VSConstants.OLE_E_PROMPTSAVECANCELLED;
+
+        /// <summary>
+        /// The folders the user picks in the next folder dialogs; without one the user cancels.
+        /// </summary>
+        public readonly Queue<string> Folders = new Queue<string>();
+
+        public int GetDirectoryViaBrowseDlg(VSBROWSEINFOW[] pBrowse)
+        {
+            if (Folders.Count == 0)
+                return VSConstants.OLE_E_PROMPTSAVECANCELLED;
+            // Written as the package reads it back: Marshal.PtrToStringAuto, UTF-8 on Mono.
+            var bytes = Marshal.SystemDefaultCharSize == 1 ? System.Text.Encoding.UTF8.GetBytes(Folders.Dequeue() + "\0") : System.Text.Encoding.Unicode.GetBytes(Folders.Dequeue() + "\0");
+            Marshal.Copy(bytes, 0, pBrowse[0].pwzDirName, Math.Min(bytes.Length, (int)pBrowse[0].nMaxDirName));
+            return VSConstants.S_OK;
+        }
         public int SetWaitCursor() => VSConstants.S_OK;
         public int UpdateCommandUI(int fImmediateUpdate) => VSConstants.S_OK;
     }

@@ -32,6 +32,9 @@ namespace V3sHost
         public FontAndColorStorage FontsAndColors { get; } = new FontAndColorStorage();
         public TaskList TaskList { get; } = new TaskList();
         public Dialogs Dialogs { get; } = new Dialogs();
+        public UIShell UIShell { get; } = new UIShell();
+        public HostSolution Solution { get; }
+        public AddProjectItemDialog AddItemDialog { get; } = new AddProjectItemDialog();
 
         /// <summary>
         /// Starts the main thread and offers the shell's services. The settings are kept in
@@ -51,7 +54,7 @@ namespace V3sHost
             Add<SVsRegisterProjectTypes, IVsRegisterProjectTypes>(Registrations);
             Add<SVsSettingsManager, IVsSettingsManager>(new SettingsManager(settingsFile));
             Add<SLocalRegistry, ILocalRegistry>(new LocalRegistry(), typeof(ILocalRegistry3), typeof(ILocalRegistry4));
-            Add<SVsUIShell, IVsUIShell>(new UIShell());
+            Add<SVsUIShell, IVsUIShell>(UIShell);
             Add<SVsTextManager, IVsTextManager>(new TextManager(), typeof(IVsTextManager2), typeof(Microsoft.VisualStudio.OLE.Interop.IConnectionPointContainer));
             Add<SVsFontAndColorStorage, IVsFontAndColorStorage>(FontsAndColors, typeof(IVsFontAndColorUtilities));
             Add<SVsTaskList, IVsTaskList>(TaskList);
@@ -60,6 +63,10 @@ namespace V3sHost
             Add<SVsRunningDocumentTable, IVsRunningDocumentTable>(Ide);
             _services[typeof(EnvDTE.DTE).GUID] = Ide.Dte.Automation;
             _services[typeof(SDTE).GUID] = Ide.Dte.Automation;
+            Solution = new HostSolution(this);
+            Add<SVsSolution, IVsSolution>(Solution);
+            Add<SVsUIShellOpenDocument, IVsUIShellOpenDocument>(new OpenDocument(Ide));
+            Add<SVsAddProjectItemDlg, IVsAddProjectItemDlg>(AddItemDialog);
             // The shell's global service provider exists before any package does.
             Ui.Invoke(() => ServiceProvider.CreateFromSetSite(this));
         }
@@ -93,13 +100,12 @@ namespace V3sHost
         public Task<object> GetServiceAsync(Type serviceType) => GetServiceAsync(serviceType, false);
 
         /// <summary>
-        /// Opens a solution: its projects are loaded through the project factories the package
-        /// registered.
+        /// Opens a solution (.sln) or a project file: its projects are loaded through the project
+        /// factories the package registered (Solution.cs).
         /// </summary>
-        public void OpenSolution(string path)
-        {
-            throw new NotImplementedException("solutions come with the project system");
-        }
+        public void OpenSolution(string path) => Solution.Open(path);
+
+        public void CloseSolution() => Solution.Close();
 
         /// <summary>
         /// Creates the language package and the project package, sites them and runs their

@@ -12,6 +12,7 @@ namespace System.Windows
     public class Application : DispatcherObject
     {
         public static Application Current => null;
+        public Window MainWindow => null;
     }
 
     /// <summary>
@@ -49,5 +50,17 @@ namespace System.Windows.Controls
 {
     public class StackPanel : UIElement
     {
+    }
+}
+
+namespace System.Windows.Interop
+{
+    /// <summary>
+    /// The window handle of a WPF window; there is none here.
+    /// </summary>
+    public sealed class WindowInteropHelper
+    {
+        public WindowInteropHelper(Window window) { }
+        public IntPtr Handle => IntPtr.Zero;
     }
 }

@@ -263,6 +263,7 @@ namespace Dravotro.Common
         public static List<string> GetAllIntermediateSubfolderPaths(string subfolder, string rootFolder, bool includeRoot = true)
         {
             var result = new List<string>();
+            bool unixRooted = Path.DirectorySeparatorChar == '/' && subfolder.StartsWith("/");
             // The root match ignores case, but the parts are cut using the root's length. E.g. sub
             // c:\test\sub\folder, root c:\test -> c:\test, c:\test\sub, c:\test\sub\folder.
             subfolder = subfolder.Trim(new char[] { Path.DirectorySeparatorChar });
@@ -279,7 +280,8 @@ namespace Dravotro.Common
                 currentPath += part + @"\";
                 result.Add(Path.Combine(rootFolder, currentPath).Trim(new char[] { Path.DirectorySeparatorChar }));
             }
-            return result;
+            // Mono: a Unix path's root is its leading separator, which the trims drop; it is put back, with native separators.
+            return unixRooted ? result.Select(p => p.Length == 0 ? p : "/" + p.Replace('\\', '/').Trim('/')).ToList() : result;
         }
     }
 }

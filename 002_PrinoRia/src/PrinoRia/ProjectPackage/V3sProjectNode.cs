@@ -614,12 +614,13 @@ namespace PrinoRia.ProjectPackage
 				bool found = false;
 				foreach (ProjectItem item in allItems)
 				{
+					// Mono: the native separator is trimmed as well.
 					if (ResolvePath(item, this.HasBeenMoved).Trim(new char[]
 					{
-						'\\'
+						'\\', Path.DirectorySeparatorChar
 					}).ToLower() == intermediatePath.Trim(new char[]
 					{
-						'\\'
+						'\\', Path.DirectorySeparatorChar
 					}).ToLower())
 					{
 						stack.Push(new ProjectElement(this, item, false));

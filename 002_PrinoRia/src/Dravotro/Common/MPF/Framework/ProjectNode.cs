@@ -25,7 +25,7 @@ namespace Dravotro.Common.MPF
     /// nodes, and builds the project with MSBuild.
     /// </summary>
     [ComVisible(true)]
-    public abstract class ProjectNode : HierarchyNode, IVsProject, IVsHierarchyDeleteHandler, IVsHierarchyDropDataTarget, IPersistFileFormat
+    public abstract class ProjectNode : HierarchyNode, IVsProject, IVsHierarchyDeleteHandler, IVsHierarchyDropDataTarget, IPersistFileFormat, IVsGetCfgProvider
     {
         private string filename;
         private bool isDirty;
@@ -38,6 +38,7 @@ namespace Dravotro.Common.MPF
         private IVsOutputWindowPane buildOutput;
         private string buildConfiguration;
         private DropDataType dropDataType;
+        private ConfigProvider configProvider;
 
         /// <summary>
         /// Set while the project loads. The framework checks no file out of source control, so
@@ -660,6 +661,19 @@ namespace Dravotro.Common.MPF
         private static MSBuildResult ToResult(BuildSubmission submission)
         {
             return submission.BuildResult?.OverallResult == BuildResultCode.Success ? MSBuildResult.Successful : MSBuildResult.Failed;
+        }
+
+        #endregion
+
+        #region IVsGetCfgProvider
+
+        /// <summary>
+        /// The configurations the solution build manager builds the project in.
+        /// </summary>
+        public virtual int GetCfgProvider(out IVsCfgProvider ppCfgProvider)
+        {
+            ppCfgProvider = configProvider ?? (configProvider = new ConfigProvider(this));
+            return VSConstants.S_OK;
         }
 
         #endregion
