@@ -12,6 +12,7 @@ namespace System.Windows
     public class Application : DispatcherObject
     {
         public static Application Current => null;
+        public Window MainWindow { get; set; }
     }
 
     /// <summary>
@@ -42,6 +43,18 @@ namespace System.Windows
 
         public ResourceDictionaryLocation ThemeDictionaryLocation { get; }
         public ResourceDictionaryLocation GenericDictionaryLocation { get; }
+    }
+}
+
+namespace System.Windows.Interop
+{
+    /// <summary>
+    /// The native handle of a WPF window; no WPF window has one here.
+    /// </summary>
+    public class WindowInteropHelper
+    {
+        public WindowInteropHelper(Window window) { }
+        public IntPtr Handle => IntPtr.Zero;
     }
 }
 

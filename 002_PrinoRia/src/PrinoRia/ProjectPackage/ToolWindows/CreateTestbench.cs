@@ -47,7 +47,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
             {
                 _entities.Insert(0, entity);
             }
-            cboEntity.Items.AddRange(_entities.Select(x => x.Library + "." + x.Name).ToArray());
+            cboEntity.Items.AddRange(_entities.Select(x => (x.Library.IsNullOrEmpty() ? "" : x.Library + ".") + x.Name).ToArray());
 
             var cfg = V3sCore.Settings.Testbench;
             txtLocation.Text = cfg.Location;
