@@ -28,6 +28,9 @@ namespace ProjectWizard.Source
             if (string.IsNullOrEmpty(fromPath) || string.IsNullOrEmpty(toPath))
                 return toPath;
 
+            // Mono's Uri takes no backslash-rooted Unix path: give it slashes there.
+            if (Path.DirectorySeparatorChar == '/') { fromPath = fromPath.Replace('\\', '/'); toPath = toPath.Replace('\\', '/'); }
+
             // Both paths end in a separator so Uri treats them as directories; the result keeps a
             // trailing separator, e.g. C:\Proj and C:\Proj\src give src\.
             if (!fromPath.EndsWith(Path.DirectorySeparatorChar.ToString()))

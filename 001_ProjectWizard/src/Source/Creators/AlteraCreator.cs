@@ -6,6 +6,7 @@ namespace ProjectWizard.Source.Creators
   using System.Linq;
   using System.Xml.XPath;
   using global::ProjectWizard.Source.Forms;
+  using PrinoRia.ProjectPackage.Preferences;
 
   /// <summary>
   /// Create a project based on an existing Altera Quartus file system.

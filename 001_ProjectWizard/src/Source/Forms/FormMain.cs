@@ -39,7 +39,8 @@ namespace ProjectWizard.Source.Forms
     /// <summary>
     /// File names are compared without case, as the Windows file system does.
     /// </summary>
-    public static bool CaseInsensitive { get { return true; } }
+    // Mono's file system on Unix keeps case, so there paths are not lowercased.
+    public static bool CaseInsensitive { get { return Environment.OSVersion.Platform != PlatformID.Unix; } }
 
     /// <summary>
     /// Gets the creator of the project, set when the summary is reached.
