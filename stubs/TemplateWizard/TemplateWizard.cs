@@ -49,6 +49,8 @@ namespace Microsoft.VisualStudio.TemplateWizard
     /// </summary>
     public enum WizardRunKind
     {
+        /// <summary>A project template is run.</summary>
+        AsNewProject = 2,
     }
 
     /// <summary>
