@@ -12,7 +12,7 @@ namespace System.Windows
     public class Application : DispatcherObject
     {
         public static Application Current => null;
-        public Window MainWindow => null;
+        public Window MainWindow { get; set; }
     }
 
     /// <summary>
@@ -46,21 +46,21 @@ namespace System.Windows
     }
 }
 
+namespace System.Windows.Interop
+{
+    /// <summary>
+    /// The native handle of a WPF window; no WPF window has one here.
+    /// </summary>
+    public class WindowInteropHelper
+    {
+        public WindowInteropHelper(Window window) { }
+        public IntPtr Handle => IntPtr.Zero;
+    }
+}
+
 namespace System.Windows.Controls
 {
     public class StackPanel : UIElement
     {
-    }
-}
-
-namespace System.Windows.Interop
-{
-    /// <summary>
-    /// The window handle of a WPF window; there is none here.
-    /// </summary>
-    public sealed class WindowInteropHelper
-    {
-        public WindowInteropHelper(Window window) { }
-        public IntPtr Handle => IntPtr.Zero;
     }
 }
