@@ -162,6 +162,7 @@ namespace V3sHost
             return VSConstants.S_OK;
         }
         public int SetWaitCursor() => VSConstants.S_OK;
+        public int RefreshPropertyBrowser(int dispid) => VSConstants.S_OK;
         public int UpdateCommandUI(int fImmediateUpdate) => VSConstants.S_OK;
     }
 

@@ -35,7 +35,7 @@ namespace V3sHost
                 uint id = VSConstants.VSITEMID_ROOT;
                 foreach (var caption in captions.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
                 {
-                    id = Children(id).FirstOrDefault(c => string.Equals(Caption(c), caption, StringComparison.OrdinalIgnoreCase));
+                    id = Children(id).FirstOrDefault(c => Caption(c) == caption);
                     if (id == 0)
                         return VSConstants.VSITEMID_NIL;
                 }
@@ -176,7 +176,7 @@ namespace V3sHost
                 {
                     using (var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(PackageRegistration.Root + "\\CLSID\\" + Guid.Parse(clsid).ToString("B")))
                     {
-                        var type = Type.GetType(key.GetValue("Class") + ", " + key.GetValue("Assembly"), true);
+                        var type = System.Reflection.Assembly.LoadFrom((string)key.GetValue("CodeBase")).GetType((string)key.GetValue("Class"), true);
                         var page = (IPropertyPage)Activator.CreateInstance(type);
                         page.SetObjects(1, new[] { browse ?? Project });
                         return page;

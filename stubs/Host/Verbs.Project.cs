@@ -176,7 +176,7 @@ namespace V3sHost
             foreach (var captions in new[] { "Libraries", "Libraries/std_logic_1164.vhd" })
             {
                 uint id = explorer.Find(captions);
-                Console.WriteLine(captions + ": delete command " + explorer.Status(id, VSConstants.GUID_VSStandardCommandSet97, (uint)VSConstants.VSStd97CmdID.Delete)
+                Console.WriteLine(captions + ": delete command " + (explorer.Status(id, VSConstants.GUID_VSStandardCommandSet97, (uint)VSConstants.VSStd97CmdID.Delete) == 0 ? "not offered" : "offered")
                     + ", delete " + HResult(explorer.Delete(id)) + ", rename " + HResult(explorer.Rename(id, "renamed")) + ", drag onto it " + HResult(explorer.DragOver(id))
                     + "; still there: " + (explorer.Find(captions) == id));
             }
@@ -196,6 +196,7 @@ namespace V3sHost
             host.UIShell.Folders.Enqueue(Path.GetFullPath(args[1]));
             host.Dialogs.Answer(System.Windows.Forms.DialogResult.Yes);
             Console.WriteLine("import " + args[1] + ": " + HResult(explorer.Command(VSConstants.VSITEMID_ROOT, V3sGuids.GuidV3sCustomCommands, (uint)CommandIds.ImportFolderRecursive)));
+            host.Ide.Settle();
             for (int i = 2; i < args.Length; i++)
             {
                 if (args[i] == "rename")
@@ -280,9 +281,8 @@ namespace V3sHost
                 Console.WriteLine("project " + dteProject.Name + " " + dteProject.Kind + " " + dteProject.FullName + ", object " + dteProject.Object.GetType().Name
                     + ", TopLevelEntity = " + dteProject.Properties.Item("TopLevelEntity").Value);
                 PrintItems(dteProject.ProjectItems, 1);
-                var top = Directory.GetFiles(Path.GetDirectoryName(dteProject.FullName), "*.vhd").FirstOrDefault();
-                if (top != null)
-                    Console.WriteLine("FindProjectItem(" + Path.GetFileName(top) + "): " + solution.FindProjectItem(top)?.Name + " in " + solution.FindProjectItem(top)?.ContainingProject.Name);
+                foreach (var file in ((ProjectNode)dteProject.Object).GetAllChildren<FileNode>().Where(f => !(f is V3sLibraryFileNode)).Take(1))
+                    Console.WriteLine("FindProjectItem(" + file.Url + "): " + solution.FindProjectItem(file.Url)?.Name + " in " + solution.FindProjectItem(file.Url)?.ContainingProject.Name);
             });
         }
 
@@ -315,7 +315,18 @@ namespace V3sHost
             Console.WriteLine(File.ReadAllText(project.Url).TrimEnd());
         }
 
-        internal static string HResult(int hr) => hr == VSConstants.S_OK ? "S_OK" : "0x" + hr.ToString("X8");
+        internal static string HResult(int hr)
+        {
+            switch (hr)
+            {
+                case VSConstants.S_OK: return "S_OK";
+                case VSConstants.E_ABORT: return "E_ABORT";
+                case VSConstants.E_FAIL: return "E_FAIL";
+                case VSConstants.E_NOTIMPL: return "E_NOTIMPL";
+                case (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_DISABLED: return "not offered";
+                default: return "0x" + hr.ToString("X8");
+            }
+        }
 
         internal static void PrintSolutionFailures(VsHost host)
         {

@@ -143,6 +143,8 @@ namespace Dravotro.Common.MPF
             // Set before the updates below, because Url falls back to this field when no relative
             // path is stored.
             _url = url.TrimEnd('/', '\\');
+            // Url reads a stored relative path first, so it follows the new folder too.
+            ItemNode.SetMetadata("RelativePath", FileSysHelper.GetRelativePath(FileSysHelper.FormatPath(_url), ProjectMgr.ProjectFolder), false);
             // Children are refreshed after this node so their derived paths use the new parent
             // path before the parents are updated.
             Update(false);
@@ -157,6 +159,10 @@ namespace Dravotro.Common.MPF
             // The project item's include is rewritten to the current resolved path each time the
             // node is updated.
             ItemNode.Item.UnevaluatedInclude = Url;
+            // The stored paths of a nested folder and of the files in it follow a renamed parent.
+            if (Parent is LinkedFolderNode && !string.IsNullOrEmpty(ItemNode.GetMetadata("RelativePath")))
+                ItemNode.SetMetadata("RelativePath", RelativeUrl, false);
+            GetAllChildren<FileNode>(false).ForEach(file => file.ItemNode.SetMetadata(ProjectFileItemName, Url, false));
             base.Update(updateParents);
         }
 

@@ -79,6 +79,20 @@ namespace Dravotro.Common.MPF
         }
 
         /// <summary>
+        /// Redraws the node. When its folder was renamed on disk, the file follows it: the Include
+        /// becomes its path in the folder, relative to the project folder as new items are written.
+        /// </summary>
+        public override void Update(bool updateParents)
+        {
+            string moved = Parent is FolderNode && Path.IsPathRooted(Parent.Url) ? Path.Combine(Parent.Url, Caption) : null;
+            if (moved != null && !File.Exists(Url) && File.Exists(moved))
+            {
+                ItemNode.SetMetadata(ProjectFileConstants.Include, ProjectNode.GetRelativePath(ProjectMgr.ProjectFolder, moved), false);
+            }
+            base.Update(updateParents);
+        }
+
+        /// <summary>
         /// Files of this project have no custom tool, so there is nothing to generate.
         /// </summary>
         public virtual void RunGenerator()

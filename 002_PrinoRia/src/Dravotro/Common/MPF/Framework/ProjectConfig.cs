@@ -131,17 +131,17 @@ namespace Dravotro.Common.MPF
         }
 
         /// <summary>
-        /// Tells the callbacks the build begins, then has the project build the target; the
-        /// project calls back on the UI thread when it is done.
+        /// Tells the callbacks the build begins; unless one of them stops it, the project builds
+        /// the target and calls back on the UI thread when it is done.
         /// </summary>
         private int Start(IVsOutputWindowPane output, uint options, string target)
         {
-            int cancel = 0;
+            int continueBuild = 1;
             foreach (IVsBuildStatusCallback callback in new List<IVsBuildStatusCallback>(callbacks.Values))
             {
-                callback.BuildBegin(ref cancel);
+                callback.BuildBegin(ref continueBuild);
             }
-            if (cancel != 0)
+            if (continueBuild == 0)
             {
                 return VSConstants.S_OK;
             }

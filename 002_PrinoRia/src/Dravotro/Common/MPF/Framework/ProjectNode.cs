@@ -407,7 +407,7 @@ namespace Dravotro.Common.MPF
             return ProjectFolder;
         }
 
-        private static string GetRelativePath(string folder, string path)
+        internal static string GetRelativePath(string folder, string path)
         {
             Uri folderUri = new Uri(folder.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar);
             string relative = Uri.UnescapeDataString(folderUri.MakeRelativeUri(new Uri(path)).ToString());
