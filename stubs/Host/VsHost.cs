@@ -32,6 +32,7 @@ namespace V3sHost
         public FontAndColorStorage FontsAndColors { get; } = new FontAndColorStorage();
         public TaskList TaskList { get; } = new TaskList();
         public Dialogs Dialogs { get; } = new Dialogs();
+        public Browser Browser { get; } = new Browser();
 
         /// <summary>
         /// Starts the main thread and offers the shell's services. The settings are kept in
@@ -56,6 +57,7 @@ namespace V3sHost
             Add<SVsFontAndColorStorage, IVsFontAndColorStorage>(FontsAndColors, typeof(IVsFontAndColorUtilities));
             Add<SVsTaskList, IVsTaskList>(TaskList);
             Add<SVsErrorList, IVsTaskList>(TaskList, typeof(IVsErrorList));
+            Dravotro.Common.WebHelper.OpenInBrowser = Browser.Open;
             Ide = new Ide(this);
             Add<SVsRunningDocumentTable, IVsRunningDocumentTable>(Ide);
             _services[typeof(EnvDTE.DTE).GUID] = Ide.Dte.Automation;

@@ -198,6 +198,9 @@ namespace Dravotro.Common
 			public static readonly int PrefTemplates = 1034;
 		}
 
+		// Seam for the Mono stand-in of the IDE, which has no browser: the host takes the address.
+		public static Action<string> OpenInBrowser = url => System.Diagnostics.Process.Start(url);
+
 		public static string GetDocumentationUrl(int topic) => LinkCollection.Documentation + string.Format("?topic={0}",topic);
 		public static string GetProlongLicenseUrl(License license) 
 		{ 

@@ -13,7 +13,7 @@ namespace PrinoRia.ProjectPackage
         public void OnInvoke(object sender, EventArgs args)
         {
             // Opens the full documentation in the default browser instead of inside Visual Studio.
-            System.Diagnostics.Process.Start(WebHelper.GetDocumentationUrl(WebHelper.Doc.All));
+            WebHelper.OpenInBrowser(WebHelper.GetDocumentationUrl(WebHelper.Doc.All));
         }
 
         public void OnChange(object sender, EventArgs args)

@@ -112,10 +112,14 @@ namespace Dravotro.Core.Types
 
         public override void EndTemplateEditing(bool leaveCaret)
         {
+            // MPF also ends editing when the source is disposed on close, with no template open;
+            // a reparse then would bring the closed file back into the scope tree.
+            bool editing = InTemplateEditingMode;
             base.EndTemplateEditing(leaveCaret);
 
             // Ensure the buffer looks legit
-            _source.Reparse();
+            if (editing)
+                _source.Reparse();
         }
 
         public override int FormatSpan(IVsTextLines buffer, TextSpan[] ts)
