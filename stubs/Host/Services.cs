@@ -154,7 +154,7 @@ namespace V3sHost
     /// <summary>
     /// The text manager: default language preferences, and the sinks of its events.
     /// </summary>
-    public class TextManager : ConnectionPoints
+    public partial class TextManager : ConnectionPoints
     {
         public int GetUserPreferences(VIEWPREFERENCES[] pViewPrefs, FRAMEPREFERENCES[] pFramePrefs, LANGPREFERENCES[] pLangPrefs, FONTCOLORPREFERENCES[] pColorPrefs)
         {

@@ -63,5 +63,7 @@ namespace System.Windows.Media
         public static Color Black => Color.FromRgb(0, 0, 0);
         public static Color White => Color.FromRgb(255, 255, 255);
         public static Color Transparent => Color.FromArgb(0, 255, 255, 255);
+        public static Color DarkRed => Color.FromRgb(0x8B, 0, 0);
+        public static Color Gray => Color.FromRgb(0x80, 0x80, 0x80);
     }
 }

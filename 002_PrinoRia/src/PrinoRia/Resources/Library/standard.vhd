@@ -81,6 +81,41 @@ package standard is
 
   attribute foreign : string;
 
+  -- The predefined attributes, named here so that uses such as clk'event or v'length resolve.
+  attribute base : string;
+  attribute left : integer;
+  attribute right : integer;
+  attribute high : integer;
+  attribute low : integer;
+  attribute ascending : boolean;
+  attribute image : string;
+  attribute value : integer;
+  attribute pos : integer;
+  attribute val : integer;
+  attribute succ : integer;
+  attribute pred : integer;
+  attribute leftof : integer;
+  attribute rightof : integer;
+  attribute range : integer;
+  attribute reverse_range : integer;
+  attribute length : natural;
+  attribute delayed : bit;
+  attribute stable : boolean;
+  attribute quiet : boolean;
+  attribute transaction : bit;
+  attribute event : boolean;
+  attribute active : boolean;
+  attribute last_event : time;
+  attribute last_active : time;
+  attribute last_value : bit;
+  attribute driving : boolean;
+  attribute driving_value : bit;
+  attribute simple_name : string;
+  attribute instance_name : string;
+  attribute path_name : string;
+  attribute subtype : string;
+  attribute element : string;
+
   -- Operations the language declares implicitly, named here so that lookups find them.
   function minimum (l, r : integer) return integer;
   function maximum (l, r : integer) return integer;

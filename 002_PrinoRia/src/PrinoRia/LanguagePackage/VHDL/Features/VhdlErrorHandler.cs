@@ -220,6 +220,38 @@ namespace PrinoRia.LanguagePackage.VHDL.Features
         }
 
         /// <summary>
+        /// True when the scope lies in a process whose sensitivity list neither is "all" nor names
+        /// the signal, and the read is not under a clock edge condition (rising_edge, falling_edge,
+        /// 'event). Reads inside a subprogram declared in the process do not count.
+        /// </summary>
+        private static bool IsMissingFromSensitivityList(VhdlCodeScope scope, SymbolSignal sig, V3sFlatTreeNode read)
+        {
+            while (scope != null && scope.Type != ScopeType.Process && scope.Type != ScopeType.Function && scope.Type != ScopeType.Procedure)
+                scope = scope.Parent;
+            var list = scope?.Type == ScopeType.Process ? (scope.AssociatedSymbol as SymbolProcess)?.TreeNode?.GetWalker().GetAllChildrenByName(V3sNodeID.process_sensitivity_list).FirstOrDefault() : null;
+            if (list == null || Terminals(list).Any(n => n.ToLowerFast() == "all" || sig.Name == n))
+                return false;
+            for (var node = read; node.Parent != null; node = node.Parent)
+            {
+                var condition = node.Parent.Name.MatchesAnyOf("if_main", "if_elsif") ? node.Parent.Children.FirstOrDefault(c => c.Name == "condition") : null;
+                if (condition != null && condition != node && Terminals(condition).Any(t => t.ToLowerFast().MatchesAnyOf("rising_edge", "falling_edge", "'event")))
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The token texts below the node.
+        /// </summary>
+        private static IEnumerable<string> Terminals(V3sFlatTreeNode node)
+        {
+            var walker = node.GetWalker();
+            while (walker.MoveNext() && walker.Current.Level > node.Level)
+                if (walker.IsTerminal() && walker.Current.Text != null)
+                    yield return walker.Current.Text;
+        }
+
+        /// <summary>
         /// Worker entry point for a single bucket. Any exception from one item is swallowed so that
         /// the other items still run. The finally block always decrements _jobCnt, which stops the
         /// wait loop in CheckForErrors from hanging.
@@ -447,6 +479,10 @@ namespace PrinoRia.LanguagePackage.VHDL.Features
                                         }
                                     }
  
+                                    // A signal read in a process with a sensitivity list must be named in that list
+                                    if (readFrom && sig.Category.IsSignal() && IsMissingFromSensitivityList(testScope, sig, oldCurrent))
+                                        AddError(Preferences.CodeCheckType.SymbolNotInSensitivityList, new SymbolDummy(oldCurrent), sig);
+
                                     // Check if symbol is writeonly
                                     // (if it has been used as target in assignment statement, we omit this check, as it can't be read from)
                                     if (sig.WriteOnly && readFrom)
