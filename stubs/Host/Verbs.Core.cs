@@ -109,7 +109,7 @@ namespace V3sHost
         /// <summary>
         /// The state of a main menu command as the IDE queries it before showing the menu.
         /// </summary>
-        internal static string MenuCommandState(VsHost host, uint id)
+        public static string MenuCommandState(VsHost host, uint id)
         {
             return host.Ui.Invoke(() =>
             {
@@ -124,7 +124,7 @@ namespace V3sHost
             });
         }
 
-        internal static int ExecMenuCommand(VsHost host, uint id)
+        public static int ExecMenuCommand(VsHost host, uint id)
         {
             return host.Ui.Invoke(() =>
             {

@@ -81,7 +81,7 @@ namespace V3sHost
         /// The quick info text for the selection of the first occurrence of the text, as the view
         /// filter asks the language service for it; the quick info window itself is WPF.
         /// </summary>
-        internal static string QuickInfo(VsHost host, HostDocument doc, string text)
+        public static string QuickInfo(VsHost host, HostDocument doc, string text)
         {
             return host.Ui.Invoke(() =>
             {
@@ -171,7 +171,7 @@ namespace V3sHost
         /// The declarations that the first use of the name in the document resolves to, each as
         /// TYPE LIBRARY.FILE(LINE).
         /// </summary>
-        internal static string Resolve(VsHost host, HostDocument doc, string name)
+        public static string Resolve(VsHost host, HostDocument doc, string name)
         {
             return host.Ui.Invoke(() =>
             {
