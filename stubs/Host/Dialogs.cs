@@ -1,6 +1,6 @@
 // Stand-in for the user in front of the IDE's dialogs: the modal windows that the package opens
 // are answered on the main thread, message boxes with the answers the caller queued, other dialogs
-// by the handlers queued for their type.
+// by the handlers queued for their type, file dialogs with the files the caller queued.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,6 +12,7 @@ namespace V3sHost
     public class Dialogs
     {
         private readonly Queue<DialogResult> _answers = new Queue<DialogResult>();
+        private readonly Queue<string> _files = new Queue<string>();
         private readonly List<KeyValuePair<Type, Action<Form>>> _handlers = new List<KeyValuePair<Type, Action<Form>>>();
         private readonly HashSet<Form> _seen = new HashSet<Form>();
         private Timer _timer;
@@ -44,6 +45,17 @@ namespace V3sHost
         }
 
         /// <summary>
+        /// The files that the user picks in the next open or save file dialogs, in order; a file
+        /// dialog with none queued is cancelled.
+        /// </summary>
+        public void ChooseFile(params string[] paths)
+        {
+            lock (_files)
+                foreach (var p in paths)
+                    _files.Enqueue(p);
+        }
+
+        /// <summary>
         /// The next dialog of type T is handed to the handler, which fills it and closes it.
         /// </summary>
         public void Handle<T>(Action<T> handler) where T : Form
@@ -66,6 +78,20 @@ namespace V3sHost
                         form.DialogResult = _answers.Count > 0 ? _answers.Dequeue() : DefaultAnswer;
                     continue;
                 }
+                if (form.GetType().DeclaringType == typeof(CommonDialog) && form.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form) is FileDialog fileDialog)
+                {
+                    lock (Shown)
+                        Shown.Add("file dialog: " + form.Text);
+                    string path;
+                    lock (_files)
+                        path = _files.Count > 0 ? _files.Dequeue() : null;
+                    // The user types the file's path into the name box and clicks Open or Save.
+                    string button = path == null ? "cancelButton" : "openSaveButton";
+                    if (path != null)
+                        ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fileDialog)).Text = path;
+                    ((Button)typeof(FileDialog).GetField(button, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fileDialog)).PerformClick();
+                    continue;
+                }
                 lock (Shown)
                     Shown.Add(form.GetType().Name);
                 Action<Form> handler;
@@ -76,8 +102,10 @@ namespace V3sHost
                     if (handler != null)
                         _handlers.Remove(found);
                 }
+                // The handler runs after this timer tick, so that the dialogs it opens in turn are
+                // answered too.
                 if (handler != null)
-                    handler(form);
+                    form.BeginInvoke(handler, form);
                 else
                     form.DialogResult = DialogResult.Cancel;
             }
