@@ -847,8 +847,7 @@ namespace PrinoRia
                 if (V3sCore.License.Data.IsPaidLicense == false || V3sCore.License.ExpiresInDays < 20 ||
                     Utils.GetRegistryValue("InstalledVersion") != "2.4.1")
                 {
-                    // Seam for the Mono stand-in of the IDE, which has no WPF to show the window with.
-                    System.Threading.Thread thrParams = new System.Threading.Thread(() => { try { ShowFormDelegate(); } catch (TypeLoadException) { } });
+                    System.Threading.Thread thrParams = new System.Threading.Thread(ShowFormDelegate);
                     // The window runs on its own STA thread with a dispatcher loop. The loop ends
                     // when the form closes, which then ends the thread.
                     thrParams.SetApartmentState(ApartmentState.STA);
@@ -879,6 +878,12 @@ namespace PrinoRia
                 Utils.SetRegistryValue("InstalledVersion", "2.4.1");
                 isNewInstall = true;
             }
+            // Seam for the Mono stand-in of the IDE, which has no WPF to show the window with.
+            try { ShowSplashScreen(splashVariant, isNewInstall); } catch (TypeLoadException) { V3sCore.Log.WriteInfo("Product information (countdown " + splashVariant + " s, release notes " + isNewInstall + ") not shown: no WPF"); }
+        }
+
+        private void ShowSplashScreen(int splashVariant, bool isNewInstall)
+        {
             var form = new PrinoRia.ProjectPackage.SplashScreen(splashVariant, isNewInstall);
             WindowInteropHelper ownerHelper = new WindowInteropHelper(form)
             {
