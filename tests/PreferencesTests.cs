@@ -102,12 +102,23 @@ namespace Tests
                 string settings = V3sCore.Settings.GetStoreAsString();
                 var colours = Host.FontsAndColors.Items.ToDictionary(x => x.Key, x => Verbs.DescribeColour(x.Value));
                 string rule = V3sCore.Settings.Vhdl.Naming.SymbolAffixes["Signal"].Value;
+                var captions = new List<string>();
                 Verbs.OpenPreferences(Host, form =>
                 {
+                    foreach (var page in new[] { "basics", "templates", "vhdl.checks", "vhdl.formatting", "vhdl.naming", "vhdl.coloring", "verilog.checks", "verilog.formatting", "verilog.naming", "verilog.coloring", "license" })
+                    {
+                        Verbs.SelectPage(form, page);
+                        captions.Add(form.Controls.Find("lblCaption", true)[0].Text + ": " + Verbs.DescribePage(form).Count());
+                    }
                     ChangeEachKindOfPage(form);
                     Assert.Equal(CodeCheckSeverity.Info, V3sCore.Settings.Vhdl.GetCheckSeverity(CodeCheckType.SymbolNotRead));
                     Verbs.Set(form, "btnCancel");
                 });
+
+                Assert.Equal(new[] { "Basics", "Templates", "Vhdl | Code Checks", "Vhdl | Code Formatting", "Vhdl | Naming", "Vhdl | Code Coloring",
+                    "SystemVerilog | Code Checks", "SystemVerilog | Code Formatting", "SystemVerilog | Naming", "SystemVerilog | Code Coloring", "License" },
+                    captions.Select(c => c.Substring(0, c.LastIndexOf(':'))));
+                Assert.DoesNotContain(captions, c => c.EndsWith(": 0"));
 
                 Assert.Equal(settings, V3sCore.Settings.GetStoreAsString());
                 Assert.Equal(stored, Verbs.StoredSettings(Host));
