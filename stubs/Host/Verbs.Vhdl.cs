@@ -85,7 +85,9 @@ namespace V3sHost
         {
             return host.Ui.Invoke(() =>
             {
-                int line = Enumerable.Range(0, doc.Buffer.Lines.GetLineCount(out int count) == 0 ? count : 0).First(l => doc.Buffer.GetLine(l).Contains(text));
+                int line = Enumerable.Range(0, doc.Buffer.Lines.GetLineCount(out int count) == 0 ? count : 0).Where(l => doc.Buffer.GetLine(l).Contains(text)).DefaultIfEmpty(-1).First();
+                if (line < 0)
+                    return "not in the document";
                 int col = doc.Buffer.GetLine(line).IndexOf(text);
                 var span = new TextSpan { iStartLine = line, iStartIndex = col, iEndLine = line, iEndIndex = col + text.Length };
                 var source = doc.LanguageService.GetSource(doc.View.View);
@@ -177,7 +179,9 @@ namespace V3sHost
             {
                 var match = Enumerable.Range(0, doc.Buffer.Lines.GetLineCount(out int count) == 0 ? count : 0)
                     .Select(l => (line: l, m: System.Text.RegularExpressions.Regex.Match(doc.Buffer.GetLine(l), @"\b" + name + @"\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase)))
-                    .First(x => x.m.Success);
+                    .FirstOrDefault(x => x.m.Success);
+                if (match.m == null)
+                    return "not in the document";
                 doc.Buffer.GetPositionOfLineIndex(match.line, match.m.Index, out int position);
                 var location = new SourceLocation(position, match.line, match.m.Index);
                 V3sCore.ScopeTreeManager.TryGetFileScope(doc.Path, out VhdlFileScope fileScope);
