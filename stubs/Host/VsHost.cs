@@ -32,6 +32,8 @@ namespace V3sHost
         public FontAndColorStorage FontsAndColors { get; } = new FontAndColorStorage();
         public TaskList TaskList { get; } = new TaskList();
         public Dialogs Dialogs { get; } = new Dialogs();
+        public Browser Browser { get; } = new Browser();
+        public TextManager TextManager { get; } = new TextManager();
         public UIShell UIShell { get; } = new UIShell();
         public HostSolution Solution { get; }
         public AddProjectItemDialog AddItemDialog { get; } = new AddProjectItemDialog();
@@ -55,10 +57,11 @@ namespace V3sHost
             Add<SVsSettingsManager, IVsSettingsManager>(new SettingsManager(settingsFile));
             Add<SLocalRegistry, ILocalRegistry>(new LocalRegistry(), typeof(ILocalRegistry3), typeof(ILocalRegistry4));
             Add<SVsUIShell, IVsUIShell>(UIShell);
-            Add<SVsTextManager, IVsTextManager>(new TextManager(), typeof(IVsTextManager2), typeof(Microsoft.VisualStudio.OLE.Interop.IConnectionPointContainer));
+            Add<SVsTextManager, IVsTextManager>(TextManager, typeof(IVsTextManager2), typeof(Microsoft.VisualStudio.OLE.Interop.IConnectionPointContainer), typeof(IVsHiddenTextManager));
             Add<SVsFontAndColorStorage, IVsFontAndColorStorage>(FontsAndColors, typeof(IVsFontAndColorUtilities));
             Add<SVsTaskList, IVsTaskList>(TaskList);
             Add<SVsErrorList, IVsTaskList>(TaskList, typeof(IVsErrorList));
+            Dravotro.Common.WebHelper.OpenInBrowser = Browser.Open;
             Ide = new Ide(this);
             Add<SVsRunningDocumentTable, IVsRunningDocumentTable>(Ide);
             _services[typeof(EnvDTE.DTE).GUID] = Ide.Dte.Automation;
