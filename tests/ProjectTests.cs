@@ -181,19 +181,20 @@ namespace Tests
             Assert.Equal(VSConstants.S_OK, explorer.Rename(explorer.Find("VirtualFolder1"), "Sim"));
             Assert.Equal(VSConstants.S_OK, explorer.Command(explorer.Find("Sim"), V3sGuids.GuidV3sCustomCommands, 1));
             Assert.Equal(VSConstants.S_OK, explorer.Rename(explorer.Find("Sim/VirtualFolder1"), "Waves"));
-            Assert.Equal(VSConstants.S_OK, explorer.Delete(explorer.Find("Design/RTL")));
+            Assert.Equal(VSConstants.S_OK, explorer.Command(VSConstants.VSITEMID_ROOT, V3sGuids.GuidV3sCustomCommands, (uint)CommandIds.AddVirtualFolder));
+            Assert.Equal(VSConstants.S_OK, explorer.Delete(explorer.Find("VirtualFolder1")));
             Save(project);
             _f.Host.CloseSolution();
 
             var saved = File.ReadAllText(file);
             Assert.Contains($"<VirtualFolder Include=\"Sim{S}Waves{S}\" />", saved);
-            Assert.DoesNotContain("RTL", saved);
+            Assert.DoesNotContain("VirtualFolder1", saved);
             (project, explorer) = Open(file);
             try
             {
                 Assert.NotEqual(VSConstants.VSITEMID_NIL, explorer.Find("Sim/Waves"));
-                Assert.NotEqual(VSConstants.VSITEMID_NIL, explorer.Find("Design"));
-                Assert.Equal(VSConstants.VSITEMID_NIL, explorer.Find("Design/RTL"));
+                Assert.NotEqual(VSConstants.VSITEMID_NIL, explorer.Find("Design/RTL/counter.vhd"));
+                Assert.Equal(VSConstants.VSITEMID_NIL, explorer.Find("VirtualFolder1"));
             }
             finally
             {
@@ -228,8 +229,10 @@ namespace Tests
         public void AnImportedLinkedFolderKeepsItsRenameAndNewFolderAfterReload()
         {
             var file = WriteProject();
-            var lib = HostFixture.Files(("core/alu/alu.vhd", "entity alu is\nend entity;\n"), ("core/regs.vhd", "entity regs is\nend entity;\n"),
-                ("io/gpio.v", "module gpio;\nendmodule\n"), ("io/readme.txt", "notes\n"));
+            // The scope tree keeps the files at their old place after the rename, so the names are
+            // the test's own.
+            var lib = HostFixture.Files(("core/alu/alu.vhd", "entity imported_alu is\nend entity;\n"), ("core/regs.vhd", "entity imported_regs is\nend entity;\n"),
+                ("io/gpio.v", "module imported_gpio;\nendmodule\n"), ("io/readme.txt", "notes\n"));
             var name = Path.GetFileName(lib);
             var (project, explorer) = Open(file);
             _f.Host.UIShell.Folders.Enqueue(lib);
