@@ -50,14 +50,6 @@ namespace V3sHost
             return VSConstants.S_OK;
         }
 
-        public int GetSolutionInfo(out string pbstrSolutionDirectory, out string pbstrSolutionFile, out string pbstrUserOptsFile)
-        {
-            pbstrSolutionDirectory = FileName == null ? null : Path.GetDirectoryName(FileName) + Path.DirectorySeparatorChar;
-            pbstrSolutionFile = FileName;
-            pbstrUserOptsFile = null;
-            return VSConstants.S_OK;
-        }
-
         /// <summary>
         /// Opens a solution (.sln) or one project file as a solution of its own, closing the open
         /// one first. Each project is made by the factory of its type and announced; then the
@@ -97,7 +89,6 @@ namespace V3sHost
             {
                 if (FileName == null)
                     return;
-                Raise(sink => { int cancel = 0; return sink.OnQueryCloseSolution(null, ref cancel); });
                 Raise(sink => sink.OnBeforeCloseSolution(null));
                 foreach (var hierarchy in Projects)
                 {
@@ -221,7 +212,6 @@ namespace V3sHost
         public bool? Success { get; private set; }
         public int BuildBegin(ref int pfContinue) { pfContinue = 1; return VSConstants.S_OK; }
         public int BuildEnd(int fSuccess) { Success = fSuccess != 0; return VSConstants.S_OK; }
-        public int Tick(ref int pfContinue) { pfContinue = 1; return VSConstants.S_OK; }
     }
 
     /// <summary>

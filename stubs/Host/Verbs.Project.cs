@@ -5,7 +5,6 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.OLE.Interop;
 using Microsoft.VisualStudio.Shell.Interop;
@@ -45,7 +44,7 @@ namespace V3sHost
 
         /// <summary>
         /// The tree as Solution Explorer walks it through IVsHierarchy: caption, node type, and
-        /// the file or folder behind the node.
+        /// the file or folder behind the node (the library of a library file).
         /// </summary>
         internal static void PrintTree(VsHost host, IVsHierarchy hierarchy, uint id = VSConstants.VSITEMID_ROOT, int level = 0)
         {
@@ -54,7 +53,7 @@ namespace V3sHost
                 hierarchy.GetProperty(id, (int)__VSHPROPID.VSHPROPID_Caption, out object caption);
                 hierarchy.GetCanonicalName(id, out string name);
                 var node = ((ProjectNode)hierarchy).NodeFromItemId(id);
-                Console.WriteLine(new string(' ', level * 2) + caption + "  <" + node.GetType().Name + ">" + (node is V3sLibraryFileNode ? "" : "  " + name));
+                Console.WriteLine(new string(' ', level * 2) + caption + "  <" + node.GetType().Name + ">  " + (node is V3sLibraryFileNode ? "library " + node.GetProperty("LibraryName") : name));
                 if (node is V3sLibraryFileNode)
                     return;
                 hierarchy.GetProperty(id, (int)__VSHPROPID.VSHPROPID_FirstChild, out object child);
