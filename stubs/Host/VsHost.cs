@@ -120,7 +120,8 @@ namespace V3sHost
                 // Mono gives a type without a Guid attribute an empty GUID, and the package finds
                 // its services by GUID, so its one such service, the menu commands, also answers
                 // for the Package type. Once the commands are made, that entry answers with the
-                // package, as the language services ask for it.
+                // package, as the language services ask for it. The IDE's menu commands, which
+                // the package would hand to this service, are therefore sent to MenuCommands.
                 var services = (System.Collections.IDictionary)typeof(Package).GetField("_services", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LanguagePackage);
                 services[typeof(System.ComponentModel.Design.IMenuCommandService)] = LanguagePackage;
                 ProjectPackage = new V3sProjectPackage();
