@@ -64,6 +64,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
             this.txtOldName.Name = "txtOldName";
             this.txtOldName.Size = new System.Drawing.Size(300, 20);
             this.txtOldName.TabIndex = 1;
+            this.txtOldName.TabStop = false;
             this.txtOldName.ReadOnly = true;
             // 
             // lblNewName
