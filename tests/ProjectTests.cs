@@ -65,6 +65,9 @@ namespace Tests
         private (V3sProjectNode project, SolutionExplorer explorer) Open(string path)
         {
             _f.Host.OpenSolution(path);
+            // Loading a project writes the library files anew. The package's file poll, every 5 s,
+            // would find them changed in the middle of a later test, so the change is taken here.
+            _f.Host.Ui.Invoke(FileWatcher.PollForChanges);
             var project = (V3sProjectNode)_f.Host.Solution.Projects.Single();
             return (project, new SolutionExplorer(_f.Host, project));
         }
