@@ -840,23 +840,7 @@ namespace Dravotro.Core.Types
 
     }
 
-    public static class SnippetFunctionExtensions
-    {
-        /// <summary>
-        /// The symbols visible at the caret of the snippet's view, in the scope of that location;
-        /// "*" gives all of them, any other pattern those of that name.
-        /// </summary>
-        public static VhdlSymbolList GetSymbolListByName(this ExpansionFunction function, VhdlScopeTree tree, string pattern)
-        {
-            var list = new VhdlSymbolList();
-            IVsTextView view = function.ExpansionProvider?.TextView;
-            if (tree != null && view != null && view.GetCaretPos(out int line, out int col) == VSConstants.S_OK)
-            {
-                VhdlCodeScope scope = tree.GetScopeOfLocation(line, col);
-                V3sCiString name = pattern == "*" ? null : new V3sCiString(pattern);
-                scope?.GetAllVisibleSymbols(true, true, true, true, name, it => true).ForEach(it => list.Add(it));
-            }
-            return list;
-        }
-    }
+
+
+
 }
