@@ -39,7 +39,7 @@ namespace V3sHost
     /// The text buffer: the lines of a document, each with its line break. Edits are kept as undo
     /// steps; the edits inside an open compound action or DTE undo context are one step.
     /// </summary>
-    public class TextBuffer : ConnectionPoints
+    public partial class TextBuffer : ConnectionPoints
     {
         private List<string> _lines = new List<string> { "" };
         private readonly Dictionary<Guid, object> _userData = new Dictionary<Guid, object>();
@@ -271,7 +271,7 @@ namespace V3sHost
         /// </summary>
         public int AddCommandFilter(IOleCommandTarget pNewCmdTarg, out IOleCommandTarget ppNextCmdTarg)
         {
-            ppNextCmdTarg = _filters.LastOrDefault();
+            ppNextCmdTarg = _filters.LastOrDefault() ?? StandIn.For<IOleCommandTarget>(new EditorCommands(this));
             _filters.Add(pNewCmdTarg);
             return VSConstants.S_OK;
         }
@@ -280,7 +280,18 @@ namespace V3sHost
 
         public int GetLineAndColumn(int iPos, out int piLine, out int piIndex) => Buffer.GetLineIndexOfPosition(iPos, out piLine, out piIndex);
         public int GetNearestPosition(int iLine, int iCol, out int piPos, out int piVirtualSpaces) { piVirtualSpaces = 0; return Buffer.GetPositionOfLineIndex(iLine, iCol, out piPos); }
-        public int GetWordExtent(int iLine, int iCol, uint dwFlags, TextSpan[] pSpan) { pSpan[0] = new TextSpan { iStartLine = iLine, iStartIndex = iCol, iEndLine = iLine, iEndIndex = iCol }; return VSConstants.S_OK; }
+        /// <summary>
+        /// The word (letters, digits, underscores) that holds the column or ends at it.
+        /// </summary>
+        public int GetWordExtent(int iLine, int iCol, uint dwFlags, TextSpan[] pSpan)
+        {
+            string text = Buffer.GetLine(iLine);
+            int start = Math.Min(iCol, text.Length), end = start;
+            while (start > 0 && (char.IsLetterOrDigit(text[start - 1]) || text[start - 1] == '_')) start--;
+            while (end < text.Length && (char.IsLetterOrDigit(text[end]) || text[end] == '_')) end++;
+            pSpan[0] = new TextSpan { iStartLine = iLine, iStartIndex = start, iEndLine = iLine, iEndIndex = end };
+            return VSConstants.S_OK;
+        }
         public int ReplaceTextOnLine(int iLine, int iStartCol, int iCharsToReplace, string pszNewText, int iNewLen) { Buffer.Replace(iLine, iStartCol, iLine, iStartCol + iCharsToReplace, pszNewText.Substring(0, iNewLen)); return VSConstants.S_OK; }
         public int CenterLines(int iTopLine, int iCount) => VSConstants.S_OK;
         public int EnsureSpanVisible(TextSpan span) => VSConstants.S_OK;

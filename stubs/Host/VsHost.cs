@@ -32,6 +32,7 @@ namespace V3sHost
         public FontAndColorStorage FontsAndColors { get; } = new FontAndColorStorage();
         public TaskList TaskList { get; } = new TaskList();
         public Dialogs Dialogs { get; } = new Dialogs();
+        public TextManager TextManager { get; } = new TextManager();
 
         /// <summary>
         /// Starts the main thread and offers the shell's services. The settings are kept in
@@ -52,7 +53,8 @@ namespace V3sHost
             Add<SVsSettingsManager, IVsSettingsManager>(new SettingsManager(settingsFile));
             Add<SLocalRegistry, ILocalRegistry>(new LocalRegistry(), typeof(ILocalRegistry3), typeof(ILocalRegistry4));
             Add<SVsUIShell, IVsUIShell>(new UIShell());
-            Add<SVsTextManager, IVsTextManager>(new TextManager(), typeof(IVsTextManager2), typeof(Microsoft.VisualStudio.OLE.Interop.IConnectionPointContainer));
+            Add<SVsTextManager, IVsTextManager>(TextManager, typeof(IVsTextManager2), typeof(Microsoft.VisualStudio.OLE.Interop.IConnectionPointContainer));
+            Add<VsExpansionManagerClass, IVsExpansionManager>(TextManager.Expansions, typeof(Microsoft.VisualStudio.OLE.Interop.IConnectionPointContainer));
             Add<SVsFontAndColorStorage, IVsFontAndColorStorage>(FontsAndColors, typeof(IVsFontAndColorUtilities));
             Add<SVsTaskList, IVsTaskList>(TaskList);
             Add<SVsErrorList, IVsTaskList>(TaskList, typeof(IVsErrorList));

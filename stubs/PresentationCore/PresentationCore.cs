@@ -1,5 +1,5 @@
 // Stand-in for WPF's PresentationCore, which Mono lacks: the colour and font family of the
-// package's colour table, and the element type that its WPF windows derive from.
+// package's colour table, the element type that its WPF windows derive from, and the clipboard.
 using System;
 
 namespace System.Windows
@@ -10,6 +10,15 @@ namespace System.Windows
     public class UIElement : DependencyObject
     {
         public bool IsVisible => false;
+    }
+
+    /// <summary>
+    /// The system clipboard, which WPF shares with Windows Forms.
+    /// </summary>
+    public static class Clipboard
+    {
+        public static bool ContainsText() => System.Windows.Forms.Clipboard.ContainsText();
+        public static string GetText() => System.Windows.Forms.Clipboard.GetText();
     }
 }
 
