@@ -1919,6 +1919,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Parser
 			}
 			else if (walker.Current.CheckNodeForName(V3sNodeID.if_else))
 			{
+				walker.GotoNodeWithName("else", level);
 				level = walker.Current.Level;
 				scopeLocation = walker.Current.Span.Location;
 				scopeLocation.Column += "else".Length;
