@@ -79,7 +79,7 @@ namespace V3sHost
                     }
                 }
             }
-            return folders.Where(Directory.Exists).Select(Path.GetFullPath).Distinct()
+            return folders.Where(Directory.Exists).Select(f => Path.GetFullPath(f).TrimEnd(Path.DirectorySeparatorChar)).Distinct()
                 .SelectMany(f => Directory.GetFiles(f, "*.snippet")).OrderBy(f => f).SelectMany(Snippet.Load).ToList();
         }
 
@@ -124,7 +124,8 @@ namespace V3sHost
             var offered = Snippets(guidLang).Where(s => types.Count == 0 || s.Types.Intersect(types).Any() || fIncludeNULLType != 0 && s.Types.Count == 0).ToList();
             Offered.Clear();
             Offered.AddRange(offered.Select(s => s.Title));
-            var chosen = Choices.Count > 0 ? offered.FirstOrDefault(s => s.Title == Choices.Dequeue()) : null;
+            string choice = Choices.Count > 0 ? Choices.Dequeue() : null;
+            var chosen = offered.FirstOrDefault(s => s.Title == choice);
             if (chosen == null)
                 return VSConstants.S_OK;
             var selection = new TextSpan[1];
@@ -174,7 +175,8 @@ namespace V3sHost
     {
         /// <summary>
         /// A place in the buffer. A text inserted right at it goes before a start and after an
-        /// end; the order of the places decides between places at the same offset.
+        /// end, so fields keep their own text; when the session sets a field, the order of the
+        /// places decides between places at the same offset.
         /// </summary>
         private class Place { public int Offset; public bool IsEnd; public int Order; }
 
@@ -230,7 +232,7 @@ namespace V3sHost
                     list = " [" + string.Join(", ", Enumerable.Range(0, count).Select(i => { f.Func.GetListText(i, out string t); return t; })) + "]";
                 }
                 GetFieldValue(f.Id, out string value);
-                yield return f.Id + " = " + value + list + (f.Function != null ? "  (" + f.Function + ")" : "");
+                yield return f.Id + " = " + value?.Replace("\r", "").Replace("\n", "\\n") + list + (f.Function != null ? "  (" + f.Function + ")" : "");
             }
         }
 
@@ -299,7 +301,7 @@ namespace V3sHost
                 string id = code.Substring(i + 1, close - i - 1);
                 var field = _fields.FirstOrDefault(f => f.Id == id);
                 if (id == "end")
-                    _caret = Add(text.Length, true, i);
+                    _caret = Add(text.Length, false, i);
                 else if (id == "selected")
                     text.Append(selected);
                 else if (field != null)
@@ -383,7 +385,7 @@ namespace V3sHost
                 if (start == oldEnd && p.Offset == start)
                 {
                     // Text inserted right at the place.
-                    bool after = _owner == null ? p.IsEnd : p.Order > _owner.Order || p.Order == _owner.Order && p.IsEnd;
+                    bool after = _owner == null ? !p.IsEnd : p.Order > _owner.Order || p.Order == _owner.Order && p.IsEnd;
                     if (after)
                         p.Offset += delta;
                 }

@@ -224,13 +224,20 @@ namespace V3sHost
         private int _anchorLine, _anchorCol, _line, _col;
 
         public TextBuffer Buffer { get; }
-        public IVsTextView View => StandIn.For<IVsTextView>(this, typeof(IConnectionPointContainer));
+        public IVsTextView View => StandIn.For<IVsTextView>(this, typeof(IConnectionPointContainer), typeof(IVsCompoundAction));
         public IReadOnlyList<IOleCommandTarget> Filters => _filters;
         public TextSpan[] Highlighted;
 
         public TextView(TextBuffer buffer) { Buffer = buffer; }
 
         public int GetBuffer(out IVsTextLines ppBuffer) { ppBuffer = Buffer.Lines; return VSConstants.S_OK; }
+
+        // IVsCompoundAction of the view: one undo step of its buffer.
+        public int OpenCompoundAction(string pszDescription) => Buffer.OpenCompoundAction(pszDescription);
+        public int CloseCompoundAction() => Buffer.CloseCompoundAction();
+        public int AbortCompoundAction() => Buffer.AbortCompoundAction();
+        public int FlushEditActions() => VSConstants.S_OK;
+
         public int GetCaretPos(out int piLine, out int piColumn) { piLine = _line; piColumn = _col; return VSConstants.S_OK; }
         public int SetCaretPos(int iLine, int iColumn) { _anchorLine = _line = iLine; _anchorCol = _col = iColumn; return VSConstants.S_OK; }
 

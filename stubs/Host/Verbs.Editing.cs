@@ -26,13 +26,15 @@ namespace V3sHost
         }
 
         /// <summary>
-        /// format FILE [LINE ENDLINE]: Format Document, or Format Selection of the lines; prints
-        /// the text and the undo steps it took.
+        /// format FILE [LINE ENDLINE]: Format Document, or Format Selection of the lines; the
+        /// formatting popup, when the settings show it, is closed with OK. Prints the text and the
+        /// undo steps it took.
         /// </summary>
         public static void Format(VsHost host, string[] args)
         {
             var doc = host.Ide.Open(args[0]);
             host.Ide.Settle();
+            host.Dialogs.Handle<PrinoRia.ProjectPackage.ToolWindows.FormattingForm>(f => ((System.Windows.Forms.Button)f.Controls.Find("btnOK", true)[0]).PerformClick());
             int steps = doc.Buffer.UndoSteps.Count;
             if (args.Length > 2)
             {
@@ -49,10 +51,10 @@ namespace V3sHost
         }
 
         /// <summary>
-        /// type FILE LINE COL TEXT: types the text at the place (\n is Enter, \t is Tab) and
+        /// keys FILE LINE COL TEXT: types the text at the place (\n is Enter, \t is Tab) and
         /// prints the text.
         /// </summary>
-        public static void Type(VsHost host, string[] args)
+        public static void Keys(VsHost host, string[] args)
         {
             var doc = OpenAt(host, args, out int line, out int col);
             host.Ui.Invoke(() => doc.View.SetCaretPos(line, col));

@@ -1,0 +1,284 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Dravotro.Common;
+using Microsoft.VisualStudio;
+using PrinoRia.ProjectPackage.Preferences;
+using PrinoRia.ProjectPackage.ToolWindows;
+using V3sHost;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The editing aids as the editor reaches them: keyword and brace matching, formatting, smart
+    /// indent, smart paste and snippets.
+    /// </summary>
+    [Collection("Host")]
+    public class EditingTests
+    {
+        private readonly HostFixture _f;
+        public EditingTests(HostFixture f) { _f = f; }
+
+        private const string IfElse =
+            "entity ife is\n" +
+            "end entity ife;\n" +
+            "\n" +
+            "architecture rtl of ife is\n" +
+            "    signal a, b, c : bit;\n" +
+            "begin\n" +
+            "    process (a)\n" +
+            "    begin\n" +
+            "        if a = '1' then\n" +
+            "            b <= c;\n" +
+            "        elsif b = '1' then\n" +
+            "            c <= a;\n" +
+            "        else\n" +
+            "            b <= a;\n" +
+            "        end if;\n" +
+            "    end process;\n" +
+            "end architecture rtl;\n";
+
+        private HostDocument Open(string text, string name = "a.vhd")
+        {
+            var doc = _f.Host.Ide.Open(Path.Combine(HostFixture.Files((name, text)), name));
+            _f.Host.Ide.Settle();
+            return doc;
+        }
+
+        private void Close(HostDocument doc) => _f.Host.Ide.Close(doc);
+
+        private string[] Matched(HostDocument doc, int line, int col)
+        {
+            return Editing.Match(_f.Host, doc, line, col).Select(s =>
+            {
+                doc.Buffer.GetLineText(s.iStartLine, s.iStartIndex, s.iEndLine, s.iEndIndex, out string t);
+                return t;
+            }).ToArray();
+        }
+
+        private static string Line(HostDocument doc, int line) => doc.Buffer.GetLine(line);
+
+        [Fact]
+        public void CaretOnEndIfHighlightsTheIfElsifElseAndEndIf()
+        {
+            var doc = Open(IfElse);
+            try
+            {
+                Assert.Equal(new[] { "if a = '1' then", "elsif b = '1' then", "else", "end if;" }, Matched(doc, 14, 9));
+            }
+            finally { Close(doc); }
+        }
+
+        [Fact]
+        public void CaretAtABraceHighlightsItsPairFromEitherSide()
+        {
+            var doc = Open(IfElse);
+            try
+            {
+                Assert.Equal(new[] { "(", ")" }, Matched(doc, 6, 12));
+                Assert.Equal(new[] { "(", ")" }, Matched(doc, 6, 15));
+            }
+            finally { Close(doc); }
+        }
+
+        [Fact]
+        public void AnUnbalancedEndHighlightsNothing()
+        {
+            var doc = Open(IfElse.Replace("        end if;\n", ""));
+            try
+            {
+                Assert.Empty(Matched(doc, 13, 5));
+            }
+            finally { Close(doc); }
+        }
+
+        [Fact]
+        public void FormatDocumentRecasesKeywordsAndReindentsInOneUndoStep()
+        {
+            var options = V3sCore.Settings.UserOptions;
+            var popup = options.LocalFormatShowPopup;
+            options.LocalFormatShowPopup = CodeFormatShowPopup.Never;
+            var doc = Open("ENTITY fmt IS\nEND ENTITY fmt;\nARCHITECTURE rtl OF fmt IS\nSIGNAL s : BIT;\nBEGIN\nPROCESS (s)\nBEGIN\nIF s = '1' THEN\ns <= '0';\nEND IF;\nEND PROCESS;\nEND ARCHITECTURE rtl;\n");
+            try
+            {
+                Keyboard.Send(_f.Host, doc, VSConstants.VSStd2KCmdID.FORMATDOCUMENT);
+                Assert.Equal("architecture rtl of fmt is\n    signal s : bit;\nbegin\n    process (s)\n    begin\n        if s = '1' then\n            s <= '0';\n        end if;\n    end process;\nend architecture rtl;\n",
+                    doc.Buffer.Text.Substring(doc.Buffer.Text.IndexOf("architecture")));
+                // The indentation is one undo step; the keywords stay as formatted.
+                doc.Buffer.Undo();
+                Assert.Equal(new[] { "if s = '1' then", "s <= '0';" }, new[] { Line(doc, 7), Line(doc, 8) });
+            }
+            finally
+            {
+                options.LocalFormatShowPopup = popup;
+                Close(doc);
+            }
+        }
+    
+        [Fact]
+        public void ThePopupAsksOnlyForTheFormattingItIsSetForAndCancelKeepsTheText()
+        {
+            var options = V3sCore.Settings.UserOptions;
+            var popup = options.LocalFormatShowPopup;
+            options.LocalFormatShowPopup = CodeFormatShowPopup.FormatDocument;
+            const string text = "ENTITY pop IS\nEND ENTITY pop;\nARCHITECTURE rtl OF pop IS\nBEGIN\nEND ARCHITECTURE rtl;\n";
+            var doc = Open(text);
+            try
+            {
+                int shown = _f.Host.Dialogs.Shown.Count;
+                _f.Host.Dialogs.Handle<FormattingForm>(form => form.DialogResult = DialogResult.Cancel);
+                Keyboard.Send(_f.Host, doc, VSConstants.VSStd2KCmdID.FORMATDOCUMENT);
+                Assert.Equal(new[] { "FormattingForm" }, _f.Host.Dialogs.Shown.Skip(shown));
+                Assert.Equal(text, doc.Buffer.Text);
+
+                // Format Selection, not asked for, formats the selected lines alone.
+                _f.Host.Ui.Invoke(() => doc.View.SetSelection(0, 0, 1, 14));
+                Keyboard.Send(_f.Host, doc, VSConstants.VSStd2KCmdID.FORMATSELECTION);
+                Assert.Single(_f.Host.Dialogs.Shown.Skip(shown));
+                Assert.Equal("entity pop is\nend entity pop;\nARCHITECTURE rtl OF pop IS\n", doc.Buffer.Text.Substring(0, 42));
+            }
+            finally
+            {
+                options.LocalFormatShowPopup = popup;
+                Close(doc);
+            }
+        }
+
+        [Fact]
+        public void EnterIndentsTheNewLineAndEndOrAClosingBracketOutdentsIt()
+        {
+            var doc = Open("entity ind is\n    port (\n        clk : in bit\nend entity ind;\n\narchitecture rtl of ind is\nbegin\n    process (clk)\n    begin\n        if clk = '1' then\n    end process;\nend architecture rtl;\n");
+            try
+            {
+                _f.Host.Ui.Invoke(() => doc.View.SetCaretPos(9, 25));
+                Keyboard.Type(_f.Host, doc, "\nnull;\nend if;");
+                Assert.Equal(new[] { "            null;", "        end if;" }, new[] { Line(doc, 10), Line(doc, 11) });
+                _f.Host.Ui.Invoke(() => doc.View.SetCaretPos(2, 20));
+                Keyboard.Type(_f.Host, doc, "\n);");
+                Assert.Equal("    );", Line(doc, 3));
+            }
+            finally { Close(doc); }
+        }
+
+        [Fact]
+        public void PasteTurnsTabsIntoSpacesAndReindentsTheBlockUnlessSmartPastingIsOff()
+        {
+            var doc = Open(IfElse);
+            var general = V3sCore.Settings.General;
+            try
+            {
+                _f.Host.Ui.Invoke(() =>
+                {
+                    Clipboard.SetText("if c = '1' then\n\ta <= b;\n\t\tb <= a;\nend if;");
+                    doc.View.SetCaretPos(10, 0);
+                });
+                Keyboard.Send(_f.Host, doc, VSConstants.VSStd97CmdID.Paste);
+                Assert.Equal(new[] { "            if c = '1' then", "                a <= b;", "                b <= a;", "            end if;" },
+                    Enumerable.Range(10, 4).Select(i => Line(doc, i)));
+
+                general.SmartPasting = false;
+                _f.Host.Ui.Invoke(() => doc.View.SetCaretPos(16, 0));
+                Keyboard.Send(_f.Host, doc, VSConstants.VSStd97CmdID.Paste);
+                Assert.Equal("\ta <= b;", Line(doc, 17));
+            }
+            finally
+            {
+                general.SmartPasting = true;
+                Close(doc);
+            }
+        }
+
+        private const string Counter =
+            "entity {0} is\n" +
+            "    port (\n" +
+            "        clk   : in  bit;\n" +
+            "        reset : in  bit;\n" +
+            "        q     : out bit\n" +
+            "    );\n" +
+            "end entity {0};\n" +
+            "\n" +
+            "architecture rtl of {0} is\n" +
+            "    type state_t is (idle, run, done);\n" +
+            "    signal state : state_t;\n" +
+            "begin\n" +
+            "    \n" +
+            "end architecture rtl;\n";
+
+        [Fact]
+        public void TabExpandsAShortcutWithTheClockResetAndEndLabelOfTheFile()
+        {
+            var doc = Open(string.Format(Counter, "tabexp"));
+            try
+            {
+                _f.Host.Ui.Invoke(() => doc.View.SetCaretPos(12, 4));
+                Keyboard.Type(_f.Host, doc, "proc\t");
+                Assert.Equal(new[] { "    p_reg: process (clk, reset)", "    begin", "        if reset = '1' then" }, Enumerable.Range(12, 3).Select(i => Line(doc, i)));
+                Assert.Contains("        elsif rising_edge(clk) then\n", doc.Buffer.Text);
+                Assert.Contains("    end process p_reg;\n", doc.Buffer.Text);
+
+                // A word that is no shortcut gets the Tab itself.
+                _f.Host.Ui.Invoke(() => doc.View.SetCaretPos(11, 5));
+                Keyboard.Type(_f.Host, doc, "\t");
+                Assert.Equal("begin   ", Line(doc, 11));
+            }
+            finally { Close(doc); }
+        }
+
+        [Fact]
+        public void InsertSnippetAndSurroundWithGiveTheChosenSnippet()
+        {
+            var doc = Open(IfElse);
+            var expansions = _f.Host.TextManager.Expansions;
+            try
+            {
+                _f.Host.Ui.Invoke(() => doc.View.SetCaretPos(12, 12));
+                expansions.Choices.Enqueue("while");
+                Keyboard.Send(_f.Host, doc, VSConstants.VSStd2KCmdID.INSERTSNIPPET);
+                Assert.Contains("process (clocked)", expansions.Offered);
+                Assert.Equal(new[] { "            while condition loop", "", "            end loop;" }, Enumerable.Range(12, 3).Select(i => Line(doc, i)));
+
+                _f.Host.Ui.Invoke(() => doc.View.SetSelection(9, 0, 10, 0));
+                expansions.Choices.Enqueue("if");
+                Keyboard.Send(_f.Host, doc, VSConstants.VSStd2KCmdID.SURROUNDWITH);
+                Assert.DoesNotContain("process (clocked)", expansions.Offered);
+                Assert.Equal(new[] { "            if condition then", "                b <= c;", "            end if;" }, Enumerable.Range(9, 3).Select(i => Line(doc, i)));
+            }
+            finally { Close(doc); }
+        }
+
+        [Fact]
+        public void ChoosingAnEntityFillsTheInstanceLabelAndPortMap()
+        {
+            var doc = Open(string.Format(Counter, "instfill"));
+            try
+            {
+                _f.Host.Ui.Invoke(() => doc.View.SetCaretPos(12, 4));
+                Keyboard.Type(_f.Host, doc, "inst\t");
+                _f.Host.Ui.Invoke(() => doc.Buffer.Expansion.SetField("instance", "entity work.instfill"));
+                Assert.Equal(new[] { "    i_instfill: entity work.instfill", "    port map (" }, Enumerable.Range(12, 2).Select(i => Line(doc, i)));
+                Assert.Contains("reset => reset,", doc.Buffer.Text);
+            }
+            finally { Close(doc); }
+        }
+
+        [Fact]
+        public void TheCaseSnippetListsEnumSignalsAndWritesABranchPerLiteral()
+        {
+            var doc = Open(string.Format(Counter, "casefill"));
+            try
+            {
+                _f.Host.Ui.Invoke(() => doc.View.SetCaretPos(12, 4));
+                Keyboard.Type(_f.Host, doc, "case\t");
+                var fields = _f.Host.Ui.Invoke(() => doc.Buffer.Expansion.Describe().ToList());
+                Assert.Contains("var = myVariable [state]  (GetEnumVars())", fields);
+                _f.Host.Ui.Invoke(() => doc.Buffer.Expansion.SetField("var", "state"));
+                Assert.Contains("case state is", doc.Buffer.Text);
+                Assert.Equal(new[] { "when idle =>", "when run =>", "when done =>" },
+                    doc.Buffer.Text.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("when") && !l.Contains("others")));
+            }
+            finally { Close(doc); }
+        }
+    }
+}
