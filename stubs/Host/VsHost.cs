@@ -32,6 +32,7 @@ namespace V3sHost
         public FontAndColorStorage FontsAndColors { get; } = new FontAndColorStorage();
         public TaskList TaskList { get; } = new TaskList();
         public Dialogs Dialogs { get; } = new Dialogs();
+        public Browser Browser { get; } = new Browser();
         public TextManager TextManager { get; } = new TextManager();
 
         /// <summary>
@@ -53,11 +54,12 @@ namespace V3sHost
             Add<SVsSettingsManager, IVsSettingsManager>(new SettingsManager(settingsFile));
             Add<SLocalRegistry, ILocalRegistry>(new LocalRegistry(), typeof(ILocalRegistry3), typeof(ILocalRegistry4));
             Add<SVsUIShell, IVsUIShell>(new UIShell());
-            Add<SVsTextManager, IVsTextManager>(TextManager, typeof(IVsTextManager2), typeof(Microsoft.VisualStudio.OLE.Interop.IConnectionPointContainer));
+            Add<SVsTextManager, IVsTextManager>(TextManager, typeof(IVsTextManager2), typeof(Microsoft.VisualStudio.OLE.Interop.IConnectionPointContainer), typeof(IVsHiddenTextManager));
             Add<VsExpansionManagerClass, IVsExpansionManager>(TextManager.Expansions, typeof(Microsoft.VisualStudio.OLE.Interop.IConnectionPointContainer));
             Add<SVsFontAndColorStorage, IVsFontAndColorStorage>(FontsAndColors, typeof(IVsFontAndColorUtilities));
             Add<SVsTaskList, IVsTaskList>(TaskList);
             Add<SVsErrorList, IVsTaskList>(TaskList, typeof(IVsErrorList));
+            Dravotro.Common.WebHelper.OpenInBrowser = Browser.Open;
             Ide = new Ide(this);
             Add<SVsRunningDocumentTable, IVsRunningDocumentTable>(Ide);
             _services[typeof(EnvDTE.DTE).GUID] = Ide.Dte.Automation;
@@ -119,7 +121,8 @@ namespace V3sHost
                 // Mono gives a type without a Guid attribute an empty GUID, and the package finds
                 // its services by GUID, so its one such service, the menu commands, also answers
                 // for the Package type. Once the commands are made, that entry answers with the
-                // package, as the language services ask for it.
+                // package, as the language services ask for it. The IDE's menu commands, which
+                // the package would hand to this service, are therefore sent to MenuCommands.
                 var services = (System.Collections.IDictionary)typeof(Package).GetField("_services", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LanguagePackage);
                 services[typeof(System.ComponentModel.Design.IMenuCommandService)] = LanguagePackage;
                 ProjectPackage = new V3sProjectPackage();
