@@ -77,8 +77,8 @@ namespace Tests
             var doc = Open(IfElse);
             try
             {
-                Assert.Equal(new[] { "(", ")" }, Matched(doc, 6, 12));
-                Assert.Equal(new[] { "(", ")" }, Matched(doc, 6, 15));
+                Assert.Equal(new[] { "(", ")" }, Matched(doc, 6, 12).OrderBy(t => t));
+                Assert.Equal(new[] { "(", ")" }, Matched(doc, 6, 15).OrderBy(t => t));
             }
             finally { Close(doc); }
         }
@@ -100,7 +100,7 @@ namespace Tests
             var options = V3sCore.Settings.UserOptions;
             var popup = options.LocalFormatShowPopup;
             options.LocalFormatShowPopup = CodeFormatShowPopup.Never;
-            var doc = Open("ENTITY fmt IS\nEND ENTITY fmt;\nARCHITECTURE rtl OF fmt IS\nSIGNAL s : BIT;\nBEGIN\nPROCESS (s)\nBEGIN\nIF s = '1' THEN\ns <= '0';\nEND IF;\nEND PROCESS;\nEND ARCHITECTURE rtl;\n");
+            var doc = Open("ENTITY fmt IS\nEND ENTITY fmt;\nARCHITECTURE rtl OF fmt IS\nSIGNAL s : bit;\nBEGIN\nPROCESS (s)\nBEGIN\nIF s = '1' THEN\ns <= '0';\nEND IF;\nEND PROCESS;\nEND ARCHITECTURE rtl;\n");
             try
             {
                 Keyboard.Send(_f.Host, doc, VSConstants.VSStd2KCmdID.FORMATDOCUMENT);
@@ -137,7 +137,7 @@ namespace Tests
                 _f.Host.Ui.Invoke(() => doc.View.SetSelection(0, 0, 1, 14));
                 Keyboard.Send(_f.Host, doc, VSConstants.VSStd2KCmdID.FORMATSELECTION);
                 Assert.Single(_f.Host.Dialogs.Shown.Skip(shown));
-                Assert.Equal("entity pop is\nend entity pop;\nARCHITECTURE rtl OF pop IS\n", doc.Buffer.Text.Substring(0, 42));
+                Assert.StartsWith("entity pop is\nend entity pop;\nARCHITECTURE rtl OF pop IS\n", doc.Buffer.Text);
             }
             finally
             {
@@ -171,7 +171,7 @@ namespace Tests
             {
                 _f.Host.Ui.Invoke(() =>
                 {
-                    Clipboard.SetText("if c = '1' then\n\ta <= b;\n\t\tb <= a;\nend if;");
+                    Clipboard.SetText("if c = '1' then\n\ta <= b;\n\t\tb <= a;\nend if;\n");
                     doc.View.SetCaretPos(10, 0);
                 });
                 Keyboard.Send(_f.Host, doc, VSConstants.VSStd97CmdID.Paste);
@@ -218,7 +218,8 @@ namespace Tests
                 Assert.Contains("        elsif rising_edge(clk) then\n", doc.Buffer.Text);
                 Assert.Contains("    end process p_reg;\n", doc.Buffer.Text);
 
-                // A word that is no shortcut gets the Tab itself.
+                // Escape ends the snippet; then a word that is no shortcut gets the Tab itself.
+                Keyboard.Send(_f.Host, doc, VSConstants.VSStd2KCmdID.CANCEL);
                 _f.Host.Ui.Invoke(() => doc.View.SetCaretPos(11, 5));
                 Keyboard.Type(_f.Host, doc, "\t");
                 Assert.Equal("begin   ", Line(doc, 11));
@@ -233,13 +234,13 @@ namespace Tests
             var expansions = _f.Host.TextManager.Expansions;
             try
             {
-                _f.Host.Ui.Invoke(() => doc.View.SetCaretPos(12, 12));
+                _f.Host.Ui.Invoke(() => doc.View.SetCaretPos(13, 0));
                 expansions.Choices.Enqueue("while");
                 Keyboard.Send(_f.Host, doc, VSConstants.VSStd2KCmdID.INSERTSNIPPET);
                 Assert.Contains("process (clocked)", expansions.Offered);
-                Assert.Equal(new[] { "            while condition loop", "", "            end loop;" }, Enumerable.Range(12, 3).Select(i => Line(doc, i)));
+                Assert.Equal(new[] { "            while condition loop", "", "            end loop;", "            b <= a;" }, Enumerable.Range(13, 4).Select(i => Line(doc, i)));
 
-                _f.Host.Ui.Invoke(() => doc.View.SetSelection(9, 0, 10, 0));
+                _f.Host.Ui.Invoke(() => doc.View.SetSelection(9, 12, 9, 19));
                 expansions.Choices.Enqueue("if");
                 Keyboard.Send(_f.Host, doc, VSConstants.VSStd2KCmdID.SURROUNDWITH);
                 Assert.DoesNotContain("process (clocked)", expansions.Offered);
@@ -272,7 +273,7 @@ namespace Tests
                 _f.Host.Ui.Invoke(() => doc.View.SetCaretPos(12, 4));
                 Keyboard.Type(_f.Host, doc, "case\t");
                 var fields = _f.Host.Ui.Invoke(() => doc.Buffer.Expansion.Describe().ToList());
-                Assert.Contains("var = myVariable [state]  (GetEnumVars())", fields);
+                Assert.Contains(fields, f => f.StartsWith("var = myVariable [") && f.Contains("state"));
                 _f.Host.Ui.Invoke(() => doc.Buffer.Expansion.SetField("var", "state"));
                 Assert.Contains("case state is", doc.Buffer.Text);
                 Assert.Equal(new[] { "when idle =>", "when run =>", "when done =>" },

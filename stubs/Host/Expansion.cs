@@ -44,13 +44,36 @@ namespace V3sHost
     }
 
     /// <summary>
+    /// The text manager's expansion manager.
+    /// </summary>
+    public partial class TextManager
+    {
+        private ExpansionManager _expansions;
+        public ExpansionManager Expansions => _expansions ?? (_expansions = new ExpansionManager(this));
+        public int GetExpansionManager(out IVsExpansionManager pExpansionManager) { pExpansionManager = StandIn.For<IVsExpansionManager>(Expansions); return VSConstants.S_OK; }
+    }
+
+    /// <summary>
     /// The expansion manager. The user's choice in the insertion picker is taken from Choices;
     /// without one, the picker is cancelled.
     /// </summary>
     public class ExpansionManager : ConnectionPoints
     {
+        private readonly TextManager _textManager;
         public readonly Queue<string> Choices = new Queue<string>();
         public readonly List<string> Offered = new List<string>();
+
+        public ExpansionManager(TextManager textManager) { _textManager = textManager; }
+
+        /// <summary>
+        /// The tab size of the language when its tabs are inserted as spaces, else 0.
+        /// </summary>
+        internal int SpacesPerTab(Guid language)
+        {
+            var prefs = new[] { new LANGPREFERENCES { guidLang = language } };
+            _textManager.GetUserPreferences(null, null, prefs, null);
+            return prefs[0].fInsertTabs == 0 ? (int)prefs[0].uTabSize : 0;
+        }
 
         /// <summary>
         /// The snippets of the language: the .snippet files in the folders of its index file and in
@@ -96,10 +119,11 @@ namespace V3sHost
             return path.Replace('\\', Path.DirectorySeparatorChar);
         }
 
-        private static TextBuffer BufferOf(IVsTextView view, out TextView textView)
+        private TextBuffer BufferOf(IVsTextView view, out TextView textView)
         {
             textView = (TextView)StandIn.TargetOf(view);
             textView.Buffer.ExpansionView = textView;
+            textView.Buffer.ExpansionManager = this;
             return textView.Buffer;
         }
 
@@ -152,6 +176,7 @@ namespace V3sHost
     public partial class TextBuffer
     {
         internal TextView ExpansionView;
+        internal ExpansionManager ExpansionManager;
         internal TextSpan? SurroundSpan;
         public ExpansionSession Expansion { get; private set; }
 
@@ -161,7 +186,7 @@ namespace V3sHost
             var snippet = File.Exists(bstrPath) ? Snippet.Load(bstrPath).FirstOrDefault(s => s.Title == bstrTitle) : null;
             if (snippet == null)
                 return VSConstants.E_FAIL;
-            var session = Expansion = new ExpansionSession(this, snippet, pExpansionClient);
+            var session = Expansion = new ExpansionSession(this, snippet, pExpansionClient, ExpansionManager?.SpacesPerTab(guidLang) ?? 0);
             pSession = session.Session;
             return session.Insert(SurroundSpan ?? tsInsertPos);
         }
@@ -192,6 +217,7 @@ namespace V3sHost
         private readonly TextBuffer _buffer;
         private readonly Snippet _snippet;
         private readonly IVsExpansionClient _client;
+        private readonly int _spacesPerTab;
         private readonly List<Field> _fields = new List<Field>();
         private readonly List<Place> _places = new List<Place>();
         private Place _start, _end, _caret;
@@ -200,9 +226,10 @@ namespace V3sHost
         private uint _cookie;
         private bool _ended;
 
-        public ExpansionSession(TextBuffer buffer, Snippet snippet, IVsExpansionClient client)
+        public ExpansionSession(TextBuffer buffer, Snippet snippet, IVsExpansionClient client, int spacesPerTab)
         {
             _buffer = buffer;
+            _spacesPerTab = spacesPerTab;
             _snippet = snippet;
             _client = client;
             var declarations = snippet.Element["Snippet"]?["Declarations"];
@@ -247,7 +274,7 @@ namespace V3sHost
             ErrorHandler.ThrowOnFailure(_client.OnBeforeInsertion(Session));
             string line = _buffer.GetLine(span.iStartLine);
             string indent = line.Substring(0, line.Length - line.TrimStart(' ', '\t').Length);
-            string text = Render(snippetCode(), indent, selected);
+            string text = Render(snippetCode(), indent, selected, span.iStartIndex);
             _buffer.GetPositionOfLineIndex(span.iStartLine, span.iStartIndex, out int offset);
             foreach (var p in _places)
                 p.Offset += offset;
@@ -274,12 +301,14 @@ namespace V3sHost
 
         /// <summary>
         /// The code with the values of its fields, $selected$ and $$; the lines after the first
-        /// are indented as the line of the insertion. The places are offsets into the text.
+        /// are indented as the line of the insertion, and tabs become spaces when the language
+        /// inserts spaces. The places are offsets into the text.
         /// </summary>
-        private string Render(string code, string indent, string selected)
+        private string Render(string code, string indent, string selected, int column)
         {
             string newLine = NewLine();
             var text = new StringBuilder();
+            int lineStart = -column;
             _start = Add(0, false, int.MinValue);
             for (int i = 0; i < code.Length; i++)
             {
@@ -288,8 +317,14 @@ namespace V3sHost
                 if (code[i] == '\n')
                 {
                     text.Append(newLine);
+                    lineStart = text.Length;
                     if (i + 1 < code.Length)
                         text.Append(indent);
+                    continue;
+                }
+                if (code[i] == '\t' && _spacesPerTab > 0)
+                {
+                    text.Append(' ', _spacesPerTab - (text.Length - lineStart) % _spacesPerTab);
                     continue;
                 }
                 int close = code[i] == '$' ? code.IndexOf('$', i + 1) : -1;

@@ -188,8 +188,6 @@ namespace V3sHost
 
         public int SetUserPreferences(VIEWPREFERENCES[] pViewPrefs, FRAMEPREFERENCES[] pFramePrefs, LANGPREFERENCES[] pLangPrefs, FONTCOLORPREFERENCES[] pColorPrefs) => VSConstants.S_OK;
         public int SetUserPreferences2(VIEWPREFERENCES2[] pViewPrefs, FRAMEPREFERENCES2[] pFramePrefs, LANGPREFERENCES2[] pLangPrefs, FONTCOLORPREFERENCES2[] pColorPrefs) => VSConstants.S_OK;
-        public ExpansionManager Expansions { get; } = new ExpansionManager();
-        public int GetExpansionManager(out IVsExpansionManager pExpansionManager) { pExpansionManager = StandIn.For<IVsExpansionManager>(Expansions); return VSConstants.S_OK; }
         public int RegisterView(IVsTextView pView, IVsTextBuffer pBuffer) => VSConstants.S_OK;
         public int UnregisterView(IVsTextView pView) => VSConstants.S_OK;
     }
