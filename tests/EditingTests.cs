@@ -178,10 +178,15 @@ namespace Tests
                 Assert.Equal(new[] { "            if c = '1' then", "                a <= b;", "                b <= a;", "            end if;" },
                     Enumerable.Range(10, 4).Select(i => Line(doc, i)));
 
-                general.SmartPasting = false;
-                _f.Host.Ui.Invoke(() => doc.View.SetCaretPos(16, 0));
+                // Over a selection, the selection is replaced.
+                _f.Host.Ui.Invoke(() => doc.View.SetSelection(9, 12, 9, 19));
                 Keyboard.Send(_f.Host, doc, VSConstants.VSStd97CmdID.Paste);
-                Assert.Equal("\ta <= b;", Line(doc, 17));
+                Assert.Equal(new[] { "            if c = '1' then", "                a <= b;" }, Enumerable.Range(9, 2).Select(i => Line(doc, i)));
+
+                general.SmartPasting = false;
+                _f.Host.Ui.Invoke(() => doc.View.SetCaretPos(20, 0));
+                Keyboard.Send(_f.Host, doc, VSConstants.VSStd97CmdID.Paste);
+                Assert.Equal("\ta <= b;", Line(doc, 21));
             }
             finally
             {

@@ -112,6 +112,7 @@ namespace V3sHost
         }
 
         public void Insert(string text, int flags) => Text = text;
+        public void Delete(int count) => Text = "";
     }
 
     public class Ide
