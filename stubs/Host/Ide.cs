@@ -260,6 +260,8 @@ namespace V3sHost
         /// </summary>
         public string ColourName(HostDocument doc, uint index)
         {
+            // The colorizer's attributes carry flags above the colour item index.
+            index &= 0x00FFFFFF;
             if (index == 0)
                 return "Text";
             return _host.Ui.Invoke(() =>

@@ -17,6 +17,7 @@ namespace V3sHost
             foreach (var path in args)
             {
                 var doc = host.Ide.Open(path);
+                host.Ide.Settle();
                 var colours = host.Ide.Colorize(doc);
                 for (int line = 0; line < colours.Count; line++)
                 {

@@ -151,6 +151,7 @@ namespace PrinoRia
             this.ForceParse = false;
             this.Name = name;
             _languagePackage = package;
+            V3sDispatcher.ExecutionFinished += InternalParseCallback;
 
             _docEvents = V3sCore.VsDTE?.Events.DocumentEvents;
             if (_docEvents != null)
