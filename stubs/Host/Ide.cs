@@ -246,11 +246,18 @@ namespace V3sHost
         {
             var watch = System.Diagnostics.Stopwatch.StartNew();
             int quiet = 0;
+            bool Parsing() => _host.Ui.Invoke(() => PrinoRia.V3sLanguageService.CurrentlyParsing || _documents.Any(d => d.LanguageService.IsParsing));
             while (watch.ElapsedMilliseconds < timeoutMs && quiet < 5)
             {
-                Idle();
+                // No idle while a parse runs: the idle's caret check asks for brace matching, and
+                // that request replaces a parse request the parse thread has not taken yet.
+                if (!Parsing())
+                    Idle();
                 System.Threading.Thread.Sleep(20);
-                bool busy = _host.Ui.Invoke(() => PrinoRia.V3sLanguageService.CurrentlyParsing || _documents.Any(d => d.LanguageService.IsParsing));
+                // A parse is also pending while the active source of a language service is changed
+                // and not yet parsed: the service starts it at idle once CodeSenseDelay has passed.
+                bool busy = Parsing() || _host.Ui.Invoke(() => _documents.Select(d => d.LanguageService).Distinct()
+                    .Any(ls => ls.IsActive && ls.GetSource(ls.LastActiveTextView) is Source s && s.IsDirty && !s.IsCompletorActive));
                 quiet = busy ? 0 : quiet + 1;
             }
         }
