@@ -58,6 +58,7 @@ namespace V3sHost
             Add<SLocalRegistry, ILocalRegistry>(new LocalRegistry(), typeof(ILocalRegistry3), typeof(ILocalRegistry4));
             Add<SVsUIShell, IVsUIShell>(UIShell);
             Add<SVsTextManager, IVsTextManager>(TextManager, typeof(IVsTextManager2), typeof(Microsoft.VisualStudio.OLE.Interop.IConnectionPointContainer), typeof(IVsHiddenTextManager));
+            Add<VsExpansionManagerClass, IVsExpansionManager>(TextManager.Expansions, typeof(Microsoft.VisualStudio.OLE.Interop.IConnectionPointContainer));
             Add<SVsFontAndColorStorage, IVsFontAndColorStorage>(FontsAndColors, typeof(IVsFontAndColorUtilities));
             Add<SVsTaskList, IVsTaskList>(TaskList);
             Add<SVsErrorList, IVsTaskList>(TaskList, typeof(IVsErrorList));

@@ -572,11 +572,12 @@ namespace Dravotro.Core.Types
         protected abstract IV3sSmartIndent CreateSmartIndent();
 
         /// <summary>
-        /// Seam for the Mono stand-in of the IDE, where no method tip window can be created.
+        /// Seam for the Mono stand-in of the IDE, where no method tip window can be created: the
+        /// method data is then made without one.
         /// </summary>
         public override MethodData CreateMethodData()
         {
-            try { return base.CreateMethodData(); } catch (NotImplementedException) { return null; }
+            try { return base.CreateMethodData(); } catch (NotImplementedException) { return (MethodData)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MethodData)); }
         }
 
         public void Recolorize(int startLine, int endLine)
@@ -840,23 +841,7 @@ namespace Dravotro.Core.Types
 
     }
 
-    public static class SnippetFunctionExtensions
-    {
-        /// <summary>
-        /// The symbols visible at the caret of the snippet's view, in the scope of that location;
-        /// "*" gives all of them, any other pattern those of that name.
-        /// </summary>
-        public static VhdlSymbolList GetSymbolListByName(this ExpansionFunction function, VhdlScopeTree tree, string pattern)
-        {
-            var list = new VhdlSymbolList();
-            IVsTextView view = function.ExpansionProvider?.TextView;
-            if (tree != null && view != null && view.GetCaretPos(out int line, out int col) == VSConstants.S_OK)
-            {
-                VhdlCodeScope scope = tree.GetScopeOfLocation(line, col);
-                V3sCiString name = pattern == "*" ? null : new V3sCiString(pattern);
-                scope?.GetAllVisibleSymbols(true, true, true, true, name, it => true).ForEach(it => list.Add(it));
-            }
-            return list;
-        }
-    }
+
+
+
 }
