@@ -286,7 +286,7 @@ namespace V3sHost
         public int EnsureSpanVisible(TextSpan span) => VSConstants.S_OK;
         public int SetTopLine(int iBaseLine) => VSConstants.S_OK;
         public int SendExplicitFocus() => VSConstants.S_OK;
-        public int UpdateCompletionStatus(IVsCompletionSet pCompSet, uint dwFlags) { CompletionSet = pCompSet; return VSConstants.S_OK; }
+        public int UpdateCompletionStatus(IVsCompletionSet pCompSet, uint dwFlags) { CompletionSet = pCompSet; CompletionFlags = dwFlags; return VSConstants.S_OK; }
         public int UpdateTipWindow(IVsTipWindow pTipWindow, uint dwFlags) => VSConstants.S_OK;
         public int HighlightMatchingBrace(uint dwFlags, uint cSpans, TextSpan[] rgBaseSpans) { Highlighted = rgBaseSpans.Take((int)cSpans).ToArray(); return VSConstants.S_OK; }
         public int PositionCaretForEditing(int iLine, int cIndentLevels) => VSConstants.S_OK;
@@ -302,6 +302,7 @@ namespace V3sHost
         public int CloseView() => VSConstants.S_OK;
 
         public IVsCompletionSet CompletionSet;
+        public uint CompletionFlags;
 
         /// <summary>
         /// Sends a command through the filter chain, as the editor does for a key or menu command.

@@ -1,5 +1,5 @@
 // Stand-in for WPF's PresentationCore, which Mono lacks: the colour and font family of the
-// package's colour table, and the element type that its WPF windows derive from.
+// package's colour table, the element type that its WPF windows derive from, and the clipboard.
 using System;
 
 namespace System.Windows
@@ -10,6 +10,15 @@ namespace System.Windows
     public class UIElement : DependencyObject
     {
         public bool IsVisible => false;
+    }
+
+    /// <summary>
+    /// The system clipboard, which WPF shares with Windows Forms.
+    /// </summary>
+    public static class Clipboard
+    {
+        public static bool ContainsText() => System.Windows.Forms.Clipboard.ContainsText();
+        public static string GetText() => System.Windows.Forms.Clipboard.GetText();
     }
 }
 
@@ -54,5 +63,7 @@ namespace System.Windows.Media
         public static Color Black => Color.FromRgb(0, 0, 0);
         public static Color White => Color.FromRgb(255, 255, 255);
         public static Color Transparent => Color.FromArgb(0, 255, 255, 255);
+        public static Color DarkRed => Color.FromRgb(139, 0, 0);
+        public static Color Gray => Color.FromRgb(128, 128, 128);
     }
 }

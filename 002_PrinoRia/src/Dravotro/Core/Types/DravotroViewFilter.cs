@@ -530,7 +530,8 @@ namespace Dravotro.Core.Types
             // current state unchanged.
             if (V3sCore.ToolWindows.QuickInfo.FormattedText.ContainsText)
             {
-                V3sCore.ToolWindows.QuickInfo.Show(TextView, nextSpan, useTimer);
+                // Seam for the Mono stand-in of the IDE, which has no WPF to show the window with.
+                try { V3sCore.ToolWindows.QuickInfo.Show(TextView, nextSpan, useTimer); } catch (Exception ex) when (ex is TypeLoadException || ex is MissingMemberException) { }
             }
         }
     }

@@ -572,11 +572,12 @@ namespace Dravotro.Core.Types
         protected abstract IV3sSmartIndent CreateSmartIndent();
 
         /// <summary>
-        /// Seam for the Mono stand-in of the IDE, where no method tip window can be created.
+        /// Seam for the Mono stand-in of the IDE, where no method tip window can be created: the
+        /// method data is then made without one.
         /// </summary>
         public override MethodData CreateMethodData()
         {
-            try { return base.CreateMethodData(); } catch (NotImplementedException) { return null; }
+            try { return base.CreateMethodData(); } catch (NotImplementedException) { return (MethodData)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MethodData)); }
         }
 
         public void Recolorize(int startLine, int endLine)

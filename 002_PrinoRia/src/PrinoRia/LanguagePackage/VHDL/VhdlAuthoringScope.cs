@@ -506,7 +506,8 @@ namespace PrinoRia.LanguagePackage.VHDL
             }
 
             var general = V3sCore.Settings.General;
-            var symbols = (tree.GetScopeOfLocation(line, col)?.GetAllVisibleSymbols(true, true, true, true, null, it => true) ?? Enumerable.Empty<VhdlSymbolBase>()).ToVhdlList();
+            // Use clauses, default assignments and processes carry made-up names, not names to type.
+            var symbols = (tree.GetScopeOfLocation(line, col)?.GetAllVisibleSymbols(true, true, true, true, null, it => !it.TypeId.MatchesAnyOf(SymbolTypeID.UseClause, SymbolTypeID.DefaultAssignment, SymbolTypeID.Process)) ?? Enumerable.Empty<VhdlSymbolBase>()).ToVhdlList();
             if (!general.CodeCompletionIncludeOperators) symbols = SymbolListFilter.FilterOutOperators(symbols);
             if (!general.CodeCompletionIncludeCharacterEnums) symbols = SymbolListFilter.FilterOutCharacterEnums(symbols);
             if (!general.CodeCompletionIncludeStandardEnums) symbols = SymbolListFilter.FilterOutStandardEnums(symbols);
