@@ -27,7 +27,7 @@ namespace V3sHost
             int rc = 0;
             if (args.Length > 0)
             {
-                var verb = typeof(Verbs).GetMethod(args[0], BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase);
+                var verb = typeof(Verbs).GetMethod(args[0], BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase, null, new[] { typeof(VsHost), typeof(string[]) }, null);
                 if (verb == null)
                 {
                     Console.WriteLine("verbs: " + string.Join(", ", typeof(Verbs).GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly).Select(m => m.Name.ToLowerInvariant())));

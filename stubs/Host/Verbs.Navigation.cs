@@ -2,11 +2,16 @@
 // (one-based line and column, as the editor shows them), sends the editor's command through the
 // view's command filters and prints what comes back.
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Microsoft.VisualStudio;
+using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.TextManager.Interop;
 using Dravotro.Common;
 using Dravotro.Core.Types;
+using PrinoRia.ProjectPackage.ToolWindows;
 
 namespace V3sHost
 {
@@ -109,25 +114,170 @@ namespace V3sHost
         public static void Goto(VsHost host, string[] args)
         {
             var doc = At(host, args);
+            HideFindSymbols(host);
             Command(host, doc, VSConstants.VSStd97CmdID.GotoDefn);
             PrintCaretLine(host, doc);
-            foreach (var sym in Definitions(host, doc, int.Parse(args[1]) - 1, int.Parse(args[2]) - 1).Skip(1).Any() ? Definitions(host, doc, int.Parse(args[1]) - 1, int.Parse(args[2]) - 1) : new VhdlSymbolList())
-                Console.WriteLine("find symbols: " + sym.FullPath + "(" + (sym.Location.Line + 1) + "," + (sym.Location.Column + 1) + "): " + sym.CodeLine.Trim());
+            PrintFindSymbols(host);
         }
 
         /// <summary>
-        /// The definitions that F12 found, as its authoring scope hands them on: one is jumped
-        /// to, several go to the Find Symbols list (a tool window that cannot be made here).
+        /// references FILE LINE COL: Shift+F12 (Find All References) on the symbol; prints the
+        /// Find Symbols list it fills: its summary, then file(line:column): code for each
+        /// reference.
         /// </summary>
-        internal static VhdlSymbolList Definitions(VsHost host, HostDocument doc, int line, int col)
+        public static void References(VsHost host, string[] args)
+        {
+            var doc = At(host, args);
+            HideFindSymbols(host);
+            Command(host, doc, VSConstants.VSStd97CmdID.FindReferences);
+            PrintFindSymbols(host);
+        }
+
+        /// <summary>
+        /// rename FILE LINE COL NEWNAME: F2 (Rename) on the symbol. The rename dialog is printed and
+        /// answered with NEWNAME and Rename (cancelled for "-", or when Rename stays disabled);
+        /// then each line the rename changed in the open documents, their undo steps and the
+        /// Error List.
+        /// </summary>
+        public static void Rename(VsHost host, string[] args)
+        {
+            var doc = At(host, args);
+            var before = host.Ide.Documents.ToDictionary(d => d, d => d.Buffer.Text);
+            host.Dialogs.Handle<RenameForm>(form =>
+            {
+                foreach (var line in RenameDialog(form))
+                    Console.WriteLine("rename dialog: " + line);
+                if (args[3] == "-")
+                {
+                    form.DialogResult = DialogResult.Cancel;
+                    return;
+                }
+                form.Controls.Find("txtNewName", true).Single().Text = args[3];
+                var ok = (Button)form.Controls.Find("btnOK", true).Single();
+                if (ok.Enabled)
+                {
+                    ok.PerformClick();
+                    return;
+                }
+                Console.WriteLine("rename dialog: Rename disabled: " + form.Controls.Find("lblNameError", true).Single().Text);
+                form.DialogResult = DialogResult.Cancel;
+            });
+            Command(host, doc, VSConstants.VSStd2KCmdID.RENAME);
+            foreach (var d in host.Ide.Documents)
+            {
+                var old = before.TryGetValue(d, out string text) ? text.Split('\n') : new string[0];
+                var now = d.Buffer.Text.Split('\n');
+                for (int i = 0; i < now.Length; i++)
+                    if (i >= old.Length || old[i] != now[i])
+                        Console.WriteLine(d.Name + "(" + (i + 1) + "): " + now[i].TrimEnd('\r'));
+                Console.WriteLine(d.Name + ": " + d.Buffer.UndoSteps.Count + " undo step(s)");
+            }
+            PrintErrors(host);
+        }
+
+        /// <summary>
+        /// What the rename dialog shows: old name, warning, summary, then the preview rows.
+        /// </summary>
+        internal static List<string> RenameDialog(Form form)
+        {
+            Func<string, string> text = name => form.Controls.Find(name, true).Single().Text;
+            var lines = new List<string> { "old name " + text("txtOldName"), "warning " + text("lblWarning"), text("lblSummary") };
+            foreach (DataGridViewRow row in ((DataGridView)form.Controls.Find("gridPreview", true).Single()).Rows)
+                lines.Add(row.Cells[0].Value + "" + row.Cells[1].Value + ": " + ((DataGridHighlightedTextCell.HighlightedTextCellStruct)row.Cells[2].Value).Text);
+            return lines;
+        }
+
+        /// <summary>
+        /// navbar FILE [LINE COL] [ENTRY]: the navigation bar of the document with the caret at
+        /// LINE COL: both drop-downs, the selected entries marked "&gt;". With ENTRY, the first
+        /// entry that starts with it is chosen and the caret's line printed.
+        /// </summary>
+        public static void NavBar(VsHost host, string[] args)
+        {
+            var doc = args.Length > 2 ? At(host, args) : host.Ide.Open(args[0]);
+            host.Ide.Settle();
+            foreach (var line in NavigationBar(host, doc))
+                Console.WriteLine(line);
+            string entry = args.Length == 2 ? args[1] : args.Length > 3 ? args[3] : null;
+            if (entry == null)
+                return;
+            host.Ui.Invoke(() =>
+            {
+                var bar = doc.CodeWindow.Bar;
+                for (int combo = 0; combo < bar.Selection.Length; combo++)
+                {
+                    int index = Entries(bar, combo).FindIndex(e => e.StartsWith(entry));
+                    if (index >= 0)
+                    {
+                        // The bar moves the caret, then gives the view the focus through user32,
+                        // which Mono does not have.
+                        try { bar.Client.OnItemChosen(combo, index); } catch (EntryPointNotFoundException) { }
+                        break;
+                    }
+                }
+            });
+            host.Ide.Idle();
+            PrintCaretLine(host, doc);
+        }
+
+        /// <summary>
+        /// The navigation bar's drop-downs, "types:" then "members:", the selected entry marked.
+        /// </summary>
+        internal static List<string> NavigationBar(VsHost host, HostDocument doc)
         {
             return host.Ui.Invoke(() =>
             {
-                V3sCore.ScopeTreeManager.TryGetFileScope(doc.Path, out IV3sFileScope fileScope);
-                var list = fileScope.Tree.AuthoringScope.V3sGoto(VSConstants.VSStd97CmdID.GotoDefn, line, col);
-                list.Sort((a, b) => a.FullPath.CompareTo(b.FullPath) != 0 ? a.FullPath.CompareTo(b.FullPath) : a.Location.Line != b.Location.Line ? a.Location.Line.CompareTo(b.Location.Line) : a.Location.Column.CompareTo(b.Location.Column));
+                var bar = doc.CodeWindow.Bar;
+                var lines = new List<string>();
+                for (int combo = 0; combo < bar.Selection.Length; combo++)
+                {
+                    lines.Add(combo == 0 ? "types:" : "members:");
+                    var entries = Entries(bar, combo);
+                    for (int i = 0; i < entries.Count; i++)
+                        lines.Add((i == bar.Selection[combo] ? "> " : "  ") + entries[i]);
+                }
+                return lines;
+            });
+        }
+
+        private static List<string> Entries(DropdownBar bar, int combo)
+        {
+            bar.Client.GetComboAttributes(combo, out uint count, out _, out _);
+            return Enumerable.Range(0, (int)count).Select(i => { bar.Client.GetEntryText(combo, i, out string text); return text; }).ToList();
+        }
+
+        /// <summary>
+        /// The Find Symbols tool window's summary line and rows (file(line:column): code), if the
+        /// window is shown.
+        /// </summary>
+        internal static List<string> FindSymbols(VsHost host)
+        {
+            return host.Ui.Invoke(() =>
+            {
+                var list = new List<string>();
+                var pane = host.LanguagePackage.FindToolWindow(typeof(V3sFindSymbolsToolwindow), 0, false);
+                if (pane == null || !((ToolWindowFrame)StandIn.TargetOf(pane.Frame)).Visible)
+                    return list;
+                var control = (Control)pane.Window;
+                list.Add(control.Controls.Find("lblSummary", true).Single().Text);
+                foreach (DataGridViewRow row in ((DataGridView)control.Controls.Find("gridSymbols", true).Single()).Rows)
+                    list.Add(Path.GetFileName(row.Cells[1].Value as string) + row.Cells[2].Value + ": " + ((DataGridHighlightedTextCell.HighlightedTextCellStruct)row.Cells[3].Value).Text);
                 return list;
             });
+        }
+
+        /// <summary>
+        /// The user closes the Find Symbols tool window.
+        /// </summary>
+        internal static void HideFindSymbols(VsHost host)
+        {
+            host.Ui.Invoke(() => (host.LanguagePackage.FindToolWindow(typeof(V3sFindSymbolsToolwindow), 0, false)?.Frame as IVsWindowFrame)?.Hide());
+        }
+
+        internal static void PrintFindSymbols(VsHost host)
+        {
+            foreach (var line in FindSymbols(host))
+                Console.WriteLine("find symbols: " + line);
         }
 
         /// <summary>

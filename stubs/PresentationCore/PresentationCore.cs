@@ -24,6 +24,13 @@ namespace System.Windows
 
 namespace System.Windows.Media
 {
+    /// <summary>
+    /// A WPF visual; the shell's DPI helpers name the type.
+    /// </summary>
+    public class Visual : DependencyObject
+    {
+    }
+
     [Serializable]
     public struct Color : IFormattable, IEquatable<Color>
     {

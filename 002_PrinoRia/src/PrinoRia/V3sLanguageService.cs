@@ -545,10 +545,9 @@ namespace PrinoRia
             try
             {
                 //create a new text buffer               
-                result =
-                    _languagePackage.CreateInstance(ref vsTextbufferClsid,
-                                                       ref ivsTextlinesGuid,
-                                                       typeof(Microsoft.VisualStudio.TextManager.Interop.IVsTextLines)) as Microsoft.VisualStudio.TextManager.Interop.IVsTextLines;
+                // Mono: Package.CreateInstance wraps the buffer in a typed COM proxy that overflows the stack; the local registry's object is taken as it is.
+                ((Microsoft.VisualStudio.Shell.Interop.ILocalRegistry)GetService(typeof(Microsoft.VisualStudio.Shell.Interop.SLocalRegistry))).CreateInstance(vsTextbufferClsid, null, ref ivsTextlinesGuid, (uint)Microsoft.VisualStudio.OLE.Interop.CLSCTX.CLSCTX_INPROC_SERVER, out IntPtr buffer);
+                result = Marshal.GetObjectForIUnknown(buffer) as Microsoft.VisualStudio.TextManager.Interop.IVsTextLines;
 
                 // Site the buffer
                 Microsoft.VisualStudio.OLE.Interop.IServiceProvider ole = (Microsoft.VisualStudio.OLE.Interop.IServiceProvider)GetService(typeof(Microsoft.VisualStudio.OLE.Interop.IServiceProvider));
