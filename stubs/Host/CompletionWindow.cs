@@ -91,6 +91,18 @@ namespace V3sHost
         }
 
         /// <summary>
+        /// Escape: the window closes without a commit.
+        /// </summary>
+        public void Dismiss()
+        {
+            _host.Ui.Invoke(() =>
+            {
+                Set.Dismiss();
+                _doc.View.CompletionSet = null;
+            });
+        }
+
+        /// <summary>
         /// Commits with the character: a committed word replaces the extent and a character other
         /// than Enter, Tab or none follows it; a character the set does not take as a commit is
         /// typed. The window closes.

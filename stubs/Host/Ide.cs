@@ -241,8 +241,8 @@ namespace V3sHost
         }
 
         /// <summary>
-        /// Lets the IDE idle until no language service parses any more, so that the parses the
-        /// package started have reported back.
+        /// Lets the IDE idle until no language service parses any more and no open document waits
+        /// for its parse, so that the parses the package started have reported back.
         /// </summary>
         public void Settle(int timeoutMs = 20000)
         {
@@ -252,7 +252,8 @@ namespace V3sHost
             {
                 Idle();
                 System.Threading.Thread.Sleep(20);
-                bool busy = _host.Ui.Invoke(() => PrinoRia.V3sLanguageService.CurrentlyParsing || _documents.Any(d => d.LanguageService.IsParsing));
+                // A changed document is parsed once the editor's delay after the change has passed.
+                bool busy = _host.Ui.Invoke(() => PrinoRia.V3sLanguageService.CurrentlyParsing || _documents.Any(d => d.LanguageService.IsParsing || d.LanguageService.GetSource(d.View.View)?.IsDirty == true));
                 quiet = busy ? 0 : quiet + 1;
             }
         }

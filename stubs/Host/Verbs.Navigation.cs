@@ -25,7 +25,7 @@ namespace V3sHost
         /// </summary>
         public static void Complete(VsHost host, string[] args)
         {
-            var doc = At(host, args);
+            var doc = At(host, args[0], int.Parse(args[1]), int.Parse(args[2]));
             Command(host, doc, VSConstants.VSStd2KCmdID.COMPLETEWORD);
             var window = new CompletionWindow(host, doc);
             if (!window.Active)
@@ -52,7 +52,7 @@ namespace V3sHost
         /// </summary>
         public static void ParamInfo(VsHost host, string[] args)
         {
-            var doc = At(host, args);
+            var doc = At(host, args[0], int.Parse(args[1]), int.Parse(args[2]));
             Command(host, doc, VSConstants.VSStd2KCmdID.PARAMINFO);
             Console.WriteLine(MethodTip(host, doc) ?? "no parameter information");
         }
@@ -60,7 +60,7 @@ namespace V3sHost
         /// <summary>
         /// The text of the view's method tip, or null when none is shown.
         /// </summary>
-        internal static string MethodTip(VsHost host, HostDocument doc)
+        public static string MethodTip(VsHost host, HostDocument doc)
         {
             return host.Ui.Invoke(() =>
             {
@@ -76,7 +76,7 @@ namespace V3sHost
         /// </summary>
         public static void QuickInfo(VsHost host, string[] args)
         {
-            var doc = At(host, args);
+            var doc = At(host, args[0], int.Parse(args[1]), int.Parse(args[2]));
             if (args.Length > 4)
                 Hover(host, doc, new TextSpan { iStartLine = int.Parse(args[1]) - 1, iStartIndex = int.Parse(args[2]) - 1, iEndLine = int.Parse(args[3]) - 1, iEndIndex = int.Parse(args[4]) - 1 });
             else
@@ -88,7 +88,7 @@ namespace V3sHost
         /// The mouse rests on the span: the editor selects it and asks the view's text view
         /// filter for its data tip.
         /// </summary>
-        internal static void Hover(VsHost host, HostDocument doc, TextSpan span)
+        public static void Hover(VsHost host, HostDocument doc, TextSpan span)
         {
             host.Ui.Invoke(() =>
             {
@@ -102,7 +102,7 @@ namespace V3sHost
         /// <summary>
         /// The text the package gave its quick info window, as plain text.
         /// </summary>
-        internal static string QuickInfoText(VsHost host)
+        public static string QuickInfoText(VsHost host)
         {
             return host.Ui.Invoke(() => V3sCore.ToolWindows.QuickInfo.FormattedText?.GetText(FormatterOutputMode.Plain) ?? "");
         }
@@ -113,7 +113,7 @@ namespace V3sHost
         /// </summary>
         public static void Goto(VsHost host, string[] args)
         {
-            var doc = At(host, args);
+            var doc = At(host, args[0], int.Parse(args[1]), int.Parse(args[2]));
             HideFindSymbols(host);
             Command(host, doc, VSConstants.VSStd97CmdID.GotoDefn);
             PrintCaretLine(host, doc);
@@ -127,7 +127,7 @@ namespace V3sHost
         /// </summary>
         public static void References(VsHost host, string[] args)
         {
-            var doc = At(host, args);
+            var doc = At(host, args[0], int.Parse(args[1]), int.Parse(args[2]));
             HideFindSymbols(host);
             Command(host, doc, VSConstants.VSStd97CmdID.FindReferences);
             PrintFindSymbols(host);
@@ -141,7 +141,7 @@ namespace V3sHost
         /// </summary>
         public static void Rename(VsHost host, string[] args)
         {
-            var doc = At(host, args);
+            var doc = At(host, args[0], int.Parse(args[1]), int.Parse(args[2]));
             var before = host.Ide.Documents.ToDictionary(d => d, d => d.Buffer.Text);
             host.Dialogs.Handle<RenameForm>(form =>
             {
@@ -178,7 +178,7 @@ namespace V3sHost
         /// <summary>
         /// What the rename dialog shows: old name, warning, summary, then the preview rows.
         /// </summary>
-        internal static List<string> RenameDialog(Form form)
+        public static List<string> RenameDialog(Form form)
         {
             Func<string, string> text = name => form.Controls.Find(name, true).Single().Text;
             var lines = new List<string> { "old name " + text("txtOldName"), "warning " + text("lblWarning"), text("lblSummary") };
@@ -194,7 +194,7 @@ namespace V3sHost
         /// </summary>
         public static void NavBar(VsHost host, string[] args)
         {
-            var doc = args.Length > 2 ? At(host, args) : host.Ide.Open(args[0]);
+            var doc = args.Length > 2 ? At(host, args[0], int.Parse(args[1]), int.Parse(args[2])) : host.Ide.Open(args[0]);
             host.Ide.Settle();
             foreach (var line in NavigationBar(host, doc))
                 Console.WriteLine(line);
@@ -223,7 +223,7 @@ namespace V3sHost
         /// <summary>
         /// The navigation bar's drop-downs, "types:" then "members:", the selected entry marked.
         /// </summary>
-        internal static List<string> NavigationBar(VsHost host, HostDocument doc)
+        public static List<string> NavigationBar(VsHost host, HostDocument doc)
         {
             return host.Ui.Invoke(() =>
             {
@@ -250,7 +250,7 @@ namespace V3sHost
         /// The Find Symbols tool window's summary line and rows (file(line:column): code), if the
         /// window is shown.
         /// </summary>
-        internal static List<string> FindSymbols(VsHost host)
+        public static List<string> FindSymbols(VsHost host)
         {
             return host.Ui.Invoke(() =>
             {
@@ -269,46 +269,50 @@ namespace V3sHost
         /// <summary>
         /// The user closes the Find Symbols tool window.
         /// </summary>
-        internal static void HideFindSymbols(VsHost host)
+        public static void HideFindSymbols(VsHost host)
         {
             host.Ui.Invoke(() => (host.LanguagePackage.FindToolWindow(typeof(V3sFindSymbolsToolwindow), 0, false)?.Frame as IVsWindowFrame)?.Hide());
         }
 
-        internal static void PrintFindSymbols(VsHost host)
+        public static void PrintFindSymbols(VsHost host)
         {
             foreach (var line in FindSymbols(host))
                 Console.WriteLine("find symbols: " + line);
         }
 
         /// <summary>
-        /// Opens the document, lets it be parsed, and puts the caret at LINE COL of the arguments.
+        /// Opens the document, lets it be parsed, and puts the caret at the one-based line and
+        /// column.
         /// </summary>
-        internal static HostDocument At(VsHost host, string[] args)
+        public static HostDocument At(VsHost host, string path, int line, int col)
         {
-            var doc = host.Ide.Open(args[0]);
+            var doc = host.Ide.Open(path);
             host.Ide.Settle();
-            host.Ui.Invoke(() => doc.View.SetCaretPos(int.Parse(args[1]) - 1, int.Parse(args[2]) - 1));
+            host.Ui.Invoke(() => doc.View.SetCaretPos(line - 1, col - 1));
             host.Ide.Idle();
             return doc;
         }
 
         /// <summary>
         /// Sends an editor command through the view's command filters, then lets the IDE idle
-        /// until the parses it started have reported back.
+        /// until the parses it started have reported back. Before it, the IDE has had its idle
+        /// time since the caret last moved, as when the user presses a key.
         /// </summary>
-        internal static void Command(VsHost host, HostDocument doc, VSConstants.VSStd2KCmdID id)
+        public static void Command(VsHost host, HostDocument doc, VSConstants.VSStd2KCmdID id)
         {
+            host.Ide.Settle();
             host.Ui.Invoke(() => doc.View.Exec(typeof(VSConstants.VSStd2KCmdID).GUID, (uint)id));
             host.Ide.Settle();
         }
 
-        internal static void Command(VsHost host, HostDocument doc, VSConstants.VSStd97CmdID id)
+        public static void Command(VsHost host, HostDocument doc, VSConstants.VSStd97CmdID id)
         {
+            host.Ide.Settle();
             host.Ui.Invoke(() => doc.View.Exec(typeof(VSConstants.VSStd97CmdID).GUID, (uint)id));
             host.Ide.Settle();
         }
 
-        internal static void PrintCaretLine(VsHost host, HostDocument doc)
+        public static void PrintCaretLine(VsHost host, HostDocument doc)
         {
             host.Ui.Invoke(() =>
             {
