@@ -31,7 +31,7 @@ namespace V3sHost
             if (!window.Active)
             {
                 Console.WriteLine("no completion list");
-                PrintCaretLine(host, doc);
+                PrintCaretLine(host);
                 return;
             }
             if (args.Length > 3)
@@ -41,7 +41,7 @@ namespace V3sHost
             if (args.Length > 4)
             {
                 window.Commit(args[4].Replace("\\n", "\n")[0]);
-                PrintCaretLine(host, doc);
+                PrintCaretLine(host);
             }
         }
 
@@ -116,7 +116,7 @@ namespace V3sHost
             var doc = At(host, args[0], int.Parse(args[1]), int.Parse(args[2]));
             HideFindSymbols(host);
             Command(host, doc, VSConstants.VSStd97CmdID.GotoDefn);
-            PrintCaretLine(host, doc);
+            PrintCaretLine(host);
             PrintFindSymbols(host);
         }
 
@@ -217,7 +217,7 @@ namespace V3sHost
                 }
             });
             host.Ide.Idle();
-            PrintCaretLine(host, doc);
+            PrintCaretLine(host);
         }
 
         /// <summary>
@@ -274,6 +274,9 @@ namespace V3sHost
             host.Ui.Invoke(() => (host.LanguagePackage.FindToolWindow(typeof(V3sFindSymbolsToolwindow), 0, false)?.Frame as IVsWindowFrame)?.Hide());
         }
 
+        /// <summary>
+        /// The Find Symbols list, one "find symbols:" line each.
+        /// </summary>
         public static void PrintFindSymbols(VsHost host)
         {
             foreach (var line in FindSymbols(host))
@@ -312,7 +315,10 @@ namespace V3sHost
             host.Ide.Settle();
         }
 
-        public static void PrintCaretLine(VsHost host, HostDocument doc)
+        /// <summary>
+        /// The caret in the active document: file(line,column): line.
+        /// </summary>
+        public static void PrintCaretLine(VsHost host)
         {
             host.Ui.Invoke(() =>
             {
