@@ -33,7 +33,6 @@ namespace V3sHost
         public int Width => 1024;
         public int Height => 768;
         public object Selection => _selection?.Invoke();
-        public Document Document { get; set; }
         public void Activate() { }
     }
 
@@ -51,7 +50,6 @@ namespace V3sHost
             CodeWindow = codeWindow;
             LanguageService = languageService;
             Window = new DteWindow("{" + VSConstants.GUID_TextEditorFactory + "}", System.IO.Path.GetFileName(path), () => Selection);
-            Window.Document = Automation;
         }
 
         public string Path { get; }
@@ -114,6 +112,7 @@ namespace V3sHost
         }
 
         public void Insert(string text, int flags) => Text = text;
+        public void Delete(int count) => Text = "";
     }
 
     public class Ide
@@ -241,19 +240,25 @@ namespace V3sHost
         }
 
         /// <summary>
-        /// Lets the IDE idle until no language service parses any more and no open document waits
-        /// for its parse, so that the parses the package started have reported back.
+        /// Lets the IDE idle until no language service parses any more, so that the parses the
+        /// package started have reported back.
         /// </summary>
         public void Settle(int timeoutMs = 20000)
         {
             var watch = System.Diagnostics.Stopwatch.StartNew();
             int quiet = 0;
+            bool Parsing() => _host.Ui.Invoke(() => PrinoRia.V3sLanguageService.CurrentlyParsing || _documents.Any(d => d.LanguageService.IsParsing));
             while (watch.ElapsedMilliseconds < timeoutMs && quiet < 5)
             {
-                Idle();
+                // No idle while a parse runs: the idle's caret check asks for brace matching, and
+                // that request replaces a parse request the parse thread has not taken yet.
+                if (!Parsing())
+                    Idle();
                 System.Threading.Thread.Sleep(20);
-                // A changed document is parsed once the editor's delay after the change has passed.
-                bool busy = _host.Ui.Invoke(() => PrinoRia.V3sLanguageService.CurrentlyParsing || _documents.Any(d => d.LanguageService.IsParsing || d.LanguageService.GetSource(d.View.View)?.IsDirty == true));
+                // A parse is also pending while the active source of a language service is changed
+                // and not yet parsed: the service starts it at idle once CodeSenseDelay has passed.
+                bool busy = Parsing() || _host.Ui.Invoke(() => _documents.Select(d => d.LanguageService).Distinct()
+                    .Any(ls => ls.IsActive && ls.GetSource(ls.LastActiveTextView) is Source s && s.IsDirty && !s.IsCompletorActive));
                 quiet = busy ? 0 : quiet + 1;
             }
         }

@@ -39,7 +39,7 @@ namespace V3sHost
     /// The text buffer: the lines of a document, each with its line break. Edits are kept as undo
     /// steps; the edits inside an open compound action or DTE undo context are one step.
     /// </summary>
-    public class TextBuffer : ConnectionPoints
+    public partial class TextBuffer : ConnectionPoints
     {
         private List<string> _lines = new List<string> { "" };
         private readonly Dictionary<Guid, object> _userData = new Dictionary<Guid, object>();
@@ -224,13 +224,20 @@ namespace V3sHost
         private int _anchorLine, _anchorCol, _line, _col;
 
         public TextBuffer Buffer { get; }
-        public IVsTextView View => StandIn.For<IVsTextView>(this, typeof(IConnectionPointContainer));
+        public IVsTextView View => StandIn.For<IVsTextView>(this, typeof(IConnectionPointContainer), typeof(IVsCompoundAction));
         public IReadOnlyList<IOleCommandTarget> Filters => _filters;
         public TextSpan[] Highlighted;
 
         public TextView(TextBuffer buffer) { Buffer = buffer; }
 
         public int GetBuffer(out IVsTextLines ppBuffer) { ppBuffer = Buffer.Lines; return VSConstants.S_OK; }
+
+        // IVsCompoundAction of the view: one undo step of its buffer.
+        public int OpenCompoundAction(string pszDescription) => Buffer.OpenCompoundAction(pszDescription);
+        public int CloseCompoundAction() => Buffer.CloseCompoundAction();
+        public int AbortCompoundAction() => Buffer.AbortCompoundAction();
+        public int FlushEditActions() => VSConstants.S_OK;
+
         public int GetCaretPos(out int piLine, out int piColumn) { piLine = _line; piColumn = _col; return VSConstants.S_OK; }
         public int SetCaretPos(int iLine, int iColumn) { _anchorLine = _line = iLine; _anchorCol = _col = iColumn; return VSConstants.S_OK; }
 
@@ -271,7 +278,7 @@ namespace V3sHost
         /// </summary>
         public int AddCommandFilter(IOleCommandTarget pNewCmdTarg, out IOleCommandTarget ppNextCmdTarg)
         {
-            ppNextCmdTarg = _filters.LastOrDefault();
+            ppNextCmdTarg = _filters.LastOrDefault() ?? StandIn.For<IOleCommandTarget>(new EditorCommands(this));
             _filters.Add(pNewCmdTarg);
             return VSConstants.S_OK;
         }
@@ -280,7 +287,18 @@ namespace V3sHost
 
         public int GetLineAndColumn(int iPos, out int piLine, out int piIndex) => Buffer.GetLineIndexOfPosition(iPos, out piLine, out piIndex);
         public int GetNearestPosition(int iLine, int iCol, out int piPos, out int piVirtualSpaces) { piVirtualSpaces = 0; return Buffer.GetPositionOfLineIndex(iLine, iCol, out piPos); }
-        public int GetWordExtent(int iLine, int iCol, uint dwFlags, TextSpan[] pSpan) { pSpan[0] = new TextSpan { iStartLine = iLine, iStartIndex = iCol, iEndLine = iLine, iEndIndex = iCol }; return VSConstants.S_OK; }
+        /// <summary>
+        /// The word (letters, digits, underscores) that holds the column or ends at it.
+        /// </summary>
+        public int GetWordExtent(int iLine, int iCol, uint dwFlags, TextSpan[] pSpan)
+        {
+            string text = Buffer.GetLine(iLine);
+            int start = Math.Min(iCol, text.Length), end = start;
+            while (start > 0 && (char.IsLetterOrDigit(text[start - 1]) || text[start - 1] == '_')) start--;
+            while (end < text.Length && (char.IsLetterOrDigit(text[end]) || text[end] == '_')) end++;
+            pSpan[0] = new TextSpan { iStartLine = iLine, iStartIndex = start, iEndLine = iLine, iEndIndex = end };
+            return VSConstants.S_OK;
+        }
         public int ReplaceTextOnLine(int iLine, int iStartCol, int iCharsToReplace, string pszNewText, int iNewLen) { Buffer.Replace(iLine, iStartCol, iLine, iStartCol + iCharsToReplace, pszNewText.Substring(0, iNewLen)); return VSConstants.S_OK; }
         public int CenterLines(int iTopLine, int iCount) => VSConstants.S_OK;
         public int EnsureSpanVisible(TextSpan span) => VSConstants.S_OK;
