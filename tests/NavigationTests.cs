@@ -216,6 +216,7 @@ namespace Tests
                 Assert.Single(doc.Buffer.UndoSteps);
 
                 Verbs.HideFindSymbols(Host);
+                Host.Ui.Invoke(() => doc.View.SetCaretPos(22, 7)); // the user clicks on the new name
                 Verbs.Command(Host, doc, VSConstants.VSStd97CmdID.FindReferences);
                 Assert.Equal("Found 4 occurrences of 'total' in 1 file(s).", Verbs.FindSymbols(Host).First());
             });

@@ -127,6 +127,17 @@ namespace V3sHost
             return textView.Buffer;
         }
 
+        /// <summary>
+        /// The language's snippets, as the code completion list asks for their shortcuts.
+        /// </summary>
+        public int EnumerateExpansions(Guid guidLang, int fShortcutOnly, string[] bstrTypes, int iCountTypes, int fIncludeNULLType, int fIncludeDuplicates, out IVsExpansionEnumeration pEnum)
+        {
+            pEnum = StandIn.For<IVsExpansionEnumeration>(new ExpansionEnumeration(Snippets(guidLang)
+                .Where(s => fShortcutOnly == 0 || !string.IsNullOrEmpty(s.Shortcut))
+                .Select(s => new VsExpansion { path = s.Path, title = s.Title, shortcut = s.Shortcut })));
+            return VSConstants.S_OK;
+        }
+
         public int GetExpansionByShortcut(IVsExpansionClient pClient, Guid guidLang, string szShortcut, IVsTextView pView, TextSpan[] ts, int fShowDisambiguationUI, out string pszExpansionPath, out string pszTitle)
         {
             BufferOf(pView, out _);

@@ -33,6 +33,7 @@ namespace V3sHost
         public int Width => 1024;
         public int Height => 768;
         public object Selection => _selection?.Invoke();
+        public Document Document { get; set; }
         public void Activate() { }
     }
 
@@ -50,6 +51,7 @@ namespace V3sHost
             CodeWindow = codeWindow;
             LanguageService = languageService;
             Window = new DteWindow("{" + VSConstants.GUID_TextEditorFactory + "}", System.IO.Path.GetFileName(path), () => Selection);
+            Window.Document = Automation;
         }
 
         public string Path { get; }

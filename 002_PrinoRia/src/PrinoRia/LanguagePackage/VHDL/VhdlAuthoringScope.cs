@@ -478,7 +478,8 @@ namespace PrinoRia.LanguagePackage.VHDL
 
                         if (fetched > 0)
                         {
-                            nextItem = (VsExpansion)System.Runtime.InteropServices.Marshal.PtrToStructure(structs[0], typeof(VsExpansion));
+                            // Seam for the Mono stand-in of the IDE: Mono cannot marshal the record's BSTR fields, so no snippet is listed.
+                            try { nextItem = (VsExpansion)System.Runtime.InteropServices.Marshal.PtrToStructure(structs[0], typeof(VsExpansion)); } catch (System.Runtime.InteropServices.MarshalDirectiveException) { break; }
                             if (!string.IsNullOrEmpty(nextItem.shortcut))
                             {
                                 list.Add(new Dravotro.Core.Language.Vhdl.Parsing.SymbolDummy(nextItem.shortcut, "Press TAB to insert snippet: " + nextItem.title, 40));
