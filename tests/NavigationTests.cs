@@ -181,21 +181,32 @@ namespace Tests
         }
 
         [Fact]
-        public void FindReferencesListsEveryReferenceWithFileLineAndText()
+        public void FindReferencesListsEveryReferenceAcrossTheProjectsFiles()
         {
-            At(Counter, 14, 10, doc =>
+            var dir = HostFixture.Files(
+                ("consts.vhd", "package consts is\n  constant WIDTH : integer := 8;\nend package;\n"),
+                ("top.vhd", "library work;\nuse work.consts.all;\nentity top is\nend entity;\narchitecture rtl of top is\n  signal s : integer := WIDTH;\nbegin\nend architecture;\n"),
+                ("refs.v3sproj", "<Project ToolsVersion=\"4.0\" xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\">\n"
+                    + "  <ItemGroup><Content Include=\"consts.vhd\" /><Content Include=\"top.vhd\" /></ItemGroup>\n</Project>\n"));
+            Host.OpenSolution(Path.Combine(dir, "refs.v3sproj"));
+            Host.Ui.Invoke(FileWatcher.PollForChanges); // the library files the project load rewrote
+            var doc = Verbs.At(Host, Path.Combine(dir, "top.vhd"), 6, 25);
+            try
             {
                 Verbs.HideFindSymbols(Host);
                 Verbs.Command(Host, doc, VSConstants.VSStd97CmdID.FindReferences);
                 Assert.Equal(new[]
                 {
-                    "Found 4 occurrences of 'cnt' in 1 file(s).",
-                    "nav.vhd(14:10): signal cnt : integer := 0;",
-                    "nav.vhd(23:7): cnt <= inc(cnt, 1);",
-                    "nav.vhd(23:18): cnt <= inc(cnt, 1);",
-                    "nav.vhd(26:12): count <= cnt;"
+                    "Found 2 occurrences of 'WIDTH' in 2 file(s).",
+                    "consts.vhd(2:12): constant WIDTH : integer := 8;",
+                    "top.vhd(6:25): signal s : integer := WIDTH;"
                 }, Verbs.FindSymbols(Host));
-            });
+            }
+            finally
+            {
+                Host.Ide.Close(doc);
+                Host.CloseSolution();
+            }
         }
 
         [Fact]

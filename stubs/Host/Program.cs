@@ -12,18 +12,22 @@ namespace V3sHost
     public static class Program
     {
         /// <summary>
-        /// V3sHost.exe [--answer=yes,no,...] VERB [ARGUMENTS]: the answers are given to the message
-        /// boxes the package shows, in order.
+        /// V3sHost.exe [--answer=yes,no,...] [--solution=FILE] VERB [ARGUMENTS]: the answers are
+        /// given to the message boxes the package shows, in order; the solution or project is
+        /// opened before the verb runs.
         /// </summary>
         public static int Main(string[] args)
         {
             var host = new VsHost(Path.Combine(V3sConstants.RoamingFolder, "HostSettings.txt"));
             foreach (var answer in args.Where(a => a.StartsWith("--answer=")).SelectMany(a => a.Substring(9).Split(',')))
                 host.Dialogs.Answer((DialogResult)Enum.Parse(typeof(DialogResult), answer, true));
-            args = args.Where(a => !a.StartsWith("--answer=")).ToArray();
+            var solution = args.Where(a => a.StartsWith("--solution=")).Select(a => a.Substring(11)).LastOrDefault();
+            args = args.Where(a => !a.StartsWith("--answer=") && !a.StartsWith("--solution=")).ToArray();
             host.LoadPackages();
             Console.WriteLine("loaded: language package " + (host.LanguagePackage != null) + ", project package " + (host.ProjectPackage != null) + ", settings " + (V3sCore.Settings != null));
             Console.WriteLine("license: " + V3sCore.License.Data.Type + (V3sCore.License.Valid ? ", valid, " + V3sCore.License.ExpiresInDays + " days left" : ", not valid"));
+            if (solution != null)
+                Verbs.OpenProject(host, solution);
             int rc = 0;
             if (args.Length > 0)
             {
