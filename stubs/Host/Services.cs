@@ -164,6 +164,8 @@ namespace V3sHost
         public int SetWaitCursor() => VSConstants.S_OK;
         public int RefreshPropertyBrowser(int dispid) => VSConstants.S_OK;
         public int UpdateCommandUI(int fImmediateUpdate) => VSConstants.S_OK;
+        public int CreateToolWindow(uint grfCTW, uint dwToolWindowId, object punkTool, ref Guid rclsidTool, ref Guid rguidPersistenceSlot, ref Guid rguidAutoActivate, Microsoft.VisualStudio.OLE.Interop.IServiceProvider psp, string pszCaption, int[] pfDefaultPosition, out IVsWindowFrame ppWindowFrame)
+        { ppWindowFrame = StandIn.For<IVsWindowFrame>(new ToolWindowFrame(punkTool, pszCaption), typeof(IVsWindowFrame2)); return VSConstants.S_OK; }
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 // Stand-in for WPF's PresentationCore, which Mono lacks: the colour and font family of the
-// package's colour table, the element type that its WPF windows derive from, and the clipboard.
+// package's colour table, the element type that its WPF windows derive from, the visual and DPI
+// scale types the shell's DPI helper names, and the clipboard.
 using System;
 
 namespace System.Windows
@@ -7,9 +8,16 @@ namespace System.Windows
     /// <summary>
     /// An element of a WPF window: never visible here.
     /// </summary>
-    public class UIElement : DependencyObject
+    public class UIElement : System.Windows.Media.Visual
     {
         public bool IsVisible => false;
+    }
+
+    /// <summary>
+    /// A visual's DPI scale, which the shell's DPI helper reads from WPF.
+    /// </summary>
+    public struct DpiScale
+    {
     }
 
     /// <summary>
@@ -24,6 +32,13 @@ namespace System.Windows
 
 namespace System.Windows.Media
 {
+    /// <summary>
+    /// A node of WPF's visual tree, the base of its elements.
+    /// </summary>
+    public class Visual : DependencyObject
+    {
+    }
+
     [Serializable]
     public struct Color : IFormattable, IEquatable<Color>
     {

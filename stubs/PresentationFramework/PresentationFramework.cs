@@ -25,6 +25,19 @@ namespace System.Windows
         public void Close() { }
     }
 
+    public enum MessageBoxImage
+    {
+        None = 0,
+        Hand = 16,
+        Stop = 16,
+        Error = 16,
+        Question = 32,
+        Exclamation = 48,
+        Warning = 48,
+        Asterisk = 64,
+        Information = 64
+    }
+
     public enum ResourceDictionaryLocation
     {
         None = 0,
