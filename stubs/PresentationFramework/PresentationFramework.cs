@@ -13,6 +13,19 @@ namespace System.Windows
     {
         public static Application Current => null;
         public Window MainWindow { get; set; }
+        public WindowCollection Windows => new WindowCollection();
+    }
+
+    /// <summary>
+    /// The windows of the WPF application: none here.
+    /// </summary>
+    public sealed class WindowCollection : Collections.ICollection
+    {
+        public int Count => 0;
+        public bool IsSynchronized => false;
+        public object SyncRoot => this;
+        public void CopyTo(Array array, int index) { }
+        public Collections.IEnumerator GetEnumerator() => new Window[0].GetEnumerator();
     }
 
     /// <summary>

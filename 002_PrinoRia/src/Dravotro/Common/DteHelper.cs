@@ -379,8 +379,10 @@ namespace Dravotro.Common
         public static bool WindowHasFocus()
         {
             // If the main window wrapper is null, reading Handle throws here.
-            return DteHelper.GetMainWindowWrapper().Handle == NativeMethods.GetForegroundWindow() ||
-                   DteHelper.GetActiveWindowWrapper().Handle == NativeMethods.GetForegroundWindow();
+            try { return DteHelper.GetMainWindowWrapper().Handle == NativeMethods.GetForegroundWindow() ||
+                   DteHelper.GetActiveWindowWrapper().Handle == NativeMethods.GetForegroundWindow(); }
+            // Seam for Mono, which has no user32 to name the foreground window: the IDE's window is taken to have the focus.
+            catch (TypeLoadException) { return true; }
         }
     }
     #endregion

@@ -14,7 +14,8 @@ namespace PrinoRia.ProjectPackage.ToolWindows
                 // A new form is created on every call. Hide only affects the latest one.
                 _form = new QuickSearch();
                 _form.Location = DteHelper.GetActiveWindowWrapper().SetFormToCenterOfWindow(_form, 0.2f);
-                _form.Show(DteHelper.GetActiveWindowWrapper());
+                // Seam for Mono, whose WinForms takes only its own windows as owners; the IDE's is not one here.
+                _form.Show(System.Type.GetType("Mono.Runtime") == null ? DteHelper.GetActiveWindowWrapper() : null);
             }
         }
 
