@@ -35,7 +35,7 @@ namespace V3sHost
         public Documents Documents => StandIn.For<Documents>(this);
         public EnvDTE.Windows Windows => StandIn.For<EnvDTE.Windows>(this);
         public Window MainWindow => _ide.MainWindow.Automation;
-        public Window ActiveWindow => _ide.ActiveDocument?.Window.Automation ?? MainWindow;
+        public Window ActiveWindow => (_ide.ActiveToolWindow ?? _ide.ActiveDocument?.Window)?.Automation ?? MainWindow;
         public Document ActiveDocument => _ide.ActiveDocument?.Automation;
         public object ActiveSolutionProjects => SolutionTarget.ProjectList.Take(1).ToArray();
 

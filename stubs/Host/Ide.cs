@@ -111,8 +111,40 @@ namespace V3sHost
             }
         }
 
+        public VirtualPoint AnchorPoint { get { _view.GetSelection(out int line, out int col, out _, out _); return StandIn.For<VirtualPoint>(new DteTextPoint(_view, line, col)); } }
+        public VirtualPoint ActivePoint { get { _view.GetCaretPos(out int line, out int col); return StandIn.For<VirtualPoint>(new DteTextPoint(_view, line, col)); } }
+
+        /// <summary>
+        /// Moves the caret to the character offset (from 1), extending the selection or not.
+        /// </summary>
+        public void MoveToAbsoluteOffset(int offset, bool extend)
+        {
+            _view.Buffer.GetLineIndexOfPosition(offset - 1, out int line, out int col);
+            _view.GetSelection(out int anchorLine, out int anchorCol, out _, out _);
+            _view.SetSelection(extend ? anchorLine : line, extend ? anchorCol : col, line, col);
+        }
+
+        public void SwapAnchor()
+        {
+            _view.GetSelection(out int anchorLine, out int anchorCol, out int line, out int col);
+            _view.SetSelection(line, col, anchorLine, anchorCol);
+        }
+
         public void Insert(string text, int flags) => Text = text;
         public void Delete(int count) => Text = "";
+    }
+
+    /// <summary>
+    /// A point in a view's text (VirtualPoint and the EditPoint made from it): its character
+    /// offset from 1, a line break counting as one character.
+    /// </summary>
+    public class DteTextPoint
+    {
+        private readonly TextView _view;
+        private readonly int _line, _col;
+        public DteTextPoint(TextView view, int line, int col) { _view = view; _line = line; _col = col; }
+        public int AbsoluteCharOffset { get { _view.Buffer.GetPositionOfLineIndex(_line, _col, out int position); return position + 1; } }
+        public EditPoint CreateEditPoint() => StandIn.For<EditPoint>(new DteTextPoint(_view, _line, _col));
     }
 
     public class Ide
@@ -133,11 +165,16 @@ namespace V3sHost
         public HostDocument ActiveDocument { get; private set; }
         public IReadOnlyList<HostDocument> Documents => _documents;
 
-        public DteWindow ToolWindow(string kind)
+        public DteWindow ToolWindow(string kind, Func<object> selection = null)
         {
             kind = kind ?? "";
-            return _toolWindows.TryGetValue(kind, out var w) ? w : _toolWindows[kind] = new DteWindow(kind, kind);
+            return _toolWindows.TryGetValue(kind, out var w) ? w : _toolWindows[kind] = new DteWindow(kind, kind, selection);
         }
+
+        /// <summary>
+        /// The tool window the user put the focus in, until a document gets it again.
+        /// </summary>
+        public DteWindow ActiveToolWindow { get; set; }
 
         public HostDocument Find(string path)
         {
@@ -188,11 +225,12 @@ namespace V3sHost
         {
             _host.Ui.Invoke(() =>
             {
-                var previous = ActiveDocument;
+                var previous = ActiveToolWindow ?? ActiveDocument?.Window;
                 ActiveDocument = doc;
+                ActiveToolWindow = null;
                 foreach (var sink in doc.View.Get(typeof(IVsTextViewEvents)).Of<IVsTextViewEvents>())
                     sink.OnSetFocus(doc.View.View);
-                Dte.EventsTarget.WindowEventsTarget.RaiseActivated(doc.Window.Automation, previous?.Window.Automation ?? MainWindow.Automation);
+                Dte.EventsTarget.WindowEventsTarget.RaiseActivated(doc.Window.Automation, previous?.Automation ?? MainWindow.Automation);
             });
         }
 
