@@ -19,7 +19,8 @@ namespace V3sHost
         public FindResults(VsHost host)
         {
             _host = host;
-            Window = host.Ide.ToolWindow(EnvDTE.Constants.vsWindowKindFindResults1, () => StandIn.For<TextSelection>(new DteTextSelection(View)));
+            Window = host.Ide.ToolWindow(EnvDTE.Constants.vsWindowKindFindResults1);
+            Window.SelectionSource = () => StandIn.For<TextSelection>(new DteTextSelection(View));
         }
 
         public TextView View { get; } = new TextView(new TextBuffer());

@@ -21,8 +21,8 @@ namespace V3sHost
     /// </summary>
     public class DteWindow
     {
-        private readonly Func<object> _selection;
-        public DteWindow(string kind, string caption, Func<object> selection = null) { Kind = kind; ObjectKind = kind; Caption = caption; _selection = selection; }
+        public DteWindow(string kind, string caption, Func<object> selection = null) { Kind = kind; ObjectKind = kind; Caption = caption; SelectionSource = selection; }
+        public Func<object> SelectionSource { get; set; }
         public Window Automation => StandIn.For<Window>(this);
         public string Kind { get; }
         public string ObjectKind { get; }
@@ -32,7 +32,7 @@ namespace V3sHost
         public int Top => 0;
         public int Width => 1024;
         public int Height => 768;
-        public object Selection => _selection?.Invoke();
+        public object Selection => SelectionSource?.Invoke();
         public void Activate() { }
     }
 
@@ -165,10 +165,10 @@ namespace V3sHost
         public HostDocument ActiveDocument { get; private set; }
         public IReadOnlyList<HostDocument> Documents => _documents;
 
-        public DteWindow ToolWindow(string kind, Func<object> selection = null)
+        public DteWindow ToolWindow(string kind)
         {
             kind = kind ?? "";
-            return _toolWindows.TryGetValue(kind, out var w) ? w : _toolWindows[kind] = new DteWindow(kind, kind, selection);
+            return _toolWindows.TryGetValue(kind, out var w) ? w : _toolWindows[kind] = new DteWindow(kind, kind);
         }
 
         /// <summary>

@@ -62,7 +62,7 @@ namespace V3sHost
                         break;
                     case "root":
                         action += " " + args[++i];
-                        ContextMenu(host, control, tree, args[i], "Set as Root");
+                        Console.WriteLine("menu: " + string.Join(", ", ContextMenu(host, control, tree, args[i], "Set as Root")));
                         break;
                     case "goto":
                         action += " " + args[++i];
@@ -102,7 +102,7 @@ namespace V3sHost
                 {
                     Console.WriteLine("--- " + action + " " + args[i + 1]);
                     int shown = host.Dialogs.Shown.Count;
-                    ContextMenu(host, control, tree, args[++i], items[action]);
+                    Console.WriteLine("menu: " + string.Join(", ", ContextMenu(host, control, tree, args[++i], items[action])));
                     host.Ide.Settle();
                     Console.WriteLine("caret: " + Caret(host));
                     foreach (var row in FindSymbolsRows(host))
@@ -290,7 +290,7 @@ namespace V3sHost
         /// <summary>
         /// The messages reach the package's input hook with the hook data starting with the value.
         /// </summary>
-        private static void SendToHook(VsHost host, V3sInputHook hook, int value, params int[] messages)
+        public static void SendToHook(VsHost host, V3sInputHook hook, int value, params int[] messages)
         {
             host.Ui.Invoke(() =>
             {
@@ -367,9 +367,16 @@ namespace V3sHost
             return host.Ui.Invoke(() => StandIn.TargetOf(host.LanguagePackage.FindToolWindow(pane, 0, false)?.Frame) as ToolWindowFrame);
         }
 
-        private static Control Find(Control control, string name) => control.Controls.Find(name, true).Single();
+        public static Control Find(Control control, string name) => control.Controls.Find(name, true).Single();
 
-        private static ToolStripItem Item(Control control, string name) => control.Controls.OfType<ToolStrip>().SelectMany(s => s.Items.Find(name, true)).Single();
+        /// <summary>
+        /// The tool strip item of the name, also among the drop-down items.
+        /// </summary>
+        public static ToolStripItem Item(Control control, string name)
+        {
+            IEnumerable<ToolStripItem> All(ToolStripItemCollection items) => items.Cast<ToolStripItem>().SelectMany(i => new[] { i }.Concat(i is ToolStripDropDownItem d ? All(d.DropDownItems) : new ToolStripItem[0]));
+            return control.Controls.OfType<ToolStrip>().SelectMany(s => All(s.Items)).Single(i => i.Name == name);
+        }
 
         /// <summary>
         /// The nodes in the order shown, indented by level; a highlighted node is marked with *.
@@ -432,18 +439,19 @@ namespace V3sHost
         }
 
         /// <summary>
-        /// The user right-clicks the node and picks the item of the context menu that opens; prints
-        /// which items the menu offers.
+        /// The user right-clicks the node and picks the item of the context menu that opens; the
+        /// items the menu offered ("(disabled)" after those it greyed out).
         /// </summary>
-        public static void ContextMenu(VsHost host, Control control, TreeView tree, string path, string item)
+        public static List<string> ContextMenu(VsHost host, Control control, TreeView tree, string path, string item)
         {
             ClickNode(host, tree, path, MouseButtons.Right);
-            host.Ui.Invoke(() =>
+            return host.Ui.Invoke(() =>
             {
                 var menu = (ContextMenuStrip)control.GetType().GetField("cxtMenu", Private).GetValue(control);
-                Console.WriteLine("menu: " + string.Join(", ", menu.Items.OfType<ToolStripMenuItem>().Select(m => m.Text + (m.Enabled ? "" : " (disabled)"))));
+                var offered = menu.Items.OfType<ToolStripMenuItem>().Select(m => m.Text + (m.Enabled ? "" : " (disabled)")).ToList();
                 menu.Close();
                 menu.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == item).PerformClick();
+                return offered;
             });
         }
 
