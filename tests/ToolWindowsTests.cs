@@ -199,19 +199,22 @@ namespace Tests
             {
                 V3sCore.Settings.UserOptions.LibraryViewShowStdLibs = false;
                 var control = Show(0x91, typeof(V3sLibraryToolwindow));
+                // The project's library; documents open outside the project have their own.
+                List<string> Work() => Tree(control, "tvLibraries").SkipWhile(l => l != "work").TakeWhile((l, n) => n == 0 || l.StartsWith(" ")).ToList();
                 Click(control, "btnSortName");
                 Click(control, "btnDetailsFew");
                 Assert.Equal(new[]
                 {
                     "work", "  rtl (entity tw_cnt): architecture", "  rtl (entity tw_reg): architecture", "  rtl (entity tw_top): architecture",
                     "  tw_cnt: entity", "  tw_pkg: package head", "  tw_reg: entity", "  tw_top: entity",
-                }, Tree(control, "tvLibraries"));
+                }, Work());
+                Assert.DoesNotContain("IEEE", Tree(control, "tvLibraries"));
                 Click(control, "btnDetailsNormal");
-                Assert.Equal(new[] { "  tw_pkg: package head", "    tw_width: constant" }, Tree(control, "tvLibraries").SkipWhile(l => l != "  tw_pkg: package head").Take(2));
+                Assert.Equal(new[] { "  tw_pkg: package head", "    tw_width: constant" }, Work().SkipWhile(l => l != "  tw_pkg: package head").Take(2));
                 Click(control, "btnDetailsAll");
-                Assert.Equal(new[] { "work", "  cnt.vhd", "    rtl (entity tw_cnt): architecture", "      u_r (entity work.tw_reg): instance" }, Tree(control, "tvLibraries").Take(4));
+                Assert.Equal(new[] { "work", "  cnt.vhd", "    rtl (entity tw_cnt): architecture", "      u_r (entity work.tw_reg): instance" }, Work().Take(4));
                 Click(control, "btnShowStdLibs");
-                Assert.Equal(new[] { "IEEE", "STD", "work" }, Tree(control, "tvLibraries").Where(l => !l.StartsWith(" ")));
+                Assert.Equal(new[] { "IEEE", "STD" }, Tree(control, "tvLibraries").Where(l => l == "IEEE" || l == "STD"));
                 Assert.Contains("    std_logic_1164: package head", Tree(control, "tvLibraries"));
             });
         }
@@ -262,14 +265,21 @@ namespace Tests
                     "  [Packages]", "  tw_pkg (Package: work.tw_pkg) pkg.vhd(1:9)",
                 }, Verbs.QuickSearchResults(Host));
                 Host.Ui.Invoke(() => Verbs.Find(form, "txtSearch").Text = "u_");
-                Assert.Equal(new[] { "  [Instances]", "  u_a", "  u_b", "  u_c", "  u_r" }, Verbs.QuickSearchResults(Host).Select(l => l.Split(' ').Take(3).Aggregate((a, b) => a + " " + b)).Distinct());
+                // Other documents open in the run may hold instances too; the project's are named by
+                // their labels, in name order.
+                Assert.Equal(new[]
+                {
+                    "  u_a (Instance: work.u_a_instance) top.vhd(13:21)", "  u_b (Instance: work.u_b_instance) top.vhd(9:21)",
+                    "  u_c (Instance: work.u_c_instance) top.vhd(11:23)", "  u_r (Instance: work.u_r_instance) cnt.vhd(8:21)",
+                }, Verbs.QuickSearchResults(Host).Where(l => l.Contains(".vhd(")));
+                Assert.Equal("  [Instances]", Verbs.QuickSearchResults(Host)[0]);
 
                 // The options popup sets the scopes: with symbols of packages on, the constant is found.
                 Host.Ui.Invoke(() =>
                 {
                     ((Button)Verbs.Find(form, "btnOptions")).PerformClick();
                     ((CheckBox)Verbs.Find(Application.OpenForms.OfType<QuickSearchOptions>().Single(), "chkSymbols")).Checked = true;
-                    Verbs.Find(form, "txtSearch").Text = "width";
+                    Verbs.Find(form, "txtSearch").Text = "tw_width";
                 });
                 Assert.True(V3sCore.Settings.QuickSearch.SearchSymbols);
                 Assert.Equal(new[] { "  [Symbols]", "  tw_width (Signal: work.tw_width) pkg.vhd(2:12)" }, Verbs.QuickSearchResults(Host));

@@ -25,7 +25,8 @@ namespace V3sHost
         /// view), then acts in order: "filter TEXT", "sort name|type|location", "freeze", "refresh",
         /// "top" (top-level entity as root), "file DOC" (DOC's file as root), "root NODE" and "goto
         /// NODE" (context menu Set as Root, a click on the node; NODE by its texts, e.g.
-        /// "rtl/counter: u_cnt"), "edit FILE LINE TEXT" (inserts the line before LINE and saves).
+        /// "rtl(top)/work.counter: u_cnt"), "edit FILE LINE TEXT" (inserts the line before LINE and
+        /// saves).
         /// Prints the tree after each, highlighted nodes marked with *.
         /// </summary>
         public static void Hierarchy(VsHost host, string[] args)
