@@ -33,7 +33,7 @@ namespace System.Windows
 namespace System.Windows.Media
 {
     /// <summary>
-    /// A node of WPF's visual tree, the base of its elements.
+    /// A WPF visual; the shell's DPI helpers name the type.
     /// </summary>
     public class Visual : DependencyObject
     {
