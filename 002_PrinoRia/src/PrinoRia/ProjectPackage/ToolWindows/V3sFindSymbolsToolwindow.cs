@@ -25,8 +25,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows {
         public V3sFindSymbolsToolwindow() : base(null) {
             // Entered before the control is built so it is created system-DPI aware; the scope is
             // never disposed here.
-            // Seam for the Mono stand-in of the IDE, which has no WPF for the shell's DPI helper.
-            try { _dpi = DpiAwareness.EnterDpiScope(DpiAwarenessContext.SystemAware); } catch (TypeLoadException) { }
+            _dpi = DpiAwareness.EnterDpiScope(DpiAwarenessContext.SystemAware);
 
             _control = new V3sFindSymbolsControl();
             Caption = "V3S Find Symbols";
