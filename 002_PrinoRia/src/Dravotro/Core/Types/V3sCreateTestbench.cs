@@ -90,7 +90,7 @@ namespace Dravotro.Core.Types
       if (lstGeneric.Count > 0)
       {
         // Generics without a default become constants initialised to "0".
-        lstGeneric.ForEach(it => sw_vhd.AppendLine($"constant {it.Name}: {it.Type} := {it.DefaultValue ?? "0"};"));
+        lstGeneric.ForEach(it => sw_vhd.AppendLine($"constant {it.Name}: {it.Type} := {(it.DefaultValue.IsEmpty() ? "0" : it.DefaultValue)};"));
         sw_vhd.AppendLine();
       }
 
@@ -237,7 +237,8 @@ namespace Dravotro.Core.Types
       }
       // Forces exactly one trailing backslash, so the later string concatenations with the name
       // and extension form valid paths.
-      dir = (dir.TrimEnd('/', '\\') + "\\");
+      // Mono seam: the separator of the platform, since the paths below are also compared and made relative.
+      dir = (dir.TrimEnd('/', '\\') + Path.DirectorySeparatorChar);
       Directory.CreateDirectory(dir);
 
       // After the trim, a directory that was empty becomes just "\", which has length 1 and is
