@@ -61,7 +61,8 @@ namespace PrinoRia.ProjectPackage.ToolWindows
             nudWaveDepth.Value = Math.Max(nudWaveDepth.Minimum, Math.Min(nudWaveDepth.Maximum, cfg.MsAddWaveDepth));
             chkAddToProject.Checked = cfg.AddToProject;
 
-            cboEntity.SelectedIndex = entity != null ? _entities.IndexOf(entity) : (_entities.Count > 0 ? 0 : -1);
+            // Without a preselected entity none is proposed; creating then fails in V3sCreateTestbench.
+            cboEntity.SelectedIndex = entity != null ? _entities.IndexOf(entity) : -1;
             UpdateGui();
         }
 
@@ -101,7 +102,6 @@ namespace PrinoRia.ProjectPackage.ToolWindows
             cboReset.Enabled = lblResetPeriod.Enabled = txtResetPeriod.Enabled = chkResetActiveLow.Enabled = chkReset.Checked;
             // Releasing the reset on a clock edge needs the clock.
             chkResetDeassertSync.Enabled = chkReset.Checked && chkClock.Checked;
-            btnCreate.Enabled = SelectedEntity != null && txtName.Text.Trim().Length > 0;
         }
 
         private void OnInputChanged(object sender, EventArgs e)
