@@ -1,7 +1,8 @@
 // Stand-in for Solution Explorer and the Properties window: the user's actions on the nodes of a
 // project go to the project's hierarchy as the IDE sends them (commands after asking their state,
-// in-place rename through the edit label, delete through the node or the delete handler, drag and
-// drop), and the Properties window shows a node's browse object through its property descriptors.
+// then to the package's command handlers if the project doesn't know them; in-place rename
+// through the edit label, delete through the node or the delete handler, drag and drop), and the
+// Properties window shows a node's browse object through its property descriptors.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -71,19 +72,39 @@ namespace V3sHost
             {
                 var cmds = new[] { new OLECMD { cmdID = cmd } };
                 ((IVsUIHierarchy)Project).QueryStatusCommand(id, ref group, 1, cmds, IntPtr.Zero);
+                // A command the node doesn't know goes on to the packages' command handlers.
+                if (cmds[0].cmdf == 0)
+                    ((IOleCommandTarget)_host.MenuCommands).QueryStatus(ref group, 1, cmds, IntPtr.Zero);
                 return (OLECMDF)cmds[0].cmdf;
             });
         }
 
         /// <summary>
         /// Runs a command on the node, if its menu offers it enabled; else OLECMDERR_E_DISABLED.
+        /// A command the project doesn't handle goes on to the package's command handlers, as
+        /// the IDE routes it.
         /// </summary>
         public int Command(uint id, Guid group, uint cmd)
         {
             var status = Status(id, group, cmd);
             if ((status & OLECMDF.OLECMDF_ENABLED) == 0 || (status & OLECMDF.OLECMDF_INVISIBLE) != 0)
                 return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_DISABLED;
-            return _host.Ui.Invoke(() => ((IVsUIHierarchy)Project).ExecCommand(id, ref group, cmd, 0, IntPtr.Zero, IntPtr.Zero));
+            return _host.Ui.Invoke(() =>
+            {
+                int hr = ((IVsUIHierarchy)Project).ExecCommand(id, ref group, cmd, 0, IntPtr.Zero, IntPtr.Zero);
+                if (hr == (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED || hr == (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_UNKNOWNGROUP)
+                    hr = ((IOleCommandTarget)_host.MenuCommands).Exec(ref group, cmd, 0, IntPtr.Zero, IntPtr.Zero);
+                return hr;
+            });
+        }
+
+        /// <summary>
+        /// Double-click on the node: its default action (a file opens in its editor).
+        /// </summary>
+        public int DoubleClick(uint id)
+        {
+            var group = VSConstants.GUID_VsUIHierarchyWindowCmds;
+            return _host.Ui.Invoke(() => ((IVsUIHierarchy)Project).ExecCommand(id, ref group, (uint)VSConstants.VsUIHierarchyWindowCmdIds.UIHWCMDID_DoubleClick, 0, IntPtr.Zero, IntPtr.Zero));
         }
 
         /// <summary>
