@@ -119,6 +119,20 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// The testbench with its indentation (levels of the VHDL tab size, which a settings import
+        /// of another test may have changed) as four spaces a level.
+        /// </summary>
+        private string ReadTestbench(string path)
+        {
+            int tab = _f.Host.Ui.Invoke(() => V3sCore.Settings.Vhdl.TabSize);
+            return string.Join("\n", File.ReadAllText(path).Replace("\r", "").Split('\n').Select(line =>
+            {
+                var text = line.TrimStart(' ');
+                return new string(' ', (line.Length - text.Length) / tab * 4) + text;
+            }));
+        }
+
         private static T Control<T>(Form form, string name) where T : Control => (T)form.Controls.Find(name, true).Single();
 
         [Fact]
@@ -137,7 +151,7 @@ namespace Tests
                 });
                 Assert.Equal("mylib.counter counter_tb clk rst", offered);
 
-                var vhd = File.ReadAllText(Path.Combine(sim, "counter_tb.vhd")).Replace("\r", "");
+                var vhd = ReadTestbench(Path.Combine(sim, "counter_tb.vhd"));
                 Assert.StartsWith("library ieee;\n    use ieee.std_logic_1164.all;\n    use ieee.numeric_std.all;\n", vhd);
                 Assert.Contains("\nlibrary mylib;\n", vhd);
                 Assert.Contains("\nentity counter_tb is\nend entity counter_tb;\n", vhd);
@@ -276,7 +290,7 @@ namespace Tests
                         Control<TextBox>(form, "txtResetPeriod").Text = "long";
                         Verbs.FillTestbenchDialog(form, new Dictionary<string, string> { ["clock"] = "none" });
                     });
-                    var vhd = File.ReadAllText(Path.Combine(outside, "counter_tb.vhd")).Replace("\r", "");
+                    var vhd = ReadTestbench(Path.Combine(outside, "counter_tb.vhd"));
                     Assert.DoesNotContain("CLK_PERIOD", vhd);
                     Assert.DoesNotContain("clock_p", vhd);
                     Assert.Contains("\n    constant RST_HOLD_DURATION: time := 0 ns;\n", vhd);
