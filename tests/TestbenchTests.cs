@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Microsoft.VisualStudio;
+using Microsoft.VisualStudio.Shell.Interop;
 using Dravotro.Common;
 using Dravotro.Common.MPF;
 using PrinoRia.Debug;
@@ -170,6 +171,8 @@ namespace Tests
 
                 Assert.NotEqual(VSConstants.VSITEMID_NIL, explorer.Find("rtl/sim/counter_tb.vhd"));
                 Assert.True(V3sCore.ScopeTreeManager.TryGetFile(Path.Combine(sim, "counter_tb.vhd"), out _));
+                Assert.Equal(VSConstants.S_OK, _f.Host.Ui.Invoke(() => ((IPersistFileFormat)explorer.Project).Save(null, 1, 0)));
+                Assert.Matches(@"<Content Include=""rtl[/\\]sim[/\\]counter_tb\.vhd"" />", File.ReadAllText(file));
             }
             finally
             {
