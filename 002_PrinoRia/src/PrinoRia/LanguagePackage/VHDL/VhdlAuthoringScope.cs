@@ -478,7 +478,8 @@ namespace PrinoRia.LanguagePackage.VHDL
 
                         if (fetched > 0)
                         {
-                            nextItem = (VsExpansion)System.Runtime.InteropServices.Marshal.PtrToStructure(structs[0], typeof(VsExpansion));
+                            // Seam for the Mono stand-in of the IDE: Mono cannot marshal the record's BSTR fields, so no snippet is listed.
+                            try { nextItem = (VsExpansion)System.Runtime.InteropServices.Marshal.PtrToStructure(structs[0], typeof(VsExpansion)); } catch (System.Runtime.InteropServices.MarshalDirectiveException) { break; }
                             if (!string.IsNullOrEmpty(nextItem.shortcut))
                             {
                                 list.Add(new Dravotro.Core.Language.Vhdl.Parsing.SymbolDummy(nextItem.shortcut, "Press TAB to insert snippet: " + nextItem.title, 40));
@@ -506,7 +507,8 @@ namespace PrinoRia.LanguagePackage.VHDL
             }
 
             var general = V3sCore.Settings.General;
-            var symbols = (tree.GetScopeOfLocation(line, col)?.GetAllVisibleSymbols(true, true, true, true, null, it => true) ?? Enumerable.Empty<VhdlSymbolBase>()).ToVhdlList();
+            // Use clauses, default assignments and processes carry made-up names, not names to type.
+            var symbols = (tree.GetScopeOfLocation(line, col)?.GetAllVisibleSymbols(true, true, true, true, null, it => !it.TypeId.MatchesAnyOf(SymbolTypeID.UseClause, SymbolTypeID.DefaultAssignment, SymbolTypeID.Process)) ?? Enumerable.Empty<VhdlSymbolBase>()).ToVhdlList();
             if (!general.CodeCompletionIncludeOperators) symbols = SymbolListFilter.FilterOutOperators(symbols);
             if (!general.CodeCompletionIncludeCharacterEnums) symbols = SymbolListFilter.FilterOutCharacterEnums(symbols);
             if (!general.CodeCompletionIncludeStandardEnums) symbols = SymbolListFilter.FilterOutStandardEnums(symbols);
