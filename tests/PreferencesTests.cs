@@ -51,6 +51,8 @@ namespace Tests
         {
             string saved = Path.GetTempFileName();
             Host.Ui.Invoke(() => V3sCore.Settings.SaveToFile(saved));
+            // The tab sizes are the editor's; loading the settings applies the stored ones to it.
+            var tabs = Host.Ui.Invoke(() => (PrinoRia.VhdlLanguageService.Preferences.TabSize, PrinoRia.VerilogLanguageService.Preferences.TabSize));
             try
             {
                 test();
@@ -61,6 +63,8 @@ namespace Tests
                 {
                     V3sCore.Settings.LoadFromFile(saved, true, false, true, true);
                     V3sCore.Settings.Vhdl.Naming.ReloadSettings();
+                    PrinoRia.VhdlLanguageService.Preferences.TabSize = tabs.Item1;
+                    PrinoRia.VerilogLanguageService.Preferences.TabSize = tabs.Item2;
                 });
                 File.Delete(saved);
             }
