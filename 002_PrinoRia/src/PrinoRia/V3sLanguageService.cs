@@ -159,6 +159,8 @@ namespace PrinoRia
                 _docEvents.DocumentOpening += OnDocumentOpening;
                 _docEvents.DocumentClosing += OnDocumentClosing;
             }
+
+            CreateDebugForm();
         }
 
         public static void OnInstalledVersionChanged(V3sVersion oldVersion, V3sVersion newVersion)

@@ -222,6 +222,11 @@ namespace Dravotro.Integration.VisualStudio {
 					AddCommandToMenu(mcs, V3sGuids.GuidV3sCustomCommands, 0x001, new V3sCommandHandlerNewVirtualFolder());
 					AddCommandToMenu(mcs, V3sGuids.GuidV3sCustomCommands, 0x003, new V3sCommandHandlerExistingFolder());
 					AddCommandToMenu(mcs, V3sGuids.GuidV3sCustomCommands, 0x004, new V3sCommandHandlerTestbench());
+					if(V3sCore.DebugEnabled) {
+						// debug build: release tests and performance comparison
+						AddCommandToMenu(mcs, V3sGuids.GuidV3sMenuCommands, 0x71, new V3sCommandHandlerReleaseTests());
+						AddCommandToMenu(mcs, V3sGuids.GuidV3sMenuCommands, 0x72, new V3sCommandHandlerPerformanceTest());
+					}
 				}
 
 				_oldVersion = Utils.GetRegistryValue("InstalledVersion");
