@@ -167,6 +167,41 @@ namespace V3sHost
         }
 
         public int GetSnippetShortCutKeybindingState(out int fBound) { fBound = 1; return VSConstants.S_OK; }
+
+        /// <summary>
+        /// The snippets of the language (with a shortcut, if asked), for a completion list.
+        /// </summary>
+        public int EnumerateExpansions(Guid guidLang, int fShortCutOnly, string[] bstrTypes, int iCountTypes, int fIncludeNULLType, int fIncludeDuplicates, out IVsExpansionEnumeration pEnum)
+        {
+            var found = Snippets(guidLang).Where(s => fShortCutOnly == 0 || !string.IsNullOrEmpty(s.Shortcut)).ToList();
+            pEnum = StandIn.For<IVsExpansionEnumeration>(new ExpansionEnumeration(found));
+            return VSConstants.S_OK;
+        }
+    }
+
+    /// <summary>
+    /// The expansion manager's list of snippets: each is handed out as a VsExpansion written to
+    /// the caller's memory.
+    /// </summary>
+    public class ExpansionEnumeration
+    {
+        private readonly List<Snippet> _snippets;
+        private int _next;
+
+        public ExpansionEnumeration(List<Snippet> snippets) { _snippets = snippets; }
+
+        public int GetCount(out uint pCount) { pCount = (uint)_snippets.Count; return VSConstants.S_OK; }
+
+        public int Next(uint celt, IntPtr[] rgelt, out uint pceltFetched)
+        {
+            pceltFetched = 0;
+            for (; pceltFetched < celt && _next < _snippets.Count; pceltFetched++, _next++)
+            {
+                var s = _snippets[_next];
+                System.Runtime.InteropServices.Marshal.StructureToPtr(new VsExpansion { path = s.Path, title = s.Title, shortcut = s.Shortcut }, rgelt[pceltFetched], false);
+            }
+            return pceltFetched == celt ? VSConstants.S_OK : VSConstants.S_FALSE;
+        }
     }
 
     /// <summary>

@@ -478,7 +478,9 @@ namespace PrinoRia.LanguagePackage.VHDL
 
                         if (fetched > 0)
                         {
-                            nextItem = (VsExpansion)System.Runtime.InteropServices.Marshal.PtrToStructure(structs[0], typeof(VsExpansion));
+                            // Mono marshals no BSTR field back from memory: there the title and shortcut are read one by one.
+                            try { nextItem = (VsExpansion)System.Runtime.InteropServices.Marshal.PtrToStructure(structs[0], typeof(VsExpansion)); }
+                            catch (System.Runtime.InteropServices.MarshalDirectiveException) { nextItem = new VsExpansion { title = ReadBstr(structs[0], 1), shortcut = ReadBstr(structs[0], 2) }; }
                             if (!string.IsNullOrEmpty(nextItem.shortcut))
                             {
                                 list.Add(new Dravotro.Core.Language.Vhdl.Parsing.SymbolDummy(nextItem.shortcut, "Press TAB to insert snippet: " + nextItem.title, 40));
@@ -490,6 +492,15 @@ namespace PrinoRia.LanguagePackage.VHDL
                 }
             }
             return list;
+        }
+
+        /// <summary>
+        /// The string field (by index) of a struct of BSTR fields in memory; null for none.
+        /// </summary>
+        private static string ReadBstr(IntPtr ptr, int field)
+        {
+            IntPtr bstr = System.Runtime.InteropServices.Marshal.ReadIntPtr(ptr, field * IntPtr.Size);
+            return bstr == IntPtr.Zero ? null : System.Runtime.InteropServices.Marshal.PtrToStringBSTR(bstr);
         }
 
         /// <summary>
