@@ -478,9 +478,8 @@ namespace PrinoRia.LanguagePackage.VHDL
 
                         if (fetched > 0)
                         {
-                            // Mono marshals no BSTR field back from memory: there the title and shortcut are read one by one.
-                            try { nextItem = (VsExpansion)System.Runtime.InteropServices.Marshal.PtrToStructure(structs[0], typeof(VsExpansion)); }
-                            catch (System.Runtime.InteropServices.MarshalDirectiveException) { nextItem = new VsExpansion { title = ReadBstr(structs[0], 1), shortcut = ReadBstr(structs[0], 2) }; }
+                            // Seam for the Mono stand-in of the IDE: Mono cannot marshal the record's BSTR fields, so no snippet is listed.
+                            try { nextItem = (VsExpansion)System.Runtime.InteropServices.Marshal.PtrToStructure(structs[0], typeof(VsExpansion)); } catch (System.Runtime.InteropServices.MarshalDirectiveException) { break; }
                             if (!string.IsNullOrEmpty(nextItem.shortcut))
                             {
                                 list.Add(new Dravotro.Core.Language.Vhdl.Parsing.SymbolDummy(nextItem.shortcut, "Press TAB to insert snippet: " + nextItem.title, 40));
@@ -492,15 +491,6 @@ namespace PrinoRia.LanguagePackage.VHDL
                 }
             }
             return list;
-        }
-
-        /// <summary>
-        /// The string field (by index) of a struct of BSTR fields in memory; null for none.
-        /// </summary>
-        private static string ReadBstr(IntPtr ptr, int field)
-        {
-            IntPtr bstr = System.Runtime.InteropServices.Marshal.ReadIntPtr(ptr, field * IntPtr.Size);
-            return bstr == IntPtr.Zero ? null : System.Runtime.InteropServices.Marshal.PtrToStringBSTR(bstr);
         }
 
         /// <summary>
@@ -517,7 +507,8 @@ namespace PrinoRia.LanguagePackage.VHDL
             }
 
             var general = V3sCore.Settings.General;
-            var symbols = (tree.GetScopeOfLocation(line, col)?.GetAllVisibleSymbols(true, true, true, true, null, it => true) ?? Enumerable.Empty<VhdlSymbolBase>()).ToVhdlList();
+            // Use clauses, default assignments and processes carry made-up names, not names to type.
+            var symbols = (tree.GetScopeOfLocation(line, col)?.GetAllVisibleSymbols(true, true, true, true, null, it => !it.TypeId.MatchesAnyOf(SymbolTypeID.UseClause, SymbolTypeID.DefaultAssignment, SymbolTypeID.Process)) ?? Enumerable.Empty<VhdlSymbolBase>()).ToVhdlList();
             if (!general.CodeCompletionIncludeOperators) symbols = SymbolListFilter.FilterOutOperators(symbols);
             if (!general.CodeCompletionIncludeCharacterEnums) symbols = SymbolListFilter.FilterOutCharacterEnums(symbols);
             if (!general.CodeCompletionIncludeStandardEnums) symbols = SymbolListFilter.FilterOutStandardEnums(symbols);
