@@ -114,6 +114,8 @@ namespace PrinoRia.ProjectPackage.ProgressWindow
 			_thread.IsBackground = false;
 			// Start the thread running the form
 			_thread.Start();
+			// Until the form's handle exists, UpdateGui and CloseForm would touch it from the calling thread while the new thread creates it (Mono's WinForms crashes on that).
+			while (!form.IsHandleCreated && _thread.IsAlive) Thread.Sleep(1);
 			return form;
 		}
 		#endregion
