@@ -137,6 +137,22 @@ namespace Tests
         }
 
         [Fact]
+        public void OnlyTheParametersOfASubprogramBodyAreChecked()
+        {
+            const string text =
+                "package q is\n" +
+                "\tprocedure clear(signal st : out bit);\n" +
+                "end package q;\n" +
+                "\n" +
+                "package body q is\n" +
+                "\tprocedure clear(signal st : out bit) is\n" +
+                "\tbegin\n" +
+                "\tend procedure clear;\n" +
+                "end package body q;\n";
+            WithDocument("q.vhd", text, doc => Assert.Equal(new[] { "6,25: Symbol 'st' is defined, but no value is ever assigned to it." }, Errors(doc)));
+        }
+
+        [Fact]
         public void SyntaxErrorIsReportedAtItsCharacterPosition()
         {
             WithDocument("syntax.vhd", "entity syntax is\nend entity syntax;\narchitecture rtl of syntax is\nbegin\n\t\tx <= ;\nend architecture rtl;\n", doc =>

@@ -793,7 +793,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Features
                 }
 
                 // Skip function subroutines, as they are automatically considered to be implemented/not instantiated
-                if (item.Parent?.TypeId == SymbolTypeID.Subroutine && (item.Parent as SymbolSubroutine).SubType == SymbolSubroutine.SubroutineType.Function)
+                if (item.Parent?.TypeId == SymbolTypeID.Subroutine && (item.Parent as SymbolSubroutine).ImplementationType == SymbolSubroutine.Implementation.Declaration)
                     continue;
 
                 // Ignore protected types
