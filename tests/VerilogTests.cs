@@ -244,5 +244,21 @@ namespace Tests
                 naming.ReloadSettings();
             }
         }
+
+        [Fact]
+        public void ModuleLevelRegIsColouredAsARegister()
+        {
+            var doc = Open(("state.v", "module fsm (input clk, input d);\n    reg [1:0] state;\n    always @(posedge clk) state <= {state[0], d};\nendmodule\n"))[0];
+            try
+            {
+                var colours = _f.Host.Ide.Colorize(doc);
+                Assert.Equal("Register Definitions", _f.Host.Ide.ColourName(doc, colours[1][doc.Buffer.GetLine(1).IndexOf("state")]).Replace("V3s - [Vlg] ", ""));
+            }
+            finally
+            {
+                _f.Host.Ide.Close(doc);
+            }
+        }
+
     }
 }

@@ -1185,7 +1185,7 @@ namespace PrinoRia.LanguagePackage.Verilog.Parser
                         }
                         else if (_scopeTree.Current.Type.MatchesAnyOf(ScopeType.SvModule))
                         {
-                            if (modifiers.Contains("reg"))
+                            if (modifiers.Contains("reg") || datatype != null && datatype.Modifiers.Contains("reg"))
                             {
                                 sig.UpdateCategory(VlgSymbolSignal.SignalCategory.Register);
                             }
