@@ -260,5 +260,23 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void MacroStandsForADelay()
+        {
+            var doc = Open(("dly.v",
+                "`define DLY #1\n" +
+                "module dly (input clk, input d, output reg q, output y);\n" +
+                "    assign `DLY y = d;\n" +
+                "    always @(posedge clk) q <= `DLY d;\n" +
+                "endmodule\n"))[0];
+            try
+            {
+                Assert.Empty(Errors(doc));
+            }
+            finally
+            {
+                _f.Host.Ide.Close(doc);
+            }
+        }
     }
 }

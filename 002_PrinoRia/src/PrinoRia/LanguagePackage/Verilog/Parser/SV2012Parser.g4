@@ -461,6 +461,7 @@ drive_strength
 delay3
     : '#' delay_value
     | '#' '(' mintypmax_expression (',' mintypmax_expression)* ')'
+    | MACRO_USAGE
     ;
 
 delay_value
@@ -1331,6 +1332,7 @@ delay_or_event_control
     | event_control
     | REPEAT '(' expression ')' event_control
     | cycle_delay
+    | MACRO_USAGE
     ;
 
 // ============================================================================================
