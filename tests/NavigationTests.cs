@@ -78,6 +78,7 @@ namespace Tests
                 var window = new CompletionWindow(Host, doc);
                 var names = window.Items.Select(i => i.Split('|')[0].Trim()).ToList();
                 Assert.Contains("cnt | cnt: signal", window.Items);
+                Assert.Contains("proc | Press TAB to insert snippet: process (clocked)", window.Items);
                 Assert.Contains("clk", names);
                 Assert.Contains("std_logic", names);
                 Assert.Contains("case", names);

@@ -478,8 +478,9 @@ namespace PrinoRia.LanguagePackage.VHDL
 
                         if (fetched > 0)
                         {
-                            // Seam for the Mono stand-in of the IDE: Mono cannot marshal the record's BSTR fields, so no snippet is listed.
-                            try { nextItem = (VsExpansion)System.Runtime.InteropServices.Marshal.PtrToStructure(structs[0], typeof(VsExpansion)); } catch (System.Runtime.InteropServices.MarshalDirectiveException) { break; }
+                            // Mono marshals no BSTR field back from memory: there the title and shortcut are read one by one.
+                            try { nextItem = (VsExpansion)System.Runtime.InteropServices.Marshal.PtrToStructure(structs[0], typeof(VsExpansion)); }
+                            catch (System.Runtime.InteropServices.MarshalDirectiveException) { nextItem = new VsExpansion { title = ReadBstr(structs[0], 1), shortcut = ReadBstr(structs[0], 2) }; }
                             if (!string.IsNullOrEmpty(nextItem.shortcut))
                             {
                                 list.Add(new Dravotro.Core.Language.Vhdl.Parsing.SymbolDummy(nextItem.shortcut, "Press TAB to insert snippet: " + nextItem.title, 40));
@@ -491,6 +492,15 @@ namespace PrinoRia.LanguagePackage.VHDL
                 }
             }
             return list;
+        }
+
+        /// <summary>
+        /// The string field (by index) of a struct of BSTR fields in memory; null for none.
+        /// </summary>
+        private static string ReadBstr(IntPtr ptr, int field)
+        {
+            IntPtr bstr = System.Runtime.InteropServices.Marshal.ReadIntPtr(ptr, field * IntPtr.Size);
+            return bstr == IntPtr.Zero ? null : System.Runtime.InteropServices.Marshal.PtrToStringBSTR(bstr);
         }
 
         /// <summary>
@@ -519,7 +529,8 @@ namespace PrinoRia.LanguagePackage.VHDL
 
             foreach (var entry in entries.GroupBy(it => it.text.ToLowerFast()).Select(it => it.First()).OrderBy(it => it.text, StringComparer.OrdinalIgnoreCase))
             {
-                decls.Add(entry.sym.ShortSignature(), entry.text, entry.text, entry.sym.GlyphIndex);
+                // A snippet's description is the code text it was made with ("Press TAB to insert snippet: ...").
+                decls.Add(entry.sym is SymbolDummy ? entry.sym.HdlCode() : entry.sym.ShortSignature(), entry.text, entry.text, entry.sym.GlyphIndex);
             }
             return decls;
         }
