@@ -132,6 +132,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ParameterInfoOfADirectEntityInstanceShowsTheEntitysPorts()
+        {
+            string text = Counter.Replace("  count <= cnt;", "  u_cnt : entity work.nav_counter port map (clk, open);");
+            At(text, 26, 47, doc =>
+            {
+                Verbs.Command(Host, doc, VSConstants.VSStd2KCmdID.PARAMINFO);
+                Assert.Equal("overload 1 of 1: nav_counter([ clk: std_logic], count: out integer)", Verbs.MethodTip(Host, doc));
+            });
+        }
+
+        [Fact]
         public void QuickInfoShowsDeclarationsLiteralsValuesAndTheErrorsThere()
         {
             At(Counter, 1, 1, doc =>

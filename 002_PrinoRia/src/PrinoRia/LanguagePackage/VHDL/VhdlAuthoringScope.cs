@@ -76,7 +76,7 @@ namespace PrinoRia.LanguagePackage.VHDL
 
                             if (lastCallee != null)
                             {
-                                if (allCallees.Count >= 2)
+                                if (allCallees.Count >= 2 && allCallees[allCallees.Count - 2].TypeId != SymbolTypeID.Library)
                                 {
                                     // allCallees mirrors the selected name part by part, so the
                                     // second-to-last entry is the prefix before the final dot. Its
@@ -107,8 +107,9 @@ namespace PrinoRia.LanguagePackage.VHDL
                                 }
                                 else
                                 {
-                                    // A single resolved part has no prefix to search, so the
-                                    // resolved symbol is the only candidate.
+                                    // A single resolved part has no prefix to search, nor has a
+                                    // library prefix (work.adder) a scope, so the resolved symbol is
+                                    // the only candidate.
                                     calleeList = new VhdlSymbolList(lastCallee);
                                 }
                             }
