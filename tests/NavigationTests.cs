@@ -272,6 +272,8 @@ namespace Tests
             {
                 Assert.Equal("Error: Renaming symbols from the default libraries is not allowed.", rename(doc, 6, 20, null));
                 Assert.Equal("'9x' is not a valid identifier.", rename(doc, 14, 10, "9x"));
+                Assert.Equal("'signal' is not a valid identifier.", rename(doc, 14, 10, "signal"));
+                Assert.Equal("Error: Please select a valid identifier/symbol for renaming.", rename(doc, 20, 3, null));
                 Host.Ui.Invoke(() => doc.Buffer.Replace(26, 0, 26, 0, " "));
                 Assert.StartsWith("Error: The parser is still running.", rename(doc, 14, 10, null));
                 Assert.Equal("signal cnt : integer := 0;", Line(doc, 14).Trim());

@@ -103,6 +103,10 @@ namespace PrinoRia.LanguagePackage.VHDL.Parser
             // Every VHDL-2008 keyword is reserved, also the PSL ones the rules do not use, so an
             // identifier can never take a keyword's place.
             MarkReservedWords(VhdlKeywords.ToArray());
+            // Irony gives a keyword the identifier token type (only its colour is the keyword's);
+            // to the editor a reserved word is a keyword, so it is no identifier to rename.
+            foreach (var word in VhdlKeywords)
+                ToTerm(word).EditorInfo = new TokenEditorInfo(TokenType.Keyword, TokenColor.Keyword, TokenTriggers.None);
 
             var kAccess = ToTerm("access");
             var kAfter = ToTerm("after");
