@@ -263,7 +263,7 @@ namespace Tests
                 _f.Host.Ui.Invoke(() => doc.View.SetCaretPos(12, 4));
                 Keyboard.Type(_f.Host, doc, "inst\t");
                 _f.Host.Ui.Invoke(() => doc.Buffer.Expansion.SetField("instance", "entity work.instfill"));
-                Assert.Equal(new[] { "    i_instfill: entity work.instfill", "    port map (" }, Enumerable.Range(12, 2).Select(i => Line(doc, i)));
+                Assert.Equal(new[] { "    i_instfill: entity work.instfill", "        port map (" }, Enumerable.Range(12, 2).Select(i => Line(doc, i)));
                 Assert.Contains("reset => reset,", doc.Buffer.Text);
             }
             finally { Close(doc); }
@@ -281,8 +281,9 @@ namespace Tests
                 Assert.Contains(fields, f => f.StartsWith("var = myVariable [") && f.Contains("state"));
                 _f.Host.Ui.Invoke(() => doc.Buffer.Expansion.SetField("var", "state"));
                 Assert.Contains("case state is", doc.Buffer.Text);
-                Assert.Equal(new[] { "when idle =>", "when run =>", "when done =>" },
-                    doc.Buffer.Text.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("when") && !l.Contains("others")));
+                // Each branch at the level of "when others", one deeper than the case.
+                Assert.Equal(new[] { "        when idle =>", "        when run =>", "        when done =>", "        when others =>" },
+                    doc.Buffer.Text.Split('\n').Where(l => l.Trim().StartsWith("when")));
             }
             finally { Close(doc); }
         }

@@ -3,8 +3,8 @@
 // index file and the search paths), looks them up by shortcut and offers them in the insertion
 // picker; the buffer's IVsExpansion inserts one, and an expansion session (IVsExpansionSession)
 // keeps its fields: it fills them with their defaults and the values of their snippet functions
-// (IVsExpansionFunction, from the client), has the client format the inserted text, and moves
-// between the fields until the expansion ends.
+// (IVsExpansionFunction, from the client), has the client format the inserted text and the text a
+// function puts in a field, and moves between the fields until the expansion ends.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -408,7 +408,12 @@ namespace V3sHost
             {
                 if (f.Func.FieldChanged(field.Id, out int requery) == VSConstants.S_OK && requery != 0
                     && f.Func.GetCurrentValue(out string v, out int has) == VSConstants.S_OK && has != 0)
+                {
                     SetField(f, v, depth + 1);
+                    // The client formats the field's new text, as it formatted the inserted snippet.
+                    foreach (var mark in f.Marks)
+                        _client.FormatSpan(_buffer.Lines, new[] { Span(mark[0], mark[1]) });
+                }
             }
         }
 
