@@ -78,6 +78,7 @@ namespace Tests
                 var window = new CompletionWindow(Host, doc);
                 var names = window.Items.Select(i => i.Split('|')[0].Trim()).ToList();
                 Assert.Contains("cnt | cnt: signal", window.Items);
+                Assert.Contains("proc | Press TAB to insert snippet: process (clocked)", window.Items);
                 Assert.Contains("clk", names);
                 Assert.Contains("std_logic", names);
                 Assert.Contains("case", names);
@@ -127,6 +128,17 @@ namespace Tests
             {
                 Verbs.Command(Host, doc, VSConstants.VSStd2KCmdID.PARAMINFO);
                 Assert.Equal("overload 1 of 1: inc( a: integer,[ b: integer])return integer", Verbs.MethodTip(Host, doc));
+            });
+        }
+
+        [Fact]
+        public void ParameterInfoOfADirectEntityInstanceShowsTheEntitysPorts()
+        {
+            string text = Counter.Replace("  count <= cnt;", "  u_cnt : entity work.nav_counter port map (clk, open);");
+            At(text, 26, 47, doc =>
+            {
+                Verbs.Command(Host, doc, VSConstants.VSStd2KCmdID.PARAMINFO);
+                Assert.Equal("overload 1 of 1: nav_counter([ clk: std_logic], count: out integer)", Verbs.MethodTip(Host, doc));
             });
         }
 
@@ -260,6 +272,8 @@ namespace Tests
             {
                 Assert.Equal("Error: Renaming symbols from the default libraries is not allowed.", rename(doc, 6, 20, null));
                 Assert.Equal("'9x' is not a valid identifier.", rename(doc, 14, 10, "9x"));
+                Assert.Equal("'signal' is not a valid identifier.", rename(doc, 14, 10, "signal"));
+                Assert.Equal("Error: Please select a valid identifier/symbol for renaming.", rename(doc, 20, 3, null));
                 Host.Ui.Invoke(() => doc.Buffer.Replace(26, 0, 26, 0, " "));
                 Assert.StartsWith("Error: The parser is still running.", rename(doc, 14, 10, null));
                 Assert.Equal("signal cnt : integer := 0;", Line(doc, 14).Trim());
