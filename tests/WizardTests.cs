@@ -1,5 +1,8 @@
 using System.IO;
 using System.Linq;
+using Microsoft.VisualStudio;
+using Dravotro.Common;
+using PrinoRia.ProjectPackage;
 using V3sHost;
 using Xunit;
 
@@ -20,6 +23,17 @@ namespace Tests
         private Verbs.WizardRun Run(string dest, string kind, string file = null, string import = "auto")
             => Verbs.RunWizard(_f.Host, dest, "Proj", kind, file, import);
 
+        /// <summary>
+        /// Opens the project file the wizard wrote; the library files it writes anew are taken by
+        /// the file poll here, as in ProjectTests.
+        /// </summary>
+        private V3sProjectNode Open(Verbs.WizardRun run)
+        {
+            _f.Host.OpenSolution(run.ProjectFile);
+            _f.Host.Ui.Invoke(FileWatcher.PollForChanges);
+            return (V3sProjectNode)_f.Host.Solution.Projects.Single();
+        }
+
         [Fact]
         public void EmptyProjectHasNoFilesAndAddsNoTemplateFile()
         {
@@ -36,17 +50,37 @@ namespace Tests
             var run = Run(Path.Combine(HostFixture.Files(), "Proj"), "hello");
             Assert.Contains("hello.vhd (work)", run.Summary);
             Assert.Contains("<TopLevelEntity>hello_world</TopLevelEntity>", run.Items);
+            Assert.Contains("<Content Include=\"hello.vhd\">", run.Items);
             Assert.Equal(new[] { "hello.vhd" }, run.Added);
         }
 
         [Fact]
-        public void SampleProjectAddsItsFiveFilesWithTopLevelEntityTop()
+        public void SampleProjectOpensWithItsFiveFilesInTheirLibrariesParsedAndTopLevelEntityTop()
         {
-            var run = Run(Path.Combine(HostFixture.Files(), "Proj"), "sample");
+            var dest = Path.Combine(HostFixture.Files(), "Proj");
+            var run = Run(dest, "sample");
             Assert.Contains("clocking_lib.vhd (clocking_lib)", run.Summary);
-            Assert.Contains("spi_lib.vhd (spi_lib)", run.Summary);
-            Assert.Contains("<TopLevelEntity>top</TopLevelEntity>", run.Items);
             Assert.Equal(new[] { "clocking_lib.vhd", "spi_lib.vhd", "spi.vhd", "top.vhd", "uart.v" }, run.Added);
+            var project = Open(run);
+            try
+            {
+                Assert.Equal("top", project.GetProjectProperty("TopLevelEntity"));
+                foreach (var (file, library) in new[] { ("clocking_lib.vhd", "clocking_lib"), ("spi_lib.vhd", "spi_lib"), ("spi.vhd", "work"), ("top.vhd", "work"), ("uart.v", "work") })
+                {
+                    Assert.True(V3sCore.ScopeTreeManager.TryGetFile(Path.Combine(dest, file), out var handler), file);
+                    Assert.Equal(library, handler.Library);
+                    Assert.Empty(handler.FileScope.Tree.SyntaxErrors);
+                }
+                // Open, top is checked: what it uses from the other four files' libraries resolves.
+                var top = _f.Host.Ide.Open(Path.Combine(dest, "top.vhd"));
+                _f.Host.Ide.Settle();
+                Assert.DoesNotContain(_f.Host.TaskList.Tasks, t => t.Document == top.Path);
+                _f.Host.Ide.Close(top);
+            }
+            finally
+            {
+                _f.Host.CloseSolution();
+            }
         }
 
         [Fact]

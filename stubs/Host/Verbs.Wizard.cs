@@ -1,11 +1,14 @@
-// The new-project wizard as Visual Studio runs it from the project template: RunStarted with the
+// The new-project wizard as Visual Studio runs it from the project template
+// (001_ProjectWizard/src/Template, built beside the wizard's assembly): RunStarted with the
 // replacement parameters and the automation object, the user's steps through the wizard's window,
-// then ShouldAddProjectItem for each file of the template, and $items$ into the project file.
+// then the template's project file written with its parameters and $items$ replaced, and each file
+// of the template that ShouldAddProjectItem lets through copied beside it.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Microsoft.VisualStudio.TemplateWizard;
 
 namespace V3sHost
@@ -13,14 +16,13 @@ namespace V3sHost
     public static partial class Verbs
     {
         /// <summary>
-        /// The files of the project template, which the wizard lets through or leaves out: the
-        /// Hello World file and the five files of the sample project.
+        /// The project template, as the wizard's build puts it beside its assembly.
         /// </summary>
-        public static readonly string[] TemplateFiles = { "hello.vhd", "clocking_lib.vhd", "spi_lib.vhd", "spi.vhd", "top.vhd", "uart.v" };
+        public static readonly string Template = Path.Combine(Path.GetDirectoryName(typeof(Verbs).Assembly.Location), "Template", "V3SProject.vstemplate");
 
         /// <summary>
         /// What a run of the wizard gave: the summary page, $items$ (null when the wizard backed
-        /// out), and the template files added.
+        /// out), the project file written and the template files added.
         /// </summary>
         public class WizardRun
         {
@@ -28,13 +30,15 @@ namespace V3sHost
             public bool FinishEnabled;
             public bool BackedOut;
             public string Items;
+            public string ProjectFile;
             public List<string> Added = new List<string>();
         }
 
         /// <summary>
         /// wizard DESTDIR NAME [empty|hello|sample|quartus FILE.qpf|ise FILE.xise|vivado FILE.xpr] [link|copy|auto]:
         /// makes a new project NAME in DESTDIR through the wizard, and prints its summary page, the
-        /// $items$ and the template files added (the message boxes follow as dialogs).
+        /// $items$, the project file written and the template files added (the message boxes follow
+        /// as dialogs).
         /// </summary>
         public static void Wizard(VsHost host, string[] args)
         {
@@ -49,6 +53,7 @@ namespace V3sHost
             }
             Console.WriteLine("$items$:");
             Console.WriteLine(run.Items.TrimEnd());
+            Console.WriteLine("project file: " + run.ProjectFile);
             foreach (var file in run.Added)
                 Console.WriteLine("added: " + file);
         }
@@ -70,7 +75,10 @@ namespace V3sHost
                 ["$safeprojectname$"] = name,
                 ["$destinationdirectory$"] = destination.Replace('/', '\\').TrimEnd('\\') + "\\",
             };
-            var wizard = (IWizard)Activator.CreateInstance(Type.GetType("ProjectWizard.ProjectWizard, ProjectWizard", true), true);
+            XNamespace ns = "http://schemas.microsoft.com/developer/vstemplate/2005";
+            var template = XDocument.Load(Template);
+            var extension = template.Descendants(ns + "WizardExtension").Single();
+            var wizard = (IWizard)Activator.CreateInstance(Type.GetType(extension.Element(ns + "FullClassName").Value + ", " + extension.Element(ns + "Assembly").Value, true), true);
 
             host.Dialogs.Handle<Form>(form =>
             {
@@ -102,7 +110,12 @@ namespace V3sHost
                 return run;
             }
             run.Items = replacements["$items$"];
-            run.Added = TemplateFiles.Where(f => host.Ui.Invoke(() => wizard.ShouldAddProjectItem(f))).ToList();
+            var project = template.Descendants(ns + "Project").Single();
+            var text = File.ReadAllText(Path.Combine(Path.GetDirectoryName(Template), project.Attribute("File").Value));
+            run.ProjectFile = Path.Combine(destination, name + Path.GetExtension(project.Attribute("File").Value));
+            File.WriteAllText(run.ProjectFile, replacements.Aggregate(text, (t, p) => t.Replace(p.Key, p.Value)));
+            run.Added = project.Elements(ns + "ProjectItem").Select(i => i.Value).Where(f => host.Ui.Invoke(() => wizard.ShouldAddProjectItem(f))).ToList();
+            run.Added.ForEach(f => File.Copy(Path.Combine(Path.GetDirectoryName(Template), f), Path.Combine(destination, f), true));
             return run;
         }
     }

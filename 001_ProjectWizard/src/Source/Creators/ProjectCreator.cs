@@ -184,7 +184,8 @@ namespace ProjectWizard.Source.Creators
             ret += "<ItemGroup>" + Environment.NewLine;
             foreach (CodeFileInfo info in _files)
             {
-                if (File.Exists(info.Filename))
+                // A template's files are copied only after RunStarted, so they are not on disk yet.
+                if (File.Exists(info.Filename) || IsFromTemplate)
                     ret += info.ToV3sProjString();
             }
             ret += "</ItemGroup>" + Environment.NewLine;
