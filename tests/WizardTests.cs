@@ -115,6 +115,28 @@ namespace Tests
         }
 
         [Fact]
+        public void AutomaticImportOpensWithTheLinkedFoldersFromTheCommonPathDown()
+        {
+            var dir = HostFixture.Files(
+                ("ext/prj/top.qpf", "PROJECT_REVISION = \"top\"\n"),
+                ("ext/prj/top.qsf", "set_global_assignment -name VHDL_FILE rtl/pkg/a.vhd\nset_global_assignment -name VERILOG_FILE ../ip/b.v\n"),
+                ("ext/prj/rtl/pkg/a.vhd", "entity a is end;"),
+                ("ext/ip/b.v", "module b; endmodule"));
+            var project = Open(Run(Path.Combine(dir, "Proj"), "quartus", Path.Combine(dir, "ext", "prj", "top.qpf")));
+            try
+            {
+                var explorer = new SolutionExplorer(_f.Host, project);
+                Assert.Equal(new[] { "Libraries", "ext" }, explorer.Children(VSConstants.VSITEMID_ROOT).Select(explorer.Caption));
+                Assert.NotEqual(VSConstants.VSITEMID_NIL, explorer.Find("ext/prj/rtl/pkg/a.vhd"));
+                Assert.NotEqual(VSConstants.VSITEMID_NIL, explorer.Find("ext/ip/b.v"));
+            }
+            finally
+            {
+                _f.Host.CloseSolution();
+            }
+        }
+
+        [Fact]
         public void IseImportReadsFilesLibrariesAndTopLevelEntityInsideTheProjectFolder()
         {
             var dir = HostFixture.Files(

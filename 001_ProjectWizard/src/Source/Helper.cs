@@ -54,6 +54,8 @@ namespace ProjectWizard.Source
         public static List<string> GetAllIntermediateSubfolderPaths(string subfolder, string rootFolder, bool includeRoot = true)
         {
             var paths = new List<string>();
+            // Mono: the common path ends in a backslash, and the trims drop a Unix path's root (put back below).
+            bool unixRooted = Path.DirectorySeparatorChar == '/' && subfolder.StartsWith("/"); if (unixRooted) rootFolder = rootFolder.Replace('\\', '/');
             subfolder = subfolder.Trim(Path.DirectorySeparatorChar);
             rootFolder = rootFolder.Trim(Path.DirectorySeparatorChar);
 
@@ -74,6 +76,7 @@ namespace ProjectWizard.Source
 
                 }
             }
+            if (unixRooted) paths = paths.Select(p => "/" + p.Replace('\\', '/').Trim('/')).ToList();
             return paths;
         }
 

@@ -51,6 +51,8 @@ namespace ProjectWizard.Source.Creators
                             // The linked folder is the full directory of the external file, not a
                             // path relative to the project.
                             info.LinkedFolder = Path.GetDirectoryName(info.Filename.Trim('/', '\\'));
+                            // Mono: the trim drops a Unix path's root; there the folder is taken untrimmed, with native separators.
+                            if (Path.DirectorySeparatorChar == '/') info.LinkedFolder = Path.GetDirectoryName(info.Filename.Replace('\\', '/'));
                             _linkedFolders.Add(info.LinkedFolder);
                             // A common path of three characters or fewer is at most a drive root
                             // such as "c:\", so the folders between it and each file are only
