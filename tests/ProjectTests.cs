@@ -269,6 +269,36 @@ namespace Tests
         }
 
         [Fact]
+        public void AMovedProjectKeepsItsImportedAndLinkedFolders()
+        {
+            var file = WriteProject();
+            var root = Path.GetDirectoryName(Path.GetDirectoryName(file));
+            Directory.CreateDirectory(Path.Combine(root, "vendor", "fifo"));
+            File.WriteAllText(Path.Combine(root, "vendor", "fifo", "fifo_sync.vhd"), "entity fifo_sync is\nend entity;\n");
+            var (project, explorer) = Open(file);
+            _f.Host.UIShell.Folders.Enqueue(Path.Combine(root, "vendor"));
+            _f.Host.Dialogs.Answer(DialogResult.Yes);
+            Assert.Equal(VSConstants.S_OK, explorer.Command(VSConstants.VSITEMID_ROOT, V3sGuids.GuidV3sCustomCommands, (uint)CommandIds.ImportFolderRecursive));
+            _f.Host.Ide.Settle();
+            Save(project);
+            _f.Host.CloseSolution();
+
+            Directory.Move(root, root + "-moved");
+            (project, explorer) = Open(Path.Combine(root + "-moved", "proj", "demo.v3sproj"));
+            try
+            {
+                Assert.True(project.HasBeenMoved);
+                Assert.Equal(Path.Combine(root + "-moved", "vendor", "fifo", "fifo_sync.vhd"), _f.Host.Ui.Invoke(() => project.NodeFromItemId(explorer.Find("vendor/fifo/fifo_sync.vhd"))?.Url));
+                Assert.Equal(Path.Combine(root + "-moved", "ext", "ip", "fifo.vhd"), _f.Host.Ui.Invoke(() => project.NodeFromItemId(explorer.Find("ip/fifo.vhd"))?.Url));
+                Assert.Equal(new[] { "Libraries", "rtl", "ip", "vendor", "Design", "top.vhd" }, explorer.Children(VSConstants.VSITEMID_ROOT).Select(explorer.Caption));
+            }
+            finally
+            {
+                _f.Host.CloseSolution();
+            }
+        }
+
+        [Fact]
         public void FilePropertiesShowTheSettingsAndAChangeReparsesTheFile()
         {
             var file = WriteProject();

@@ -551,7 +551,7 @@ namespace PrinoRia.ProjectPackage
 			var props = node.NodeProperties as FileNodeProperties;
 			props.ContentType = type;
 
-			node.ItemNode.SetMetadata(fileFolderItemName, Path.GetDirectoryName(file), false);
+			node.ItemNode.SetMetadata(fileFolderItemName, dirNode.ItemNode.GetMetadata(ProjectFileConstants.Include), false);
 		}
 
 		public void ClearFolderCache()
@@ -657,6 +657,8 @@ namespace PrinoRia.ProjectPackage
 						folderNode = new FolderNode(this, element.Item.EvaluatedInclude, element);
 					}
 					current.AddChild(folderNode);
+					//Update writes the Include as Url, the path its files keep as LinkedFolder (a linked parent's AddChild does so too)
+					folderNode.Update(false);
 					current = folderNode;
 				}
 			}
@@ -676,6 +678,7 @@ namespace PrinoRia.ProjectPackage
 					folderNode = new FolderNode(this, path, element);
 				}
 				root.AddChild(folderNode);
+				folderNode.Update(false);
 			}
 			return current;
 		}
