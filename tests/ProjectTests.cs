@@ -176,6 +176,18 @@ namespace Tests
         }
 
         [Fact]
+        public void VirtualFoldersAreNotDoubledWhenTheProjectIsReopened()
+        {
+            var file = WriteProject();
+            for (int i = 0; i < 2; i++)
+            {
+                Save(Open(file).project);
+                _f.Host.CloseSolution();
+            }
+            Assert.Equal(1, File.ReadAllLines(file).Count(l => l.Trim() == $"<VirtualFolder Include=\"Design{S}\" />"));
+        }
+
+        [Fact]
         public void VirtualFoldersAreAddedRenamedAndDeletedInTheProjectFile()
         {
             var file = WriteProject();

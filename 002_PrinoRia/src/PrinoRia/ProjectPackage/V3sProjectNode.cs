@@ -718,7 +718,8 @@ namespace PrinoRia.ProjectPackage
 				{
 					foreach (ProjectItem it_ in BuildProject.AllEvaluatedItems)
 					{
-						if (it_.ItemType == VirtualFolderNode.ProjectFileItemName && it_.EvaluatedInclude == currentPath)
+						// Mono: VirtualFolderNode.Url writes the Include with the native separator.
+						if (it_.ItemType == VirtualFolderNode.ProjectFileItemName && it_.EvaluatedInclude.Replace(Path.DirectorySeparatorChar, '\\') == currentPath)
 						{
 							element = new ProjectElement(this, it_, false);
 							break;
