@@ -188,6 +188,27 @@ namespace Tests
         }
 
         [Fact]
+        public void RenamingAVirtualFolderTakesItsFilesAlongAfterReload()
+        {
+            var file = WriteProject();
+            var (project, explorer) = Open(file);
+            Assert.Equal(VSConstants.S_OK, explorer.Rename(explorer.Find("Design/RTL"), "Core"));
+            Save(project);
+            _f.Host.CloseSolution();
+
+            (project, explorer) = Open(file);
+            try
+            {
+                Assert.NotEqual(VSConstants.VSITEMID_NIL, explorer.Find("Design/Core/counter.vhd"));
+                Assert.Equal(VSConstants.VSITEMID_NIL, explorer.Find("Design/RTL"));
+            }
+            finally
+            {
+                _f.Host.CloseSolution();
+            }
+        }
+
+        [Fact]
         public void VirtualFoldersAreAddedRenamedAndDeletedInTheProjectFile()
         {
             var file = WriteProject();

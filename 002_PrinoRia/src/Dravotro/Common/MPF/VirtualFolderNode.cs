@@ -155,6 +155,8 @@ namespace Dravotro.Common.MPF
             // The include of the backing item is the virtual path. It must be set before
             // base.Update so the saved item matches the tree.
             ItemNode.Item.UnevaluatedInclude = this.Url;
+            // The files in the folder keep its path as metadata (see AddChild), so they follow a rename.
+            GetAllChildren<FileNode>(false).ForEach(file => file.ItemNode.SetMetadata(ProjectFileItemName, Url, false));
             base.Update(updateParents);
         }
 
