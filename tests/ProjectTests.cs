@@ -176,6 +176,34 @@ namespace Tests
         }
 
         [Fact]
+        public void AddNewItemRefusesAFileOfTheProjectAndAsksBeforeReplacingOneOnDisk()
+        {
+            var file = WriteProject();
+            var dir = Path.GetDirectoryName(file);
+            File.WriteAllText(Path.Combine(dir, "spare.vhd"), "-- mine\n");
+            var template = Path.Combine(HostFixture.Files(("NewFile.vhd", "entity $entity$ is\nend entity;\n")), "NewFile.vhd");
+            var (project, explorer) = Open(file);
+            try
+            {
+                _f.Host.AddItemDialog.Choose(VSADDITEMOPERATION.VSADDITEMOP_CLONEFILE, "top.vhd", template);
+                Assert.NotEqual(VSConstants.S_OK, explorer.Command(VSConstants.VSITEMID_ROOT, VSConstants.GUID_VSStandardCommandSet97, (uint)VSConstants.VSStd97CmdID.AddNewItem));
+                _f.Host.Dialogs.Answer(DialogResult.No);
+                _f.Host.AddItemDialog.Choose(VSADDITEMOPERATION.VSADDITEMOP_CLONEFILE, "spare.vhd", template);
+                Assert.NotEqual(VSConstants.S_OK, explorer.Command(VSConstants.VSITEMID_ROOT, VSConstants.GUID_VSStandardCommandSet97, (uint)VSConstants.VSStd97CmdID.AddNewItem));
+
+                Assert.Contains("entity top is", File.ReadAllText(Path.Combine(dir, "top.vhd")));
+                Assert.Equal("-- mine\n", File.ReadAllText(Path.Combine(dir, "spare.vhd")));
+                Assert.Equal(new[] { "top.vhd" }, explorer.Children(VSConstants.VSITEMID_ROOT).Select(explorer.Caption).Where(c => c.EndsWith(".vhd")));
+                Assert.Contains(_f.Host.Dialogs.Shown, s => s.StartsWith("File Already In Project: "));
+                Assert.Contains(_f.Host.Dialogs.Shown, s => s.StartsWith("File Already Exists: "));
+            }
+            finally
+            {
+                _f.Host.CloseSolution();
+            }
+        }
+
+        [Fact]
         public void VirtualFoldersAreNotDoubledWhenTheProjectIsReopened()
         {
             var file = WriteProject();

@@ -1,6 +1,7 @@
 // Stands in for Visual Studio's managed project framework (MPF for projects), which can't be had.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -430,12 +431,12 @@ namespace Dravotro.Common.MPF
         }
 
         /// <summary>
-        /// Copies a template to the target; the folder is made if needed.
+        /// Copies a template to the target, over a file there; the folder is made if needed.
         /// </summary>
         public virtual void AddFileFromTemplate(string source, string target, bool reformat)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(source, target);
+            File.Copy(source, target, true);
         }
 
         protected override object CreateAutomationObject()
@@ -764,6 +765,17 @@ namespace Dravotro.Common.MPF
             {
                 case VSADDITEMOPERATION.VSADDITEMOP_CLONEFILE:
                     string target = Path.Combine(folder, pszItemName);
+                    // A file the project holds is refused; a file on disk is replaced only when the
+                    // user agrees.
+                    if (FindChild(target, false) != null)
+                    {
+                        ShellHelper.ShowMessageBox(SR.GetString(SR.FileAlreadyInProjectCaption, CultureInfo.CurrentUICulture), string.Format(SR.GetString(SR.FileAlreadyInProject, CultureInfo.CurrentUICulture), pszItemName), System.Windows.Forms.MessageBoxIcon.Error, System.Windows.Forms.MessageBoxButtons.OK);
+                        return VSConstants.E_ABORT;
+                    }
+                    if (File.Exists(target) && ShellHelper.ShowMessageBox(SR.GetString(SR.FileAlreadyExistsCaption, CultureInfo.CurrentUICulture), string.Format(SR.GetString(SR.FileAlreadyExists, CultureInfo.CurrentUICulture), pszItemName), System.Windows.Forms.MessageBoxIcon.Question) != System.Windows.Forms.DialogResult.Yes)
+                    {
+                        return VSConstants.E_ABORT;
+                    }
                     AddFileFromTemplate(rgpszFilesToOpen[0], target, true);
                     FileNode node = CreateFileNode(target);
                     parent.AddChild(node);

@@ -12,6 +12,10 @@ namespace Dravotro.Common.MPF
         public const string Advanced = "Advanced";
         public const string BuildAction = "BuildAction";
         public const string BuildActionDescription = "BuildActionDescription";
+        public const string FileAlreadyExists = "FileAlreadyExists";
+        public const string FileAlreadyExistsCaption = "FileAlreadyExistsCaption";
+        public const string FileAlreadyInProject = "FileAlreadyInProject";
+        public const string FileAlreadyInProjectCaption = "FileAlreadyInProjectCaption";
         public const string FileName = "FileName";
         public const string FileNameDescription = "FileNameDescription";
         public const string FileProperties = "FileProperties";
