@@ -158,9 +158,11 @@ namespace Tests
                 _f.Host.Ide.Settle();
 
                 Assert.True(Parsed(Path.Combine(dir, "extra.vhd")));
+                Assert.Equal("work", V3sCore.ScopeTreeManager.GetFile(Path.Combine(dir, "extra.vhd")).Library);
                 var alu = Path.Combine(dir, "alu_core.vhd");
                 Assert.Contains("entity alu_core is", File.ReadAllText(alu));
                 Assert.True(Parsed(alu));
+                Assert.Equal("work", V3sCore.ScopeTreeManager.GetFile(alu).Library);
                 Assert.NotNull(_f.Host.Ide.Find(alu));
                 Assert.Contains("entity \\2nd-stage\\ is", File.ReadAllText(Path.Combine(dir, "2nd-stage.vhd")));
                 Save(project);

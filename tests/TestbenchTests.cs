@@ -172,7 +172,7 @@ namespace Tests
                 Assert.NotEqual(VSConstants.VSITEMID_NIL, explorer.Find("rtl/sim/counter_tb.vhd"));
                 Assert.True(V3sCore.ScopeTreeManager.TryGetFile(Path.Combine(sim, "counter_tb.vhd"), out _));
                 Assert.Equal(VSConstants.S_OK, _f.Host.Ui.Invoke(() => ((IPersistFileFormat)explorer.Project).Save(null, 1, 0)));
-                Assert.Matches(@"<Content Include=""rtl[/\\]sim[/\\]counter_tb\.vhd"" />", File.ReadAllText(file));
+                Assert.Matches(@"<Content Include=""rtl[/\\]sim[/\\]counter_tb\.vhd"">\s*<LibraryName>work</LibraryName>", File.ReadAllText(file));
             }
             finally
             {

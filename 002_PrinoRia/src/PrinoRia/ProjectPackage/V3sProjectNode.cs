@@ -91,6 +91,8 @@ namespace PrinoRia.ProjectPackage
 			var fileNode = child as FileNode;
 			if (fileNode != null)
 			{
+				//Its properties give the file its library, as an imported file gets it
+				var props = fileNode.NodeProperties;
 				V3sCore.Lang.ParseFileAsync(fileNode.Url);
 			}
 		}
