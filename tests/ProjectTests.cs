@@ -158,9 +158,11 @@ namespace Tests
                 _f.Host.Ide.Settle();
 
                 Assert.True(Parsed(Path.Combine(dir, "extra.vhd")));
+                Assert.Equal("work", V3sCore.ScopeTreeManager.GetFile(Path.Combine(dir, "extra.vhd")).Library);
                 var alu = Path.Combine(dir, "alu_core.vhd");
                 Assert.Contains("entity alu_core is", File.ReadAllText(alu));
                 Assert.True(Parsed(alu));
+                Assert.Equal("work", V3sCore.ScopeTreeManager.GetFile(alu).Library);
                 Assert.NotNull(_f.Host.Ide.Find(alu));
                 Assert.Contains("entity \\2nd-stage\\ is", File.ReadAllText(Path.Combine(dir, "2nd-stage.vhd")));
                 Save(project);
@@ -171,6 +173,67 @@ namespace Tests
             finally
             {
                 _f.Host.Ide.Documents.ToList().ForEach(_f.Host.Ide.Close);
+                _f.Host.CloseSolution();
+            }
+        }
+
+        [Fact]
+        public void AddNewItemRefusesAFileOfTheProjectAndAsksBeforeReplacingOneOnDisk()
+        {
+            var file = WriteProject();
+            var dir = Path.GetDirectoryName(file);
+            File.WriteAllText(Path.Combine(dir, "spare.vhd"), "-- mine\n");
+            var template = Path.Combine(HostFixture.Files(("NewFile.vhd", "entity $entity$ is\nend entity;\n")), "NewFile.vhd");
+            var (project, explorer) = Open(file);
+            try
+            {
+                _f.Host.AddItemDialog.Choose(VSADDITEMOPERATION.VSADDITEMOP_CLONEFILE, "top.vhd", template);
+                Assert.NotEqual(VSConstants.S_OK, explorer.Command(VSConstants.VSITEMID_ROOT, VSConstants.GUID_VSStandardCommandSet97, (uint)VSConstants.VSStd97CmdID.AddNewItem));
+                _f.Host.Dialogs.Answer(DialogResult.No);
+                _f.Host.AddItemDialog.Choose(VSADDITEMOPERATION.VSADDITEMOP_CLONEFILE, "spare.vhd", template);
+                Assert.NotEqual(VSConstants.S_OK, explorer.Command(VSConstants.VSITEMID_ROOT, VSConstants.GUID_VSStandardCommandSet97, (uint)VSConstants.VSStd97CmdID.AddNewItem));
+
+                Assert.Contains("entity top is", File.ReadAllText(Path.Combine(dir, "top.vhd")));
+                Assert.Equal("-- mine\n", File.ReadAllText(Path.Combine(dir, "spare.vhd")));
+                Assert.Equal(new[] { "top.vhd" }, explorer.Children(VSConstants.VSITEMID_ROOT).Select(explorer.Caption).Where(c => c.EndsWith(".vhd")));
+                Assert.Contains(_f.Host.Dialogs.Shown, s => s.StartsWith("File Already In Project: "));
+                Assert.Contains(_f.Host.Dialogs.Shown, s => s.StartsWith("File Already Exists: "));
+            }
+            finally
+            {
+                _f.Host.CloseSolution();
+            }
+        }
+
+        [Fact]
+        public void VirtualFoldersAreNotDoubledWhenTheProjectIsReopened()
+        {
+            var file = WriteProject();
+            for (int i = 0; i < 2; i++)
+            {
+                Save(Open(file).project);
+                _f.Host.CloseSolution();
+            }
+            Assert.Equal(1, File.ReadAllLines(file).Count(l => l.Trim() == $"<VirtualFolder Include=\"Design{S}\" />"));
+        }
+
+        [Fact]
+        public void RenamingAVirtualFolderTakesItsFilesAlongAfterReload()
+        {
+            var file = WriteProject();
+            var (project, explorer) = Open(file);
+            Assert.Equal(VSConstants.S_OK, explorer.Rename(explorer.Find("Design/RTL"), "Core"));
+            Save(project);
+            _f.Host.CloseSolution();
+
+            (project, explorer) = Open(file);
+            try
+            {
+                Assert.NotEqual(VSConstants.VSITEMID_NIL, explorer.Find("Design/Core/counter.vhd"));
+                Assert.Equal(VSConstants.VSITEMID_NIL, explorer.Find("Design/RTL"));
+            }
+            finally
+            {
                 _f.Host.CloseSolution();
             }
         }
@@ -261,6 +324,36 @@ namespace Tests
                 Assert.NotEqual(VSConstants.VSITEMID_NIL, explorer.Find(name + "/io/NewFolder1"));
                 Assert.Equal(VSConstants.VSITEMID_NIL, explorer.Find(name + "/core"));
                 Assert.True(Parsed(Path.Combine(lib, "kernel", "regs.vhd")));
+            }
+            finally
+            {
+                _f.Host.CloseSolution();
+            }
+        }
+
+        [Fact]
+        public void AMovedProjectKeepsItsImportedAndLinkedFolders()
+        {
+            var file = WriteProject();
+            var root = Path.GetDirectoryName(Path.GetDirectoryName(file));
+            Directory.CreateDirectory(Path.Combine(root, "vendor", "fifo"));
+            File.WriteAllText(Path.Combine(root, "vendor", "fifo", "fifo_sync.vhd"), "entity fifo_sync is\nend entity;\n");
+            var (project, explorer) = Open(file);
+            _f.Host.UIShell.Folders.Enqueue(Path.Combine(root, "vendor"));
+            _f.Host.Dialogs.Answer(DialogResult.Yes);
+            Assert.Equal(VSConstants.S_OK, explorer.Command(VSConstants.VSITEMID_ROOT, V3sGuids.GuidV3sCustomCommands, (uint)CommandIds.ImportFolderRecursive));
+            _f.Host.Ide.Settle();
+            Save(project);
+            _f.Host.CloseSolution();
+
+            Directory.Move(root, root + "-moved");
+            (project, explorer) = Open(Path.Combine(root + "-moved", "proj", "demo.v3sproj"));
+            try
+            {
+                Assert.True(project.HasBeenMoved);
+                Assert.Equal(Path.Combine(root + "-moved", "vendor", "fifo", "fifo_sync.vhd"), _f.Host.Ui.Invoke(() => project.NodeFromItemId(explorer.Find("vendor/fifo/fifo_sync.vhd"))?.Url));
+                Assert.Equal(Path.Combine(root + "-moved", "ext", "ip", "fifo.vhd"), _f.Host.Ui.Invoke(() => project.NodeFromItemId(explorer.Find("ip/fifo.vhd"))?.Url));
+                Assert.Equal(new[] { "Libraries", "rtl", "ip", "vendor", "Design", "top.vhd" }, explorer.Children(VSConstants.VSITEMID_ROOT).Select(explorer.Caption));
             }
             finally
             {

@@ -91,6 +91,8 @@ namespace PrinoRia.ProjectPackage
 			var fileNode = child as FileNode;
 			if (fileNode != null)
 			{
+				//Its properties give the file its library, as an imported file gets it
+				var props = fileNode.NodeProperties;
 				V3sCore.Lang.ParseFileAsync(fileNode.Url);
 			}
 		}
@@ -551,7 +553,7 @@ namespace PrinoRia.ProjectPackage
 			var props = node.NodeProperties as FileNodeProperties;
 			props.ContentType = type;
 
-			node.ItemNode.SetMetadata(fileFolderItemName, Path.GetDirectoryName(file), false);
+			node.ItemNode.SetMetadata(fileFolderItemName, dirNode.ItemNode.GetMetadata(ProjectFileConstants.Include), false);
 		}
 
 		public void ClearFolderCache()
@@ -657,6 +659,8 @@ namespace PrinoRia.ProjectPackage
 						folderNode = new FolderNode(this, element.Item.EvaluatedInclude, element);
 					}
 					current.AddChild(folderNode);
+					//Update writes the Include as Url, the path its files keep as LinkedFolder (a linked parent's AddChild does so too)
+					folderNode.Update(false);
 					current = folderNode;
 				}
 			}
@@ -676,6 +680,7 @@ namespace PrinoRia.ProjectPackage
 					folderNode = new FolderNode(this, path, element);
 				}
 				root.AddChild(folderNode);
+				folderNode.Update(false);
 			}
 			return current;
 		}
@@ -715,7 +720,8 @@ namespace PrinoRia.ProjectPackage
 				{
 					foreach (ProjectItem it_ in BuildProject.AllEvaluatedItems)
 					{
-						if (it_.ItemType == VirtualFolderNode.ProjectFileItemName && it_.EvaluatedInclude == currentPath)
+						// Mono: VirtualFolderNode.Url writes the Include with the native separator.
+						if (it_.ItemType == VirtualFolderNode.ProjectFileItemName && it_.EvaluatedInclude.Replace(Path.DirectorySeparatorChar, '\\') == currentPath)
 						{
 							element = new ProjectElement(this, it_, false);
 							break;
