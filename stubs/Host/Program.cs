@@ -29,18 +29,15 @@ namespace V3sHost
             if (solution != null)
                 Verbs.OpenProject(host, solution);
             int rc = 0;
-            if (args.Length > 0)
+            var verb = args.Length == 0 ? null : typeof(Verbs).GetMethod(args[0].Replace("-", ""), BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase, null, new[] { typeof(VsHost), typeof(string[]) }, null);
+            if (verb == null)
             {
-                var verb = typeof(Verbs).GetMethod(args[0].Replace("-", ""), BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase, null, new[] { typeof(VsHost), typeof(string[]) }, null);
-                if (verb == null)
-                {
-                    Console.WriteLine("verbs: " + string.Join(", ", typeof(Verbs).GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly).Select(m => m.Name.ToLowerInvariant())));
-                    rc = 2;
-                }
-                else
-                {
-                    verb.Invoke(null, new object[] { host, args.Skip(1).ToArray() });
-                }
+                Console.WriteLine("verbs: " + string.Join(", ", typeof(Verbs).GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly).Where(m => m.GetParameters().Select(p => p.ParameterType).SequenceEqual(new[] { typeof(VsHost), typeof(string[]) })).Select(m => m.Name.ToLowerInvariant())));
+                rc = args.Length == 0 ? 0 : 2;
+            }
+            else
+            {
+                verb.Invoke(null, new object[] { host, args.Skip(1).ToArray() });
             }
             foreach (var shown in host.Dialogs.Shown)
                 Console.WriteLine("dialog: " + shown);
