@@ -184,6 +184,47 @@ namespace Tests
             });
         }
 
+        /// <summary>
+        /// Runs the start program as the next run of the IDE: a new process with the same settings
+        /// file and registry. Returns what it prints.
+        /// </summary>
+        private static string NextRun(params string[] args)
+        {
+            // This run's registry values are written out, as when it ends.
+            Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software").CreateSubKey(V3sConstants.Registry["FolderName"]).Flush();
+            var start = new System.Diagnostics.ProcessStartInfo("mono", "\"" + typeof(VsHost).Assembly.Location + "\" " + string.Join(" ", args)) { UseShellExecute = false, RedirectStandardOutput = true };
+            using (var run = System.Diagnostics.Process.Start(start))
+            {
+                string output = run.StandardOutput.ReadToEnd();
+                run.WaitForExit();
+                return output;
+            }
+        }
+
+        [Fact]
+        public void TabSizeTabsAndColoursAreKeptForTheNextRun()
+        {
+            KeepingSettings(() =>
+            {
+                Host.Ui.Invoke(() =>
+                {
+                    PrinoRia.VhdlLanguageService.Preferences.SetColortable(OptionsColoring.NormalColorPreset);
+                    V3sCore.Settings.Vhdl.TabSize = 3;
+                    V3sCore.Settings.Verilog.InsertTabs = true;
+                });
+                Verbs.OpenPreferences(Host, form =>
+                {
+                    Verbs.SelectPage(form, "vhdl.coloring");
+                    Verbs.Set(form, "lstItems=Comments");
+                    Verbs.Set(form, "chkBold=True");
+                    Verbs.Set(form, "btnOK");
+                });
+
+                Assert.Contains("Vhdl.TabSize: 3\nVerilog.InsertTabs: True\n", NextRun("settings", "Vhdl.TabSize", "Verilog.InsertTabs"));
+                Assert.Contains("  chkBold: True\n", NextRun("preferences", "vhdl.coloring", "lstItems=Comments", "cancel"));
+            });
+        }
+
         [Fact]
         public void ImportRefusesAFileThatIsNotValid()
         {

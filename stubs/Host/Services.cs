@@ -169,17 +169,32 @@ namespace V3sHost
     }
 
     /// <summary>
-    /// The text manager: default language preferences, and the sinks of its events.
+    /// The text manager: default language preferences, each language's tab size and tabs or
+    /// spaces kept in the settings store, and the sinks of its events.
     /// </summary>
     public partial class TextManager : ConnectionPoints
     {
+        private readonly SettingsStore _store;
+
+        public TextManager(SettingsStore store) { _store = store; }
+
+        private static string Language(Guid language) => @"Text Editor\" + language.ToString("B");
+
+        private uint Kept(Guid language, string name, uint value) => _store.GetString(Language(language), name, out string kept) == VSConstants.S_OK ? uint.Parse(kept) : value;
+
+        private void Keep(Guid language, uint tabSize, uint insertTabs)
+        {
+            _store.SetString(Language(language), "TabSize", tabSize.ToString());
+            _store.SetString(Language(language), "InsertTabs", insertTabs.ToString());
+        }
+
         public int GetUserPreferences(VIEWPREFERENCES[] pViewPrefs, FRAMEPREFERENCES[] pFramePrefs, LANGPREFERENCES[] pLangPrefs, FONTCOLORPREFERENCES[] pColorPrefs)
         {
             if (pLangPrefs != null && pLangPrefs.Length > 0)
             {
-                pLangPrefs[0].uTabSize = 4;
+                pLangPrefs[0].uTabSize = Kept(pLangPrefs[0].guidLang, "TabSize", 4);
                 pLangPrefs[0].uIndentSize = 4;
-                pLangPrefs[0].fInsertTabs = 0;
+                pLangPrefs[0].fInsertTabs = Kept(pLangPrefs[0].guidLang, "InsertTabs", 0);
                 pLangPrefs[0].fDropdownBar = 1;
                 pLangPrefs[0].fAutoListMembers = 1;
                 pLangPrefs[0].fAutoListParams = 1;
@@ -192,9 +207,9 @@ namespace V3sHost
         {
             if (pLangPrefs != null && pLangPrefs.Length > 0)
             {
-                pLangPrefs[0].uTabSize = 4;
+                pLangPrefs[0].uTabSize = Kept(pLangPrefs[0].guidLang, "TabSize", 4);
                 pLangPrefs[0].uIndentSize = 4;
-                pLangPrefs[0].fInsertTabs = 0;
+                pLangPrefs[0].fInsertTabs = Kept(pLangPrefs[0].guidLang, "InsertTabs", 0);
                 pLangPrefs[0].fDropdownBar = 1;
                 pLangPrefs[0].fAutoListMembers = 1;
                 pLangPrefs[0].fAutoListParams = 1;
@@ -203,20 +218,44 @@ namespace V3sHost
             return VSConstants.S_OK;
         }
 
-        public int SetUserPreferences(VIEWPREFERENCES[] pViewPrefs, FRAMEPREFERENCES[] pFramePrefs, LANGPREFERENCES[] pLangPrefs, FONTCOLORPREFERENCES[] pColorPrefs) => VSConstants.S_OK;
-        public int SetUserPreferences2(VIEWPREFERENCES2[] pViewPrefs, FRAMEPREFERENCES2[] pFramePrefs, LANGPREFERENCES2[] pLangPrefs, FONTCOLORPREFERENCES2[] pColorPrefs) => VSConstants.S_OK;
+        public int SetUserPreferences(VIEWPREFERENCES[] pViewPrefs, FRAMEPREFERENCES[] pFramePrefs, LANGPREFERENCES[] pLangPrefs, FONTCOLORPREFERENCES[] pColorPrefs)
+        {
+            if (pLangPrefs != null && pLangPrefs.Length > 0)
+                Keep(pLangPrefs[0].guidLang, pLangPrefs[0].uTabSize, pLangPrefs[0].fInsertTabs);
+            return VSConstants.S_OK;
+        }
+
+        public int SetUserPreferences2(VIEWPREFERENCES2[] pViewPrefs, FRAMEPREFERENCES2[] pFramePrefs, LANGPREFERENCES2[] pLangPrefs, FONTCOLORPREFERENCES2[] pColorPrefs)
+        {
+            if (pLangPrefs != null && pLangPrefs.Length > 0)
+                Keep(pLangPrefs[0].guidLang, pLangPrefs[0].uTabSize, pLangPrefs[0].fInsertTabs);
+            return VSConstants.S_OK;
+        }
+
         public int RegisterView(IVsTextView pView, IVsTextBuffer pBuffer) => VSConstants.S_OK;
         public int UnregisterView(IVsTextView pView) => VSConstants.S_OK;
     }
 
     /// <summary>
-    /// The font and colour storage of the text editor: colour items by name. A colour is
-    /// encoded as its RGB value, or 0x02000000 for "automatic".
+    /// The font and colour storage of the text editor: colour items by name, kept in the settings
+    /// store. A colour is encoded as its RGB value, or 0x02000000 for "automatic".
     /// </summary>
     public class FontAndColorStorage
     {
         public const uint Automatic = 0x02000000;
+        private const string Collection = "FontsAndColors";
         public readonly Dictionary<string, ColorableItemInfo> Items = new Dictionary<string, ColorableItemInfo>();
+        private readonly SettingsStore _store;
+
+        public FontAndColorStorage(SettingsStore store)
+        {
+            _store = store;
+            foreach (var item in store.Properties(Collection))
+            {
+                var v = item.Value.Split(' ').Select(uint.Parse).ToArray();
+                Items[item.Key] = new ColorableItemInfo { bFontFlagsValid = (int)v[0], dwFontFlags = v[1], bForegroundValid = (int)v[2], crForeground = v[3], bBackgroundValid = (int)v[4], crBackground = v[5] };
+            }
+        }
 
         public int OpenCategory(ref Guid rguidCategory, uint fFlags) => VSConstants.S_OK;
         public int CloseCategory() => VSConstants.S_OK;
@@ -227,7 +266,11 @@ namespace V3sHost
             pInfo[0] = info;
             return VSConstants.S_OK;
         }
-        public int SetItem(string szName, ColorableItemInfo[] pInfo) { Items[szName] = pInfo[0]; return VSConstants.S_OK; }
+        public int SetItem(string szName, ColorableItemInfo[] pInfo)
+        {
+            var i = Items[szName] = pInfo[0];
+            return _store.SetString(Collection, szName, string.Join(" ", i.bFontFlagsValid, i.dwFontFlags, i.bForegroundValid, i.crForeground, i.bBackgroundValid, i.crBackground));
+        }
 
         public int EncodeAutomaticColor(out uint pcrResult) { pcrResult = Automatic; return VSConstants.S_OK; }
         public int GetColorType(uint crSource, out int pctType) { pctType = crSource == Automatic ? (int)__VSCOLORTYPE.CT_AUTOMATIC : (int)__VSCOLORTYPE.CT_RAW; return VSConstants.S_OK; }

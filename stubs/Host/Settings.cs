@@ -15,6 +15,8 @@ namespace V3sHost
 
         public SettingsManager(string file) { _store = new SettingsStore(file); }
 
+        public SettingsStore Store => _store;
+
         public int GetWritableSettingsStore(uint scope, out IVsWritableSettingsStore store)
         {
             store = StandIn.For<IVsWritableSettingsStore>(_store, typeof(IVsSettingsStore));
@@ -119,6 +121,11 @@ namespace V3sHost
             Save();
             return VSConstants.S_OK;
         }
+
+        /// <summary>
+        /// The names and values of a collection.
+        /// </summary>
+        public IEnumerable<KeyValuePair<string, string>> Properties(string collectionPath) => _collections.TryGetValue(collectionPath, out var c) ? c : Enumerable.Empty<KeyValuePair<string, string>>();
 
         public int DeleteProperty(string collectionPath, string propertyName)
         {

@@ -29,11 +29,11 @@ namespace V3sHost
         public V3sProjectPackage ProjectPackage { get; private set; }
         public Ide Ide { get; }
         public OleMenuCommandService MenuCommands { get; private set; }
-        public FontAndColorStorage FontsAndColors { get; } = new FontAndColorStorage();
+        public FontAndColorStorage FontsAndColors { get; }
         public TaskList TaskList { get; } = new TaskList();
         public Dialogs Dialogs { get; } = new Dialogs();
         public Browser Browser { get; } = new Browser();
-        public TextManager TextManager { get; } = new TextManager();
+        public TextManager TextManager { get; }
         public UIShell UIShell { get; } = new UIShell();
         public HostSolution Solution { get; }
         public AddProjectItemDialog AddItemDialog { get; } = new AddProjectItemDialog();
@@ -54,7 +54,11 @@ namespace V3sHost
             Add<SVsRegisterPriorityCommandTarget, IVsRegisterPriorityCommandTarget>(Registrations);
             Add<Microsoft.VisualStudio.OLE.Interop.SOleComponentManager, Microsoft.VisualStudio.OLE.Interop.IOleComponentManager>(Registrations);
             Add<SVsRegisterProjectTypes, IVsRegisterProjectTypes>(Registrations);
-            Add<SVsSettingsManager, IVsSettingsManager>(new SettingsManager(settingsFile));
+            var settings = new SettingsManager(settingsFile);
+            Add<SVsSettingsManager, IVsSettingsManager>(settings);
+            // The text manager and the font and colour storage keep what they are given there, too.
+            TextManager = new TextManager(settings.Store);
+            FontsAndColors = new FontAndColorStorage(settings.Store);
             Add<SLocalRegistry, ILocalRegistry>(new LocalRegistry(), typeof(ILocalRegistry3), typeof(ILocalRegistry4));
             Add<SVsUIShell, IVsUIShell>(UIShell);
             Add<SVsTextManager, IVsTextManager>(TextManager, typeof(IVsTextManager2), typeof(Microsoft.VisualStudio.OLE.Interop.IConnectionPointContainer), typeof(IVsHiddenTextManager));
