@@ -550,6 +550,7 @@ namespace PrinoRia
                 // Mono: Package.CreateInstance wraps the buffer in a typed COM proxy that overflows the stack; the local registry's object is taken as it is.
                 ((Microsoft.VisualStudio.Shell.Interop.ILocalRegistry)GetService(typeof(Microsoft.VisualStudio.Shell.Interop.SLocalRegistry))).CreateInstance(vsTextbufferClsid, null, ref ivsTextlinesGuid, (uint)Microsoft.VisualStudio.OLE.Interop.CLSCTX.CLSCTX_INPROC_SERVER, out IntPtr buffer);
                 result = Marshal.GetObjectForIUnknown(buffer) as Microsoft.VisualStudio.TextManager.Interop.IVsTextLines;
+                Marshal.Release(buffer);
 
                 // Site the buffer
                 Microsoft.VisualStudio.OLE.Interop.IServiceProvider ole = (Microsoft.VisualStudio.OLE.Interop.IServiceProvider)GetService(typeof(Microsoft.VisualStudio.OLE.Interop.IServiceProvider));
