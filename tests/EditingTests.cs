@@ -95,7 +95,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FormatDocumentRecasesKeywordsAndReindentsInOneUndoStep()
+        public void FormatDocumentRecasesKeywordsAndReindentsInItsOwnUndoStep()
         {
             var options = V3sCore.Settings.UserOptions;
             var popup = options.LocalFormatShowPopup;
@@ -106,7 +106,8 @@ namespace Tests
                 Keyboard.Send(_f.Host, doc, VSConstants.VSStd2KCmdID.FORMATDOCUMENT);
                 Assert.Equal("architecture rtl of fmt is\n    signal s : bit;\nbegin\n    process (s)\n    begin\n        if s = '1' then\n            s <= '0';\n        end if;\n    end process;\nend architecture rtl;\n",
                     doc.Buffer.Text.Substring(doc.Buffer.Text.IndexOf("architecture")));
-                // The indentation is one undo step; the keywords stay as formatted.
+                // MPF's ApplyEdits closes the command's compound action before the indentation, which
+                // is one undo step of its own; the keywords stay as formatted.
                 doc.Buffer.Undo();
                 Assert.Equal(new[] { "if s = '1' then", "s <= '0';" }, new[] { Line(doc, 7), Line(doc, 8) });
             }
