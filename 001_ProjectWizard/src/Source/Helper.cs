@@ -101,7 +101,10 @@ namespace ProjectWizard.Source
                 // Cuts the prefix back to a whole folder, so C:\a\bc and C:\a\bd give C:\a\ rather
                 // than C:\a\b.
                 if (!string.IsNullOrEmpty(subPath))
-                    output = Path.GetDirectoryName(subPath + @"\") + @"\";
+                {
+                    bool wholeFolder = subPath.EndsWith(@"\") || paths.All(p => p.Length == subPath.Length || p[subPath.Length] == '\\' || p[subPath.Length] == '/');
+                    output = Path.GetDirectoryName(wholeFolder ? subPath + @"\" : subPath) + @"\";
+                }
             }
 
             return output;
