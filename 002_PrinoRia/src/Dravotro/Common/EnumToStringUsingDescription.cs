@@ -38,7 +38,7 @@ namespace Dravotro.Common
 			{
 				throw new ArgumentException("Can only convert to string.", nameof(destinationType));
 			}
-			if (value.GetType().BaseType.Equals(typeof(V3sEnumBase<T>)) == false)
+			if (value != null && value.GetType().BaseType.Equals(typeof(V3sEnumBase<T>)) == false)
 			{
 				throw new ArgumentException("Can only convert an instance of V3sEnumBase<T>.", nameof(value));
 			}
