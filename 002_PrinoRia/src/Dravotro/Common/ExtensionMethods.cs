@@ -221,9 +221,9 @@ namespace Dravotro.Common
 
         public static bool Contains(this TextSpan self, int line, int col)
         {
-            // For a span covering several lines, only the first and last lines are tested. A
-            // column on a line strictly between them returns false, and both end columns count as
-            // inside.
+            // For a span covering several lines, columns are tested only on the first and last
+            // lines. Any column on a line strictly between them returns true, and both end columns
+            // count as inside.
             if (line >= self.iStartLine && line <= self.iEndLine)
             {
                 if (self.iStartLine == self.iEndLine)
@@ -233,8 +233,10 @@ namespace Dravotro.Common
                 }
                 else
                 {
-                    // These checks are only reached when line is the start line or the end line of
-                    // the span.
+                    // A line strictly between the start line and the end line is inside whatever
+                    // the column.
+                    if (line > self.iStartLine && line < self.iEndLine)
+                        return true;
                     if (line == self.iStartLine && col >= self.iStartIndex)
                         return true;
                     if (line == self.iEndLine && col <= self.iEndIndex)
