@@ -166,10 +166,10 @@ namespace Dravotro.Common
         /// <returns></returns>
         public static string GetSubfolderPart(string subfolder, string folder)
         {
-            // Substring uses the original length of folder, so a folder with a trailing separator
-            // still yields the correct rest once the ends are trimmed.
+            // Substring uses the length of folder without trailing separators, so a folder with a
+            // trailing separator still yields the correct rest once the ends are trimmed.
             if (FileSysHelper.IsSubfolderOf(subfolder, folder))
-                return subfolder.Substring(folder.Length).Trim(new char[] { Path.DirectorySeparatorChar });
+                return subfolder.Substring(folder.TrimEnd(new char[] { Path.DirectorySeparatorChar }).Length).Trim(new char[] { Path.DirectorySeparatorChar });
             return "";
         }
 
@@ -268,7 +268,7 @@ namespace Dravotro.Common
             // c:\test\sub\folder, root c:\test -> c:\test, c:\test\sub, c:\test\sub\folder.
             subfolder = subfolder.Trim(new char[] { Path.DirectorySeparatorChar });
             rootFolder = rootFolder.Trim(new char[] { Path.DirectorySeparatorChar });
-            if (!subfolder.ToLowerInvariant().StartsWith(rootFolder.ToLowerInvariant()))
+            if (!FileSysHelper.IsSubfolderOf(subfolder, rootFolder))
                 return result;
             if (includeRoot)
                 result.Add(rootFolder);
