@@ -33,10 +33,10 @@ namespace Dravotro.Common
             if (Shell == null) { return false; }
 
             VSBROWSEINFOW[] browseInfo = new VSBROWSEINFOW[1];
-            // The unmanaged buffer holds the chosen folder name. It is allocated as 2048 bytes,
-            // while nMaxDirName is also given as 2048. It is freed in the finally, whatever the
+            // The unmanaged buffer holds the chosen folder name. It is allocated as 2048 wide
+            // characters, matching nMaxDirName of 2048. It is freed in the finally, whatever the
             // outcome.
-            IntPtr dirPointer = Marshal.AllocCoTaskMem(2048);
+            IntPtr dirPointer = Marshal.AllocCoTaskMem(2048 * sizeof(char));
             browseInfo[0].dwFlags = 0;
             browseInfo[0].lStructSize = (uint)Marshal.SizeOf(typeof(VSBROWSEINFOW));
             browseInfo[0].pwzDlgTitle = "Choose a folder";
