@@ -35,8 +35,11 @@ namespace Dravotro.Common
         {
             string result = value.ToString();
             // Uses the first DescriptionAttribute if present, otherwise the value's name. A value
-            // that is not a named member, such as a combined flag, fails to find its field.
-            object[] attributes = value.GetType().GetField(result).GetCustomAttributes(typeof(DescriptionAttribute), false);
+            // that is not a named member, such as a combined flag, returns its ToString text.
+            var field = value.GetType().GetField(result);
+            if (field == null)
+                return result;
+            object[] attributes = field.GetCustomAttributes(typeof(DescriptionAttribute), false);
 
             if (attributes.Length == 0)
                 return result;
