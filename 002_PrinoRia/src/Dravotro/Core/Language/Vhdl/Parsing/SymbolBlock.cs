@@ -11,7 +11,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
     public class SymbolBlock : VhdlSymbolBase
     {
         public SymbolBlock(VhdlCodeScope scope, SourceLocation location, SymbolLabel label, V3sFlatTreeNode treeNode) :
-            base(location, label.Name.Value + "_block", null, scope, null, false, "", treeNode)
+            base(location, (label ?? SymbolLabel.InvalidLabel).Name.Value + "_block", null, scope, null, false, "", treeNode)
         {
             Label = label ?? SymbolLabel.InvalidLabel;
             // The link back from the label lets the label find this block.
