@@ -122,8 +122,8 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         public SymbolArchitecture GetCorrespondingArchitecture() => _correspondingArchitecture.Value;
         /// <summary>
         /// With no architecture named, the entity is reached through the unit (via the component if
-        /// needed); with a name, the cached entity is used. In both cases the first architecture
-        /// found is returned, not one picked by the given name.
+        /// needed); with a name, the cached entity is used. Without a name the first architecture
+        /// found is returned; with a name the architecture of that name is returned.
         /// </summary>
         private SymbolArchitecture CalculateCorrespondingArchitecture()
         {
@@ -140,7 +140,12 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
             {
                 obj = GetCorrespondingEntity();
             }
-            return (obj as SymbolEntity)?.GetCorrespondingArchitectures().FirstOrDefault() as SymbolArchitecture;
+            var archs = (obj as SymbolEntity)?.GetCorrespondingArchitectures();
+            if (ArchitectoreOfEntity.IsEmpty())
+            {
+                return archs?.FirstOrDefault() as SymbolArchitecture;
+            }
+            return archs?.OfType<SymbolArchitecture>().FirstOrDefault(a => a.Name == ArchitectoreOfEntity);
         }
         #endregion
 
