@@ -141,7 +141,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 						{
 							// Only the first matching package head is searched for the named
 							// symbol.
-							var first = symbols.FirstOrDefault();
+							var first = symbols?.FirstOrDefault();
 							if (first != null) symList.Add(first.AssociatedScope?.Symbols.FilterByName(clause.Symbol));
 						}
 						else
