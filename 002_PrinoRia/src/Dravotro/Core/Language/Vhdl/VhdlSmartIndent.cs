@@ -82,7 +82,7 @@ namespace Dravotro.Core.Language.Vhdl
                             if (tokenInfo[0].Text.Lower.MatchesAnyOf("elsif", "else") && words.ContainsAny("if")) return false;
                             if (words.ContainsAny("elsif", "else")) return false;
                             if (words.ContainsAny("if") && else_depth > 0) return false;
-                            int whenIdx = 0;
+                            int whenIdx = -1;
                             if (words.StartsWith("when"))
                             {
                                 // For a "when ... =>" header with a nested block the block
@@ -92,7 +92,7 @@ namespace Dravotro.Core.Language.Vhdl
                             }
                             // Body lines sit one tab width inside the header, e.g. a header at 8
                             // with TabWidth 4 gives 12.
-                            int newIndent = ValidIndex(GetIndent(_code.GetLine(i)), whenIdx) + TabWidth;
+                            int newIndent = ValidIndex(whenIdx, GetIndent(_code.GetLine(i))) + TabWidth;
                             // Grouping the indent change and the reformat in one undo unit lets a
                             // single undo revert both.
                             var undo = new DteHelper.UndoOperation();
