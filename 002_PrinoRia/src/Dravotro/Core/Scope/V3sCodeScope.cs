@@ -356,10 +356,10 @@ namespace Dravotro.Core.Scope
 
 		public TScope FindScopeByNameAndType(TStr name, ScopeType type, int search_depth = 1)
 		{
-			// The search_depth argument is not passed on here, so only the default depth of 1 is
-			// used.
+			// The search_depth argument is passed on to FindScopes, so it limits how deep the
+			// search goes.
 			bool Lambda(TScope it) => it.Type == type && name.CompareValue == it.Name.CompareValue;
-			return FindScopes<TScope>(Lambda).FirstOrDefault();
+			return FindScopes<TScope>(Lambda, search_depth).FirstOrDefault();
 		}
 
 		public IEnumerable<TSym> GetAllChildrenRecursive()
