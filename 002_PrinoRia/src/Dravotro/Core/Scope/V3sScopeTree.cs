@@ -141,9 +141,9 @@ namespace Dravotro.Core.Scope
 
 		public IEnumerable<T> GetScopesByType<T>(ScopeType type, int search_depth = -1) where T : class, IV3sCodeScope
 		{
-			// search_depth is ignored here, so the default unlimited depth applies.
+			// search_depth is passed on, so only the requested levels are searched.
 			bool Lambda(T it) => it.Type == type;
-			return FindScopes<T>(Lambda);
+			return FindScopes<T>(Lambda, search_depth);
 		}
 	}
 
