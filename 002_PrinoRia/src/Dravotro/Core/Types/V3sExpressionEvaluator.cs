@@ -124,6 +124,8 @@ namespace Dravotro.Core.Types
 					return (long)a;
 				if (a.GetType() == typeof(double))
 					return (long)((double)a);
+				if (a.GetType() == typeof(int))
+					return (int)a;
 				throw new Exception("Cannot convert to long!");
 			}
 
@@ -135,6 +137,8 @@ namespace Dravotro.Core.Types
 					return (double)a;
 				if (a.GetType() == typeof(long))
 					return (long)a;
+				if (a.GetType() == typeof(int))
+					return (int)a;
 				throw new Exception("Cannot convert to double!");
 			}
 
