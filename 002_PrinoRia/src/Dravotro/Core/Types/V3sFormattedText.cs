@@ -40,13 +40,13 @@ namespace Dravotro.Core.Types {
 		public string ToString(FormatterOutputMode mode, List<Color> colors = null) {
             switch(mode) {
 				case FormatterOutputMode.Html:
-                    return $"<div style=\"color:{ ForeColor.ToString("css") };backcolor:{ BackColor.ToString("css") };\">" +
+                    return $"<span style=\"color:{ ForeColor.ToString("css") };backcolor:{ BackColor.ToString("css") };\">" +
 						$"{ (Decoration.HasFlag(V3sFontDecoration.Bold) ? "<b>" : "") }" +
 						$"{ (Decoration.HasFlag(V3sFontDecoration.Italic) ? "<i>" : "") }" +
-						$"{ Text }" +
+						$"{ System.Net.WebUtility.HtmlEncode(Text) }" +
 						$"{ (Decoration.HasFlag(V3sFontDecoration.Italic) ? "</i>" : "") }" +
 						$"{ (Decoration.HasFlag(V3sFontDecoration.Bold) ? "</b>" : "") }" +
-						"</div>";
+						"</span>";
 				case FormatterOutputMode.Rtf: {
 					string opt = "";
 					// Colour indices are 1-based because RTF reserves index 0 of the colour table
