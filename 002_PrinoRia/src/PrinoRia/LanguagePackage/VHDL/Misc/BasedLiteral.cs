@@ -32,6 +32,13 @@ namespace PrinoRia.LanguagePackage.VHDL.Misc
             _value = 1f*(_decimal + divisor) * (float)Math.Pow(_base, _exponent);
         }
 
+        private BasedLiteral(int iBase, int iDecimal, int iComma, int iExponent, int iFractionDigits)
+            : this(iBase, iDecimal, iComma, iExponent)
+        {
+            // Scales the fraction by the number of fraction digits, so leading zero digits count.
+            _value = 1f*(_decimal + _comma / (float)Math.Pow(_base, iFractionDigits)) * (float)Math.Pow(_base, _exponent);
+        }
+
         public const string RegexStr = @"([0-9](_?[0-9])*)?#([0-9a-zA-Z][0-9a-zA-Z_]*)(\.([0-9a-zA-Z][0-9a-zA-Z_]*))?#([eE][+-]?[0-9]+)?";
         static readonly Regex _regex = new(RegexStr, RegexOptions.Compiled);
 
@@ -115,6 +122,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Misc
                     int _exponent = 0;
                     int commaPar = 0;
                     int decimalPar = 0;
+                    int fractionDigits = 0;
                     bool isComma = false;
 
                     if (exp.Length > 1)
@@ -130,7 +138,10 @@ namespace PrinoRia.LanguagePackage.VHDL.Misc
                             // digits not below the base are accepted.
                             int tval = int.Parse(decimalPart.Substring(i, 1), NumberStyles.HexNumber);
                             if (isComma)
+                            {
                                 decimalPar = decimalPar * _base + tval;
+                                fractionDigits++;
+                            }
                             else
                                 commaPar = commaPar * _base + tval;
                         }
@@ -138,7 +149,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Misc
 
                     // The integer part goes to iDecimal and the fraction to iComma, so the
                     // argument names read swapped at this call.
-                    value = new BasedLiteral(_base, commaPar, decimalPar, _exponent);
+                    value = new BasedLiteral(_base, commaPar, decimalPar, _exponent, fractionDigits);
                     return true;
                 }
             }
