@@ -276,8 +276,14 @@ namespace PrinoRia.LanguagePackage.VHDL.Misc
                         }
                         else
                         {
-                            long.TryParse(stext, out long value);
-                            return value;
+                            if (long.TryParse(stext, out long value))
+                                return value;
+                            // Integer literals may carry an exponent, e.g. "1E3".
+                            if (double.TryParse(stext, NumberStyles.Float, NumberFormatInfo.InvariantInfo, out double dvalue)
+                                && dvalue >= long.MinValue && dvalue < long.MaxValue)
+                                return (long)dvalue;
+                            Error = true;
+                            return null;
                         }
                     }
                 case s_based_literal:
@@ -296,7 +302,8 @@ namespace PrinoRia.LanguagePackage.VHDL.Misc
                         BitStringLiteral.TryParse(text, out BitStringLiteral val);
                         if(val!=null)
                             return (long)(val.IsSignedValue ? (long)val.SignedValue : val.UnsignedValue);
-                        return 0l;
+                        Error = true;
+                        return null;
                     }
                 case s_string_literal:
                     {
