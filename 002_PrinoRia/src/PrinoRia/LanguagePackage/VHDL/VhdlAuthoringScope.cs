@@ -852,7 +852,7 @@ namespace PrinoRia.LanguagePackage.VHDL
                     {
                         var type = sym as SymbolType;
 
-                        if (type.Category == SymbolType.TypeCategory.ProtectedHead)
+                        if (type.Category == SymbolType.TypeCategory.ProtectedBody)
                         {
                             formatter.Add(type.GetCorrespondingProtectedType(), null);
                             hasBeenAlreadyFound = true;
