@@ -26,6 +26,10 @@ namespace PrinoRia.LanguagePackage.Verilog.Misc
             // Guard needed: C# uses only the low six bits of a shift count, so 1L << 64 gives 1.
             // Size 8 turns 0x1FF into 0xFF.
             this.Value = size >= 64 ? value : value & ((1L << size) - 1L);
+            if (signed && size < 64 && (this.Value & (1L << (size - 1))) != 0)
+            {
+                this.Value |= ~((1L << size) - 1L);
+            }
         }
 
         public VerilogFormatter QuickinfoFormatter
@@ -37,12 +41,14 @@ namespace PrinoRia.LanguagePackage.Verilog.Misc
                 f.Add(Value.ToString(), Dravotro.Core.Types.V3sTokenColor.VhdlNumber);
                 f.AddNewLine(false);
 
+                // Hex and binary show the literal's own bits, without the sign extension.
+                long bits = Size >= 64 ? Value : Value & ((1L << Size) - 1L);
                 f.AddText("Hex: ");
-                f.AddNumber("0x" + Convert.ToString(this.Value, 16));
+                f.AddNumber("0x" + Convert.ToString(bits, 16));
                 f.AddNewLine(false);
 
                 f.AddText("Binary: ");
-                string s = Convert.ToString(this.Value, 2);
+                string s = Convert.ToString(bits, 2);
                 f.AddNumber("\"" + s + "\" ");
                 // Counts digits without leading zeros, not Size: value 5 shows "101" (3 bits).
                 f.AddText("(" + s.Length.ToString() + " bits)");
