@@ -40,7 +40,7 @@ namespace PrinoRia.ProjectPackage.Preferences
         [Description("character")]
         Character,
 
-        [Description("naturla")]
+        [Description("natural")]
         Natural,
 
         [Description("positive")]
