@@ -97,16 +97,16 @@ namespace PrinoRia.ProjectPackage.Preferences
         }
         public ColorableItemInfo ToColorableItemInfo()
         {
-            // All three parts are always marked valid. The foreground is always written as a
-            // concrete RGB value even when AutomaticFg is set; only the background gets the
-            // encoded automatic value.
+            // All three parts are always marked valid. Each colour is written as a concrete RGB
+            // value unless its automatic flag is set, in which case the encoded automatic value
+            // is written.
             return new ColorableItemInfo
             {
                 bBackgroundValid = 1,
                 bFontFlagsValid = 1,
                 bForegroundValid = 1,
                 dwFontFlags = (uint)FontFlags,
-                crForeground = ToWin32Color(ForeColor, false),
+                crForeground = ToWin32Color(ForeColor, AutomaticFg),
                 crBackground = ToWin32Color(BackColor, AutomaticBg)
             };
         }
