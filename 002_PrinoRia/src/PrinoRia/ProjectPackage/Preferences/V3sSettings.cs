@@ -410,8 +410,8 @@ namespace PrinoRia.ProjectPackage.Preferences
 
             public CodeFormatKeywordStyle CodeFormattingKeywordStyle
             {
-                get { return V3sEnumBase<CodeFormatKeywordStyle>.Get(_dict.GetValue("VhdlFormattingKeyword")); }
-                set { _dict.SetData("VhdlFormattingKeyword", value.Name.ToString()); }
+                get { return V3sEnumBase<CodeFormatKeywordStyle>.Get(_dict.GetValue(_languageName == "PrinoRia (VHDL)" ? "VhdlFormattingKeyword" : "VerilogFormattingKeyword")); }
+                set { _dict.SetData(_languageName == "PrinoRia (VHDL)" ? "VhdlFormattingKeyword" : "VerilogFormattingKeyword", value.Name.ToString()); }
             }
             public CodeFormatLibraryCapitalization CodeFormattingLibraryCapitalization
             {
