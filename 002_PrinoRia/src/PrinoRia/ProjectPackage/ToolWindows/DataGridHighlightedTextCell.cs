@@ -147,7 +147,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
         private Rectangle GetSelection(IDeviceContext dc, String txt, Font font, Rectangle bounds, int height, int startIdx, int len)
         {
             // A start or length of -1 means there is no highlight.
-            if (startIdx == -1 || len == -1)
+            if (startIdx < 0 || len == -1)
                 return Rectangle.Empty;
 
             // The width of the text before the match gives the highlight's x offset. The 2 is
@@ -166,6 +166,15 @@ namespace PrinoRia.ProjectPackage.ToolWindows
                                         Math.Min(textWithin, bounds.Width - textBefore), height + 2);
             }
             return Rectangle.Empty;
+        }
+
+        /// <summary>
+        /// Fills the given rectangle with a solid colour.
+        /// </summary>
+        private static void FillRect(Graphics graphics, Color color, Rectangle rect)
+        {
+            using (SolidBrush brush = new SolidBrush(color))
+                graphics.FillRectangle(brush, rect);
         }
 
         /// <summary>
@@ -205,10 +214,10 @@ namespace PrinoRia.ProjectPackage.ToolWindows
                     // brighter. Example: with a brightness of 200, the colour is (155,155,2).
                     int bright = cellStyle.SelectionForeColor.Brightness();  // Grayscale of color
                     // Draw background
-                    graphics.FillRectangle(new SolidBrush(cellStyle.SelectionBackColor), cellBounds);
+                    FillRect(graphics, cellStyle.SelectionBackColor, cellBounds);
                     // Draw highlight:
-                    graphics.FillRectangle(new SolidBrush(Color.FromArgb((255 - bright / 2).ClampTo(255), (255 - bright / 2).ClampTo(255),
-                                           (102 - bright / 2).ClampTo(255))),
+                    FillRect(graphics, Color.FromArgb((255 - bright / 2).ClampTo(255), (255 - bright / 2).ClampTo(255),
+                                           (102 - bright / 2).ClampTo(255)),
                             GetSelection(graphics, v.Text, font, cellBounds, height, v.HighlightStartIndex, v.HighlightLength));
                     // Draw text:
                     TextRenderer.DrawText(graphics, maxText, font, textPt, cellStyle.SelectionForeColor,
@@ -221,20 +230,21 @@ namespace PrinoRia.ProjectPackage.ToolWindows
                     // used instead.
                     try
                     {
-                        graphics.FillRectangle(new SolidBrush(ThemeColorizer.GetColor(ThemeColorizer.V3sColorKeys.ToolWindowContentGridColorKey)), cellBounds);   // Draw background
+                        FillRect(graphics, ThemeColorizer.GetColor(ThemeColorizer.V3sColorKeys.ToolWindowContentGridColorKey), cellBounds);   // Draw background
                     }
                     catch
                     {
-                        graphics.FillRectangle(new SolidBrush(Preferences.V3sColorInformation.ToolTipBgColor.ToWinColor()), cellBounds);   // Draw background
+                        FillRect(graphics, Preferences.V3sColorInformation.ToolTipBgColor.ToWinColor(), cellBounds);   // Draw background
                     }
                     // Draw highlight:
-                    graphics.FillRectangle(new SolidBrush(Color.FromArgb((255 - bright / 2).ClampTo(255), (255 - bright / 2).ClampTo(255),
-                                           (102 - bright / 2).ClampTo(255))),
+                    FillRect(graphics, Color.FromArgb((255 - bright / 2).ClampTo(255), (255 - bright / 2).ClampTo(255),
+                                           (102 - bright / 2).ClampTo(255)),
                             GetSelection(graphics, v.Text, font, cellBounds, height, v.HighlightStartIndex, v.HighlightLength));
                     // Draw text:
                     TextRenderer.DrawText(graphics, maxText, font, textPt, Preferences.V3sColorInformation.PlainTextFgColor.ToWinColor(),
                                           TextFormatFlags.NoPrefix | TextFormatFlags.NoPadding);
                 }
+                font.Dispose();
             }
         }
     }
