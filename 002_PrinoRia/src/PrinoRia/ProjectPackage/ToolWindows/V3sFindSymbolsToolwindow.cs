@@ -24,10 +24,16 @@ namespace PrinoRia.ProjectPackage.ToolWindows {
 
         public V3sFindSymbolsToolwindow() : base(null) {
             // Entered before the control is built so it is created system-DPI aware; the scope is
-            // never disposed here.
+            // disposed once the control has been built.
             _dpi = DpiAwareness.EnterDpiScope(DpiAwarenessContext.SystemAware);
 
-            _control = new V3sFindSymbolsControl();
+            try {
+                _control = new V3sFindSymbolsControl();
+                // A window takes its DPI awareness when its handle is made, so the handles are made here.
+                _control.CreateControl();
+            } finally {
+                _dpi.Dispose();
+            }
             Caption = "V3S Find Symbols";
         }
 
