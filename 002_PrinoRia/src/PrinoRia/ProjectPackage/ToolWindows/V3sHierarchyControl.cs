@@ -367,7 +367,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows {
             if (e.Button == MouseButtons.Left)
             {
                 // nothing to goto
-                if (e.X <= e.Node.Bounds.Left){
+                if (e.Node == null || e.X <= e.Node.Bounds.Left){
                     return;
                 }
                 // else goto declaration
