@@ -13,8 +13,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows {
         private readonly V3sHierarchyControl _control;
 
         /// <summary>
-        /// DPI scope entered during construction and kept for the pane's lifetime; not disposed
-        /// here.
+        /// DPI scope entered while the control is constructed; disposed once the control exists.
         /// </summary>
         private readonly IDisposable _dpi;
 
@@ -22,7 +21,13 @@ namespace PrinoRia.ProjectPackage.ToolWindows {
             // Must come before creating the control so it is laid out under system DPI awareness.
             _dpi = DpiAwareness.EnterDpiScope(DpiAwarenessContext.SystemAware);
 
-            _control = new V3sHierarchyControl();
+            try {
+                _control = new V3sHierarchyControl();
+                // A window takes its DPI awareness when its handle is made, so the handles are made here.
+                _control.CreateControl();
+            } finally {
+                _dpi.Dispose();
+            }
             Caption = "V3S Hierarchy";
         }
 
