@@ -13,7 +13,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows {
         private readonly V3sLibraryControl _control;
 
         /// <summary>
-        /// Holds the DPI scope entered in the constructor; it is never disposed here.
+        /// Holds the DPI scope entered in the constructor; it is disposed once the control is built.
         /// </summary>
         private readonly IDisposable _dpi;
 
@@ -23,6 +23,9 @@ namespace PrinoRia.ProjectPackage.ToolWindows {
             _dpi = DpiAwareness.EnterDpiScope(DpiAwarenessContext.SystemAware);
 
             _control = new V3sLibraryControl();
+            // A window takes its DPI awareness when its handle is made, so the handles are made here.
+            _control.CreateControl();
+            _dpi.Dispose();
             Caption = "V3S Libraries";
         }
 
