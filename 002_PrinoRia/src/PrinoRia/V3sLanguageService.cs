@@ -471,11 +471,11 @@ namespace PrinoRia
             {
                 _librariesParsed = true;
                 // Parse Library Files
-                foreach (var item in VhdlLibraryFileNode.LibraryFiles)
+                foreach (var item in files)
                 {
                     DravotroFileHandler libFile = V3sCore.ScopeTreeManager.UpdateFile(this.HdlLang, item.FullPath, item.Library);
-                    // Library files are parsed asynchronously with no callback, so
-                    // InternalParseCallback never runs for these jobs.
+                    // Library files are parsed asynchronously with no user callback;
+                    // InternalParseCallback still runs for these jobs.
                     this.ParseFileAsync(item.FullPath, null);
                 }
             }
