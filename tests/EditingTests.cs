@@ -161,6 +161,15 @@ namespace Tests
                 Assert.Equal("    );", Line(doc, 3));
             }
             finally { Close(doc); }
+            // After a when choice, the body of the block it opens is indented from the block's keyword.
+            doc = Open("architecture rtl of ind is\nbegin\n    process (s)\n    begin\n        case s is\n            when '0' => if c = '1' then\n        end case;\n    end process;\nend architecture rtl;\n");
+            try
+            {
+                _f.Host.Ui.Invoke(() => doc.View.SetCaretPos(5, 39));
+                Keyboard.Type(_f.Host, doc, "\nnull;\nend if;");
+                Assert.Equal(new[] { new string(' ', 28) + "null;", new string(' ', 24) + "end if;" }, new[] { Line(doc, 6), Line(doc, 7) });
+            }
+            finally { Close(doc); }
         }
 
         [Fact]

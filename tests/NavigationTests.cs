@@ -172,6 +172,23 @@ namespace Tests
                 Verbs.Command(Host, doc, VSConstants.VSStd97CmdID.GotoDefn);
                 Assert.Equal((14, 10), Caret());
             });
+            // An instance naming one of two architectures goes to that one.
+            const string leaf = "entity nav_leaf is\nend entity nav_leaf;\narchitecture a1 of nav_leaf is\nbegin\nend architecture a1;\n" +
+                "architecture a2 of nav_leaf is\nbegin\nend architecture a2;\nentity nav_top is\nend entity nav_top;\n" +
+                "architecture rtl of nav_top is\nbegin\n  u : entity work.nav_leaf(a2);\nend architecture rtl;\n";
+            At(leaf, 13, 28, doc =>
+            {
+                Verbs.Command(Host, doc, VSConstants.VSStd97CmdID.GotoDefn);
+                Assert.Equal(6, Caret().line);
+            });
+            // Go To Declaration goes from a protected type's body to its head.
+            const string prot = "package nav_pt is\n  type pt is protected\n    procedure p;\n  end protected pt;\nend package nav_pt;\n" +
+                "package body nav_pt is\n  type pt is protected body\n    procedure p is begin end procedure;\n  end protected body pt;\nend package body nav_pt;\n";
+            At(prot, 7, 8, doc =>
+            {
+                Verbs.Command(Host, doc, VSConstants.VSStd97CmdID.GotoDecl);
+                Assert.Equal((2, 8), Caret());
+            });
         }
 
         [Fact]
@@ -320,6 +337,12 @@ namespace Tests
                 Assert.StartsWith("Syntax Error: Mismatched input ';'", Verbs.QuickInfoText(Host));
                 Verbs.Command(Host, doc, VSConstants.VSStd97CmdID.GotoDefn);
                 Assert.Equal((3, 17), Caret());
+            }, "nav.v");
+            // A signed literal with its top bit set is negative; hex and binary show its own bits.
+            At("module top(output reg [3:0] q);\n  initial q = 4'sb1010;\nendmodule\n", 2, 16, doc =>
+            {
+                Verbs.Command(Host, doc, VSConstants.VSStd2KCmdID.QUICKINFO);
+                Assert.StartsWith("Decimal: -6\nHex: 0xa\nBinary: \"1010\"", Verbs.QuickInfoText(Host));
             }, "nav.v");
         }
     }

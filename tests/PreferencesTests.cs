@@ -78,6 +78,8 @@ namespace Tests
             KeepingSettings(() =>
             {
                 Host.Ui.Invoke(() => PrinoRia.VhdlLanguageService.Preferences.SetColortable(OptionsColoring.NormalColorPreset));
+                // A kind the preset leaves to the editor keeps its automatic foreground.
+                Assert.Equal("auto on auto", ColourOf("V3s - [Vhdl] Identifiers"));
                 Verbs.OpenPreferences(Host, form =>
                 {
                     ChangeEachKindOfPage(form);

@@ -137,7 +137,16 @@ namespace Tests
                     "rtl(tw_top)", "  work.tw_reg: u_b", "  gen", "    if_generate_9", "      work.tw_cnt: u_c", "        work.tw_reg: u_r",
                     "  work.tw_cnt: u_a", "    work.tw_reg: u_r",
                 }, Tree(control, "tvHierarchy"));
-                Verbs.ClickNode(Host, (TreeView)Verbs.Find(control, "tvHierarchy"), "rtl(tw_top)/work.tw_cnt: u_a", MouseButtons.Left);
+                // Enter with no node selected goes nowhere.
+                var tree = (TreeView)Verbs.Find(control, "tvHierarchy");
+                string caret = Verbs.Caret(Host);
+                Host.Ui.Invoke(() =>
+                {
+                    tree.SelectedNode = null;
+                    typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(tree, new object[] { new KeyEventArgs(Keys.Return) });
+                });
+                Assert.Equal(caret, Verbs.Caret(Host));
+                Verbs.ClickNode(Host, tree, "rtl(tw_top)/work.tw_cnt: u_a", MouseButtons.Left);
                 Assert.Equal("top.vhd(14,1), selected from (13,1)", Verbs.Caret(Host));
             });
         }

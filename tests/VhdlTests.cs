@@ -274,6 +274,15 @@ namespace Tests
                 Assert.Equal("W - 14 := 256;", Verbs.QuickInfo(Host, doc, "W - 14"));
                 Assert.Equal("", Verbs.QuickInfo(Host, doc, "x + W"));
             });
+            // A fraction's leading zeros count, an exponent scales an integer, and a literal too
+            // wide to read gives no value rather than a wrong one.
+            WithDocument("lit.vhd", "package lit is\n\tconstant R : real := 2#0.01#;\n\tconstant K : integer := 1E3 + 1;\n" +
+                "\tconstant B : integer := X\"1_0000_0000\" + 1;\nend package lit;\n", doc =>
+            {
+                Assert.Equal("2#0.01# := 0.25;", Verbs.QuickInfo(Host, doc, "2#0.01#"));
+                Assert.Equal("1E3 + 1 := 1001;", Verbs.QuickInfo(Host, doc, "1E3 + 1"));
+                Assert.Equal("", Verbs.QuickInfo(Host, doc, "X\"1_0000_0000\" + 1"));
+            });
         }
 
         [Fact]

@@ -108,6 +108,7 @@ namespace Tests
             // Automatic links the folders of the files outside the project folder.
             Assert.Contains("ext\\\" />", auto.Items);
             Assert.Contains("src\\\" />", auto.Items);
+            Assert.DoesNotContain(dir + "\\\" />", auto.Items);
 
             var link = Run(Path.Combine(dir, "Proj"), "quartus", qpf, "link");
             Assert.Contains("<LibraryName>mylib</LibraryName>", link.Items);
@@ -134,6 +135,15 @@ namespace Tests
             {
                 _f.Host.CloseSolution();
             }
+
+            // Folders whose names only begin alike, ip1 and ip2, are linked from ext, not from a folder ip.
+            dir = HostFixture.Files(
+                ("ext/ip1/top.qpf", "PROJECT_REVISION = \"top\"\n"),
+                ("ext/ip1/top.qsf", "set_global_assignment -name VHDL_FILE ../ip2/a.vhd\n"),
+                ("ext/ip2/a.vhd", "entity a is end;"));
+            var items = Run(Path.Combine(dir, "Proj"), "quartus", Path.Combine(dir, "ext", "ip1", "top.qpf")).Items;
+            Assert.Contains("ext\\\" />", items);
+            Assert.DoesNotContain("ip\\\" />", items);
         }
 
         [Fact]
