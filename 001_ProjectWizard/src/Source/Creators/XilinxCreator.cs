@@ -167,12 +167,12 @@ namespace ProjectWizard.Source.Creators
       // DTDs are parsed, but with no resolver nothing external is loaded.
       _settings.DtdProcessing = DtdProcessing.Parse;
       _settings.XmlResolver = null;
-      XPathDocument _puse;
+      XPathDocument _doc;
       using (XmlReader _reader = XmlReader.Create(filename, _settings))
       {
-        _puse = new XPathDocument(_reader);
+        _doc = new XPathDocument(_reader);
       }
-      XPathNavigator _navigator = _puse.CreateNavigator();
+      XPathNavigator _navigator = _doc.CreateNavigator();
       XPathNodeIterator _iterator = _navigator.Select("/Project/FileSets/FileSet[@Type='DesignSrcs']/Config/Option[@Name='TopModule']/@Val");
       if (_iterator == null || _iterator.Count == 0)
       {
@@ -225,7 +225,7 @@ namespace ProjectWizard.Source.Creators
       foreach (XPathNavigator _node in nodes)
       {
         ContentTypeProperty _type = ContentTypeProperty.Undefined;
-        string _file = "";
+        string _lib = "";
         string _path = _node.GetAttribute("Path", "");
 
         if (!string.IsNullOrEmpty(_path))
@@ -248,13 +248,13 @@ namespace ProjectWizard.Source.Creators
           XPathNavigator _knoten = _node.SelectSingleNode("FileInfo/Attr[@Name='Library']/@Val");
           if (_knoten != null)
           {
-            _file = _knoten.Value;
+            _lib = _knoten.Value;
           }
           if (_type != ContentTypeProperty.Undefined)
           {
             // Flags records which file set the file came from: 0 for design sources, 1 for
             // simulation sources.
-            AddFile(_path, _file, _type).Flags = (uint)code_type;
+            AddFile(_path, _lib, _type).Flags = (uint)code_type;
           }
         }
       }
