@@ -245,7 +245,7 @@ namespace Tests
             var (project, explorer) = Open(file);
             Assert.Equal(VSConstants.S_OK, explorer.Command(VSConstants.VSITEMID_ROOT, V3sGuids.GuidV3sCustomCommands, (uint)CommandIds.AddVirtualFolder));
             Assert.Equal(VSConstants.S_OK, explorer.Rename(explorer.Find("VirtualFolder1"), "Sim"));
-            Assert.Equal(VSConstants.S_OK, explorer.Command(explorer.Find("Sim"), V3sGuids.GuidV3sCustomCommands, 1));
+            Assert.Equal(VSConstants.S_OK, explorer.Command(explorer.Find("Sim"), V3sGuids.GuidV3sCustomCommands, (uint)CommandIds.AddVirtualFolder));
             Assert.Equal(VSConstants.S_OK, explorer.Rename(explorer.Find("Sim/VirtualFolder1"), "Waves"));
             Assert.Equal(VSConstants.S_OK, explorer.Command(VSConstants.VSITEMID_ROOT, V3sGuids.GuidV3sCustomCommands, (uint)CommandIds.AddVirtualFolder));
             Assert.Equal(VSConstants.S_OK, explorer.Delete(explorer.Find("VirtualFolder1")));

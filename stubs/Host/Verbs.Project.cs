@@ -146,7 +146,7 @@ namespace V3sHost
                 switch (args[i])
                 {
                     case "add" when i + 1 < args.Length && args[i + 1] != "rename" && args[i + 1] != "delete" && args[i + 1] != "add":
-                        Console.WriteLine("add in " + args[i + 1] + ": " + HResult(explorer.Command(explorer.Find(args[++i]), V3sGuids.GuidV3sCustomCommands, 1)));
+                        Console.WriteLine("add in " + args[i + 1] + ": " + HResult(explorer.Command(explorer.Find(args[++i]), V3sGuids.GuidV3sCustomCommands, (uint)CommandIds.AddVirtualFolder)));
                         break;
                     case "add":
                         Console.WriteLine("add: " + HResult(explorer.Command(VSConstants.VSITEMID_ROOT, V3sGuids.GuidV3sCustomCommands, (uint)CommandIds.AddVirtualFolder)));
