@@ -200,10 +200,6 @@ namespace V3sHost
     }
 
     /// <summary>
-    /// A view of a buffer: caret, selection, and the command filters that a typed or menu
-    /// command passes through, the last one added first.
-    /// </summary>
-    /// <summary>
     /// A marker on a span of the buffer, such as the squiggle of an Error List task.
     /// </summary>
     public class LineMarker
@@ -218,6 +214,10 @@ namespace V3sHost
         public int UnadviseClient() => VSConstants.S_OK;
     }
 
+    /// <summary>
+    /// A view of a buffer: caret, selection, and the command filters that a typed or menu
+    /// command passes through, the last one added first.
+    /// </summary>
     public class TextView : ConnectionPoints
     {
         private readonly List<IOleCommandTarget> _filters = new List<IOleCommandTarget>();

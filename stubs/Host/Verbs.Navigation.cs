@@ -1,4 +1,4 @@
-// The verbs of the navigation jobs: each opens the file, puts the caret where the user clicked
+// The verbs of navigation: each opens the file, puts the caret where the user clicked
 // (one-based line and column, as the editor shows them), sends the editor's command through the
 // view's command filters and prints what comes back.
 using System;
