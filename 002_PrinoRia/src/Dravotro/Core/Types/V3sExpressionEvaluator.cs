@@ -88,24 +88,24 @@ namespace Dravotro.Core.Types
 		/// </summary>
 		private string Evaluate()
 		{
-			string abc = _expression;
+			string result = _expression;
 			try
 			{
 				// No expresion evaluations for direct assignments
-				if (InputSanityCheck(abc))
+				if (InputSanityCheck(result))
 				{
-					abc = PreProcess(abc);
-					abc = EncapsulateInCode(abc);
-					abc = Execute(abc);
+					result = PreProcess(result);
+					result = EncapsulateInCode(result);
+					result = Execute(result);
 				}
 
 			}
 			catch
 			{
-				abc = null;
+				result = null;
 			}
 
-			return abc;
+			return result;
 		}
 
 		#endregion
