@@ -593,15 +593,15 @@ namespace Dravotro.Core.Types
         {
             // The undo operation is closed in finally, so an exception from commenting cannot
             // leave it open.
-            UndoOperation motiveHistory = new UndoOperation();
+            UndoOperation undoOperation = new UndoOperation();
             try
             {
-                motiveHistory.Open("V3sCommentSpanUndo");
+                undoOperation.Open("V3sCommentSpanUndo");
                 return V3sLineCommenting.CommentLines(span, this);
             }
             finally
             {
-                motiveHistory.Close();
+                undoOperation.Close();
             }
         }
 
@@ -610,15 +610,15 @@ namespace Dravotro.Core.Types
         public override TextSpan UncommentSpan(TextSpan span)
         {
 
-            UndoOperation motiveHistory = new UndoOperation();
+            UndoOperation undoOperation = new UndoOperation();
             try
             {
-                motiveHistory.Open("V3sCommentSpanUndo");
+                undoOperation.Open("V3sCommentSpanUndo");
                 return V3sLineCommenting.UncommentLines(span, this);
             }
             finally
             {
-                motiveHistory.Close();
+                undoOperation.Close();
             }
         }
 
@@ -632,10 +632,10 @@ namespace Dravotro.Core.Types
 
             // All line edits of one reformat share a single undo operation, so one undo reverts
             // the whole span.
-            UndoOperation motiveHistory = new UndoOperation();
+            UndoOperation undoOperation = new UndoOperation();
             try
             {
-                motiveHistory.Open("V3sReformatSpanUndo");
+                undoOperation.Open("V3sReformatSpanUndo");
 
                 // The indenter is rebuilt from the current text for every line, because the
                 // previous iteration's SetIndentOfLine changed the buffer and a stale snapshot
@@ -649,7 +649,7 @@ namespace Dravotro.Core.Types
             }
             finally
             {
-                motiveHistory.Close();
+                undoOperation.Close();
             }
         }
 
