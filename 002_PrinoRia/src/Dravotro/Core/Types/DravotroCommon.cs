@@ -498,7 +498,7 @@ namespace Dravotro.Core.Types
         /// <param name="references">List of symbols that correspond to the selected name</param>
         public static bool ShowRenameSymbol(V3sSource source, VhdlSymbolList references)
         {
-            bool was_predef = true;
+            bool allSubroutines = true;
             string warning = "";
             if (source == null || references == null)
                 return true;
@@ -535,17 +535,17 @@ namespace Dravotro.Core.Types
             
             // Several matches are allowed only when every one of them is a subroutine, meaning an
             // overload set that is renamed as a whole.
-            was_predef = true;
+            allSubroutines = true;
             foreach (var vhd in symbols)
             {
                 if (vhd.TypeId != SymbolTypeID.Subroutine)
                 {
-                    was_predef = false;
+                    allSubroutines = false;
                     break;
                 }
             }
 
-            if (symbols.Count > 1 && !was_predef)
+            if (symbols.Count > 1 && !allSubroutines)
             {
                 ShellHelper.ShowMessageBox("Error", "The selected symbol is ambiguous. Only unqiuely defined symbols can be renamed.\n"+
                     string.Join("\n", symbols.Select(it => 
