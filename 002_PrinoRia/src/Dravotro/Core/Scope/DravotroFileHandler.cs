@@ -229,12 +229,12 @@ namespace Dravotro.Core.Scope
         {
             if (property != null)
             {
-                var toprint = GetProperty(property.Name);
+                var oldValue = GetProperty(property.Name);
                 _properties[property.Name] = value;
 
                 // Side effects run only when the value actually changes and the file is not a
                 // library file. The value is stored in either case.
-                if (!IsDravotroLibraryFile && toprint != value)
+                if (!IsDravotroLibraryFile && oldValue != value)
                 {
                     if (property == V3sNodeProperties.AllowReparse)
                     {
