@@ -20,20 +20,20 @@ namespace Dravotro.Common
 {
 	public class Utils
 	{
-		private static int _dpiScale = 0;
+		private static int _dpi = 0;
 
 		public static int Dpi
 		{
 			get
 			{
-				if (_dpiScale == 0)
+				if (_dpi == 0)
 				{
 					using (Graphics graphics = Graphics.FromHwnd(IntPtr.Zero))
 					{
-						_dpiScale = (int) graphics.DpiX;
+						_dpi = (int) graphics.DpiX;
 					}
 				}
-				return _dpiScale;
+				return _dpi;
 			}
 		}
 		public static double DpiScale      => Dpi / 96.0;
