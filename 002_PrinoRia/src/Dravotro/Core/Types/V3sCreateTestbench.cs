@@ -447,7 +447,7 @@ namespace Dravotro.Core.Types
     {
       var ret = new List<string>();
 
-      if (!handled.Contains((string)file))
+      if (!handled.Contains(file))
       {
         handled.Add(file);
 
