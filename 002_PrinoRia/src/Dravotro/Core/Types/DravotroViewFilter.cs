@@ -513,10 +513,10 @@ namespace Dravotro.Core.Types
             TextSpan nextSpan;
             // Parses at the start of the span with the configured error limit; a scope of any
             // other type ends the lookup silently.
-            ParseRequest req = new ParseRequest((int) span.iStartLine, (int) span.iStartIndex
+            ParseRequest req = new ParseRequest(span.iStartLine, span.iStartIndex
                 , new TokenInfo(), "", Source.GetFilePath(), ParseReason.QuickInfo, TextView,
                 new AuthoringSink(ParseReason.QuickInfo
-                    , (int) span.iStartLine, (int) span.iStartIndex, V3sCore.Settings.General.MaxErrorMessages), true);
+                    , span.iStartLine, span.iStartIndex, V3sCore.Settings.General.MaxErrorMessages), true);
 
             if (!(Source.LanguageService.ParseSource(req) is V3sAuthoringScope scope))
             {
