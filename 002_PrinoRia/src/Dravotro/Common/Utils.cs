@@ -255,7 +255,7 @@ namespace Dravotro.Common
 
 		public static int LoadTimeRegistryMS
 		{
-			set => Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software").CreateSubKey(V3sConstants.Registry["FolderName"]).SetValue("ServiceLoadTimeMS", (int) value, Microsoft.Win32.RegistryValueKind.DWord);
+			set => Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software").CreateSubKey(V3sConstants.Registry["FolderName"]).SetValue("ServiceLoadTimeMS", value, Microsoft.Win32.RegistryValueKind.DWord);
 			get
 			{
 				int val = (int) Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software").CreateSubKey(V3sConstants.Registry["FolderName"]).GetValue("ServiceLoadTimeMS", 5000);
