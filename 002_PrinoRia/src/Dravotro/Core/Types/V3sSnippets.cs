@@ -244,7 +244,7 @@ namespace Dravotro.Core.Types
                             var symc = (SymbolSignal)child;
                             // A generic is mapped to its default value, or to its own name when
                             // identity is set or there is no default.
-                            val = (string)(V3sString)(identity || symc.DefaultValue.IsNullOrEmpty() ? symc.Name : symc.DefaultValue);
+                            val = (string)(identity || symc.DefaultValue.IsNullOrEmpty() ? symc.Name : symc.DefaultValue);
                         }
                         else if (child.TypeId == SymbolTypeID.Type)
                             val = child.Name;

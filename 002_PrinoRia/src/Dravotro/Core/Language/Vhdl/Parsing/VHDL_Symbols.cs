@@ -92,7 +92,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 		/// <summary>
 		/// The completion text is the keyword name as stored.
 		/// </summary>
-		public override string CodeCompletionName => (string)(V3sString)Name;
+		public override string CodeCompletionName => (string)Name;
 		public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlKeywordSet1;
 		public override int GlyphIndex => 28;
 		public override SymbolTypeID TypeId => SymbolTypeID.Keyword;
