@@ -108,8 +108,7 @@ namespace Dravotro.Core.Types {
                 }
                 list = list.Where(m => {
                            if (m.TypeId == SymbolTypeID.Signal) {
-                               bool ret = ((m as SymbolSignal).Category == SymbolSignal.SignalCategory.Signal || (m as SymbolSignal).Category == SymbolSignal.SignalCategory.PortSignal) && m.Name.Lower.ContainsAnyOf(_names);
-                               return ret;
+                               return ((m as SymbolSignal).Category == SymbolSignal.SignalCategory.Signal || (m as SymbolSignal).Category == SymbolSignal.SignalCategory.PortSignal) && m.Name.Lower.ContainsAnyOf(_names);
                            }
                            return false;
                        }).ToVhdlList();
