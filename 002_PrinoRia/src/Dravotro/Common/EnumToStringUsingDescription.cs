@@ -44,8 +44,7 @@ namespace Dravotro.Common
 			}
 
 			V3sEnumBase<T> item = value as T;
-			string result = item?.DisplayName ?? "";
-			return result;
+			return item?.DisplayName ?? "";
 		}
 
 		// Converts from a T value (value) to a string
