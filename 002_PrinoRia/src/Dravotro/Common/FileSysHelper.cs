@@ -86,10 +86,7 @@ namespace Dravotro.Common
             // Forward slashes are turned into the native separator, and the path always ends with
             // exactly one separator, e.g. "C:/a//" -> "C:\a\".
             path = path.Replace('/', Path.DirectorySeparatorChar);
-            var tmp = path.TrimEnd(new char[] { Path.DirectorySeparatorChar });
-            tmp = tmp + Path.DirectorySeparatorChar;
-            path = tmp;
-            return path;
+            return path.TrimEnd(new char[] { Path.DirectorySeparatorChar }) + Path.DirectorySeparatorChar;
         }
 
         /// <summary>
