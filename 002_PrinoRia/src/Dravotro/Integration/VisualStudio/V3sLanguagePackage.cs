@@ -219,8 +219,8 @@ namespace Dravotro.Integration.VisualStudio {
 					AddCommandToMenu(mcs, V3sGuids.GuidV3sMenuCommands, 0x90, new V3sCommandHandlerShowWindow(V3sCommandHandlerShowWindow.WindowType.FindSymbols));
 					AddCommandToMenu(mcs, V3sGuids.GuidV3sMenuCommands, 0x75, new V3sCommandHandlerParseSV());
 					// solution explorer (add)
-					AddCommandToMenu(mcs, V3sGuids.GuidV3sCustomCommands, 0x001, new V3sCommandHandlerNewVirtualFolder());
-					AddCommandToMenu(mcs, V3sGuids.GuidV3sCustomCommands, 0x003, new V3sCommandHandlerExistingFolder());
+					AddCommandToMenu(mcs, V3sGuids.GuidV3sCustomCommands, (int)CommandIds.AddVirtualFolder, new V3sCommandHandlerNewVirtualFolder());
+					AddCommandToMenu(mcs, V3sGuids.GuidV3sCustomCommands, (int)CommandIds.ImportFolderRecursive, new V3sCommandHandlerExistingFolder());
 					AddCommandToMenu(mcs, V3sGuids.GuidV3sCustomCommands, 0x004, new V3sCommandHandlerTestbench());
 					if(V3sCore.DebugEnabled) {
 						// debug build: release tests and performance comparison
