@@ -105,7 +105,7 @@ namespace Dravotro.Core.Types
         public virtual int GlyphIndex
         {
             // Default glyph index used by symbols that do not override it.
-            get { return 23; }
+            get { return (int)GlyphID.None; }
         }
         public abstract SymbolTypeID TypeId { get; }
         public abstract V3sTokenColor TokenColorIndex { get; }

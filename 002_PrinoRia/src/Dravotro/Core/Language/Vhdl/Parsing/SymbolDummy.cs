@@ -54,7 +54,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         /// The default glyph applies only to the tree-node constructors; the other two constructors
         /// set their own glyph.
         /// </summary>
-        private readonly int _glyphIndex = 23;
+        private readonly int _glyphIndex = (int)GlyphID.None;
         #endregion
 
         public override bool EnableQuickinfo => false;
