@@ -80,7 +80,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 
         public V3sCiString ReferencedName => _oldName;
         public override SymbolTypeID TypeId => SymbolTypeID.Alias;
-        public override int GlyphIndex => 42;
+        public override int GlyphIndex => (int)GlyphID.Alias;
 
         public override V3sTokenColor TokenColorIndex
         {

@@ -33,7 +33,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 
         public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlHierarchy;
 
-        public override int GlyphIndex => 002;
+        public override int GlyphIndex => (int)GlyphID.Architecture;
 
         public override SymbolTypeID TypeId => SymbolTypeID.Architecture;
 

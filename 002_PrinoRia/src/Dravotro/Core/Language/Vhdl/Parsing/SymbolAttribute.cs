@@ -29,7 +29,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         }
 
         public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlAttribute;
-        public override int GlyphIndex => 026;
+        public override int GlyphIndex => (int)GlyphID.Attribute;
         public override SymbolTypeID TypeId => SymbolTypeID.Attribute;
 
         public override string ShortSignature(uint options = 0)

@@ -61,7 +61,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         public EntityClass AttributeEntityClass { get; }
 
         public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlAttribute;
-        public override int GlyphIndex => 026;
+        public override int GlyphIndex => (int)GlyphID.Attribute;
         public override SymbolTypeID TypeId => SymbolTypeID.Attribute;
 
         /// <summary>

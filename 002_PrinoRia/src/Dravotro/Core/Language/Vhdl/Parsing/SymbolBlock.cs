@@ -23,7 +23,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlIdentifier;
         public override SymbolTypeID TypeId => SymbolTypeID.Block;
 
-        public override int GlyphIndex => 031;
+        public override int GlyphIndex => (int)GlyphID.Block;
 
         public override bool EnableQuickinfo => false;
 

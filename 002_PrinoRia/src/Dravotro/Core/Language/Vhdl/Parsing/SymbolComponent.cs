@@ -38,7 +38,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 
         public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlHierarchy;
 
-        public override int GlyphIndex => 5;
+        public override int GlyphIndex => (int)GlyphID.Component;
         public override SymbolTypeID TypeId => SymbolTypeID.Component;
 
         #region Ports

@@ -34,7 +34,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         #endregion
 
         public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlHierarchy;
-        public override int GlyphIndex => 3;
+        public override int GlyphIndex => (int)GlyphID.Entity;
         public override SymbolTypeID TypeId => SymbolTypeID.Entity;
 
         #region Ports

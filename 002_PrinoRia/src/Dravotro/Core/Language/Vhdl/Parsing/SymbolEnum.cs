@@ -22,7 +22,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 
         public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlEnumeration;
 
-        public override int GlyphIndex => 15;
+        public override int GlyphIndex => (int)GlyphID.EnumLiteral;
         public override SymbolTypeID TypeId => SymbolTypeID.Enum;
 
         public override string HdlCode(uint options = 0)

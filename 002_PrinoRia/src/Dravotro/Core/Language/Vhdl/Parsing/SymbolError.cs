@@ -15,7 +15,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 
         public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlError;
 
-        public override int GlyphIndex => 0;
+        public override int GlyphIndex => (int)GlyphID.Error;
         public override SymbolTypeID TypeId => SymbolTypeID.Error;
 
         public override string HdlCode(uint options = 0)

@@ -38,7 +38,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         public override V3sTokenColor TokenColorIndex => V3sTokenColor.Text;
         public GenerateType StatementType { get; }
         public SymbolLabel Label { get; }
-        public override int GlyphIndex => 032;
+        public override int GlyphIndex => (int)GlyphID.Generate;
         public override SymbolTypeID TypeId => SymbolTypeID.Generate;
 
         public override string HdlCode(uint options = 0)

@@ -55,7 +55,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlIdentifier;
         public override SymbolTypeID TypeId => SymbolTypeID.Instance;
 
-        public override int GlyphIndex =>  29;
+        public override int GlyphIndex =>  (int)GlyphID.Instance;
 
 
         #region Find Component

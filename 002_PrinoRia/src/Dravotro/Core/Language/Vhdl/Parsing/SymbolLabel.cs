@@ -29,7 +29,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 
         public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlLabel;
         public VhdlSymbolBase AssociatedBlock { get; private set; }
-        public override int GlyphIndex => 16;
+        public override int GlyphIndex => (int)GlyphID.Label;
         public override SymbolTypeID TypeId => SymbolTypeID.Label;
 
         public override string HdlCode(uint options = 0)

@@ -20,7 +20,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 		#region Overrides of Symbol
 
 		public override V3sTokenColor TokenColorIndex { get { return V3sTokenColor.VhdlHierarchy; } }
-		public override int GlyphIndex { get { return 1; } }
+		public override int GlyphIndex { get { return (int)GlyphID.Library; } }
 		public override SymbolTypeID TypeId { get { return SymbolTypeID.Library; } }
 
 		public override string HdlCode(uint options = 0)

@@ -63,7 +63,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 		#region Overrides of Symbol
 
 		public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlHierarchy;
-		public override int GlyphIndex => 4;
+		public override int GlyphIndex => (int)GlyphID.Package;
 		public override SymbolTypeID TypeId => SymbolTypeID.Package;
 
 		/// <summary>Function returns the HDL code of the module.</summary>

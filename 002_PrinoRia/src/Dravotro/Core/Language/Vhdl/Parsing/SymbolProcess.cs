@@ -35,7 +35,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 
 		public override V3sTokenColor TokenColorIndex { get { return V3sTokenColor.VhdlIdentifier; } }
 		public override SymbolTypeID TypeId { get { return SymbolTypeID.Process; } }
-		public override int GlyphIndex { get { return 30; } }
+		public override int GlyphIndex { get { return (int)GlyphID.Process; } }
 
 		public override bool EnableQuickinfo { get { return false; } }
 

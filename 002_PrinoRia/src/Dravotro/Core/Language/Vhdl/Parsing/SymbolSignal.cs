@@ -181,51 +181,51 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 			{
 				if (IsGeneric)
 				{
-					return 9;
+					return (int)GlyphID.Generic;
 				}
 				else if (Category == SignalCategory.Constant)
 				{
-					return 8;
+					return (int)GlyphID.Constant;
 				}
 				else if (Category == SignalCategory.File)
 				{
-					return 13;
+					return (int)GlyphID.File;
 				}
 				else if (Category == SignalCategory.PortSignal)
 				{
 					if (Modifier == SignalModifier.Input)
 					{
-						return 10;
+						return (int)GlyphID.PortIn;
 					}
 					else if (Modifier == SignalModifier.Output)
 					{
-						return 11;
+						return (int)GlyphID.PortOut;
 					}
 					else if (Modifier == SignalModifier.InOut)
 					{
-						return 12;
+						return (int)GlyphID.PortInOut;
 					}
 					else
 					{
 						// Port signals with mode buffer, linkage or no mode share one glyph.
-						return 24;
+						return (int)GlyphID.Port;
 					}
 				}
 				else if (Category == SignalCategory.SharedVariable)
 				{
-					return 14;
+					return (int)GlyphID.SharedVar;
 				}
 				else if (Category == SignalCategory.Signal)
 				{
-					return 6;
+					return (int)GlyphID.Signal;
 				}
 				else if (Category == SignalCategory.Variable)
 				{
-					return 7;
+					return (int)GlyphID.Variable;
 				}
 				else
 				{
-					return 25;
+					return (int)GlyphID.SignalGeneral;
 				}
 			}
 		}

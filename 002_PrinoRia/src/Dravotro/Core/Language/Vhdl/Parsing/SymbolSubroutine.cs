@@ -85,9 +85,9 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
             get
             {
                 if (SubType == SubroutineType.Procedure)
-                    return 18;
+                    return (int)GlyphID.Procedure;
                 else
-                    return 17;
+                    return (int)GlyphID.Function;
             }
         }
 

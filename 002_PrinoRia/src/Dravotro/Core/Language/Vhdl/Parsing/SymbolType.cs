@@ -89,15 +89,15 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
             get
             {
                 if (Category == TypeCategory.Access)
-                    return 22;
+                    return (int)GlyphID.AccessType;
                 else if (Category == TypeCategory.Enum)
-                    return 20;
+                    return (int)GlyphID.EnumType;
                 else if (Category == TypeCategory.Record)
-                    return 19;
+                    return (int)GlyphID.RecordType;
                 else if (Category == TypeCategory.ProtectedBody || Category == TypeCategory.ProtectedHead)
-                    return 35;
+                    return (int)GlyphID.ProtectedType;
                 else 
-                    return 21;
+                    return (int)GlyphID.Type;
             }
         }
 

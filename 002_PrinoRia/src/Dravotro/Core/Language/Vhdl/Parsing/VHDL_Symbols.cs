@@ -94,7 +94,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
 		/// </summary>
 		public override string CodeCompletionName => (string)Name;
 		public override V3sTokenColor TokenColorIndex => V3sTokenColor.VhdlKeywordSet1;
-		public override int GlyphIndex => 28;
+		public override int GlyphIndex => (int)GlyphID.Keyword;
 		public override SymbolTypeID TypeId => SymbolTypeID.Keyword;
 
 		public override string HdlCode(uint options = 0)
