@@ -200,11 +200,11 @@ namespace PrinoRia.ProjectPackage.ToolWindows
           break;
       }
 
-      var lll = V3sCore.ScopeTreeManager.GetAllLibraries().ToList();
+      var libraries = V3sCore.ScopeTreeManager.GetAllLibraries().ToList();
 
       var nodesToInsert = new List<TreeNode>();
 
-      foreach (var lib in lll)
+      foreach (var lib in libraries)
       {
         // "work" always shows even when its name is in the default-library list; other default
         // libraries show only when standard libraries are enabled.
@@ -395,9 +395,9 @@ namespace PrinoRia.ProjectPackage.ToolWindows
     private void tvLibraries_MouseMove(object sender, MouseEventArgs e)
     {
       Point pos = e.Location;
-      var path = tvLibraries.GetNodeAt(pos);
+      var node = tvLibraries.GetNodeAt(pos);
 
-      if (path?.Bounds.Contains(pos) == true)
+      if (node?.Bounds.Contains(pos) == true)
       {
         tvLibraries.Cursor = Cursors.Hand;
       }
