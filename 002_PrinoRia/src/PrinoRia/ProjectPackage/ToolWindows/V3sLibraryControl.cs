@@ -177,7 +177,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
     {
       // Expand state and selection are captured before Clear, which discards all nodes; they are
       // restored by unique name after the rebuild.
-      var expandState = (tvLibraries.Nodes as TreeNodeCollection).GetTreeViewState();
+      var expandState = tvLibraries.Nodes.GetTreeViewState();
       var selected = tvLibraries.SelectedNode?.UniqueName();
 
       var sw = new Stopwatch();
@@ -236,7 +236,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
         tvLibraries.Nodes.AddRange(nodesToInsert.ToArray());
         tvLibraries.EndUpdate();
 
-        (tvLibraries.Nodes as TreeNodeCollection).SetTreeViewState(expandState); // apply expand state
+        tvLibraries.Nodes.SetTreeViewState(expandState); // apply expand state
 
         // If no rebuilt node has the old unique name, FirstOrDefault yields null and the lambda is
         // passed null, hence the null check on EnsureVisible.
