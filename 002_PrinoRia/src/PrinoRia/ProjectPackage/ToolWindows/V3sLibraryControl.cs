@@ -112,13 +112,13 @@ namespace PrinoRia.ProjectPackage.ToolWindows
       ThemeColorizer.TreeView(tvLibraries);
 
 
-      btnSortName.Checked = V3sCore.Settings.UserOptions.LibraryViewSort == 1;
-      btnSortType.Checked = V3sCore.Settings.UserOptions.LibraryViewSort == 2;
-      btnSortLocation.Checked = V3sCore.Settings.UserOptions.LibraryViewSort == 3;
+      btnSortName.Checked = V3sCore.Settings.UserOptions.LibraryViewSort == (int)LibraryViewSortMode.alphabetical;
+      btnSortType.Checked = V3sCore.Settings.UserOptions.LibraryViewSort == (int)LibraryViewSortMode.type;
+      btnSortLocation.Checked = V3sCore.Settings.UserOptions.LibraryViewSort == (int)LibraryViewSortMode.location;
 
-      btnDetailsFew.Checked = V3sCore.Settings.UserOptions.LibraryViewDetails == 1;
-      btnDetailsNormal.Checked = V3sCore.Settings.UserOptions.LibraryViewDetails == 2;
-      btnDetailsAll.Checked = V3sCore.Settings.UserOptions.LibraryViewDetails == 3;
+      btnDetailsFew.Checked = V3sCore.Settings.UserOptions.LibraryViewDetails == (int)LibraryViewDetail.Few;
+      btnDetailsNormal.Checked = V3sCore.Settings.UserOptions.LibraryViewDetails == (int)LibraryViewDetail.Medium;
+      btnDetailsAll.Checked = V3sCore.Settings.UserOptions.LibraryViewDetails == (int)LibraryViewDetail.All;
 
       btnShowStdLibs.Checked = V3sCore.Settings.UserOptions.LibraryViewShowStdLibs;
 
@@ -135,15 +135,15 @@ namespace PrinoRia.ProjectPackage.ToolWindows
     {
       if (sender == btnSortName)
       {
-        V3sCore.Settings.UserOptions.LibraryViewSort = 1;
+        V3sCore.Settings.UserOptions.LibraryViewSort = (int)LibraryViewSortMode.alphabetical;
       }
       else if (sender == btnSortType)
       {
-        V3sCore.Settings.UserOptions.LibraryViewSort = 2;
+        V3sCore.Settings.UserOptions.LibraryViewSort = (int)LibraryViewSortMode.type;
       }
       else if (sender == btnSortLocation)
       {
-        V3sCore.Settings.UserOptions.LibraryViewSort = 3;
+        V3sCore.Settings.UserOptions.LibraryViewSort = (int)LibraryViewSortMode.location;
       }
       UpdateGui(true);
     }
@@ -155,15 +155,15 @@ namespace PrinoRia.ProjectPackage.ToolWindows
     {
       if (sender == btnDetailsFew)
       {
-        V3sCore.Settings.UserOptions.LibraryViewDetails = 1;
+        V3sCore.Settings.UserOptions.LibraryViewDetails = (int)LibraryViewDetail.Few;
       }
       else if (sender == btnDetailsNormal)
       {
-        V3sCore.Settings.UserOptions.LibraryViewDetails = 2;
+        V3sCore.Settings.UserOptions.LibraryViewDetails = (int)LibraryViewDetail.Medium;
       }
       else if (sender == btnDetailsAll)
       {
-        V3sCore.Settings.UserOptions.LibraryViewDetails = 3;
+        V3sCore.Settings.UserOptions.LibraryViewDetails = (int)LibraryViewDetail.All;
       }
       UpdateGui(true);
     }
@@ -189,13 +189,13 @@ namespace PrinoRia.ProjectPackage.ToolWindows
       // Any sort value other than 1-3 leaves the previous sorter in place.
       switch (V3sCore.Settings.UserOptions.LibraryViewSort)
       {
-        case 1:
+        case (int)LibraryViewSortMode.alphabetical:
           tvLibraries.TreeViewNodeSorter = new TreeViewNameSorter();
           break;
-        case 2:
+        case (int)LibraryViewSortMode.type:
           tvLibraries.TreeViewNodeSorter = new TreeViewTypeSorter();
           break;
-        case 3:
+        case (int)LibraryViewSortMode.location:
           tvLibraries.TreeViewNodeSorter = new TreeViewLocationSorter();
           break;
       }
@@ -260,7 +260,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
       {
         // Only the "all" detail level inserts a file node between library and symbols; otherwise
         // symbols hang directly under the library.
-        if (V3sCore.Settings.UserOptions.LibraryViewDetails == 3)
+        if (V3sCore.Settings.UserOptions.LibraryViewDetails == (int)LibraryViewDetail.All)
         {
           // Glyph 36 for VHDL files, 37 for any other language.
           int img = cs.FileScope.LanguageService != HdlLanguageType.Vhdl ? 37 : 36;
@@ -282,7 +282,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
       parent.Nodes.Add(tn);
 
       // Detail level 1 shows top-level symbols only, without children.
-      if (V3sCore.Settings.UserOptions.LibraryViewDetails != 1 && addChildren)
+      if (V3sCore.Settings.UserOptions.LibraryViewDetails != (int)LibraryViewDetail.Few && addChildren)
       {
         foreach (var s in sym.Children)
         {
@@ -290,7 +290,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
           {
             // Normal level adds one level of children, since the recursive call passes addChildren
             // false.
-            case 2: //normal
+            case (int)LibraryViewDetail.Medium: //normal
 
               if (!s.TypeId.MatchesAnyOf(SymbolTypeID.Process, SymbolTypeID.Generate, SymbolTypeID.Instance, SymbolTypeID.Block, SymbolTypeID.Unit, SymbolTypeID.Label, SymbolTypeID.Context, SymbolTypeID.Enum, SymbolTypeID.DefaultAssignment, SymbolTypeID.UseClause))
               {
@@ -300,7 +300,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
               break;
             // All level recurses through every depth; enum literals and units are kept only when
             // their parent is a type or unit.
-            case 3: //detailed (all)
+            case (int)LibraryViewDetail.All: //detailed (all)
 
               if (!s.TypeId.MatchesAnyOf(SymbolTypeID.Label, SymbolTypeID.Context, SymbolTypeID.Enum, SymbolTypeID.Unit, SymbolTypeID.DefaultAssignment, SymbolTypeID.UseClause))
               {
