@@ -484,7 +484,7 @@ namespace PrinoRia.LanguagePackage.VHDL
                             catch (System.Runtime.InteropServices.MarshalDirectiveException) { nextItem = new VsExpansion { title = ReadBstr(structs[0], 1), shortcut = ReadBstr(structs[0], 2) }; }
                             if (!string.IsNullOrEmpty(nextItem.shortcut))
                             {
-                                list.Add(new Dravotro.Core.Language.Vhdl.Parsing.SymbolDummy(nextItem.shortcut, "Press TAB to insert snippet: " + nextItem.title, 40));
+                                list.Add(new Dravotro.Core.Language.Vhdl.Parsing.SymbolDummy(nextItem.shortcut, "Press TAB to insert snippet: " + nextItem.title, (int)GlyphID.Snippets));
                             }
                         }
                     }

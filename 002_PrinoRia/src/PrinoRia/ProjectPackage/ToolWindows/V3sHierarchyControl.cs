@@ -262,7 +262,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows {
                 return;
             }
             if (scope.Type == ScopeType.File) {
-                AddItem(parent, scope, true, true, scope.ScopeTree?.FileScope?.Filename ?? scope.Name, 13);
+                AddItem(parent, scope, true, true, scope.ScopeTree?.FileScope?.Filename ?? scope.Name, (int)GlyphID.File);
                 return;
             }
             if (scope.Type == ScopeType.Instance) {
@@ -274,11 +274,11 @@ namespace PrinoRia.ProjectPackage.ToolWindows {
                 return;
             }
             if (scope.Type == ScopeType.Generate) {
-                AddItem(parent, scope, true, true, scope.Name, 32);
+                AddItem(parent, scope, true, true, scope.Name, (int)GlyphID.Generate);
                 return;
             }
             if (scope.Type == ScopeType.Architecture) {
-                AddItem(parent, scope, parent.Tag==null, true, scope.Name, 2);
+                AddItem(parent, scope, parent.Tag==null, true, scope.Name, (int)GlyphID.Architecture);
                 return;
             }
         }
@@ -293,7 +293,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows {
                 for (var p = parent; p != null; p = p.Parent) {
                     if (p.Tag == scope) {
                         _totalNodes++;
-                        parent.Nodes.Add(new TreeNode($"!!Recursion Detected ({instance.Name})!!", 34, 34));
+                        parent.Nodes.Add(new TreeNode($"!!Recursion Detected ({instance.Name})!!", (int)GlyphID.ErrorIcon, (int)GlyphID.ErrorIcon));
                         return;
                     }
                 }
@@ -305,7 +305,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows {
                 }
 
             
-                var node = AddItem(parent, scope, true, false, name, 29);
+                var node = AddItem(parent, scope, true, false, name, (int)GlyphID.Instance);
 
                 // The instance node is added with processChildren false, and only its matching
                 // architecture is expanded beneath it. That way the instance's own child scopes

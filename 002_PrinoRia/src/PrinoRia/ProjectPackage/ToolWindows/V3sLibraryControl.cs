@@ -212,7 +212,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
           continue;
 
         // CreateTreeNode already increments _totalNodes, so library nodes are counted twice.
-        var libNode = CreateTreeNode(lib, 1, null);
+        var libNode = CreateTreeNode(lib, (int)GlyphID.Library, null);
         _totalNodes++;
         nodesToInsert.Add(libNode);
 
@@ -263,7 +263,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows
         if (V3sCore.Settings.UserOptions.LibraryViewDetails == (int)LibraryViewDetail.All)
         {
           // Glyph 36 for VHDL files, 37 for any other language.
-          int img = cs.FileScope.LanguageService != HdlLanguageType.Vhdl ? 37 : 36;
+          int img = cs.FileScope.LanguageService != HdlLanguageType.Vhdl ? (int)GlyphID.VerilogFile : (int)GlyphID.VhdlFile;
           var tn = CreateTreeNode(cs.FileScope.Filename, img, cs.FileScope);
           parent.Nodes.Add(tn);
           parent = tn;
