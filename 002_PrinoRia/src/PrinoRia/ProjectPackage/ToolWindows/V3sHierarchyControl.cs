@@ -101,13 +101,13 @@ namespace PrinoRia.ProjectPackage.ToolWindows {
             btnSortByLocation.Checked = false;
             // HierarchyViewSort uses 1 for name, 2 for type and 3 for location. Any other value
             // leaves every item unchecked and the sorter unchanged.
-            if (V3sCore.Settings.UserOptions.HierarchyViewSort == 1) {
+            if (V3sCore.Settings.UserOptions.HierarchyViewSort == (int)LibraryViewSortMode.alphabetical) {
                 btnSortByName.Checked = true;
                 btnSortBy.Image = btnSortByName.Image;
-            } else if (V3sCore.Settings.UserOptions.HierarchyViewSort == 2) {
+            } else if (V3sCore.Settings.UserOptions.HierarchyViewSort == (int)LibraryViewSortMode.type) {
                 btnSortByType.Checked = true;
                 btnSortBy.Image = btnSortByType.Image;
-            } else if (V3sCore.Settings.UserOptions.HierarchyViewSort == 3) {
+            } else if (V3sCore.Settings.UserOptions.HierarchyViewSort == (int)LibraryViewSortMode.location) {
                 btnSortByLocation.Checked = true;
                 btnSortBy.Image = btnSortByLocation.Image;
             }
@@ -145,13 +145,13 @@ namespace PrinoRia.ProjectPackage.ToolWindows {
             }
 
             switch (V3sCore.Settings.UserOptions.HierarchyViewSort) {
-                case 1:
+                case (int)LibraryViewSortMode.alphabetical:
                     tvHierarchy.TreeViewNodeSorter =  new TreeViewNameSorter();
                     break;
-                case 2:
+                case (int)LibraryViewSortMode.type:
                     tvHierarchy.TreeViewNodeSorter = new TreeViewTypeSorter();
                     break;
-                case 3:
+                case (int)LibraryViewSortMode.location:
                     tvHierarchy.TreeViewNodeSorter = new TreeViewLocationSorter();
                     break;
             }
@@ -515,17 +515,17 @@ namespace PrinoRia.ProjectPackage.ToolWindows {
         }
 
         private void BtnSortByName_Click(object sender, EventArgs e) {
-            V3sCore.Settings.UserOptions.HierarchyViewSort = 1;
+            V3sCore.Settings.UserOptions.HierarchyViewSort = (int)LibraryViewSortMode.alphabetical;
             UpdateGui(true, true);
         }
 
         private void BtnSortByType_Click(object sender, EventArgs e) {
-            V3sCore.Settings.UserOptions.HierarchyViewSort = 2;
+            V3sCore.Settings.UserOptions.HierarchyViewSort = (int)LibraryViewSortMode.type;
             UpdateGui(true, true);
         }
 
         private void BtnSortByLocation_Click(object sender, EventArgs e) {
-            V3sCore.Settings.UserOptions.HierarchyViewSort = 3;
+            V3sCore.Settings.UserOptions.HierarchyViewSort = (int)LibraryViewSortMode.location;
             UpdateGui(true, true);
         }
 
