@@ -439,11 +439,10 @@ namespace PrinoRia.ProjectPackage
 
 		protected override Guid[] GetConfigurationIndependentPropertyPages()
 		{
-			Guid[] result = new Guid[]
+			return new Guid[]
 			{
 				typeof (PropertyPageGeneral).GUID
 			};
-			return result;
 		}
 
 		protected override Guid[] GetPriorityProjectDesignerPages()

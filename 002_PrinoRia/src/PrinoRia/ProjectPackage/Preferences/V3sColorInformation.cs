@@ -88,12 +88,11 @@ namespace PrinoRia.ProjectPackage.Preferences
         {
             // An automatic colour becomes System.Drawing.Color.Empty so the editor falls back to
             // its own defaults instead of a fixed RGB value.
-            var color = new ColorableItem(Name, Name, COLORINDEX.CI_SYSPLAINTEXT_FG, COLORINDEX.CI_USERTEXT_BK,
+            return new ColorableItem(Name, Name, COLORINDEX.CI_SYSPLAINTEXT_FG, COLORINDEX.CI_USERTEXT_BK,
                 AutomaticFg ? System.Drawing.Color.Empty : ForeColor.ToWinColor(),
                 AutomaticBg ? System.Drawing.Color.Empty : BackColor.ToWinColor(),
                 FontFlags
                 );
-            return color;
         }
         public ColorableItemInfo ToColorableItemInfo()
         {

@@ -414,8 +414,7 @@ namespace PrinoRia.ProjectPackage.ToolWindows {
             try {
                 var tle = DteHelper.GetActiveProject()?.Properties.Item("TopLevelEntity")?.Value?.ToString();
                 if (!string.IsNullOrEmpty(tle)) {
-                    var entity = V3sCore.ScopeTreeManager.GetAllSymbols(it => it.TypeId == SymbolTypeID.Entity && it.Name == tle).FirstOrDefault() as SymbolEntity;
-                    return entity;
+                    return V3sCore.ScopeTreeManager.GetAllSymbols(it => it.TypeId == SymbolTypeID.Entity && it.Name == tle).FirstOrDefault() as SymbolEntity;
                 }
             }
             catch {

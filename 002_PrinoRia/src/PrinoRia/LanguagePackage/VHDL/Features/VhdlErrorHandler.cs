@@ -192,7 +192,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Features
             if (syms.Count > 0 && scope.AssociatedSymbol?.TypeId == SymbolTypeID.Subroutine && (scope.AssociatedSymbol as SymbolSubroutine).PurityType == SymbolSubroutine.Purity.Pure)
             {
                 // If this function is pure, check for global signals
-                bool error = syms.Where(x =>
+                return syms.Where(x =>
                 {
                     if (x.TypeId == SymbolTypeID.Signal || x.TypeId == SymbolTypeID.Subroutine)
                     {
@@ -213,8 +213,6 @@ namespace PrinoRia.LanguagePackage.VHDL.Features
                     }
                     return true;
                 }).Count() == 0;
-
-                return error;
             }
             return false;
         }

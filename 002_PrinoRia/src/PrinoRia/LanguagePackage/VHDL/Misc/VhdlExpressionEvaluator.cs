@@ -307,8 +307,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Misc
                     }
                 case s_string_literal:
                     {
-                        string text = walker.MoveAndGetFullText();
-                        return text;
+                        return walker.MoveAndGetFullText();
                     }
             }
 
