@@ -55,9 +55,9 @@ namespace PrinoRia.LanguagePackage.VHDL
                 if (request.Sink.MethodParameters == true)
                 {
                     List<TextSpan> spans = null;
-                    bool isInstantiation = false;
+                    bool isGenericMap = false;
                     TextSpan span = new TextSpan();
-                    var node = VhdlMethods.FindCaller(_source as VhdlSource, request.Line, request.Col, out isInstantiation, out span, out spans) as V3sTokenInfo;
+                    var node = VhdlMethods.FindCaller(_source as VhdlSource, request.Line, request.Col, out isGenericMap, out span, out spans) as V3sTokenInfo;
 
                     if (node != null)
                     {
@@ -133,7 +133,7 @@ namespace PrinoRia.LanguagePackage.VHDL
 
                         if (calleeList.Count > 0)
                         {
-                            _methods = new VhdlMethods(calleeList.ToList(), isInstantiation);
+                            _methods = new VhdlMethods(calleeList.ToList(), isGenericMap);
 
                             request.Sink.StartName(span, "(");
                             request.Sink.StartParameters(span);
@@ -457,8 +457,8 @@ namespace PrinoRia.LanguagePackage.VHDL
             if (manager != null)
             {
                 IVsExpansionEnumeration expansionEnum;
-                Guid csGuid = new Guid("D3001547-B161-44DF-8E48-E721F7DD8EEB");
-                manager.EnumerateExpansions(csGuid, 0, null, 0, 1, 0, out expansionEnum);
+                Guid vhdlLanguageGuid = new Guid("D3001547-B161-44DF-8E48-E721F7DD8EEB");
+                manager.EnumerateExpansions(vhdlLanguageGuid, 0, null, 0, 1, 0, out expansionEnum);
 
                 if (expansionEnum != null)
                 {
@@ -525,7 +525,7 @@ namespace PrinoRia.LanguagePackage.VHDL
             if (!general.CodeCompletionIncludeStandardEnums) symbols = SymbolListFilter.FilterOutStandardEnums(symbols);
 
             var entries = symbols.Select(it => (sym: (VhdlSymbolBase)it, text: it.CodeCompletionName));
-            if (general.CodeCompletionIncludeKeywords) entries = entries.Concat(VhdlGrammar.VhdlKeywordSymbolList.Select(it => (sym: (VhdlSymbolBase)it, text: mu(it.CodeCompletionName))));
+            if (general.CodeCompletionIncludeKeywords) entries = entries.Concat(VhdlGrammar.VhdlKeywordSymbolList.Select(it => (sym: (VhdlSymbolBase)it, text: AsSourceKeyword(it.CodeCompletionName))));
             if (general.CodeCompletionIncludeSnippets) entries = entries.Concat(GetSnippetShortcuts().Select(it => (sym: (VhdlSymbolBase)it, text: it.CodeCompletionName)));
 
             foreach (var entry in entries.GroupBy(it => it.text.ToLowerFast()).Select(it => it.First()).OrderBy(it => it.text, StringComparer.OrdinalIgnoreCase))
@@ -673,13 +673,13 @@ namespace PrinoRia.LanguagePackage.VHDL
             VhdlSymbolBase decl;
             VhdlSymbolList declList;
 
-            var formatter = new VhdlSymbolList();
+            var targets = new VhdlSymbolList();
             string str;
 
             if (_source == null ||
                 !GetCurrentTree<VhdlScopeTree>(out tree, ParseReason.Goto))
             {
-                return formatter;
+                return targets;
             }
 
             var loc = new SourceLocation(_source.GetPositionOfLineIndex(line, col), line, col);
@@ -709,7 +709,7 @@ namespace PrinoRia.LanguagePackage.VHDL
                             foreach (var x in members)
                             {
                                 str = (x as SymbolSubroutine)?.VhdlSignature ?? GetSourceCode(x);
-                                formatter.Add(x, str);
+                                targets.Add(x, str);
                                 hasBeenAlreadyFound = true;
                             }
                         }
@@ -721,7 +721,7 @@ namespace PrinoRia.LanguagePackage.VHDL
                         if (corrEnt != null)
                         {
                             str = GetSourceCode(corrEnt);
-                            formatter.Add(corrEnt, str);
+                            targets.Add(corrEnt, str);
                             hasBeenAlreadyFound = true;
                         }
                     }
@@ -743,7 +743,7 @@ namespace PrinoRia.LanguagePackage.VHDL
                                     foreach (var x in declList)
                                     {
                                         str = (x as SymbolSubroutine)?.VhdlSignature ?? GetSourceCode(x);
-                                        formatter.Add(x, str);
+                                        targets.Add(x, str);
                                         hasBeenAlreadyFound = true;
                                     }
                                 }
@@ -763,7 +763,7 @@ namespace PrinoRia.LanguagePackage.VHDL
                                 if (decl != null)
                                 {
                                     str = GetSourceCode(decl);
-                                    formatter.Add(decl, str);
+                                    targets.Add(decl, str);
                                     hasBeenAlreadyFound = true;
                                 }
                             }
@@ -782,13 +782,13 @@ namespace PrinoRia.LanguagePackage.VHDL
                             foreach (var x in declList)
                             {
                                 str = GetSourceCode(x);
-                                formatter.Add(x, str);
+                                targets.Add(x, str);
                                 hasBeenAlreadyFound = true;
                             }
                         }
                         else if (type.Category == SymbolType.TypeCategory.ProtectedHead)
                         {
-                            formatter.Add(type.GetCorrespondingProtectedType(), null);
+                            targets.Add(type.GetCorrespondingProtectedType(), null);
                             hasBeenAlreadyFound = true;
                         }
                     }
@@ -808,7 +808,7 @@ namespace PrinoRia.LanguagePackage.VHDL
                             foreach (var x in members)
                             {
                                 str = (x as SymbolSubroutine)?.VhdlSignature ?? GetSourceCode(x);
-                                formatter.Add(x, str);
+                                targets.Add(x, str);
                                 hasBeenAlreadyFound = true;
                             }
                         }
@@ -827,7 +827,7 @@ namespace PrinoRia.LanguagePackage.VHDL
                                 foreach (var x in declList)
                                 {
                                     str = GetSourceCode(x);
-                                    formatter.Add(x, str);
+                                    targets.Add(x, str);
                                     hasBeenAlreadyFound = true;
                                 }
                             }
@@ -843,7 +843,7 @@ namespace PrinoRia.LanguagePackage.VHDL
                             {
                                 decl = VhdlSymbolProcessor.GetFirstElement(headerScope, sym.Name, false, false, loc);
                                 str = GetSourceCode(decl);
-                                formatter.Add(decl, str);
+                                targets.Add(decl, str);
                                 hasBeenAlreadyFound = true;
                             }
                         }
@@ -854,7 +854,7 @@ namespace PrinoRia.LanguagePackage.VHDL
 
                         if (type.Category == SymbolType.TypeCategory.ProtectedBody)
                         {
-                            formatter.Add(type.GetCorrespondingProtectedType(), null);
+                            targets.Add(type.GetCorrespondingProtectedType(), null);
                             hasBeenAlreadyFound = true;
                         }
                     }
@@ -864,17 +864,17 @@ namespace PrinoRia.LanguagePackage.VHDL
                 if (!hasBeenAlreadyFound)
                 {
                     str = (sym as SymbolSubroutine)?.VhdlSignature ?? GetSourceCode(sym);
-                    formatter.Add(sym, str);
+                    targets.Add(sym, str);
                 }
             }
 
             //only display distinct elements
-            if (formatter.Count > 1)
+            if (targets.Count > 1)
             {
-                formatter = formatter.Where(it => FilterSubprogramCall(it, callType)).Distinct(new DravotroSymbolList<VhdlSymbolList, VhdlSymbolBase>.LocationEqualityComparer()).ToVhdlList();
+                targets = targets.Where(it => FilterSubprogramCall(it, callType)).Distinct(new DravotroSymbolList<VhdlSymbolList, VhdlSymbolBase>.LocationEqualityComparer()).ToVhdlList();
             }
 
-            return formatter;
+            return targets;
         }
 
         /// <summary>
@@ -896,6 +896,6 @@ namespace PrinoRia.LanguagePackage.VHDL
             return true;
         }
 
-        private string mu(string it) => it.AsKeyword(_source.AutoKeywordStyle);
+        private string AsSourceKeyword(string it) => it.AsKeyword(_source.AutoKeywordStyle);
     }
 }
