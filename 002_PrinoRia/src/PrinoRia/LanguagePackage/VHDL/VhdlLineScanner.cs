@@ -278,12 +278,12 @@ namespace PrinoRia.LanguagePackage.VHDL
 										pos = token.GetSourceLocation();
 										_buffer.GetPositionOfLineIndex(pos.Line, pos.Column, out idx);
 										pos = new SourceLocation(idx, pos.Line, pos.Column);
-										V3sTokenColor scopeSymbol;
-										symbol = VhdlSymbolProcessor.GetScopeSymbolForAssociation(codeScope, token.Text, pos, out scopeSymbol);
+										V3sTokenColor parentColor;
+										symbol = VhdlSymbolProcessor.GetScopeSymbolForAssociation(codeScope, token.Text, pos, out parentColor);
 										// check if it's a port/generic or a signal
-										if (scopeSymbol.IsValid)
+										if (parentColor.IsValid)
 										{
-											color = scopeSymbol;
+											color = parentColor;
 											symbol = null;
 										}
 										// even worse: if a record field is only partially associated, wait for the next parsing round after the record field has been added
