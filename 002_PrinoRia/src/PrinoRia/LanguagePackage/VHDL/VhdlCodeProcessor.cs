@@ -216,7 +216,7 @@ namespace PrinoRia.LanguagePackage.VHDL
                         wordSpan.iStartIndex = currToken.StartIndex;
                         // EndIndex is inclusive in the token, while the span end is exclusive,
                         // hence the +1.
-                        wordSpan.iEndIndex = (int)currToken.EndIndex + 1;
+                        wordSpan.iEndIndex = currToken.EndIndex + 1;
                         listIndex = i;
                         return token.Trim();
                     }

@@ -101,9 +101,9 @@ namespace PrinoRia.LanguagePackage.VHDL
 
             if (token != null)
             {
-                TokenTriggers trigger = (TokenTriggers)token.Trigger;
+                TokenTriggers trigger = token.Trigger;
                 V3sTokenColor color = token.V3sColor;
-                TokenType type = (TokenType)token.Type;
+                TokenType type = token.Type;
 
                 // To fill navigation bar, etc..
                 tokenInfo.StartIndex = token.StartIndex;

@@ -72,7 +72,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Misc
                 else
                 {
                     format.AddText("IEEE Float:  ");
-                    format.AddNumber(FloatLiteral.AsIeeeFloat((float)Value));
+                    format.AddNumber(FloatLiteral.AsIeeeFloat(Value));
                     format.AddNewLine(false);
 
                     format.AddText("IEEE Double: ");

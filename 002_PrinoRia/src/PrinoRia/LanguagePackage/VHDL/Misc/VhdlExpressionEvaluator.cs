@@ -301,7 +301,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Misc
                         string text = walker.MoveAndGetFullText();
                         BitStringLiteral.TryParse(text, out BitStringLiteral val);
                         if(val!=null)
-                            return (long)(val.IsSignedValue ? (long)val.SignedValue : val.UnsignedValue);
+                            return val.IsSignedValue ? (long)val.SignedValue : val.UnsignedValue;
                         Error = true;
                         return null;
                     }

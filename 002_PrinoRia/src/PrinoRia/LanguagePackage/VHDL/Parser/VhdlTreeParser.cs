@@ -1548,7 +1548,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Parser
 			int level = walker.Current.Level;
 			V3sFlatTreeNode startNode = walker.Current;
 			// Default purity comes from modifier1. The "pure" and "impure" keywords override it.
-			SymbolSubroutine.Purity purity = (SymbolSubroutine.Purity)(modifier1 == 0 ? SymbolSubroutine.Purity.Pure : SymbolSubroutine.Purity.Impure);
+			SymbolSubroutine.Purity purity = modifier1 == 0 ? SymbolSubroutine.Purity.Pure : SymbolSubroutine.Purity.Impure;
 			SymbolSubroutine.Implementation implementation = SymbolSubroutine.Implementation.Declaration;
 			string name = "";
 			bool forwardDecl = modifier2 == 1;
@@ -1801,7 +1801,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Parser
 
 			string value = "";
 			int basic_level = walker.Current.Level;
-			SymbolSignal.SignalCategory category = (SymbolSignal.SignalCategory)V3sEnumBase<SymbolSignal.SignalCategory>.Get(modifier1);
+			SymbolSignal.SignalCategory category = V3sEnumBase<SymbolSignal.SignalCategory>.Get(modifier1);
 
 			while (walker.MoveNext())
 			{

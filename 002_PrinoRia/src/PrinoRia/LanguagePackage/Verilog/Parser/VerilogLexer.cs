@@ -464,7 +464,7 @@ new Tuple<V3sTokenColor, TokenType>(V3sTokenColor.Text, TokenType.Text),
                     // column is inclusive. For a token "wire" at column 2, the span is 2 to 5.
                     return new V3sTokenInfo(
                         token.Text.ToDravotroCsString(),
-                        _startLine + token.Line - 1, (int)token.Column, (int)token.Column + token.Text.Length - 1, c, tt, triggers);
+                        _startLine + token.Line - 1, token.Column, token.Column + token.Text.Length - 1, c, tt, triggers);
                 }
             }
             catch (Exception ex)
