@@ -22,9 +22,9 @@ namespace PrinoRia.ProjectPackage
 
         public void OnBeforeQuery(object sender, EventArgs args)
         {
-            // The double cast fails fast unless the sender is an OleMenuCommand, even though only
+            // The cast fails fast unless the sender is an OleMenuCommand, even though only
             // MenuCommand members are set.
-            MenuCommand command = (MenuCommand)(OleMenuCommand)sender;
+            MenuCommand command = (OleMenuCommand)sender;
             command.Visible = true;
             command.Enabled = true;
         }

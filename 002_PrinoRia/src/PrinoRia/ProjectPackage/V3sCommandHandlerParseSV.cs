@@ -20,7 +20,7 @@ namespace PrinoRia.ProjectPackage
 
         public void OnBeforeQuery(object sender, EventArgs args)
         {
-            MenuCommand command = (MenuCommand)(OleMenuCommand)sender;
+            MenuCommand command = (OleMenuCommand)sender;
             command.Visible = true;
             command.Enabled = true;
             // The check mark is read from the setting at every query, so it stays correct however

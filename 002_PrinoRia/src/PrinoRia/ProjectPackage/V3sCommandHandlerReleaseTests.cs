@@ -30,7 +30,7 @@ namespace PrinoRia.ProjectPackage
 
         public void OnBeforeQuery(object sender, EventArgs args)
         {
-            MenuCommand command = (MenuCommand)(OleMenuCommand)sender;
+            MenuCommand command = (OleMenuCommand)sender;
             command.Visible = true;
             command.Enabled = true;
         }

@@ -21,7 +21,7 @@ namespace PrinoRia.ProjectPackage
 
         public void OnBeforeQuery(object sender, EventArgs args)
         {
-            MenuCommand command = (MenuCommand)(OleMenuCommand)sender;
+            MenuCommand command = (OleMenuCommand)sender;
             // Shown only when the language data has loaded and there is an active project; the
             // same test also drives Enabled.
             command.Visible = V3sCore.Lang.Loaded && DteHelper.GetActiveProject() != null;

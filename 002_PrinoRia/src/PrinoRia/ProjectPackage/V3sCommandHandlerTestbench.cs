@@ -23,7 +23,7 @@ namespace PrinoRia.ProjectPackage
 
         public void OnBeforeQuery(object sender, EventArgs args)
         {
-            MenuCommand command = (MenuCommand)(OleMenuCommand)sender;
+            MenuCommand command = (OleMenuCommand)sender;
             // Visible and Enabled share one test, so the command is only shown once the language
             // data has loaded and a project is active.
             command.Visible = V3sCore.Lang.Loaded && DteHelper.GetActiveProject() != null;
