@@ -50,15 +50,15 @@ namespace PrinoRia.LanguagePackage.VHDL.Parser
         /// <returns>VhdlSymbolList.</returns>
         public static VhdlSymbolList ResolveSelectedName(this VhdlCodeScope scope, V3sCiString selectedName, SourceLocation location = new SourceLocation())
             {
-            var wat = new Stopwatch();
+            var watch = new Stopwatch();
             var slices = new VhdlSymbolList();
             if (String.IsNullOrEmpty(selectedName))
                 {
                 return slices;
                 }
 
-            wat.Reset();
-            wat.Start();
+            watch.Reset();
+            watch.Start();
             VhdlSymbolBase current = null;
             var searchSlices = selectedName.Lower.Split('.').Select(it => it.Trim('\\')).ToArray();
             for (int i = 0; i < searchSlices.Length; i++)
@@ -126,16 +126,16 @@ namespace PrinoRia.LanguagePackage.VHDL.Parser
                     else if (current.TypeId == SymbolTypeID.Label)
                         {
                         var curLabel = current as SymbolLabel;
-                        var label = curLabel.AssociatedBlock?.AssociatedScope;
-                        if (label != null)
+                        var blockScope = curLabel.AssociatedBlock?.AssociatedScope;
+                        if (blockScope != null)
                             {
-                            if (label.Type == ScopeType.Instance)
+                            if (blockScope.Type == ScopeType.Instance)
                                 {
                                 sym = (curLabel.AssociatedBlock as SymbolInstance)?.GetCorrespondingArchitecture()?.AssociatedScope?.GetAllVisibleSymbols(false, true, true, true, slice, it => true).FirstOrDefault();
                                 }
                             else
                                 {
-                                sym = label.GetAllVisibleSymbols(false, true, true, false, slice, it => true).FirstOrDefault();
+                                sym = blockScope.GetAllVisibleSymbols(false, true, true, false, slice, it => true).FirstOrDefault();
                                 }
                             }
                         }
@@ -162,7 +162,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Parser
                     }
                 }
 
-            wat.Stop();
+            watch.Stop();
             return slices;
             }
 
@@ -679,10 +679,10 @@ namespace PrinoRia.LanguagePackage.VHDL.Parser
                 if (walker.Current.Callee.GetWalker().HasParentWithName(V3sNodeID.selected_name))
                     {
                     var loc = walker.Current.Callee.Span.Location;
-                    var lang = new VhdlCodeProcessor(V3sCore.Lang.GetOrCreateSource(scope.FullPath));
+                    var codeProcessor = new VhdlCodeProcessor(V3sCore.Lang.GetOrCreateSource(scope.FullPath));
                     // Uses the full dotted name at the callee when one is available, and otherwise
                     // the single token.
-                    var call = lang.GetTokenAtLocation(loc.Line, loc.Column, out var _, out var name, out var _);
+                    var call = codeProcessor.GetTokenAtLocation(loc.Line, loc.Column, out var _, out var name, out var _);
                     if (String.IsNullOrEmpty(name))
                         {
                         name = call;
@@ -813,12 +813,12 @@ namespace PrinoRia.LanguagePackage.VHDL.Parser
                         }
                     else
                         {
-                        var loc = scope?.ScopeTree.FileScope.Tree?.FlatTreeRoot?.GetWalker().GetChildAtLocation(location)?.GetWalker();
-                        if (loc?.HasParentWithName(V3sNodeID.formal_parameter_list) == true)
+                        var walker = scope?.ScopeTree.FileScope.Tree?.FlatTreeRoot?.GetWalker().GetChildAtLocation(location)?.GetWalker();
+                        if (walker?.HasParentWithName(V3sNodeID.formal_parameter_list) == true)
                             {
                             list.Remove(resSubs);
                             }
-                        else if (loc?.HasParentWithName("function_specification") == true || loc?.HasParentWithName("interface_function_specification") == true)
+                        else if (walker?.HasParentWithName("function_specification") == true || walker?.HasParentWithName("interface_function_specification") == true)
                             {
                             list.Remove(resSigs);
                             }
