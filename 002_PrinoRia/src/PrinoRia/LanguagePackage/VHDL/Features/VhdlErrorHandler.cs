@@ -646,19 +646,19 @@ namespace PrinoRia.LanguagePackage.VHDL.Features
                     {
                         var t2 = item as SymbolAlias;
                         var allSubs = t2.GetResolvedAlias();
-                        // In spite of its name, subsOnly becomes true as soon as the alias
+                        // resolvesToOther becomes true as soon as the alias
                         // resolves to something other than aliases or subroutines. In that case
                         // the pair still counts as a clash.
-                        bool subsOnly = false;
+                        bool resolvesToOther = false;
                         foreach (var s in allSubs.Symbols)
                         {
                             if (s.TypeId != SymbolTypeID.Alias && s.TypeId != SymbolTypeID.Subroutine)
                             {
-                                subsOnly = true;
+                                resolvesToOther = true;
                                 break;
                             }
                         }
-                        if (!subsOnly) // In the case only aliases on subroutines are found, this is fine
+                        if (!resolvesToOther) // In the case only aliases on subroutines are found, this is fine
                             continue;
                     }
                     else if ((last.TypeId == SymbolTypeID.Type && item.TypeId == SymbolTypeID.Type) && ((last as SymbolType).IsForwardDeclaration || (item as SymbolType).IsForwardDeclaration))
