@@ -120,8 +120,8 @@ namespace PrinoRia.LanguagePackage.VHDL.Misc
                     int _base = int.Parse(sbase);
 
                     int _exponent = 0;
-                    int commaPar = 0;
-                    int decimalPar = 0;
+                    int integerValue = 0;
+                    int fractionValue = 0;
                     int fractionDigits = 0;
                     bool isComma = false;
 
@@ -139,17 +139,16 @@ namespace PrinoRia.LanguagePackage.VHDL.Misc
                             int tval = int.Parse(decimalPart.Substring(i, 1), NumberStyles.HexNumber);
                             if (isComma)
                             {
-                                decimalPar = decimalPar * _base + tval;
+                                fractionValue = fractionValue * _base + tval;
                                 fractionDigits++;
                             }
                             else
-                                commaPar = commaPar * _base + tval;
+                                integerValue = integerValue * _base + tval;
                         }
                     }
 
-                    // The integer part goes to iDecimal and the fraction to iComma, so the
-                    // argument names read swapped at this call.
-                    value = new BasedLiteral(_base, commaPar, decimalPar, _exponent, fractionDigits);
+                    // The integer part goes to iDecimal and the fraction to iComma.
+                    value = new BasedLiteral(_base, integerValue, fractionValue, _exponent, fractionDigits);
                     return true;
                 }
             }
