@@ -222,7 +222,7 @@ namespace PrinoRia.ProjectPackage
 		{
 			bool addAsLink = true;
 
-			DialogResult I = DialogResult.No;
+			DialogResult answer = DialogResult.No;
 			if (parent != this && !FileSysHelper.IsSubfolderOf(path, Path.GetDirectoryName(parent.Url)))
 			{
 				ShellHelper.ShowMessageBox("Folder Import", "The dropped folder is no subdirectory of the target node. This is not supported.\n" + "\n (" + path + ")", MessageBoxIcon.Error, MessageBoxButtons.OK);
@@ -233,9 +233,9 @@ namespace PrinoRia.ProjectPackage
 			{
 				addAsLink = false;
 			}
-			I = ShellHelper.ShowMessageBox("Folder Import", "Do you want to automatically import all VHDL/Verilog sub-elements and the associated folder-structure?" + "\n\n(" + path + ")", MessageBoxIcon.Question, MessageBoxButtons.YesNo);
+			answer = ShellHelper.ShowMessageBox("Folder Import", "Do you want to automatically import all VHDL/Verilog sub-elements and the associated folder-structure?" + "\n\n(" + path + ")", MessageBoxIcon.Question, MessageBoxButtons.YesNo);
 			
-			ImportFolder(parent, path, addAsLink, I == DialogResult.Yes);
+			ImportFolder(parent, path, addAsLink, answer == DialogResult.Yes);
 		}
 
 
