@@ -109,12 +109,12 @@ namespace PrinoRia.LanguagePackage.VHDL.Misc
         {
 
             VhdlParser pp = new(code, "");
-            VhdlTreeParser scopetree = pp.GetTreeParser();
-            scopetree.Process();
+            VhdlTreeParser treeParser = pp.GetTreeParser();
+            treeParser.Process();
 
             if(pp.HasParseTree)
             {
-                var result = Eval(scopetree.ScopeTree.FlatTreeRoot);
+                var result = Eval(treeParser.ScopeTree.FlatTreeRoot);
 
                 if (result != null && !Error)
                 {
