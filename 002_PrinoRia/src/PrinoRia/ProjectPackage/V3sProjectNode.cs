@@ -13,6 +13,7 @@ using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using Dravotro.Common;
 using Dravotro.Common.MPF;
+using Dravotro.Common.MPF.Automation;
 using static Dravotro.Common.Utils;
 using Dravotro.Core.Scope;
 using Dravotro.Core.Types;
@@ -842,7 +843,7 @@ namespace PrinoRia.ProjectPackage
 			}
 
 			DropDataType type;
-			string[] files = DragDropHelper.GetDroppedFiles(15, pDataObject, out type);
+			string[] files = DragDropHelper.GetDroppedFiles(NativeMethods.CF_HDROP, pDataObject, out type);
 			foreach (var file in files)
 			{
 				if (FileSysHelper.IsFolder(file))
