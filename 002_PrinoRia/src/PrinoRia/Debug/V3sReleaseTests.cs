@@ -164,7 +164,7 @@ namespace PrinoRia.Debug
             V3sCore.Settings.General.MaxErrorMessages = 200;
             V3sCore.Settings.UserOptions.LocalFormatShowPopup = CodeFormatShowPopup.Never;
             V3sCore.Settings.Vhdl.Naming.NamingChecksEnabled = false;
-            V3sCore.Settings.UserOptions.LibraryViewDetails = 3;
+            V3sCore.Settings.UserOptions.LibraryViewDetails = (int)LibraryViewDetail.All;
             V3sCore.Settings.UserOptions.LibraryViewShowStdLibs = false;
 
             // The watch is never stopped, so this time also covers the settings reset after the
