@@ -914,11 +914,11 @@ namespace PrinoRia.LanguagePackage.VHDL.Parser
 					case 20:
 						if (walker.Current.CheckNodeForName("interface_function_specification"))
 						{
-							ProcessSubroutineDeclaration(walker, label, parent, 0, 1);
+							ProcessSubroutineDeclaration(walker, label, parent, (int)SymbolSubroutine.SubroutineType.Function, 1);
 						}
 						else if (walker.Current.CheckNodeForName("interface_procedure_specification"))
 						{
-							ProcessSubroutineDeclaration(walker, label, parent, 1, 1);
+							ProcessSubroutineDeclaration(walker, label, parent, (int)SymbolSubroutine.SubroutineType.Procedure, 1);
 						}
 						break;
 
@@ -2230,15 +2230,15 @@ namespace PrinoRia.LanguagePackage.VHDL.Parser
 				{ V3sNodeID.entity_declaration, new VhdlParseActionInfo(ProcessEntityDeclaration,0) },
 				{ V3sNodeID.configuration_declaration, new VhdlParseActionInfo(ProcessConfigurationDeclaration,0) },
 				{ V3sNodeID.architecture_body, new VhdlParseActionInfo(ProcessArchitectureDeclaration,0) },
-				{ V3sNodeID.full_type_declaration, new VhdlParseActionInfo(ProcessTypeDeclaration,0,0) },
+				{ V3sNodeID.full_type_declaration, new VhdlParseActionInfo(ProcessTypeDeclaration,(int)SymbolType.TypeClassification.Type,0) },
 				{ V3sNodeID.package_declaration, new VhdlParseActionInfo(ProcessPackageDeclaration,0) },
 				{ V3sNodeID.package_body, new VhdlParseActionInfo(ProcessPackageBody,0) },
-				{ V3sNodeID.incomplete_type_declaration, new VhdlParseActionInfo(ProcessTypeDeclaration,0,1) },
+				{ V3sNodeID.incomplete_type_declaration, new VhdlParseActionInfo(ProcessTypeDeclaration,(int)SymbolType.TypeClassification.Type,1) },
 				
 				{ V3sNodeID.component_declaration, new VhdlParseActionInfo(ProcessComponentDeclaration,0) }, 
 				{ V3sNodeID.component_instantiation_statement, new VhdlParseActionInfo(ProcessComponentInstantiation,0) },
 				{ V3sNodeID.subtype_declaration, new VhdlParseActionInfo(ProcessTypeDeclaration,(int)SymbolType.TypeClassification.Subtype) }, 
-				{ V3sNodeID.function_specification, new VhdlParseActionInfo(ProcessSubroutineDeclaration, 0,0) },
+				{ V3sNodeID.function_specification, new VhdlParseActionInfo(ProcessSubroutineDeclaration, (int)SymbolSubroutine.SubroutineType.Function,0) },
 				{ V3sNodeID.if_generate_statement, new VhdlParseActionInfo(ProcessGenerateIf) }, 
 				{ V3sNodeID.if_generate_statement_if_body, new VhdlParseActionInfo(ProcessGenerateIf) },
 				{ V3sNodeID.if_generate_statement_elsif_body, new VhdlParseActionInfo(ProcessGenerateIf) }, 
@@ -2246,7 +2246,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Parser
 				{ V3sNodeID.for_generate_statement, new VhdlParseActionInfo(ProcessGenerate) }, 
 				{ V3sNodeID.case_generate_statement, new VhdlParseActionInfo(ProcessGenerateCase) }, 
 				{ V3sNodeID.case_generate_alternative, new VhdlParseActionInfo(ProcessGenerateCase) }, 
-				{ V3sNodeID.procedure_specification, new VhdlParseActionInfo(ProcessSubroutineDeclaration,1) },
+				{ V3sNodeID.procedure_specification, new VhdlParseActionInfo(ProcessSubroutineDeclaration,(int)SymbolSubroutine.SubroutineType.Procedure) },
 				{ V3sNodeID.process_statement, new VhdlParseActionInfo(ProcessProcessDeclaration) },
 				{ V3sNodeID.signal_declaration, new VhdlParseActionInfo(ProcessSignalDeclaration,(int)SymbolSignal.SignalCategory.Signal,0) }, 
 				{ V3sNodeID.variable_declaration, new VhdlParseActionInfo(ProcessSignalDeclaration,(int)SymbolSignal.SignalCategory.Variable,0) }, 
@@ -2262,7 +2262,7 @@ namespace PrinoRia.LanguagePackage.VHDL.Parser
 				{ V3sNodeID.use_clause, new VhdlParseActionInfo(ProcessUseClause) },
 				{ V3sNodeID.library_clause, new VhdlParseActionInfo(ProcessLibrary) },
 				{ V3sNodeID.context_declaration, new VhdlParseActionInfo(ProcessContextDeclaration) }, 
-				{ V3sNodeID.procedure_instantiation_declaration, new VhdlParseActionInfo(ProcessSubprogramInstantiation, 1, 0) },
+				{ V3sNodeID.procedure_instantiation_declaration, new VhdlParseActionInfo(ProcessSubprogramInstantiation, (int)SymbolSubroutine.SubroutineType.Procedure, 0) },
 				{ V3sNodeID.function_instantiation_declaration, new VhdlParseActionInfo(ProcessSubprogramInstantiation) },
 				{ V3sNodeID.package_instantiation_declaration, new VhdlParseActionInfo(ProcessPackageInstantiation) },
 				{ V3sNodeID.context_reference, new VhdlParseActionInfo(ProcessContextReference) }, 
