@@ -224,6 +224,9 @@ namespace Tests
 
                 Assert.Contains("Vhdl.TabSize: 3\nVerilog.InsertTabs: True\n", NextRun("settings", "Vhdl.TabSize", "Verilog.InsertTabs"));
                 Assert.Contains("  chkBold: True\n", NextRun("preferences", "vhdl.coloring", "lstItems=Comments", "cancel"));
+                // An automatic foreground is read as black, not as the item's background.
+                Host.FontsAndColors.SetItem("V3s - [Vhdl] Identifiers", new[] { new Microsoft.VisualStudio.Shell.Interop.ColorableItemInfo { bForegroundValid = 1, crForeground = FontAndColorStorage.Automatic, bBackgroundValid = 1, crBackground = 0x00FFFF } });
+                Assert.Contains("  pnlForeColor: ff000000\n", NextRun("preferences", "vhdl.coloring", "lstItems=Identifiers", "cancel"));
             });
         }
 

@@ -101,6 +101,17 @@ namespace Tests
             {
                 _f.Host.CloseSolution();
             }
+            // A file's linked folder that has no item of its own is made, and the file goes into it.
+            File.WriteAllLines(file, File.ReadAllLines(file).Where(l => !l.Contains("<LinkedFolder Include")));
+            (project, explorer) = Open(file);
+            try
+            {
+                Assert.NotEqual(VSConstants.VSITEMID_NIL, explorer.Find("ip/fifo.vhd"));
+            }
+            finally
+            {
+                _f.Host.CloseSolution();
+            }
         }
 
         [Fact]

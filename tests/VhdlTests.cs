@@ -91,6 +91,8 @@ namespace Tests
                 "architecture rtl of e is\n" +
                 "\tconstant S : string := \"text\";\n" +
                 "\tconstant N : integer := 16#FF# + 3;\n" +
+                "\talias x : bit is y;\n" +
+                "\talias y : bit is x;\n" +
                 "begin\n" +
                 "end architecture rtl;\n";
             WithDocument("colours.vhd", text, doc =>
@@ -107,6 +109,8 @@ namespace Tests
                 Assert.Equal("Operators", Colour(4, "+"));
                 Assert.Equal("Delimiters", Colour(4, ":="));
                 Assert.Equal("Constants", Colour(4, "N"));
+                // Aliases that stand for each other resolve to nothing.
+                Assert.Equal("Identifiers", Colour(5, "x"));
             });
         }
 
@@ -235,6 +239,14 @@ namespace Tests
                         Assert.DoesNotContain(errors, e => e.Contains("'good_s'"));
                     });
                 }
+                // An ignored name of the rules text may be followed by blanks and a comment.
+                Host.Ui.Invoke(() =>
+                {
+                    naming.NamingChecksEnabled = true;
+                    naming.IgnoredNames = new V3sNamingConfigReader("[V3sIgnoredNames]\nbad   # old name\n").GetValues(V3sNamingTupleCategory.IgnoredNames);
+                });
+                WithDocument("naming.vhd", "entity naming is\nend entity naming;\narchitecture rtl of naming is\n\tsignal bad : bit;\nbegin\nend architecture rtl;\n",
+                    doc => Assert.DoesNotContain(Errors(doc), e => e.Contains("Naming Rule Violation: 'bad'")));
             }
             finally
             {

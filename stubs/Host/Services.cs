@@ -274,7 +274,7 @@ namespace V3sHost
 
         public int EncodeAutomaticColor(out uint pcrResult) { pcrResult = Automatic; return VSConstants.S_OK; }
         public int GetColorType(uint crSource, out int pctType) { pctType = crSource == Automatic ? (int)__VSCOLORTYPE.CT_AUTOMATIC : (int)__VSCOLORTYPE.CT_RAW; return VSConstants.S_OK; }
-        public int GetRGBOfEncodedColor(uint crSource, uint crAutomatic, ref Guid rguidCategory, out uint pcrResult) { pcrResult = crSource == Automatic ? 0 : crSource; return VSConstants.S_OK; }
+        public int GetRGBOfEncodedColor(uint crSource, uint crAutomatic, ref Guid rguidCategory, out uint pcrResult) { pcrResult = crSource == Automatic ? crAutomatic : crSource; return VSConstants.S_OK; }
     }
 
     /// <summary>

@@ -22,6 +22,7 @@ namespace VelsaTo_VS15
     [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("74946810-37A0-11D2-A273-00C04F8EF4FF")]
     public interface IVSMDPropertyBrowser
     {
+        uint WindowGlyphResourceID { get; }
         [return: MarshalAs(UnmanagedType.Interface)]
         IVSMDPropertyGrid CreatePropertyGrid();
     }

@@ -665,7 +665,8 @@ namespace PrinoRia.ProjectPackage
 				}
 			}
 
-			if (current == root)
+			//A path that is the root's own folder needs no new node
+			if (current == root && FileSysHelper.FormatPath(path).ToLower() != FileSysHelper.FormatPath(rootPath).ToLower())
 			{
 				FolderNode folderNode;
 
@@ -681,6 +682,7 @@ namespace PrinoRia.ProjectPackage
 				}
 				root.AddChild(folderNode);
 				folderNode.Update(false);
+				current = folderNode;
 			}
 			return current;
 		}

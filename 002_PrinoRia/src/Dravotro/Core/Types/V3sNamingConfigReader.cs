@@ -57,7 +57,7 @@ namespace Dravotro.Core.Types {
 							// A duplicate name in the same section throws from Dictionary.Add.
 							ret.Add(name, new DravotroNamingTuple(name, "", "", val, false));
 						} else if(section == V3sNamingTupleCategory.IgnoredNames) {
-							var name = ln;
+							var name = ln.Trim();
 							ret.Add(name, new DravotroNamingTuple(name, "", "", "", false));
 						} else {
 							_errors.Add("Invalid format in line " + i.ToString() + ". Expected: name = value");

@@ -122,9 +122,9 @@ namespace PrinoRia.ProjectPackage.Preferences
 
                 //foreground color
                 V3sCore.FontsAndColors.GetColorType(info.crForeground, out color);
-                // The background is passed as the second argument, which the service uses when
-                // resolving encoded foreground colours that depend on the background.
-                V3sCore.FontsAndColors.GetRGBOfEncodedColor(info.crForeground, info.crBackground, ref editor, out rgb);
+                // Like the background below, the colour itself is passed as the one an automatic
+                // colour resolves to.
+                V3sCore.FontsAndColors.GetRGBOfEncodedColor(info.crForeground, info.crForeground, ref editor, out rgb);
                 var tcol = (__VSCOLORTYPE)color;
                 // The foreground is always made opaque (alpha 255), while the background is
                 // converted with -1.

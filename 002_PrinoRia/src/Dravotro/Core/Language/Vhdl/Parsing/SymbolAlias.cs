@@ -44,8 +44,6 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         {
             VhdlSymbolList ret = new VhdlSymbolList(this);
             var sym = this as VhdlSymbolBase;
-            // There is no visited set, so aliases that refer to each other in a cycle keep the
-            // loop running.
             while (sym.TypeId == SymbolTypeID.Alias)
             {
                 SymbolAlias alias = sym as SymbolAlias;
@@ -72,6 +70,12 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
                 if (!DravotroSymbolBaseExtension.IsValid(sym))
                 {
                     break;
+                }
+                // A step back to an entry already in the list (aliases that refer to each other in a
+                // cycle) resolves to nothing.
+                if (ret.IndexOf(sym) >= 0)
+                {
+                    return new VhdlSymbolList(this);
                 }
                 ret.Add(sym);
             }

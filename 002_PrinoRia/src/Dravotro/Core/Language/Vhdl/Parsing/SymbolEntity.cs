@@ -92,7 +92,7 @@ namespace Dravotro.Core.Language.Vhdl.Parsing
         private VhdlSymbolList CalculateCorrespondingArchitectures()
         {
             var tmp = new VhdlSymbolList();
-            V3sCore.ScopeTreeManager.FindScopes(it => it.Type == ScopeType.Architecture && Library == it.Library && ((it?.AssociatedSymbol as SymbolArchitecture).EntityName) == Name)
+            V3sCore.ScopeTreeManager.FindScopes(it => it.Type == ScopeType.Architecture && Library == it.Library && ((it.AssociatedSymbol as SymbolArchitecture)?.EntityName) == Name)
                 .Where(it=>it.AssociatedSymbol != null)
                 .ForEach(it =>
                 {
